@@ -1,0 +1,392 @@
+using System;
+
+static partial class ActionRegistry {
+	static ValueHolder<ProviderHolder> bfeBindingOne;
+	static ValueHolder<ConnectionInfo> actBindingOne;
+	static ValueHolder<ProviderHolder> bfeBindingTwo;
+	static ValueHolder<ProviderHolder> bfeBindingThree;
+	static ValueHolder<ChangeArgs> markBindingOne;
+	static ValueHolder<ItemHolder> tickBindingOne;
+	static ValueHolder<ItemHolder> tickBindingTwo;
+	static ValueHolder<IndexHolder> barBindingOne;
+	static ValueHolder<IndexHolder> barBindingTwo;
+	static ValueHolder<ItemHolder> tickBindingThree;
+	static ValueHolder<ItemHolder> tickBindingFour;
+	static ValueHolder<ChangeArgs> markBindingTwo;
+	static ValueHolder<ItemHolder> tickBindingFive;
+	static ValueHolder<ChangeArgs> markBindingThree;
+	static ValueHolder<ConnectionInfo> actBindingTwo;
+	static ValueHolder<ConnectionInfo> actBindingThree;
+	static ValueHolder<ConnectionInfo> actBindingFour;
+	static ValueHolder<ProviderHolder> bfeBindingFour;
+	static ValueHolder<ProviderHolder> bfeBindingFive;
+	static ValueHolder<ProviderHolder> bfeBindingSix;
+	static ValueHolder<ProviderHolder> bfeBindingSeven;
+	static ValueHolder<ProviderHolder> bfeBindingEight;
+	static ValueHolder<ProviderHolder> bfeBindingNine;
+	static ValueHolder<ProviderHolder> bfeBindingTen;
+	static ValueHolder<ProviderHolder> bfeBindingEleven;
+	static ValueHolder<ConnectionInfo> actBindingFive;
+	static ValueHolder<ConnectionInfo> actBindingSix;
+	static ValueHolder<ProviderHolder> bfeBindingTwelve;
+	static ValueHolder<ProviderHolder> bfeBindingThirteen;
+	static ValueHolder<ProviderHolder> bfeBindingFourteen;
+	static ValueHolder<ProviderHolder> bfeBindingFifteen;
+
+	/// <summary>
+	/// Registration order matters only for fields assigned more than once; each field here is set
+	/// exactly once, so every getter is non-null after this runs.
+	/// </summary>
+	static ActionRegistry() {
+		SetBfeBindingOne(new EventHub<ProviderHolder>(Handlers.Instance.HandleOne));
+		SetBfeBindingTwo(new EventHub<ProviderHolder>(Handlers.Instance.HandleTwo));
+		SetBfeBindingThree(new EventHub<ProviderHolder>(Handlers.Instance.HandleThree));
+		SetActBindingOne(new EventHub<ConnectionInfo>(Handlers.Instance.HandleOne));
+		SetTickBindingOne(new EventHub<ItemHolder>(Handlers.Instance.HandleOne));
+		SetTickBindingTwo(new EventHub<ItemHolder>(Handlers.Instance.HandleTwo));
+		SetTickBindingThree(new EventHub<ItemHolder>(Handlers.Instance.HandleThree));
+		SetTickBindingFour(new EventHub<ItemHolder>(Handlers.Instance.HandleFour));
+		SetTickBindingFive(new EventHub<ItemHolder>(Handlers.Instance.HandleFive));
+		SetBarBindingOne(new EventHub<IndexHolder>(Handlers.Instance.HandleOne));
+		SetBarBindingTwo(new EventHub<IndexHolder>(Handlers.Instance.HandleTwo));
+		SetActBindingFive(new EventHub<ConnectionInfo>(Handlers.Instance.HandleTwo));
+		SetActBindingSix(new EventHub<ConnectionInfo>(Handlers.Instance.HandleThree));
+		SetActBindingTwo(new EventHub<ConnectionInfo>(Handlers.Instance.HandleFour));
+		SetActBindingThree(new EventHub<ConnectionInfo>(Handlers.Instance.HandleFive));
+		SetActBindingFour(new EventHub<ConnectionInfo>(Handlers.Instance.HandleSix));
+		SetMarkBindingTwo(new EventHub<ChangeArgs>(Handlers.Instance.HandleOne));
+		SetMarkBindingThree(new EventHub<ChangeArgs>(Handlers.Instance.HandleTwo));
+		SetMarkBindingOne(new EventHub<ChangeArgs>(Handlers.Instance.HandleThree));
+		SetBfeBindingFour(new EventHub<ProviderHolder>(Handlers.Instance.HandleFour));
+		SetBfeBindingFive(new EventHub<ProviderHolder>(Handlers.Instance.HandleFive));
+		SetBfeBindingSix(new EventHub<ProviderHolder>(Handlers.Instance.HandleSix));
+		SetBfeBindingSeven(new EventHub<ProviderHolder>(Handlers.Instance.HandleSeven));
+		SetBfeBindingEight(new EventHub<ProviderHolder>(Handlers.Instance.HandleEight));
+		SetBfeBindingNine(new EventHub<ProviderHolder>(Handlers.Instance.HandleNine));
+		SetBfeBindingTen(new EventHub<ProviderHolder>(Handlers.Instance.HandleTen));
+		SetBfeBindingEleven(new EventHub<ProviderHolder>(Handlers.Instance.HandleEleven));
+		SetBfeBindingTwelve(new EventHub<ProviderHolder>(Handlers.Instance.HandleTwelve));
+		SetBfeBindingThirteen(new EventHub<ProviderHolder>(Handlers.Instance.HandleThirteen));
+		SetBfeBindingFourteen(new EventHub<ProviderHolder>(Handlers.Instance.HandleFourteen));
+		SetBfeBindingFifteen(new EventHub<ProviderHolder>(Handlers.Instance.HandleFifteen));
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingOne() {
+		return bfeBindingOne;
+	}
+
+	static void SetBfeBindingOne(ValueHolder<ProviderHolder> value) {
+		bfeBindingOne = value;
+	}
+
+	public static ValueHolder<ConnectionInfo> GetActBindingOne() {
+		return actBindingOne;
+	}
+
+	static void SetActBindingOne(ValueHolder<ConnectionInfo> value) {
+		actBindingOne = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingTwo() {
+		return bfeBindingTwo;
+	}
+
+	static void SetBfeBindingTwo(ValueHolder<ProviderHolder> value) {
+		bfeBindingTwo = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingThree() {
+		return bfeBindingThree;
+	}
+
+	static void SetBfeBindingThree(ValueHolder<ProviderHolder> value) {
+		bfeBindingThree = value;
+	}
+
+	public static ValueHolder<ChangeArgs> GetMarkBindingOne() {
+		return markBindingOne;
+	}
+
+	static void SetMarkBindingOne(ValueHolder<ChangeArgs> value) {
+		markBindingOne = value;
+	}
+
+	public static ValueHolder<ItemHolder> GetTickBindingOne() {
+		return tickBindingOne;
+	}
+
+	static void SetTickBindingOne(ValueHolder<ItemHolder> value) {
+		tickBindingOne = value;
+	}
+
+	public static ValueHolder<ItemHolder> GetTickBindingTwo() {
+		return tickBindingTwo;
+	}
+
+	static void SetTickBindingTwo(ValueHolder<ItemHolder> value) {
+		tickBindingTwo = value;
+	}
+
+	public static ValueHolder<IndexHolder> GetBarBindingOne() {
+		return barBindingOne;
+	}
+
+	static void SetBarBindingOne(ValueHolder<IndexHolder> value) {
+		barBindingOne = value;
+	}
+
+	public static ValueHolder<IndexHolder> GetBarBindingTwo() {
+		return barBindingTwo;
+	}
+
+	static void SetBarBindingTwo(ValueHolder<IndexHolder> value) {
+		barBindingTwo = value;
+	}
+
+	public static ValueHolder<ItemHolder> GetTickBindingThree() {
+		return tickBindingThree;
+	}
+
+	static void SetTickBindingThree(ValueHolder<ItemHolder> value) {
+		tickBindingThree = value;
+	}
+
+	public static ValueHolder<ItemHolder> GetTickBindingFour() {
+		return tickBindingFour;
+	}
+
+	static void SetTickBindingFour(ValueHolder<ItemHolder> value) {
+		tickBindingFour = value;
+	}
+
+	public static ValueHolder<ChangeArgs> GetMarkBindingTwo() {
+		return markBindingTwo;
+	}
+
+	static void SetMarkBindingTwo(ValueHolder<ChangeArgs> value) {
+		markBindingTwo = value;
+	}
+
+	public static ValueHolder<ItemHolder> GetTickBindingFive() {
+		return tickBindingFive;
+	}
+
+	static void SetTickBindingFive(ValueHolder<ItemHolder> value) {
+		tickBindingFive = value;
+	}
+
+	public static ValueHolder<ChangeArgs> GetMarkBindingThree() {
+		return markBindingThree;
+	}
+
+	static void SetMarkBindingThree(ValueHolder<ChangeArgs> value) {
+		markBindingThree = value;
+	}
+
+	public static ValueHolder<ConnectionInfo> GetActBindingTwo() {
+		return actBindingTwo;
+	}
+
+	static void SetActBindingTwo(ValueHolder<ConnectionInfo> value) {
+		actBindingTwo = value;
+	}
+
+	public static ValueHolder<ConnectionInfo> GetActBindingThree() {
+		return actBindingThree;
+	}
+
+	static void SetActBindingThree(ValueHolder<ConnectionInfo> value) {
+		actBindingThree = value;
+	}
+
+	public static ValueHolder<ConnectionInfo> GetActBindingFour() {
+		return actBindingFour;
+	}
+
+	static void SetActBindingFour(ValueHolder<ConnectionInfo> value) {
+		actBindingFour = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingFour() {
+		return bfeBindingFour;
+	}
+
+	static void SetBfeBindingFour(ValueHolder<ProviderHolder> value) {
+		bfeBindingFour = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingFive() {
+		return bfeBindingFive;
+	}
+
+	static void SetBfeBindingFive(ValueHolder<ProviderHolder> value) {
+		bfeBindingFive = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingSix() {
+		return bfeBindingSix;
+	}
+
+	static void SetBfeBindingSix(ValueHolder<ProviderHolder> value) {
+		bfeBindingSix = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingSeven() {
+		return bfeBindingSeven;
+	}
+
+	static void SetBfeBindingSeven(ValueHolder<ProviderHolder> value) {
+		bfeBindingSeven = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingEight() {
+		return bfeBindingEight;
+	}
+
+	static void SetBfeBindingEight(ValueHolder<ProviderHolder> value) {
+		bfeBindingEight = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingNine() {
+		return bfeBindingNine;
+	}
+
+	static void SetBfeBindingNine(ValueHolder<ProviderHolder> value) {
+		bfeBindingNine = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingTen() {
+		return bfeBindingTen;
+	}
+
+	static void SetBfeBindingTen(ValueHolder<ProviderHolder> value) {
+		bfeBindingTen = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingEleven() {
+		return bfeBindingEleven;
+	}
+
+	static void SetBfeBindingEleven(ValueHolder<ProviderHolder> value) {
+		bfeBindingEleven = value;
+	}
+
+	public static ValueHolder<ConnectionInfo> GetActBindingFive() {
+		return actBindingFive;
+	}
+
+	static void SetActBindingFive(ValueHolder<ConnectionInfo> value) {
+		actBindingFive = value;
+	}
+
+	public static ValueHolder<ConnectionInfo> GetActBindingSix() {
+		return actBindingSix;
+	}
+
+	static void SetActBindingSix(ValueHolder<ConnectionInfo> value) {
+		actBindingSix = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingTwelve() {
+		return bfeBindingTwelve;
+	}
+
+	static void SetBfeBindingTwelve(ValueHolder<ProviderHolder> value) {
+		bfeBindingTwelve = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingThirteen() {
+		return bfeBindingThirteen;
+	}
+
+	static void SetBfeBindingThirteen(ValueHolder<ProviderHolder> value) {
+		bfeBindingThirteen = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingFourteen() {
+		return bfeBindingFourteen;
+	}
+
+	static void SetBfeBindingFourteen(ValueHolder<ProviderHolder> value) {
+		bfeBindingFourteen = value;
+	}
+
+	public static ValueHolder<ProviderHolder> GetBfeBindingFifteen() {
+		return bfeBindingFifteen;
+	}
+
+	static void SetBfeBindingFifteen(ValueHolder<ProviderHolder> value) {
+		bfeBindingFifteen = value;
+	}
+
+	/// <summary>
+	/// Each document action marks the event as handled before touching the document, so later
+	/// handlers see it as already active.
+	/// </summary>
+	static void ResetDocument(Chart chart, ChartEventArgs args) {
+		args.IsActive(true);
+		chart.Document().Reset();
+		// Passing false after a change pushes the updated document back to the chart; every action
+		// that changes the document in place ends this way.
+		chart.Document(false);
+	}
+
+	/// <summary>
+	/// Exports the document as a string and feeds it back to the chart, so the chart is reloaded
+	/// from the exported form rather than the live object.
+	/// </summary>
+	static void ApplyDocumentString(Chart chart, ChartEventArgs args) {
+		args.IsActive(true);
+		string text = ExportExtensions.ToDocumentString(chart.Document());
+		chart.Document(text);
+	}
+
+	static void ApplyDocumentText(Chart chart, ChartEventArgs args) {
+		args.IsActive(true);
+		string text = chart.Document().ToText();
+		chart.Document(text);
+	}
+
+	static void ApplyZoom(Chart chart, ConnectionInfo info, double scale) {
+		ZoomEffect effect = new ZoomEffect(chart);
+		effect.SetScale(scale);
+		effect.SetBoosted(info.HasFirstFlag());
+		effect.Apply(info);
+	}
+
+	/// <summary>
+	/// The index is read in thousandths, so an index of 500 with scale 2 gives an effective scale
+	/// of 1.0.
+	/// </summary>
+	static void ApplyZoom(Chart chart, IndexHolder holder, double scale) {
+		ZoomEffect effect = new ZoomEffect(chart);
+		effect.SetScale(holder.GetIndex() * 0.001 * scale);
+		effect.SetBoosted(holder.HasFirstFlag());
+		effect.Apply(holder);
+	}
+
+	static void ZoomDocument(Chart chart, ChartEventArgs args, double factor) {
+		args.IsActive(true);
+		// Each step changes the zoom by 12 percent: factor 1 gives 1.12 and factor -1 gives 0.88;
+		// a factor below about -8.33 makes the result zero or negative.
+		chart.Document().Zoom(1d + factor * 0.12);
+		chart.Document(false);
+	}
+
+	/// <summary>
+	/// Both factors multiply the current bounds, so 1.0 leaves that axis unchanged and 0.5 halves
+	/// it.
+	/// </summary>
+	static void ResizeDocument(Chart chart, ChartEventArgs args, double widthFactor, double heightFactor) {
+		args.IsActive(true);
+		double width = widthFactor * chart.Document().GetBounds().Width();
+		double height = heightFactor * chart.Document().GetBounds().Height();
+		chart.Document().Resize(width, height);
+		chart.Document(false);
+	}
+
+	[Serializable]
+	sealed partial class Handlers {
+		public static readonly Handlers Instance = new Handlers();
+	}
+}

@@ -1,0 +1,257 @@
+using System.Drawing;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+
+public sealed partial class DockingComponents
+{
+    /// <summary>
+    /// Holds swappable docking factories; the pane and layout factories are created on first use,
+    /// the rest stay null until set.
+    /// </summary>
+    private IPaneFactory paneFactory;
+    private IRegionFactory regionFactory;
+    private ICaptionFactory captionFactory;
+    private ILayoutFactory layoutFactory;
+    private IFloatingFactory floatingFactory;
+    private IShapeFactory shapeFactory;
+    private IWindowFactory windowFactory;
+    private ITabFactory tabFactory;
+    private IHitTester hitTester;
+    private IDockPlacer dockPlacer;
+    private IDropTargetFactory dropTargetFactory;
+    private IThemeProvider themeProvider;
+    private INodeResolver nodeResolver;
+
+    /// <summary>
+    /// Lazily supplies a default factory, so callers never get null unless null is set and no get
+    /// follows... after a null set, the next get recreates the default.
+    /// </summary>
+    public IPaneFactory GetPaneFactory()
+    {
+        if (paneFactory == null)
+        {
+            paneFactory = new DefaultPaneFactory();
+        }
+        return paneFactory;
+    }
+
+    public void SetPaneFactory(IPaneFactory value)
+    {
+        paneFactory = value;
+    }
+
+    public IRegionFactory GetRegionFactory()
+    {
+        return regionFactory;
+    }
+
+    public void SetRegionFactory(IRegionFactory value)
+    {
+        regionFactory = value;
+    }
+
+    public ICaptionFactory GetCaptionFactory()
+    {
+        return captionFactory;
+    }
+
+    public void SetCaptionFactory(ICaptionFactory value)
+    {
+        captionFactory = value;
+    }
+
+    /// <summary>
+    /// Same lazy default as the pane factory; setting null makes the next get build a fresh
+    /// default.
+    /// </summary>
+    public ILayoutFactory GetLayoutFactory()
+    {
+        if (layoutFactory == null)
+        {
+            layoutFactory = new DefaultLayoutFactory();
+        }
+        return layoutFactory;
+    }
+
+    public void SetLayoutFactory(ILayoutFactory value)
+    {
+        layoutFactory = value;
+    }
+
+    public IFloatingFactory GetFloatingFactory()
+    {
+        return floatingFactory;
+    }
+
+    public void SetFloatingFactory(IFloatingFactory value)
+    {
+        floatingFactory = value;
+    }
+
+    public IShapeFactory GetShapeFactory()
+    {
+        return shapeFactory;
+    }
+
+    public void SetShapeFactory(IShapeFactory value)
+    {
+        shapeFactory = value;
+    }
+
+    public IWindowFactory GetWindowFactory()
+    {
+        return windowFactory;
+    }
+
+    public void SetWindowFactory(IWindowFactory value)
+    {
+        windowFactory = value;
+    }
+
+    public ITabFactory GetTabFactory()
+    {
+        return tabFactory;
+    }
+
+    /// <summary>
+    /// Assigning the instance already held does nothing.
+    /// </summary>
+    public void SetTabFactory(ITabFactory value)
+    {
+        if (tabFactory == value)
+        {
+            return;
+        }
+        tabFactory = value;
+    }
+
+    public IHitTester GetHitTester()
+    {
+        return hitTester;
+    }
+
+    /// <summary>
+    /// Reassigning the same hit tester is a no-op.
+    /// </summary>
+    public void SetHitTester(IHitTester value)
+    {
+        if (hitTester == value)
+        {
+            return;
+        }
+        hitTester = value;
+    }
+
+    public IDockPlacer GetDockPlacer()
+    {
+        return dockPlacer;
+    }
+
+    public void SetDockPlacer(IDockPlacer value)
+    {
+        dockPlacer = value;
+    }
+
+    public IDropTargetFactory GetDropTargetFactory()
+    {
+        return dropTargetFactory;
+    }
+
+    public void SetDropTargetFactory(IDropTargetFactory value)
+    {
+        dropTargetFactory = value;
+    }
+
+    public IThemeProvider GetThemeProvider()
+    {
+        return themeProvider;
+    }
+
+    public void SetThemeProvider(IThemeProvider value)
+    {
+        themeProvider = value;
+    }
+
+    public INodeResolver GetNodeResolver()
+    {
+        return nodeResolver;
+    }
+
+    public void SetNodeResolver(INodeResolver value)
+    {
+        nodeResolver = value;
+    }
+
+    /// <summary>
+    /// Four ways to create a pane: by dock state, within an existing pane, split beside a previous
+    /// panel at a given proportion, or at floating bounds.
+    /// </summary>
+    public interface IPaneFactory
+    {
+        ChartPanel CreatePane(ActiveDocument document, DockState state, bool show);
+        ChartPanel CreatePane(ActiveDocument document, ContentPane pane, bool show);
+        ChartPanel CreatePane(ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show);
+        ChartPanel CreatePane(ActiveDocument document, Rectangle bounds, bool show);
+    }
+
+    public interface ILayoutFactory
+    {
+        ContentPane BuildLayout(DockArea area, ChartPanel panel);
+        ContentPane BuildLayout(DockArea area, ChartPanel panel, Rectangle bounds);
+    }
+
+    public interface ITabFactory
+    {
+        AutoHidePanel BuildTabStrip(DockArea area);
+    }
+
+    public interface IHitTester
+    {
+        DockArea.HitResult HitTest(DockArea area);
+    }
+
+    public interface INodeResolver
+    {
+        DockArea.DockNode.NodeInfo ResolveNode(DockArea.DockNode node);
+    }
+
+    public interface IThemeProvider
+    {
+        LayoutTracker CreateTheme();
+    }
+
+    public interface IShapeFactory
+    {
+        ShapeResult CreateShape(ChartPanel panel);
+    }
+
+    public interface IRegionFactory
+    {
+        ChartPanel.IViewHandle GetRegion(ChartPanel panel);
+    }
+
+    public interface IFloatingFactory
+    {
+        FloatWindow CreateFloatWindow(DockArea area, DockState state);
+    }
+
+    public interface IWindowFactory
+    {
+        WindowFrame CreateWindow(ChartPanel panel);
+    }
+
+    public interface IDockPlacer
+    {
+        DockArea.DockPlacement PlaceDock(ThemedToolStripComponent component);
+    }
+
+    public interface IDropTargetFactory
+    {
+        DockArea.DropTarget CreateDropTarget(DockStyle style, ThemedToolStripComponent component);
+    }
+
+    public interface ICaptionFactory
+    {
+        CaptionBar2 CreateCaption(ThemeHost host);
+    }
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Dynamic;
+using System.Runtime.CompilerServices;
+
+internal sealed class DynamicMemberAccessor : ki
+{
+	private readonly azg context;
+
+	private Func<string, string> transform;
+
+	/// <summary>
+	/// Call sites are cached per property name, so repeated reads or writes of one name reuse one
+	/// binding.
+	/// </summary>
+	private readonly Memoizer<string, CallSite<Func<CallSite, object, object>>> getSites = new Memoizer<string, CallSite<Func<CallSite, object, object>>>(CreateGetSite);
+
+	private readonly Memoizer<string, CallSite<Func<CallSite, object, object, object>>> setSites = new Memoizer<string, CallSite<Func<CallSite, object, object, object>>>(CreateSetSite);
+
+	public DynamicMemberAccessor(Type type)
+		: base(type)
+	{
+		buc = apf.lot;
+		context = new azg(bus());
+	}
+
+	public azg GetContext()
+	{
+		return context;
+	}
+
+	public Func<string, string> GetTransform()
+	{
+		return transform;
+	}
+
+	public void SetTransform(Func<string, string> value)
+	{
+		transform = value;
+	}
+
+	private static CallSite<Func<CallSite, object, object>> CreateGetSite(string propertyName)
+	{
+		return CallSite<Func<CallSite, object, object>>.Create(new acr((GetMemberBinder)rb.rc.fdb(propertyName, typeof(rb))));
+	}
+
+	private static CallSite<Func<CallSite, object, object, object>> CreateSetSite(string propertyName)
+	{
+		return CallSite<Func<CallSite, object, object, object>>.Create(new ForwardingSetMemberBinder((SetMemberBinder)rb.rc.fdc(propertyName, typeof(rb))));
+	}
+
+	internal bool TryGetValue(IDynamicMetaObjectProvider provider, string propertyName, out object value)
+	{
+		// The provider is checked up front because the call site would otherwise receive null.
+		Guard.RequireNotNull(provider, StringTable.Lookup(1354086848));
+		CallSite<Func<CallSite, object, object>> site = getSites.GetOrCreate(propertyName);
+		object result = site.Target(site, provider);
+		// The binder returns a sentinel object instead of throwing when the member is missing;
+		// that sentinel maps to false.
+		if (result != sm.fhr)
+		{
+			value = result;
+			return true;
+		}
+		// On failure the out value is always null, so callers must use the return value to tell a
+		// missing member from a null one.
+		value = null;
+		return false;
+	}
+
+	internal bool TrySetValue(IDynamicMetaObjectProvider provider, string propertyName, object value)
+	{
+		Guard.RequireNotNull(provider, StringTable.Lookup(1354086848));
+		CallSite<Func<CallSite, object, object, object>> site = setSites.GetOrCreate(propertyName);
+		// A write succeeds whenever the binder returns anything but the sentinel.
+		return site.Target(site, provider, value) != sm.fhr;
+	}
+}

@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+[Payload(0)]
+[Scope(1)]
+internal static partial class GenericTypeResolver
+{
+	private static readonly IList<GenericTypeResolver.ResolverEntry> SingleArgResolvers = new List<GenericTypeResolver.ResolverEntry>
+	{
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091734), StringTable.Lookup(1354091682), StringTable.Lookup(1354091629)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091682), StringTable.Lookup(1354091682), StringTable.Lookup(1354091629)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091582), StringTable.Lookup(1354091531), StringTable.Lookup(1354091991)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091531), StringTable.Lookup(1354091531), StringTable.Lookup(1354091991)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091937), StringTable.Lookup(1354091886), StringTable.Lookup(1354091834)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091886), StringTable.Lookup(1354091886), StringTable.Lookup(1354091834)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091780), StringTable.Lookup(1354091223), StringTable.Lookup(1354091165)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091113), StringTable.Lookup(1354091113), StringTable.Lookup(1354091057)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091223), StringTable.Lookup(1354091223), StringTable.Lookup(1354091165)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091519), StringTable.Lookup(1354091519), StringTable.Lookup(1354091467))
+	};
+
+	private static readonly IList<GenericTypeResolver.ResolverEntry> PairArgResolvers = new List<GenericTypeResolver.ResolverEntry>
+	{
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091413), StringTable.Lookup(1354091359), StringTable.Lookup(1354091296)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354090735), StringTable.Lookup(1354090735), StringTable.Lookup(1354090670)),
+		new GenericTypeResolver.ResolverEntry(StringTable.Lookup(1354091359), StringTable.Lookup(1354091359), StringTable.Lookup(1354091296))
+	};
+
+	/// <summary>
+	/// Works only when igq accepts the source type. It looks up the generic definition's full name
+	/// in SingleArgResolvers, then closes both the target type and the first matching method over
+	/// argumentType.
+	/// </summary>
+	internal static bool TryResolveSingleArg(Type sourceType, Type argumentType, [Payload(2)] [ParameterFlagAttribute2(true)] out Type resolvedType, [Payload(new byte[]
+	{
+		2,
+		1
+	})] [ParameterFlagAttribute2(true)] out ValueAccessor<object> accessor)
+	{
+		if (ReflectionHelper.igq(sourceType))
+		{
+			GenericTypeResolver.SingleNameFilter filter = new GenericTypeResolver.SingleNameFilter();
+			Type genericTypeDefinition = sourceType.GetGenericTypeDefinition();
+			filter.TargetDefinitionName = genericTypeDefinition.FullName;
+			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.SingleArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.ffy));
+			if (entry != null)
+			{
+				// Both types are loaded from the assembly returned by qro for the definition. If
+				// either is missing, the method returns false instead of throwing.
+				Type type = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgf());
+				Type type2 = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgg());
+				if (type != null && type2 != null)
+				{
+					// The filter delegate is created lazily and cached in a static field, so it is
+					// shared across calls.
+					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.SingleArgFilter ?? (GenericTypeResolver.DelegateCache.SingleArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.ffv)));
+					if (methodInfo != null)
+					{
+						resolvedType = type.MakeGenericType(new Type[]
+						{
+							argumentType
+						});
+						MethodInfo mi = methodInfo.MakeGenericMethod(new Type[]
+						{
+							argumentType
+						});
+						accessor = DelegateFactory.qvq().__nb951f91d272a86c4b6976986(mi);
+						return true;
+					}
+				}
+			}
+		}
+		// Both out values are always null when the method returns false.
+		resolvedType = null;
+		accessor = null;
+		return false;
+	}
+
+	/// <summary>
+	/// Follows the same steps as TryResolveSingleArg, but looks in PairArgResolvers and closes over
+	/// the key and value types in that order.
+	/// </summary>
+	internal static bool TryResolvePairArg(Type sourceType, Type keyType, Type valueType, [ParameterFlagAttribute2(true)] [Payload(2)] out Type resolvedType, [Payload(new byte[]
+	{
+		2,
+		1
+	})] [ParameterFlagAttribute2(true)] out ValueAccessor<object> accessor)
+	{
+		if (ReflectionHelper.igq(sourceType))
+		{
+			GenericTypeResolver.PairNameFilter filter = new GenericTypeResolver.PairNameFilter();
+			Type genericTypeDefinition = sourceType.GetGenericTypeDefinition();
+			filter.PairDefinitionName = genericTypeDefinition.FullName;
+			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.PairArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.fga));
+			if (entry != null)
+			{
+				Type type = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgf());
+				Type type2 = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgg());
+				if (type != null && type2 != null)
+				{
+					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.PairArgFilter ?? (GenericTypeResolver.DelegateCache.PairArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.ffw)));
+					if (methodInfo != null)
+					{
+						resolvedType = type.MakeGenericType(new Type[]
+						{
+							keyType,
+							valueType
+						});
+						MethodInfo mi = methodInfo.MakeGenericMethod(new Type[]
+						{
+							keyType,
+							valueType
+						});
+						accessor = DelegateFactory.qvq().__nb951f91d272a86c4b6976986(mi);
+						return true;
+					}
+				}
+			}
+		}
+		resolvedType = null;
+		accessor = null;
+		return false;
+	}
+
+	[Serializable]
+	private sealed partial class DelegateCache
+	{
+        [Payload(0)]
+        public static Func<MethodInfo, bool> SingleArgFilter;
+        [Payload(0)]
+        public static Func<MethodInfo, bool> PairArgFilter;
+
+        [Payload(0)]
+        public static readonly GenericTypeResolver.DelegateCache Instance = new GenericTypeResolver.DelegateCache();
+	}
+
+	[Payload(0)]
+	internal sealed partial class ResolverEntry
+	{
+		/// <summary>
+		/// Each entry holds a definition name to match, the type to construct, and the type whose
+		/// methods supply the accessor.
+		/// </summary>
+		public ResolverEntry(string definitionName, string targetTypeName, string methodsTypeName)
+		{
+			this.fge(definitionName);
+			this.fgf(targetTypeName);
+			this.fgg(methodsTypeName);
+		}
+
+		private string fgb;
+		private string fgc;
+		private string fgd;
+	}
+
+	private sealed partial class SingleNameFilter
+	{
+		[Payload(0)]
+		public string TargetDefinitionName;
+	}
+
+	private sealed partial class PairNameFilter
+	{
+		[Payload(0)]
+		public string PairDefinitionName;
+	}
+}

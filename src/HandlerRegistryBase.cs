@@ -1,0 +1,498 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+
+/// <summary>
+/// Maps keys to handlers and keeps three handler lists. Every dispatch first offers the event to
+/// the renderer's hook object, if one is set, and stops when that leaves the event active.
+/// </summary>
+internal abstract class HandlerRegistryBase : bgz
+{
+   private List<zj> bindings;
+
+   private IList<Container<ConnectionInfo>> beforeHandlers;
+
+   private IList<Container<ConnectionInfo>> afterHandlers;
+
+   private IList<Container<ChangeArgs>> completeHandlers;
+
+   private readonly object syncLock = new object();
+
+   protected HandlerRegistryBase()
+   {
+      SetBindings(new List<zj>());
+      SetBeforeHandlers(new List<Container<ConnectionInfo>>());
+      SetAfterHandlers(new List<Container<ConnectionInfo>>());
+      SetCompleteHandlers(new List<Container<ChangeArgs>>());
+   }
+
+   public List<zj> GetBindings()
+   {
+      return bindings;
+   }
+
+   private void SetBindings(List<zj> value)
+   {
+      bindings = value;
+   }
+
+   protected IList<Container<ConnectionInfo>> GetBeforeHandlers()
+   {
+      return beforeHandlers;
+   }
+
+   private void SetBeforeHandlers(IList<Container<ConnectionInfo>> value)
+   {
+      beforeHandlers = value;
+   }
+
+   protected IList<Container<ConnectionInfo>> GetAfterHandlers()
+   {
+      return afterHandlers;
+   }
+
+   private void SetAfterHandlers(IList<Container<ConnectionInfo>> value)
+   {
+      afterHandlers = value;
+   }
+
+   protected IList<Container<ChangeArgs>> GetCompleteHandlers()
+   {
+      return completeHandlers;
+   }
+
+   private void SetCompleteHandlers(IList<Container<ChangeArgs>> value)
+   {
+      completeHandlers = value;
+   }
+
+   public virtual bool DispatchRequest(Renderer2 renderer, EquatableBase key, ChartEventArgs args)
+   {
+      // Unlike the other dispatch methods this one takes no lock, so callers must serialize access
+      // themselves.
+      bie iFace = FindHandler(key);
+      return InvokeHandler(iFace, renderer, args);
+   }
+
+   public virtual bool DispatchNotice(Renderer2 renderer, ItemHolder item)
+   {
+      // The lock is the hook object's own lock when the renderer has a hook and the registry's
+      // private lock otherwise, so calls on the same hook are serialized across registries.
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         // Monitor.Enter with lockTaken makes sure the finally block releases the lock only if it
+         // was actually acquired.
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, item);
+            // A hook that marks the item active consumes it, so no bound handler runs and true is
+            // returned.
+            if (item.IsActive())
+            {
+               return true;
+            }
+         }
+         // The lookup key is built from owner, flags and index, so a binding must be made under an
+         // equal RangeKey to be found.
+         bie iFace = FindHandler(new RangeKey(item.Owner(), item.Flags(), item.Index()));
+         return InvokeHandler(iFace, renderer, item);
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool RaiseActionEvent(Renderer2 renderer, ConnectionInfo info)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n0b1c5c713feed738a5727b63(this, info);
+            if (info.IsActive())
+            {
+               return true;
+            }
+         }
+         bie iFace = FindHandler(new bfv(info.Flags()));
+         return InvokeHandler(iFace, renderer, info);
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool FireAndRemoveActionHandlers(Renderer2 renderer, ConnectionInfo info)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__nf4ded536de8181d4f8941a2c(this, info);
+            if (info.IsActive())
+            {
+               return true;
+            }
+         }
+         // Iterating over a copy lets each handler be removed during the loop without invalidating
+         // the enumerator.
+         foreach (Container<ConnectionInfo> item in GetAfterHandlers().ToArray())
+         {
+            item.__n05717babd73104f4ed6fc1a7(info);
+            // After handlers are one-shot: each runs once and is dropped. If a handler throws, it
+            // and any later ones stay registered.
+            GetAfterHandlers().Remove(item);
+         }
+         // The result reflects whatever the handlers did to the event, so true means at least one
+         // of them claimed it.
+         return info.IsActive();
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool DispatchActionToAll(Renderer2 renderer, ConnectionInfo info)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, info);
+            if (info.IsActive())
+            {
+               return true;
+            }
+         }
+         // Before handlers run ahead of after handlers. Both lists stay registered, and the event
+         // goes to every handler even after one marks it active.
+         foreach (Container<ConnectionInfo> item in GetBeforeHandlers())
+         {
+            item.OnActionCompleted(info);
+         }
+         foreach (Container<ConnectionInfo> item2 in GetAfterHandlers())
+         {
+            item2.OnActionCompleted(info);
+         }
+         return info.IsActive();
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool FireAndRemoveBeforeHandlers(Renderer2 renderer, ConnectionInfo info)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n964dd9e4322d6239a0284668(this, info);
+            if (info.IsActive())
+            {
+               return true;
+            }
+         }
+         foreach (Container<ConnectionInfo> item in GetBeforeHandlers().ToArray())
+         {
+            item.__n05717babd73104f4ed6fc1a7(info);
+            GetBeforeHandlers().Remove(item);
+         }
+         return info.IsActive();
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool DispatchBof(Renderer2 renderer, IndexHolder holder)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         // No hook check is made here, so the bound handler runs even when a hook is set.
+         bie iFace = FindHandler(new ComparableKey(holder.Flags()));
+         return InvokeHandler(iFace, renderer, holder);
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool DispatchCompletion(Renderer2 renderer, ChangeArgs change)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, change);
+            if (change.IsActive())
+            {
+               return true;
+            }
+         }
+         bie iFace = FindHandler(new axg());
+         return InvokeHandler(iFace, renderer, change);
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool NotifyCompletionHandlers(Renderer2 renderer, ChangeArgs change)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n964dd9e4322d6239a0284668(this, change);
+            if (change.IsActive())
+            {
+               return true;
+            }
+         }
+         // Every completion handler sees the change, and the list is left unchanged.
+         foreach (Container<ChangeArgs> item in GetCompleteHandlers())
+         {
+            item.OnActionCompleted(change);
+         }
+         return change.IsActive();
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool FireAndRemoveCompletionHandlers(Renderer2 renderer, ChangeArgs change)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         {
+            renderer.__n09f036864f04dc7c361d6ed4().__n0b1c5c713feed738a5727b63(this, change);
+            if (change.IsActive())
+            {
+               return true;
+            }
+         }
+         foreach (Container<ChangeArgs> item in GetCompleteHandlers().ToArray())
+         {
+            item.__n05717babd73104f4ed6fc1a7(change);
+            GetCompleteHandlers().Remove(item);
+         }
+         return change.IsActive();
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual bool DispatchBfe(Renderer2 renderer, ProviderHolder holder)
+   {
+      object @lock = GetSyncLock(renderer);
+      bool lockTaken = false;
+      try
+      {
+         Monitor.Enter(@lock, ref lockTaken);
+         // Unlike the other dispatch methods, with no hook this returns false without looking up a
+         // binding.
+         if (renderer.__n09f036864f04dc7c361d6ed4() == null)
+         {
+            return false;
+         }
+         renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, holder);
+         if (holder.IsActive())
+         {
+            return true;
+         }
+         bie iFace = FindHandler(new ScopeKey(holder.Provider(), holder.Flags()));
+         return InvokeHandler(iFace, renderer, holder);
+      }
+      finally
+      {
+         if (lockTaken)
+         {
+            Monitor.Exit(@lock);
+         }
+      }
+   }
+
+   public virtual void AddBeforeHandler(Renderer2 renderer, Container<ConnectionInfo> handler, ItemHolder item)
+   {
+      // The handler is added before its start call runs, so it is already registered if that call
+      // dispatches again. This method takes no lock.
+      GetBeforeHandlers().Add(handler);
+      handler.__nface147e06dd26e818df0c07(item);
+   }
+
+   public virtual void AddAfterHandler(Renderer2 renderer, Container<ConnectionInfo> handler, ConnectionInfo info)
+   {
+      GetAfterHandlers().Add(handler);
+      handler.__nface147e06dd26e818df0c07(info);
+   }
+
+   public virtual void AddCompleteHandler(Renderer2 renderer, Container<ChangeArgs> handler, ChangeArgs change)
+   {
+      GetCompleteHandlers().Add(handler);
+      handler.__nface147e06dd26e818df0c07(change);
+   }
+
+   public virtual void ApplyNotice(RangeKey key, ValueHolder<ItemHolder> result)
+   {
+      SetBinding(key, result);
+   }
+
+   public virtual void ApplyActionResult(bfv key, ValueHolder<ConnectionInfo> result)
+   {
+      SetBinding(key, result);
+   }
+
+   public virtual void ApplyBofResult(ComparableKey key, ValueHolder<IndexHolder> result)
+   {
+      SetBinding(key, result);
+   }
+
+   public virtual void ApplyCompletionResult(axg key, ValueHolder<ChangeArgs> result)
+   {
+      SetBinding(key, result);
+   }
+
+   public virtual void ApplyBfeResult(ScopeKey key, ValueHolder<ProviderHolder> result)
+   {
+      SetBinding(key, result);
+   }
+
+   public virtual void RemoveBindingsFor(EquatableBase key)
+   {
+      // Matches are copied to an array first because removing from the list while enumerating the
+      // Where query would throw.
+      foreach (zj item in GetBindings().Where((zj entry) => Equals(entry.Key(), key)).ToArray())
+      {
+         GetBindings().Remove(item);
+      }
+   }
+
+   public virtual void RemoveBindingsByResult(bie result)
+   {
+      // Matching is by reference, so every key bound to this exact handler instance is removed.
+      foreach (zj item in GetBindings().Where((zj entry) => entry.qmr() == result).ToArray())
+      {
+         GetBindings().Remove(item);
+      }
+   }
+
+   public virtual void ClearBindings()
+   {
+      GetBindings().Clear();
+   }
+
+   protected void SetBinding(EquatableBase key, bie handler)
+   {
+      // At most one binding exists per key: any old one is replaced. A null handler only removes
+      // the existing binding, so it works as an unbind.
+      zj existing = GetBindings().FirstOrDefault((zj entry) => Equals(entry.Key(), key));
+      if (existing != null)
+      {
+         GetBindings().Remove(existing);
+      }
+      if (handler != null)
+      {
+         GetBindings().Add(new zj(key, handler));
+      }
+   }
+
+   protected virtual bie FindHandler(EquatableBase key)
+   {
+      // Returns null when nothing is bound, and InvokeHandler then reports false.
+      zj existing = GetBindings().FirstOrDefault((zj entry) => Equals(entry.Key(), key));
+      if (existing == null)
+      {
+         return null;
+      }
+      return existing.qmr();
+   }
+
+   protected virtual bool InvokeHandler(bie handler, Renderer2 renderer, ChartEventArgs args)
+   {
+      if (handler == null)
+      {
+         return false;
+      }
+      handler.__nbe9f342a93710c5a52743dc7(renderer, this, args);
+      // Returns true only when the handler marked the event as active.
+      return args.IsActive();
+   }
+
+   protected object GetSyncLock(Renderer2 renderer)
+   {
+      // Without a hook every call on this registry shares one private lock.
+      if (renderer.__n09f036864f04dc7c361d6ed4() == null)
+      {
+         return syncLock;
+      }
+      return renderer.__n09f036864f04dc7c361d6ed4().fdx();
+   }
+}

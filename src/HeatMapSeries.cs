@@ -1,0 +1,546 @@
+using System;
+
+internal sealed class HeatMapSeries : ChartSeries
+{
+	private int cachedValuesHash;
+	private int cachedPaletteHash;
+	private ImageFile cachedImage;
+	private double xMin;
+	private double xMax;
+	private double yMin;
+	private double yMax;
+	private double[,] values;
+	private bool filled;
+	private double minValue;
+	private double maxValue;
+	private IRenderable palette;
+	private string paletteName;
+	private ScaleType scaleType;
+	private RenderMethod fillMode;
+	private string labelFormat;
+	private double labelSpacing;
+
+	public HeatMapSeries()
+		: base()
+	{
+		this.SetTitle(StringTable.Lookup(1353978576));
+		this.Filled(true);
+		this.LabelFormat(StringTable.Lookup(1353978494));
+		// Zero spacing means no labels are drawn until a positive value is set.
+		this.LabelSpacing(0.0);
+	}
+
+	/// <summary>The x axis value of the first column of the values.</summary>
+	public double XMin() { var re = this; return re.xMin; }
+
+	public void XMin(double value)
+	{
+		xMin = value;
+	}
+
+	/// <summary>The x axis value of the last column of the values.</summary>
+	public double XMax() { var re = this; return re.xMax; }
+
+	public void XMax(double value)
+	{
+		xMax = value;
+	}
+
+	/// <summary>The y axis value of the first row of the values.</summary>
+	public double YMin() { var re = this; return re.yMin; }
+
+	public void YMin(double value)
+	{
+		yMin = value;
+	}
+
+	/// <summary>The y axis value of the last row of the values.</summary>
+	public double YMax() { var re = this; return re.yMax; }
+
+	public void YMax(double value)
+	{
+		yMax = value;
+	}
+
+	public double[,] Values() { var re = this; return re.values; }
+
+	public void Values(double[,] value)
+	{
+		values = value;
+	}
+
+	public bool Filled() { var re = this; return re.filled; }
+
+	public void Filled(bool value)
+	{
+		filled = value;
+	}
+
+	public double MinValue() { var re = this; return re.minValue; }
+
+	private void MinValue(double value)
+	{
+		minValue = value;
+	}
+
+	public double MaxValue() { var re = this; return re.maxValue; }
+
+	private void MaxValue(double value)
+	{
+		maxValue = value;
+	}
+
+	public IRenderable Palette() { var re = this; return re.palette; }
+
+	protected void Palette(IRenderable value)
+	{
+		palette = value;
+	}
+
+	public string PaletteName() { var re = this; return re.paletteName; }
+
+	public void PaletteName(string value)
+	{
+		paletteName = value;
+	}
+
+	public ScaleType ScaleType() { var re = this; return re.scaleType; }
+
+	public void ScaleType(ScaleType value) { scaleType = value; }
+
+	public RenderMethod FillMode() { var re = this; return re.fillMode; }
+
+	public void FillMode(RenderMethod value) { fillMode = value; }
+
+	/// <returns>The format string used for the cell labels.</returns>
+	public string LabelFormat() { var re = this; return re.labelFormat; }
+
+	public void LabelFormat(string value)
+	{
+		labelFormat = value;
+	}
+
+	/// <summary>Relative size of the cell labels; no labels are drawn if not positive.</summary>
+	public double LabelSpacing() { var re = this; return re.labelSpacing; }
+
+	public void LabelSpacing(double value)
+	{
+		labelSpacing = value;
+	}
+
+	/// <summary>
+	/// Needed after changing Values in place, because the reference-based hash in Paint cannot
+	/// detect that.
+	/// </summary>
+	public void InvalidateCache()
+	{
+		cachedImage = null;
+	}
+
+	public override void Paint(RenderContext rc)
+	{
+		if (Values() == null) {
+			// Dropping the image ensures a fresh one is built when values are set again.
+			cachedImage = null;
+			return;
+		}
+		if (Palette() == null) {
+			throw new InvalidOperationException(StringTable.Lookup(1353978481));
+		}
+		int i,
+			j;
+		double left = XMin();
+		double right = XMax();
+		double bottom = YMin();
+		double top = YMax();
+		int xSize = Values().GetLength(0);
+		int ySize = Values().GetLength(1);
+		// Values are samples from XMin to XMax, so columns need at least two entries for a finite
+		// gap. For example, 0..10 with 11 columns gives a gap of 1.
+		double xGap = (XMax() - XMin()) / (xSize - 1);
+		double yGap = (YMax() - YMin()) / (ySize - 1);
+		// Center puts each sample in the middle of its cell, so the drawn area grows by half a gap
+		// on each side. For example, 0..10 with gap 1 becomes -0.5..10.5.
+		if (ScaleType() == global::ScaleType.Center) {
+			if (XAxis().IsLogarithmic()) {
+				// On a log axis the half gap is a ratio. For example, 1..100 with 3 columns gives
+				// logGap = ln 10, so the bounds become about 0.316..316.
+				double logGapX = Math.Log(XMax() / XMin()) / (xSize - 1);
+				left *= Math.Exp(logGapX / -2.0);
+				right *= Math.Exp(logGapX / 2.0);
+			} else {
+				left -= xGap / 2.0;
+				right += xGap / 2.0;
+			}
+			if (YAxis().IsLogarithmic()) {
+				double logGapY = Math.Log(YMax() / YMin()) / (ySize - 1);
+				bottom *= Math.Exp(logGapY / -2.0);
+				top *= Math.Exp(logGapY / 2.0);
+			} else {
+				bottom -= yGap / 2.0;
+				top += yGap / 2.0;
+			}
+		}
+		Point2D lowCorner = ToScreenPoint(left, bottom);
+		Point2D highCorner = ToScreenPoint(right, top);
+		Bounds rect = new Bounds(lowCorner, highCorner);
+		bool useImage = FillMode() == RenderMethod.Bitmap;
+		// Arrays keep the default object hash, so this tracks which array is set, not its
+		// contents. After editing the array in place, call InvalidateCache.
+		int valuesHash = Values().GetHashCode();
+		int paletteHash = Palette().GetChangeHash();
+		// Rebuild in bitmap mode when no image is cached, and in either mode when the values or
+		// palette hash changes. The hashes are stored in rectangle mode too, so switching to
+		// bitmap mode builds an image only if it has none.
+		if (useImage && cachedImage == null || (valuesHash != cachedValuesHash || paletteHash != cachedPaletteHash)) {
+			if (useImage) {
+				UpdateImage();
+			}
+			cachedValuesHash = valuesHash;
+			cachedPaletteHash = paletteHash;
+		}
+		Bounds clip = CreateSegment();
+		if (useImage) {
+			if (cachedImage != null) {
+				DrawingExtensions.DrawClippedTiles(rc, clip, cachedImage, rect.Left(), rect.Bottom(), rect.Width(), rect.Height(), 1.0, Filled());
+			}
+		} else {
+			lowCorner = NormalizeOrientation(lowCorner);
+			highCorner = NormalizeOrientation(highCorner);
+			// Cells split the screen rectangle into xSize equal slices. The sample gap uses xSize
+			// - 1 instead.
+			double cellWidth = (highCorner.X() - lowCorner.X()) / xSize;
+			double cellHeight = (highCorner.Y() - lowCorner.Y()) / ySize;
+			for (i = 0 ; i < xSize ; i++) {
+				for (j = 0 ; j < ySize ; j++) {
+					ArgbColor color = ColorMapper.Map(Palette(), Values()[i, j]);
+					Point2D cellLow = NormalizeOrientation(new Point2D(lowCorner.X() + i * cellWidth, lowCorner.Y() + j * cellHeight));
+					Point2D cellHigh = NormalizeOrientation(new Point2D(lowCorner.X() + (i + 1) * cellWidth, lowCorner.Y() + (j + 1) * cellHeight));
+					Bounds cell = new Bounds(cellLow, cellHigh);
+					DrawingExtensions.DrawClippedRect(rc, clip, cell, color, NamedColors.Transparent, 0.0);
+				}
+			}
+		}
+		if (LabelSpacing() > 0.0) {
+			DrawLabels(rc, rect);
+		}
+	}
+
+	public override HitResult GetHitInfo(Point2D point, bool interpolate)
+	{
+		// Without fill, the tracker always snaps to the nearest sample.
+		if (!Filled()) {
+			interpolate = false;
+		}
+		HitResult result;
+		double i,
+			j;
+		DoublePoint dataPoint = ToScreenPoint(point);
+		if (!ContainsPoint(dataPoint)) {
+			return null;
+		}
+		double x,
+			y;
+		// i and j are fractional sample indices. For example, XMin 0, XMax 10, 11 columns and
+		// pointer x 3.4 give i = 3.4.
+		if (XAxis().IsLogarithmic()) {
+			double logGapX = Math.Log(XMax() / XMin()) / (Values().GetLength(0) - 1);
+			i = Math.Log(dataPoint.GetX() / XMin()) / logGapX;
+		} else {
+			double xGap = (XMax() - XMin()) / (Values().GetLength(0) - 1);
+			i = (dataPoint.GetX() - XMin()) / xGap;
+		}
+		if (YAxis().IsLogarithmic()) {
+			double logGapY = Math.Log(YMax() / YMin()) / (Values().GetLength(1) - 1);
+			j = Math.Log(dataPoint.GetY() / YMin()) / logGapY;
+		} else {
+			double yGap = (YMax() - YMin()) / (Values().GetLength(1) - 1);
+			j = (dataPoint.GetY() - YMin()) / yGap;
+		}
+		// Snapping rounds to the nearest sample and moves both the data point and the screen point
+		// onto it. For example, i = 3.4 becomes 3, so x becomes 3.
+		if (!interpolate) {
+			i = Math.Round(i);
+			j = Math.Round(j);
+			if (XAxis().IsLogarithmic()) {
+				double logGapX = Math.Log(XMax() / XMin()) / (Values().GetLength(0) - 1);
+				x = XMin() * Math.Exp(i * logGapX);
+			} else {
+				double xGap = (XMax() - XMin()) / (Values().GetLength(0) - 1);
+				x = i * xGap + XMin();
+			}
+			if (YAxis().IsLogarithmic()) {
+				double logGapY = Math.Log(YMax() / YMin()) / (Values().GetLength(1) - 1);
+				y = YMin() * Math.Exp(j * logGapY);
+			} else {
+				double yGap = (YMax() - YMin()) / (Values().GetLength(1) - 1);
+				y = j * yGap + YMin();
+			}
+			dataPoint = new DoublePoint(x, y);
+			point = ToScreenPoint(dataPoint);
+		}
+		double value = Interpolate(Values(), i, j);
+		Element3 colorAxis = Palette() as Element3;
+		string colorAxisTitle = colorAxis != null ? colorAxis.Title() : null;
+		if (colorAxisTitle == null) {
+			colorAxisTitle = StringTable.Lookup(1354050432);
+		}
+		result = new HitResult();
+		result.SetSeries(this);
+		result.SetDataPoint(dataPoint);
+		result.SetPosition(point);
+		result.SetItem(null);
+		result.SetIndex(-1.0);
+		// GetTitle is the template. Its arguments in order are the label, x title, x value, y
+		// title, y value, colour axis title and cell value.
+		result.SetText(FormatHelpers.FormatTemplate(ActualCulture(), GetTitle(), null, new object[] {
+			GetLabel(),
+			XAxis().Title() ?? StringTable.Lookup(1354098691),
+			XAxis().FormatValue(dataPoint.GetX()),
+			YAxis().Title() ?? StringTable.Lookup(1354099195),
+			YAxis().FormatValue(dataPoint.GetY()),
+			colorAxisTitle,
+			value
+		}));
+		return result;
+	}
+
+	protected internal override void Reset2()
+	{
+		base.Reset2();
+		HeatMapSeries recipient = this;
+		// The palette is looked up by name, or falls back to the model default when no name is
+		// set. Paint throws if it ends up null.
+		IRenderable palette = recipient.PaletteName() != null ? recipient.Model().FindPalette(recipient.PaletteName()) as IRenderable : recipient.Model().DefaultPalette();
+		recipient.Palette(palette);
+	}
+
+	/// <summary>Sets the axis limit caches from the x and y ranges, widened by half a cell on each side when the values mark cell centers.</summary>
+	protected internal void PadBounds()
+	{
+		int xLength = Values().GetLength(0),
+			yLength = Values().GetLength(1);
+		// MaxX receives the smaller x limit and MinX the larger; the same holds for y.
+		// ContainsPoint depends on this order.
+		MaxX(Math.Min(XMin(), XMax()));
+		MinX(Math.Max(XMin(), XMax()));
+		MaxY(Math.Min(YMin(), YMax()));
+		MinY(Math.Max(YMin(), YMax()));
+		if (ScaleType() == global::ScaleType.Center) {
+			double gapB;
+			if (XAxis().IsLogarithmic()) {
+				gapB = Math.Log(MinX() / MaxX()) / (xLength - 1.0);
+				MaxX(MaxX() * Math.Exp(gapB / -2.0));
+				MinX(MinX() * Math.Exp(gapB / 2.0));
+			} else {
+				gapB = (MinX() - MaxX()) / (xLength - 1.0);
+				MaxX(MaxX() - gapB / 2.0);
+				MinX(MinX() + gapB / 2.0);
+			}
+			// 
+			//  Ditto.
+			// 
+			double gapD;
+			if (YAxis().IsLogarithmic()) {
+				gapD = Math.Log(MinY() / MaxY()) / (yLength - 1.0);
+				MaxY(MaxY() * Math.Exp(gapD / -2.0));
+				MinY(MinY() * Math.Exp(gapD / 2.0));
+			} else {
+				gapD = (MinY() - MaxY()) / (yLength - 1.0);
+				MaxY(MaxY() - gapD / 2.0);
+				MinY(MinY() + gapD / 2.0);
+			}
+		}
+	}
+
+	protected internal override void Close()
+	{
+		base.Close();
+		HeatMapSeries recipient = this;
+		recipient.PadBounds();
+		recipient.MinValue(MatrixExtensions.Minimum(recipient.Values(), true));
+		recipient.MaxValue(MatrixExtensions.Maximum(recipient.Values()));
+	}
+
+	protected internal override void ReadData()
+	{
+		base.ReadData();
+		HeatMapSeries recipient = this;
+		Element3 objective = recipient.Palette() as Element3;
+		if (objective != null) {
+			// Widens the colour axis so that both the smallest and largest values map inside the
+			// palette.
+			objective.Include(recipient.MinValue());
+			objective.Include(recipient.MaxValue());
+		}
+	}
+
+	/// <summary>Draws the value of each cell as a label at the cell's center.</summary>
+	protected void DrawLabels(RenderContext store, Bounds rect)
+	{
+		int row,
+			cell,
+			areaX,
+			areaY;
+		double value;
+		Bounds clip = CreateSegment();
+		areaX = Values().GetLength(0);
+		areaY = Values().GetLength(1);
+		// The font size is one cell's screen height times LabelSpacing. For example, a height of
+		// 200 with 10 rows and a spacing of 0.5 gives 10.
+		double fontSize = rect.Height() / areaY * LabelSpacing();
+		double xLow = XMin();
+		double xHigh = XMax();
+		double yLow = YMin();
+		double yHigh = YMax();
+		Point2D lowCorner = NormalizeOrientation(ToScreenPoint(xLow, yLow));
+		Point2D highCorner = NormalizeOrientation(ToScreenPoint(xHigh, yHigh));
+		// Labels sit at sample positions spaced by count - 1, which are the cell centres under
+		// Center scaling.
+		double cellGapX = (highCorner.X() - lowCorner.X()) / (areaX - 1);
+		double cellGapY = (highCorner.Y() - lowCorner.Y()) / (areaY - 1);
+		for (row = 0 ; row < areaX ; ++row) {
+			for (cell = 0 ; cell < areaY ; ++cell) {
+				Point2D param = NormalizeOrientation(new Point2D(lowCorner.X() + row * cellGapX, lowCorner.Y() + cell * cellGapY));
+				value = Interpolate(Values(), row, cell);
+				// Text is black on bright cells (HSV value above 0.6) and white otherwise, to keep
+				// it readable.
+				ArgbColor symbol = ColorExtensions.ToHsv(ColorMapper.Map(Palette(), value))[2] > 0.6
+					? NamedColors.Black
+					: NamedColors.White;
+				string text = FormatLabel(value, row, cell);
+				DrawingExtensions.DrawLabel(store, clip, param, text, symbol, ActualFont(), fontSize, 500.0, 0.0, HorizontalAlign.Center, VerticalAlign.Middle, null);
+			}
+		}
+	}
+
+	/// <summary>Formats the label of the cell at x index <em>row</em> and y index <em>column</em>, holding <em>value</em>.</summary>
+	protected string FormatLabel(double value, int row, int column)
+	{
+		string recipient = LabelFormat();
+		string re = value.ToString(recipient, ActualCulture());
+		return re;
+	}
+
+	/// <summary>
+	/// Indices below 0 are clamped to 0, and indices past the last entry are clamped to it. Whole
+	/// indices return the stored entry. Any NaN among the neighbours used gives NaN.
+	/// </summary>
+	private static double Interpolate(double[,] matrix, double x, double y)
+	{
+		x = Math.Max(x, 0.0);
+		y = Math.Max(y, 0.0);
+		int left = (int)x;
+		int right = left + 1 < matrix.GetLength(0)
+			? left + 1
+			: left;
+		int bottom = (int)y;
+		int top = bottom + 1 < matrix.GetLength(1)
+			? bottom + 1
+			: bottom;
+		x = Math.Min(x, right);
+		y = Math.Min(y, top);
+		if (x == left && y == bottom) {
+			return matrix[left, bottom];
+		}
+		if (x == left || y == bottom) {
+			double offset;
+			if (x != left && y == bottom) {
+				// 
+				//  Bilinear (between left and right)
+				// 
+				if (double.IsNaN(matrix[left, bottom]) || double.IsNaN(matrix[right, bottom])) {
+					return double.NaN;
+				}
+				offset = x - left;
+				if (left == right) {
+					return matrix[left, bottom];
+				}
+				// For example, x = 1.25 between 4 and 8 gives 4 * 0.75 + 8 * 0.25 = 5.
+				return matrix[left, bottom] * (1.0 - offset) + matrix[right, bottom] * offset;
+			} else if (x == left && y != bottom) {
+				// 
+				//  Bilinear (between bottom and top)
+				// 
+				if (double.IsNaN(matrix[left, bottom]) || double.IsNaN(matrix[left, top])) {
+					return double.NaN;
+				}
+				offset = y - bottom;
+				if (bottom == top) {
+					return matrix[left, bottom];
+				}
+				return matrix[left, bottom] * (1.0 - offset) + matrix[left, top] * offset;
+			}
+			return double.NaN;
+		}
+		// 
+		//  Bilinear (left/right, bottom/top)
+		// 
+		if (double.IsNaN(matrix[left, bottom]) || double.IsNaN(matrix[right, bottom]) || double.IsNaN(matrix[left, top]) || double.IsNaN(matrix[right, top])) {
+			return double.NaN;
+		}
+		double offsetX = x - left;
+		double offsetY = y - bottom;
+		double froy;
+		double lower;
+		// On the last column or row, right equals left (or top equals bottom), so that side has
+		// nothing to blend.
+		if (left != right) {
+			froy = matrix[left, bottom] * (1.0 - offsetX) + matrix[right, bottom] * offsetX;
+			lower = matrix[left, top] * (1.0 - offsetX) + matrix[right, top] * offsetX;
+		} else {
+			froy = matrix[left, bottom];
+			lower = matrix[left, top];
+		}
+		if (bottom != top) {
+			return froy * (1.0 - offsetY) + lower * offsetY;
+		}
+		return froy;
+	}
+
+	private bool ContainsPoint(DoublePoint param)
+	{
+		// The bounds are recomputed on every call, so hit tests follow the current ranges and
+		// ScaleType.
+		PadBounds();
+		if (param.GetX() >= MaxX()) {
+			if (param.GetX() <= MinX() && param.GetY() >= MaxY()) {
+				return param.GetY() <= MinY();
+			}
+		}
+		return false;
+	}
+
+	private void UpdateImage()
+	{
+		int index,
+			a,
+			xSize,
+			ySize;
+		ArgbColor[,] pixels;
+		bool swapped;
+		int columnNumberX,
+			columnNumberY;
+		// When an axis runs backwards on screen, the pixel order is flipped so the bitmap matches
+		// the rendered direction.
+		bool xReversed = XAxis().Transform(XMin()) > XAxis().Transform(XMax());
+		bool yReversed = YAxis().Transform(YMin()) > YAxis().Transform(YMax());
+		swapped = IsSwapped();
+		xSize = Values().GetLength(0);
+		ySize = Values().GetLength(1);
+		// A swapped chart transposes the pixel grid so that x runs vertically.
+		pixels = swapped ? new ArgbColor[ySize, xSize] : new ArgbColor[xSize, ySize];
+		for (index = 0 ; index < xSize ; ++index) {
+			columnNumberX = xReversed ? xSize - 1 - index : index;
+			for (a = 0 ; a < ySize ; ++a) {
+				columnNumberY = yReversed ? ySize - 1 - a : a;
+				if (swapped) {
+					pixels[a, index] = ColorMapper.Map(Palette(), Values()[columnNumberX, columnNumberY]);
+				} else {
+					pixels[index, a] = ColorMapper.Map(Palette(), Values()[columnNumberX, columnNumberY]);
+				}
+			}
+		}
+		cachedImage = ImageFile.FromPixels(pixels, ImageFormat.Png, null);
+	}
+}

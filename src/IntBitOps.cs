@@ -1,0 +1,85 @@
+internal static class IntBitOps
+{
+	public static int ExtractLowByte(this int number)
+	{
+		return number & 0xFF;
+	}
+
+	public static int ReplaceLowByte(this int number, int value)
+	{
+		// Keeps only the top byte of the original; the middle bytes are cleared, so 0x12345678
+		// with 0xAB gives 0x120000AB.
+		return (int)(((long)number & 0xFF000000L) + (value & 0xFF));
+	}
+
+	public static int ExtractByte2(this int number)
+	{
+		return (number >> 16) & 0xFF;
+	}
+
+	public static int ReplaceByte2(this int number, int value)
+	{
+		// Only the low byte survives alongside the shifted value, and the value is not masked, so
+		// bits above 0xFF move into the top byte.
+		return (number & 0xFF) + (value << 16);
+	}
+
+	public static int ExtractLowWord(this int number)
+	{
+		return number & 0xFFFF;
+	}
+
+	public static int ExtractHighWord(this int number)
+	{
+		return (number >> 16) & 0xFFFF;
+	}
+
+	public static int ReplaceLowWord(this int number, int value)
+	{
+		// Widened to long so the high-half mask does not depend on the sign bit.
+		return (int)(((long)number & 0xFFFF0000L) + (value & 0xFFFF));
+	}
+
+	public static int ReplaceHighWord(this int number, int value)
+	{
+		return (number & 0xFFFF) + (value << 16);
+	}
+
+	/// <summary>
+	/// Subtraction clamped at zero, so 3 with 5 gives 0 instead of -2.
+	/// </summary>
+	public static int DifferenceOrZero(this int number, int other)
+	{
+		if (other <= number)
+		{
+			return number - other;
+		}
+		return 0;
+	}
+
+	public static bool IntersectsMask(this int number, int other)
+	{
+		return (number & other) != 0;
+	}
+
+	public static int ExtractHighByte(this int number)
+	{
+		// The top byte stays in place, not shifted down, so 0x12345678 gives 0x12000000.
+		return (int)((long)number & 0xFF000000L);
+	}
+
+	public static int ExtractByte2InPlace(this int number)
+	{
+		return number & 0xFF0000;
+	}
+
+	public static int ExtractByte1InPlace(this int number)
+	{
+		return number & 0xFF00;
+	}
+
+	public static int ExtractLowByteRaw(this int number)
+	{
+		return number & 0xFF;
+	}
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Dynamic;
+using System.Globalization;
+using Newtonsoft.Json;
+
+#nullable enable
+/// <summary>
+/// Reads JSON into ExpandoObject for objects, List of object for arrays and raw token values for
+/// scalars. Write produces nothing.
+/// </summary>
+internal sealed class JsonDynamicConverter : CustomConverter
+{
+    public override void Write(JsonWriter writer, object? value, JsonSerializer serializer)
+    {
+    }
+
+    public override object? Read(IPipelineRunner reader, Type objectType, object? existingValue, JsonSerializer serializer)
+    {
+        return ReadValue(reader);
+    }
+
+    private object? ReadValue(IPipelineRunner reader)
+    {
+        if (!reader.pvt())
+        {
+            throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
+        }
+        switch (reader.__n53589eed6af26636bb7ac3d7())
+        {
+            case JsonToken.StartObject:
+                return ReadObject(reader);
+
+            case JsonToken.StartArray:
+                return ReadList(reader);
+
+            default:
+                // Scalar tokens are returned as they are. Any other token throws, with the token
+                // formatted in the message using the invariant culture.
+                if (TokenTypes.IsValueToken(reader.__n53589eed6af26636bb7ac3d7()))
+                {
+                    return reader.__n53589eed6af26636bb7ac3d7();
+                }
+                throw CodedException.Wrap(reader, MessageFormatter.oxd(StringTable.Lookup(1354071607), (IFormatProvider)CultureInfo.InvariantCulture, (object)reader.__n53589eed6af26636bb7ac3d7()));
+        }
+    }
+
+    private object ReadList(IPipelineRunner reader)
+    {
+        IList<object?> list = new List<object?>();
+        // Items are read until EndArray, and comments are skipped. Input that ends before EndArray
+        // throws.
+        while (reader.__nea0f7104cc93f2208d1cc41d())
+        {
+            switch (reader.__n53589eed6af26636bb7ac3d7())
+            {
+                case JsonToken.EndArray:
+                    return list;
+
+                default:
+                    {
+                        object? value = ReadValue(reader);
+                        list.Add(value);
+                        break;
+                    }
+                case JsonToken.Comment:
+                    break;
+            }
+        }
+        throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
+    }
+
+    private object ReadObject(IPipelineRunner reader)
+    {
+        // ExpandoObject is used through IDictionary so names taken from the JSON can become
+        // members. A repeated name overwrites the earlier value.
+        IDictionary<string, object> dictionary = new ExpandoObject();
+        while (reader.__nea0f7104cc93f2208d1cc41d())
+        {
+            switch (reader.__n53589eed6af26636bb7ac3d7())
+            {
+                case JsonToken.PropertyName:
+                    {
+                        string propertyName = reader.__n53589eed6af26636bb7ac3d7().ToString();
+                        // A property name must be followed by a value, so input that ends here
+                        // throws.
+                        if (!reader.__nea0f7104cc93f2208d1cc41d())
+                        {
+                            throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
+                        }
+
+                        object? value = ReadValue(reader);
+                        dictionary[propertyName] = value!;
+                        break;
+                    }
+                case JsonToken.EndObject:
+                    return dictionary;
+                case JsonToken.Comment:
+                    break;
+            }
+        }
+        throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
+    }
+
+    public override bool CanConvert(Type objectType)
+    {
+        return objectType == typeof(ExpandoObject);
+    }
+
+    public override bool IsReadable()
+    {
+        return false;
+    }
+}
+#nullable disable

@@ -1,0 +1,60 @@
+using System;
+using System.Runtime.CompilerServices;
+
+
+internal sealed class PipeDescriptor
+{
+	private readonly EndpointType endpointType;
+
+	private readonly EndpointDirection direction;
+
+	private readonly TransferOptions transferOptions;
+
+	/// <summary>
+	/// Only Control, Bulk and Isochronous endpoints are accepted, with direction In or Out. Any
+	/// other value throws ArgumentException.
+	/// </summary>
+	public PipeDescriptor(EndpointType endpointType, EndpointDirection direction, TransferOptions transferOptions)
+	{
+		switch (endpointType)
+		{
+		case EndpointType.Control:
+		case EndpointType.Bulk:
+			break;
+		default:
+			if (endpointType != EndpointType.Isochronous)
+			{
+				throw new ArgumentException(StringTable.Lookup(1354100960), StringTable.Lookup(1354100946));
+			}
+			break;
+		}
+		if (direction != EndpointDirection.In && direction != EndpointDirection.Out)
+		{
+			throw new ArgumentException(StringTable.Lookup(1354100960), StringTable.Lookup(1354100905));
+		}
+		this.endpointType = endpointType;
+		this.direction = direction;
+		this.transferOptions = transferOptions;
+	}
+
+	public EndpointType GetEndpointType()
+	{
+		PipeDescriptor descriptor = this;
+		EndpointType result = descriptor.endpointType;
+		return result;
+	}
+
+	public EndpointDirection GetEndpointDirection()
+	{
+		PipeDescriptor descriptor = this;
+		EndpointDirection result = descriptor.direction;
+		return result;
+	}
+
+	public TransferOptions GetTransferOptions()
+	{
+		PipeDescriptor descriptor = this;
+		TransferOptions result = descriptor.transferOptions;
+		return result;
+	}
+}

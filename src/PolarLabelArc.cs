@@ -1,0 +1,9 @@
+internal sealed class PolarLabelArc : ArcMetrics
+{
+  public override void Paint(RenderContext context, int index)
+  {
+    PolarLabelRenderer renderer = new PolarLabelRenderer(context, base.GetHost());
+    // Each call builds a fresh renderer over the given context and this arc's host.
+    renderer.Render((Element3) this, index);
+  }
+}

@@ -1,0 +1,70 @@
+using System;
+
+static class ProviderFactory
+{
+
+    public static ColorBuffer Create()
+    {
+        // A null from the secure attempt means it failed or did not pass the check, so the default
+        // provider is used.
+        return TryCreateSecure() ?? new DefaultProvider();
+    }
+
+
+    static ColorBuffer TryCreateSecure()
+    {
+        try
+        {
+            var provider = new SecureCharBuffer();
+            if (Verify(provider))
+            {
+                return provider;
+            }
+
+            provider.Dispose();
+            return null;
+        }
+        catch (Exception e) when (!IsCritical(e))
+        {
+            return null;
+        }
+    }
+
+
+    static bool IsCritical(Exception e)
+    {
+        return e is System.Threading.ThreadAbortException || e is System.Threading.ThreadInterruptedException;
+    }
+
+
+    /// <summary>
+    /// Round-trips three bytes through the buffer. Clear is taken to return the count it held, so
+    /// after a clear it must report zero.
+    /// </summary>
+    static bool Verify(ColorBuffer provider)
+    {
+        var bytes = new byte[] { 0, 130, 255 };
+        for (var i = 0; i < bytes.Length; i++)
+        {
+            var value = bytes[i];
+            provider.WriteByteAt(i, ref value);
+        }
+
+        if (provider.Clear() != bytes.Length)
+        {
+            return false;
+        }
+        for (var i = 0; i < bytes.Length; i++)
+        {
+            provider.ReadByteAt(i, out var b);
+            if (b != bytes[i])
+            {
+                return false;
+            }
+        }
+
+        // The first Clear here empties the buffer, and the second must then find nothing left.
+        provider.Clear();
+        return provider.Clear() == 0;
+    }
+}

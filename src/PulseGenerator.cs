@@ -1,0 +1,1092 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Threading;
+using UnitsNet;
+
+public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
+{
+    private static readonly byte[] OutDigits;
+    private static readonly byte[] InDigits;
+
+    internal static string[] riseTimeNames;
+
+    internal bool pollingEnabled;
+
+    private bool infoRequested;
+    private int lastInfoRequestTick;
+
+    private List<ValueTuple<int, int>> segments;
+
+    public List<ValueTuple<double, double, double, double>> Samples;
+    public int SampleIndex;
+    public List<byte> Received;
+
+    public int Period = 900;
+    public int Multiplier = 8;
+    public int MinSegment;
+    public int Width = 8;
+    public bool Building;
+    public int ComputedPulses;
+
+    private double scaleFactor = 2d;
+    private double maxLevel;
+    private double minLevel;
+    private double offsetLevel;
+    private double rangeLevel;
+    private double baseLevel;
+
+    private StatusFlags status = StatusFlags.Ready;
+    private WaveformMode waveform;
+
+    private EventHandler<EventArgs> channelChanged;
+    private EventHandler<EventArgs> stopped;
+    private EventHandler<int> progress;
+    private EventHandler<EventArgs> reset;
+    private EventHandler<EventArgs> manualStepped;
+    private EventHandler<ErrorCodes> errorRaised;
+    private EventHandler<ValueTuple<ChannelInfo, int>> channelReported;
+    private EventHandler<EventArgs> finished;
+
+    private bool stepPending;
+    private int sweepIndex;
+
+    public SweepScanner Sweeper;
+
+    private SquareSettings squareSettings;
+    private TrapezoidSettings trapezoidSettings;
+
+    public static DateTime UnsetTime;
+
+    private static readonly UnitsNet.Duration OnTimeMinimum;
+    private static readonly UnitsNet.Duration OnTimeMaximum;
+    private static readonly UnitsNet.Duration OffTimeMinimum;
+    private static readonly UnitsNet.Duration OffTimeMaximum;
+
+    public PulseGenerator(DeviceHost host) : base(host)
+    {
+        // With the defaults 900 and 8 this is 900 / 8 + 1 = 113 ticks. It is fixed here, so later
+        // changes to Period or Multiplier do not update it.
+        MinSegment = Period / Multiplier + 1;
+        Sweeper = new SweepScanner(this);
+        GetSquareSettings(new SquareSettings(this));
+        GetTrapezoidSettings(new TrapezoidSettings(this));
+        HardwareVersion(host.ReadInfoString((byte)4));
+        PartNumber(host.ReadInfoString((byte)5));
+
+        // If parsing fails, buildTimestamp holds the default DateTime. RequestDeviceInfo and the
+        // trapezoid multiplier field both depend on comparing it with UnsetTime.
+        DateTime.TryParse(BuildDate() + StringTable.Lookup(1354052743) + BuildTime(), out buildTimestamp);
+
+        BuildDate(StringTable.Lookup(1354061791) + BuildDate().Replace(' ', '-') + StringTable.Lookup(1354043310) + BuildTime().Replace(':', '-'));
+
+        // The current range comes from two characters at offset 4 of the part number. A part
+        // number shorter than 6 characters makes Substring throw. An unmatched code leaves the
+        // range at -1.
+        string text = PartNumber().Substring(4, 2);
+        int range;
+        if (text == StringTable.Lookup(1354049674))
+        {
+            range = 2;
+        }
+        else if (text == StringTable.Lookup(1354049652))
+        {
+            range = 20;
+        }
+        else if (text == StringTable.Lookup(1354049638))
+        {
+            range = 200;
+        }
+        else if (text == StringTable.Lookup(1354049631))
+        {
+            range = 1000;
+        }
+        else
+        {
+            range = -1;
+        }
+        CurrentRange(range);
+        enabled = true;
+        pollingEnabled = true;
+    }
+
+    public double ScaleFactor()
+    {
+        return scaleFactor;
+    }
+
+    protected void ScaleFactor(double value)
+    {
+        scaleFactor = value;
+    }
+
+    public double MaxLevel()
+    {
+        return maxLevel;
+    }
+
+    protected void MaxLevel(double value)
+    {
+        maxLevel = value;
+    }
+
+    public double MinLevel()
+    {
+        return minLevel;
+    }
+
+    protected void MinLevel(double value)
+    {
+        minLevel = value;
+    }
+
+    public double OffsetLevel()
+    {
+        return offsetLevel;
+    }
+
+    protected void OffsetLevel(double value)
+    {
+        offsetLevel = value;
+    }
+
+    public double RangeLevel()
+    {
+        return rangeLevel;
+    }
+
+    protected void RangeLevel(double value)
+    {
+        rangeLevel = value;
+    }
+
+    public double BaseLevel()
+    {
+        return baseLevel;
+    }
+
+    protected void BaseLevel(double value)
+    {
+        baseLevel = value;
+    }
+
+    public StatusFlags Status()
+    {
+        return status;
+    }
+
+    protected void Status(StatusFlags value)
+    {
+        status = value;
+    }
+
+    public WaveformMode Waveform()
+    {
+        return waveform;
+    }
+
+    protected void Waveform(WaveformMode value)
+    {
+        waveform = value;
+    }
+
+    /// <summary>
+    /// Lock-free add. It retries the compare-exchange until no other thread has replaced the
+    /// delegate between read and write, so concurrent subscribers are not lost.
+    /// </summary>
+    private static void Subscribe<T>(ref EventHandler<T> field, EventHandler<T> handler)
+    {
+        EventHandler<T> current = field;
+        EventHandler<T> previous;
+        do
+        {
+            previous = current;
+            EventHandler<T> combined = (EventHandler<T>)Delegate.Combine(previous, handler);
+            current = Interlocked.CompareExchange(ref field, combined, previous);
+        } while (current != previous);
+    }
+
+    /// <summary>
+    /// Lock-free removal with the same retry rule as Subscribe. Removing a handler that is not
+    /// present leaves the field unchanged.
+    /// </summary>
+    private static void Unsubscribe<T>(ref EventHandler<T> field, EventHandler<T> handler)
+    {
+        EventHandler<T> current = field;
+        EventHandler<T> previous;
+        do
+        {
+            previous = current;
+            EventHandler<T> remaining = (EventHandler<T>)Delegate.Remove(previous, handler);
+            current = Interlocked.CompareExchange(ref field, remaining, previous);
+        } while (current != previous);
+    }
+
+    public void AddChannelChanged(EventHandler<EventArgs> handler) => Subscribe(ref channelChanged, handler);
+
+    public void RemoveChannelChanged(EventHandler<EventArgs> handler) => Unsubscribe(ref channelChanged, handler);
+
+    public void AddStopped(EventHandler<EventArgs> handler) => Subscribe(ref stopped, handler);
+
+    public void RemoveStopped(EventHandler<EventArgs> handler) => Unsubscribe(ref stopped, handler);
+
+    public void AddProgress(EventHandler<int> handler) => Subscribe(ref progress, handler);
+
+    public void RemoveProgress(EventHandler<int> handler) => Unsubscribe(ref progress, handler);
+
+    public void AddReset(EventHandler<EventArgs> handler) => Subscribe(ref reset, handler);
+
+    public void RemoveReset(EventHandler<EventArgs> handler) => Unsubscribe(ref reset, handler);
+
+    public void AddManualStepped(EventHandler<EventArgs> handler) => Subscribe(ref manualStepped, handler);
+
+    public void RemoveManualStepped(EventHandler<EventArgs> handler) => Unsubscribe(ref manualStepped, handler);
+
+    public void AddErrorRaised(EventHandler<ErrorCodes> handler) => Subscribe(ref errorRaised, handler);
+
+    public void RemoveErrorRaised(EventHandler<ErrorCodes> handler) => Unsubscribe(ref errorRaised, handler);
+
+    public void AddChannelReported(EventHandler<ValueTuple<ChannelInfo, int>> handler) => Subscribe(ref channelReported, handler);
+
+    public void RemoveChannelReported(EventHandler<ValueTuple<ChannelInfo, int>> handler) => Unsubscribe(ref channelReported, handler);
+
+    public void AddFinished(EventHandler<EventArgs> handler) => Subscribe(ref finished, handler);
+
+    public void RemoveFinished(EventHandler<EventArgs> handler) => Unsubscribe(ref finished, handler);
+
+    public bool Enabled()
+    {
+        return enabled;
+    }
+
+    public void Enabled(bool value)
+    {
+        enabled = value;
+    }
+
+    public int SweepIndex()
+    {
+        return sweepIndex;
+    }
+
+    protected void SweepIndex(int value)
+    {
+        sweepIndex = value;
+    }
+
+    int IPulseDevice.CurrentSweepIndex() => SweepIndex();
+
+    public SquareSettings GetSquareSettings()
+    {
+        return squareSettings;
+    }
+
+    protected void GetSquareSettings(SquareSettings value)
+    {
+        squareSettings = value;
+    }
+
+    public TrapezoidSettings GetTrapezoidSettings()
+    {
+        return trapezoidSettings;
+    }
+
+    protected void GetTrapezoidSettings(TrapezoidSettings value)
+    {
+        trapezoidSettings = value;
+    }
+
+    public void ResetDevice()
+    {
+        SendCommand(Command.RESET_DEVICE);
+    }
+
+    public void RequestDeviceInfo()
+    {
+        // Device info is requested only when a build timestamp was parsed in the constructor;
+        // otherwise NotSupportedException is thrown.
+        if (buildTimestamp == UnsetTime)
+        {
+            throw new NotSupportedException();
+        }
+        SendCommand(Command.REQUEST_DEVICE_INFO);
+    }
+
+    public void EnableParallel()
+    {
+        SendCommand(Command.ENABLE_PARALLEL);
+    }
+
+    /// <summary>
+    /// Splits one pulse period into off and on segments of clock ticks. Each entry holds a length
+    /// and a phase offset. Off segments come first, then on segments. If the derived on or off
+    /// count is below MinSegment, it throws ArgumentException. It clears Building and rebuilds the
+    /// list from scratch on every call.
+    /// </summary>
+    public void BuildPulseSegments()
+    {
+        Building = false;
+
+        int halfWidth = Width / 2;
+        // With Multiplier 8 a segment holds at most 60000 / 8 = 7500 ticks, so longer parts are
+        // split across several entries.
+        int maxSegment = 60000 / Multiplier;
+
+        if (segments == null)
+        {
+            segments = new List<ValueTuple<int, int>>();
+        }
+        segments.Clear();
+        double clock = 1.2e+08;
+        double multiplier = Multiplier;
+        // The count is 120 MHz divided by (Multiplier × on time in ns). With Multiplier 8 and an
+        // on time of 7500 ns: 1.2e8 / (8 × 7500) = 2000. The same value is kept in ComputedPulses.
+        int onPart = ComputedPulses = (int)(clock / (multiplier * GetTrapezoidSettings().OnTime.Nanoseconds));
+
+        double pulses = onPart;
+        // The off count scales that count by the off time in microseconds: 2000 × (1500 ns / 1000)
+        // = 3000. The subtraction below leaves the on part as what remains.
+        int offPart = (int)(pulses * (GetTrapezoidSettings().OffTime.Nanoseconds / 1000d));
+        onPart -= offPart;
+        // This check runs before the loops, so the first pass of each loop never needs to borrow.
+        // With Period 900 and Multiplier 8, MinSegment is 900 / 8 + 1 = 113.
+        if (onPart < MinSegment || offPart < MinSegment)
+        {
+            throw new ArgumentException();
+        }
+        int boundary, remaining;
+        do
+        {
+            // A leftover shorter than MinSegment takes MinSegment ticks from the previous entry.
+            // This keeps the total unchanged and keeps every entry at or above the minimum.
+            if (offPart < MinSegment)
+            {
+                ValueTuple<int, int> last = segments[segments.Count - 1];
+                last.Item1 -= MinSegment;
+                segments[segments.Count - 1] = last;
+                offPart += MinSegment;
+            }
+
+            // Only the very first off entry carries the half-width offset; continuation entries
+            // carry 0.
+            segments.Add(new ValueTuple<int, int>(offPart > maxSegment ? maxSegment : offPart, segments.Count >= 1 ? 0 : halfWidth));
+            remaining = offPart - maxSegment;
+            offPart = remaining;
+        } while (remaining > 0);
+
+        // Marks the index of the first on entry, so that entry alone gets the half-width offset.
+        boundary = segments.Count;
+        do
+        {
+            if (onPart < MinSegment)
+            {
+                ValueTuple<int, int> last = segments[segments.Count - 1];
+                last.Item1 -= MinSegment;
+                segments[segments.Count - 1] = last;
+                onPart += MinSegment;
+            }
+
+            segments.Add(new ValueTuple<int, int>(onPart > maxSegment ? maxSegment : onPart, segments.Count != boundary ? 0 : halfWidth));
+            remaining = onPart - maxSegment;
+            onPart = remaining;
+        } while (remaining > 0);
+    }
+
+    public bool ProgramWaveform(WaveformMode mode)
+    {
+        UnitsNet.ElectricCurrent current;
+        UnitsNet.Duration on;
+        UnitsNet.Duration off;
+        // Refuses to program anything unless the status is exactly Ready. Any extra flag, such as
+        // Updated or Stopped, also blocks it.
+        if (Status() != StatusFlags.Ready)
+        {
+            return false;
+        }
+        using (CommandBuffer buffer = CreateCommand(Command.SLAM))
+        {
+            buffer.Add((Enum)mode);
+            switch (mode)
+            {
+                case WaveformMode.Square:
+                    on = GetSquareSettings().OnTime;
+                    // 8.333... ns is one tick of the 120 MHz clock (1e9 / 1.2e8), so times go out
+                    // as tick counts. For example, 7500 ns becomes 900 ticks.
+                    buffer.AddDouble(on.Nanoseconds / 8.333333333333334);
+                    off = GetSquareSettings().OffTime;
+                    buffer.AddDouble(off.Nanoseconds / 8.333333333333334);
+                    current = GetSquareSettings().Current;
+                    buffer.AddDouble(current.Milliamperes);
+                    buffer.Add(0);
+                    break;
+                case WaveformMode.Trapezoid:
+                    buffer.SetSingleShot(GetTrapezoidSettings().SingleShot);
+                    // The multiplier field is written only when a build timestamp was parsed.
+                    // Otherwise the command omits it.
+                    if (buildTimestamp > UnsetTime)
+                    {
+                        buffer.Add((long)Multiplier);
+                    }
+
+                    buffer.AddLong((long)Width);
+                    on = GetTrapezoidSettings().OnTime;
+                    // Trapezoid ticks are the 120 MHz clock divided by Multiplier. With Multiplier
+                    // 8 one tick is 66.67 ns, so 7500 ns becomes 112.5.
+                    buffer.AddDouble(on.Nanoseconds / (Multiplier * 1e+09 / 1.2e+08));
+                    off = GetTrapezoidSettings().OffTime;
+                    buffer.AddDouble(off.Nanoseconds / (Multiplier * 1e+09 / 1.2e+08));
+                    current = GetTrapezoidSettings().Current;
+                    buffer.AddDouble(current.Milliamperes);
+                    break;
+                case WaveformMode.TestPattern:
+                    buffer.SetSingleShot(GetTrapezoidSettings().SingleShot);
+                    break;
+                case WaveformMode.Sweep:
+                    // A sweep whose settings report state 1 is not restarted. Otherwise the
+                    // scanner and sweep index go back to zero before the sweep settings are
+                    // appended.
+                    if (Sweeper.settings.State() == 1)
+                    {
+                        return false;
+                    }
+
+                    Sweeper.Reset();
+                    SweepIndex(0);
+                    Sweeper.settings.AppendTo(buffer);
+                    break;
+            }
+
+            // Waveform is recorded only after Transmit returns. If Transmit throws, the previous
+            // mode is kept.
+            Transmit(buffer);
+            Waveform(mode);
+            return true;
+        }
+    }
+
+    bool IPulseDevice.HasBuildTimestamp() => buildTimestamp > UnsetTime;
+
+    bool IPulseDevice.SupportsEnable() => true;
+
+    bool IPulseDevice.SupportsReset() => true;
+
+    bool IPulseDevice.SupportsDeviceInfo() => true;
+
+    bool IPulseDevice.SupportsParallel() => false;
+
+    bool IPulseDevice.IsSweeping() => Waveform() == WaveformMode.Sweep;
+
+    bool IPulseDevice.IsActive() => Waveform() != WaveformMode.None;
+
+    float IPulseDevice.ClockFrequency() => 1.2e+08f;
+
+    int IPulseDevice.SweepPulseCount() => Sweeper.settings.PulseCount;
+
+    int IPulseDevice.MaxCode() => 4096;
+
+    double IPulseDevice.TimeBase() => 625d;
+
+    byte[] IPulseDevice.OutDigits() => OutDigits;
+
+    byte[] IPulseDevice.InDigits() => InDigits;
+
+    UnitsNet.Frequency IPulseDevice.MaxFrequency()
+    {
+        return UnitsNet.Frequency.Parse(LocalizedText.GetText11());
+    }
+
+    UnitsNet.Frequency IPulseDevice.StandardFrequency()
+    {
+        return UnitsNet.Frequency.Parse(LocalizedText.GetText04());
+    }
+
+    UnitsNet.Ratio IPulseDevice.MaxDutyRatio()
+    {
+        return UnitsNet.Ratio.Parse(LocalizedText.GetText09());
+    }
+
+    UnitsNet.Ratio IPulseDevice.StandardDutyRatio()
+    {
+        return UnitsNet.Ratio.Parse(LocalizedText.GetText02());
+    }
+
+    UnitsNet.Duration IPulseDevice.MaxPulseDuration()
+    {
+        return UnitsNet.Duration.Parse(LocalizedText.GetText10());
+    }
+
+    UnitsNet.Duration IPulseDevice.StandardPulseDuration()
+    {
+        return UnitsNet.Duration.Parse(LocalizedText.GetText03());
+    }
+
+    UnitsNet.ElectricCurrent IPulseDevice.MinCurrent()
+    {
+        return UnitsNet.ElectricCurrent.Parse(LocalizedText.GetText08());
+    }
+
+    UnitsNet.ElectricCurrent IPulseDevice.MaxCurrent()
+    {
+        return UnitsNet.ElectricCurrent.Parse(LocalizedText.GetText01());
+    }
+
+    UnitsNet.ElectricCurrent IPulseDevice.StandardCurrent()
+    {
+        return UnitsNet.ElectricCurrent.Parse(LocalizedText.GetText12());
+    }
+
+    /// <summary>
+    /// Walks the rebuilt segments and weights each one's position within Width by its share of the
+    /// total length. The result is scaled by count and ScaleFactor. It rebuilds segments first, so
+    /// it throws the same ArgumentException as BuildPulseSegments when the trapezoid times give too
+    /// few ticks.
+    /// </summary>
+    public double ComputeMeanOutput(int count)
+    {
+        double mean = 0d;
+        double position = 0d;
+        BuildPulseSegments();
+        int total = 0;
+
+        for (var index = 0; index < segments.Count; index++)
+        {
+            total += segments[index].Item1;
+        }
+
+        foreach ((int length, int offset) in segments)
+        {
+            position += offset;
+            // In the upper half of a Width cycle the position counts directly. In the lower half
+            // it is folded, so the weight rises and falls like a triangle over each Width period.
+            if (position % Width >= Width / 2)
+            {
+                mean += (float)(position % Width) / (Width / 2) * ((float)length / (float)total);
+            }
+            else
+            {
+                mean += (float)(position % Width - position % (Width / 2) * 2d) / (Width / 2) * ((float)length / (float)total);
+            }
+        }
+        return mean * count * ScaleFactor();
+    }
+
+    /// <summary>
+    /// Charge is ScaleFactor × current in amperes × duty cycle, that is on / (on + off). For
+    /// example, with factor 2, 5 A, 7.5 µs on and 1.5 µs off: 10 × 7.5 / 9 ≈ 8.33. Modes without
+    /// settings return 0.
+    /// </summary>
+    public double ComputePulseCharge(WaveformMode mode)
+    {
+        switch (mode)
+        {
+            case WaveformMode.Square:
+                {
+                    double factor = ScaleFactor();
+                    UnitsNet.ElectricCurrent current = GetSquareSettings().Current;
+                    double charge = factor * current.Amperes;
+                    UnitsNet.Duration onTime = GetSquareSettings().OnTime;
+                    double nanoseconds = onTime.Nanoseconds;
+                    onTime = GetSquareSettings().OnTime;
+                    double nanoseconds2 = onTime.Nanoseconds;
+                    onTime = GetSquareSettings().OffTime;
+                    return charge * (nanoseconds / (nanoseconds2 + onTime.Nanoseconds));
+                }
+            case WaveformMode.Trapezoid:
+                {
+                    double factor = ScaleFactor();
+                    UnitsNet.ElectricCurrent current2 = GetTrapezoidSettings().Current;
+                    double charge2 = factor * current2.Amperes;
+                    UnitsNet.Duration duration = GetTrapezoidSettings().OnTime;
+                    double nanoseconds3 = duration.Nanoseconds;
+                    duration = GetTrapezoidSettings().OnTime;
+                    double nanoseconds4 = duration.Nanoseconds;
+                    duration = GetTrapezoidSettings().OffTime;
+                    return charge2 * (nanoseconds3 / (nanoseconds4 + duration.Nanoseconds));
+                }
+            default:
+                return 0d;
+        }
+    }
+
+    /// <summary>
+    /// Accepts 0 to 10 and returns 266 × 2^value. The range is 266 to 272384.
+    /// </summary>
+    public int ComputeCode(int value)
+    {
+        if (value < 0 || value > 10)
+        {
+            throw new ArgumentException(string.Format(StringTable.Lookup(1354061570), 11), StringTable.Lookup(1354061007));
+        }
+        return (int)Math.Pow(2d, value) * 266;
+    }
+
+    /// <summary>
+    /// Accepts 0 to 10 and returns 2^(value + 3). The range is 8 to 8192.
+    /// </summary>
+    public int ComputeCodeOffset(int value)
+    {
+        if (value < 0 || value > 10)
+        {
+            throw new ArgumentException(string.Format(StringTable.Lookup(1354061570), 11), StringTable.Lookup(1354060994));
+        }
+        return (int)Math.Pow(2d, value + 3);
+    }
+
+    public void RequestInfo()
+    {
+        // Throttles requests to one per 1000 ms of Environment.TickCount. The int subtraction
+        // still gives the elapsed time after TickCount wraps to negative values.
+        if (infoRequested && Environment.TickCount - lastInfoRequestTick < 1000)
+        {
+            return;
+        }
+        infoRequested = true;
+        lastInfoRequestTick = Environment.TickCount;
+        SendCommand(Command.REQUEST_INFO);
+    }
+
+    private void OnChannelChanged()
+    {
+        // The flag is ORed in and never cleared here. It stays set until other code resets the
+        // status, and until then ProgramWaveform refuses to run.
+        Status(Status() | StatusFlags.Updated);
+        channelChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void OnStopped()
+    {
+        Status(Status() | StatusFlags.Stopped);
+        stopped?.Invoke(this, EventArgs.Empty);
+    }
+
+    private void OnProgress(int value)
+    {
+        progress?.Invoke(this, value);
+    }
+
+    /// <summary>
+    /// Polling does nothing unless both pollingEnabled and enabled are set. The constructor sets
+    /// both.
+    /// </summary>
+    internal override void Poll()
+    {
+        if (!pollingEnabled)
+        {
+            return;
+        }
+        if (enabled)
+        {
+            RequestInfo();
+        }
+    }
+
+    internal CommandBuffer CreateCommand(Command command)
+    {
+        return new CommandBuffer(command, (short)0);
+    }
+
+    /// <summary>
+    /// Acts only when a step is pending, and clears the flag first, so repeated calls send at most
+    /// one step. Outside sweep mode it programs the None waveform instead of stepping.
+    /// </summary>
+    public void AdvanceSweep()
+    {
+        if (!stepPending)
+        {
+            return;
+        }
+        stepPending = false;
+
+        if (Waveform() != WaveformMode.Sweep)
+        {
+            ProgramWaveform(WaveformMode.None);
+            return;
+        }
+
+        int index = SweepIndex();
+        // The index is advanced before MANUAL_STEP is sent, so ManualStepped handlers see the new
+        // index.
+        SweepIndex(index + 1);
+        SendCommand(Command.MANUAL_STEP);
+        manualStepped?.Invoke(this, EventArgs.Empty);
+    }
+
+    internal void SendCommand(Command command)
+    {
+        using (CommandBuffer buffer = CreateCommand(command))
+        {
+            Transmit(buffer);
+        }
+    }
+
+    internal void SendCommand<T>(Command command, int value)
+    {
+        using (CommandBuffer buffer = CreateCommand(command))
+        {
+            switch (Type.GetTypeCode(typeof(T)))
+            {
+                // Int16 and Int32 are both written through the same int overload. Any other type
+                // argument throws ArgumentException before anything is transmitted.
+                case TypeCode.Int16:
+                    buffer.Add(value);
+                    break;
+                case TypeCode.Int32:
+                    buffer.Add(value);
+                    break;
+                default:
+                    throw new ArgumentException(StringTable.Lookup(1354049616), StringTable.Lookup(1354060981));
+            }
+            Transmit(buffer);
+        }
+    }
+
+    internal void SendUnsignedCommand<T>(Command command, uint value)
+    {
+        using (CommandBuffer buffer = CreateCommand(command))
+        {
+            switch (Type.GetTypeCode(typeof(T)))
+            {
+                // UInt16 and UInt32 share the uint overload. Other types throw before
+                // transmission.
+                case TypeCode.UInt16:
+                    buffer.Add(value);
+                    break;
+                case TypeCode.UInt32:
+                    buffer.Add(value);
+                    break;
+                default:
+                    throw new ArgumentException(StringTable.Lookup(1354049616), StringTable.Lookup(1354060968));
+            }
+            Transmit(buffer);
+        }
+    }
+
+    public sealed partial class TrapezoidSettings
+    {
+        private readonly PulseGenerator parent;
+
+        private UnitsNet.ElectricCurrent current;
+
+        private bool singleShot;
+
+        private UnitsNet.ElectricCurrent defaultCurrent = UnitsNet.ElectricCurrent.Parse(StringTable.Lookup(1354061335));
+
+        private UnitsNet.Duration onTime = PulseGenerator.OnTimeMinimum;
+
+        private UnitsNet.Duration offTime = PulseGenerator.OffTimeMinimum;
+
+        private string riseTime = PulseGenerator.riseTimeNames[0];
+
+        public TrapezoidSettings(PulseGenerator device)
+        {
+            parent = device;
+            current = ((IPulseDevice)parent).MinCurrent();
+            LogSettings();
+        }
+
+        [Category("Power")]
+        [TypeConverter(typeof(CurrentConverter))]
+        [DisplayName("Current")]
+        [Description("Adjusts the current step size. \nMin: 5 A, Max: 500 A")]
+        public UnitsNet.ElectricCurrent Current
+        {
+            get { return current; }
+            set
+            {
+                // The limits are parsed from localized text on each call. A value outside them
+                // throws before anything is stored.
+                if (value < ((IPulseDevice)parent).MinCurrent() || value > ((IPulseDevice)parent).MaxCurrent())
+                {
+                    throw new ArgumentException(
+                        string.Format(StringTable.Lookup(1354061449), StringTable.Lookup(1354061374), ((IPulseDevice)parent).MinCurrent(), ((IPulseDevice)parent).MaxCurrent()),
+                        StringTable.Lookup(1354061374));
+                }
+
+                current = value;
+                // It is sent to the device only while trapezoid mode is active. Otherwise the
+                // value takes effect at the next ProgramWaveform.
+                if (parent.Waveform() == WaveformMode.Trapezoid)
+                {
+                    // The cast to uint drops any fraction of a milliampere.
+                    parent.SendUnsignedCommand<uint>(Command.SET_CURRENT, (uint)current.Milliamperes);
+                }
+            }
+        }
+
+        [TypeConverter(typeof(DurationConverter))]
+        [Category("Time")]
+        [Description("Sets the length of time the pulse is high. \nMin: 7.5 uS, Max: 100 mS")]
+        [DisplayName("On Time")]
+        public UnitsNet.Duration OnTime
+        {
+            get { return onTime; }
+            set
+            {
+                if (value < PulseGenerator.OnTimeMinimum || value > PulseGenerator.OnTimeMaximum)
+                {
+                    throw new ArgumentException(
+                        string.Format(StringTable.Lookup(1354061449), StringTable.Lookup(1354061356), PulseGenerator.OnTimeMinimum, PulseGenerator.OnTimeMaximum),
+                        StringTable.Lookup(1354061356));
+                }
+                // Only stored. The device sees the new time the next time the trapezoid waveform
+                // is programmed.
+                onTime = value;
+            }
+        }
+
+        [DisplayName("Off Time")]
+        [Category("Time")]
+        [TypeConverter(typeof(DurationConverter))]
+        [Description("Sets the length of time the pulse is low.  \nMin: 1.5 uS, Max: 10 S")]
+        public UnitsNet.Duration OffTime
+        {
+            get { return offTime; }
+            set
+            {
+                if (value < PulseGenerator.OffTimeMinimum || value > PulseGenerator.OffTimeMaximum)
+                {
+                    throw new ArgumentException(
+                        string.Format(StringTable.Lookup(1354061449), StringTable.Lookup(1354061345), PulseGenerator.OffTimeMinimum, PulseGenerator.OffTimeMaximum),
+                        StringTable.Lookup(1354061345));
+                }
+                offTime = value;
+            }
+        }
+
+        [Description("PULSE RISE TIME")]
+        [TypeConverter(typeof(RiseTimeConverter))]
+        [Category("Time")]
+        [DisplayName("Rise Time")]
+        public string RiseTime
+        {
+            get
+            {
+                return riseTime;
+            }
+            set
+            {
+                RiseTimeSelection selection = new RiseTimeSelection();
+                selection.Value = value;
+                // The match is done through RiseTimeSelection.Matches. An unknown name throws and
+                // leaves both the name and Width unchanged.
+                int index = Array.FindIndex(PulseGenerator.riseTimeNames, selection.Matches);
+                if (index < 0)
+                {
+                    throw new ArgumentException(string.Empty, StringTable.Lookup(1354061316));
+                }
+
+                riseTime = selection.Value;
+                // Width follows the position of the chosen name: index 0 gives 8, index 1 gives
+                // 16, and so on. Index 0 matches the default Width of 8.
+                parent.Width = (int)Math.Pow(2d, index + 3);
+            }
+        }
+
+        [Category("Waveform")]
+        [DefaultValue(false)]
+        [DisplayName("Single Shot")]
+        public bool SingleShot
+        {
+            get
+            {
+                return singleShot;
+            }
+            set
+            {
+                singleShot = value;
+            }
+        }
+
+        public void LogSettings()
+        {
+            string key = StringTable.Lookup(1354061374);
+            string format = UiText.CurrentLimitFormat();
+            UnitsNet.ElectricCurrent limit = ((IPulseDevice)parent).MinCurrent();
+            string minimum = limit.ToString();
+            limit = ((IPulseDevice)parent).MaxCurrent();
+            string text = TextJoiner.JoinParts(format, minimum, limit.ToString());
+            Log.Record<TrapezoidSettings>(key, text);
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061356), TextJoiner.JoinParts(UiText.OnTimeLimitFormat(), LocalizedText.GetText14(), LocalizedText.GetText06()));
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061345), TextJoiner.JoinParts(UiText.OffTimeLimitFormat(), LocalizedText.GetText13(), LocalizedText.GetText05()));
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061823), TextJoiner.JoinParts(UiText.RiseTimeLimitFormat(), LocalizedText.GetText15(), LocalizedText.GetText07()));
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061806), UiText.SingleShotHint());
+        }
+
+        internal sealed partial class RiseTimeSelection
+        {
+            public string Value;
+        }
+    }
+
+    public sealed partial class SquareSettings
+    {
+        private readonly PulseGenerator parent;
+
+        private UnitsNet.ElectricCurrent current;
+
+        private UnitsNet.ElectricCurrent offsetCurrent = UnitsNet.ElectricCurrent.Zero;
+
+        private UnitsNet.Duration onTime = PulseGenerator.OnTimeMinimum;
+
+        private UnitsNet.Duration offTime = PulseGenerator.OffTimeMinimum;
+
+        public SquareSettings(PulseGenerator device)
+        {
+            parent = device;
+            current = ((IPulseDevice)parent).MinCurrent();
+            LogSettings();
+        }
+
+        [TypeConverter(typeof(CurrentConverter))]
+        [Description("Adjusts the current step size. \nMin: 5 A, Max: 500 A")]
+        [Category("Power")]
+        [DisplayName("Current")]
+        public UnitsNet.ElectricCurrent Current
+        {
+            get { return current; }
+            set
+            {
+                if (value < ((IPulseDevice)parent).MinCurrent() || value > ((IPulseDevice)parent).MaxCurrent())
+                {
+                    throw new ArgumentException(
+                        string.Format(StringTable.Lookup(1354061449), StringTable.Lookup(1354061374), ((IPulseDevice)parent).MinCurrent(), ((IPulseDevice)parent).MaxCurrent()),
+                        StringTable.Lookup(1354061374));
+                }
+                current = value;
+                // Pushes the new current at once only while square mode is running.
+                if (parent.Waveform() == WaveformMode.Square)
+                {
+                    parent.SendUnsignedCommand<uint>(Command.SET_CURRENT, (uint)current.Milliamperes);
+                }
+            }
+        }
+
+        [Description("Sets the length of time the pulse is high. \nMin: 7.5 uS, Max: 100 mS")]
+        [DisplayName("On Time")]
+        [TypeConverter(typeof(DurationConverter))]
+        [Category("Time")]
+        public UnitsNet.Duration OnTime
+        {
+            get { return onTime; }
+            set
+            {
+                if (value < PulseGenerator.OnTimeMinimum || value > PulseGenerator.OnTimeMaximum)
+                {
+                    throw new ArgumentException(
+                        string.Format(StringTable.Lookup(1354061449), StringTable.Lookup(1354061356), PulseGenerator.OnTimeMinimum, PulseGenerator.OnTimeMaximum),
+                        StringTable.Lookup(1354061356));
+                }
+
+                onTime = value;
+
+                // Both times are resent together because SET_TIME carries the on and off ticks as
+                // a pair.
+                if (parent.Waveform() != WaveformMode.Square)
+                {
+                    return;
+                }
+
+                using (CommandBuffer time = parent.CreateCommand(Command.SET_TIME))
+                {
+                    time.AddDouble(onTime.Nanoseconds / 8.333333333333334);
+                    time.AddDouble(offTime.Nanoseconds / 8.333333333333334);
+                    parent.Transmit(time);
+                }
+            }
+        }
+
+        [Description("Sets the length of time the pulse is low.  \nMin: 1.5 uS, Max: 10 S")]
+        [Category("Time")]
+        [DisplayName("Off Time")]
+        [TypeConverter(typeof(DurationConverter))]
+        public UnitsNet.Duration OffTime
+        {
+            get { return offTime; }
+            set
+            {
+                if (value < PulseGenerator.OffTimeMinimum || value > PulseGenerator.OffTimeMaximum)
+                {
+                    throw new ArgumentException(
+                        string.Format(StringTable.Lookup(1354061449), StringTable.Lookup(1354061345), PulseGenerator.OffTimeMinimum, PulseGenerator.OffTimeMaximum),
+                        StringTable.Lookup(1354061345));
+                }
+
+                offTime = value;
+
+                // The on time sent here is the stored value, so it goes out unchanged alongside
+                // the new off time.
+                if (parent.Waveform() != WaveformMode.Square)
+                {
+                    return;
+                }
+
+                using (CommandBuffer time = parent.CreateCommand(Command.SET_TIME))
+                {
+                    time.AddDouble(onTime.Nanoseconds / 8.333333333333334);
+                    time.AddDouble(offTime.Nanoseconds / 8.333333333333334);
+                    parent.Transmit(time);
+                }
+            }
+        }
+    }
+
+    public sealed class RiseTimeConverter : StringConverter
+    {
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            return new TypeConverter.StandardValuesCollection(PulseGenerator.riseTimeNames);
+        }
+    }
+
+    internal enum Command
+    {
+        INVALID = -1,
+        NONE = 0,
+        REQUEST_INFO = 1,
+        RESET_DEVICE = 2,
+        SLAM = 3,
+        SET_CURRENT = 4,
+        SET_CURRENT_OFFSET = 5,
+        SET_TIME = 6,
+        MANUAL_STEP = 7,
+        ENABLE_PARALLEL = 8,
+        REQUEST_DEVICE_INFO = 9
+    }
+
+    public enum WaveformMode
+    {
+        None = 0,
+        Square = 1,
+        Trapezoid = 2,
+        TestPattern = 3,
+        Sweep = 4
+    }
+
+    /// <summary>
+    /// SEND, RECV and OVERTEMP include bit 1, the same bit as LIGHT, so a HasFlag(LIGHT) test also
+    /// matches them.
+    /// </summary>
+    [Flags]
+    public enum ErrorCodes
+    {
+        LIGHT = 1,
+        SEND = 3,
+        RECV = 5,
+        INVALID_ARGS = 8,
+        POWER_LIMIT = 16,
+        COOLDOWN = 32,
+        PARALLEL_FAULT = 64,
+        OVERTEMP = 129,
+        TIME_OVERFLOW = 256
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Linq.Expressions;
+
+/// <summary>
+/// Chained configuration for one mapped member. Every call changes the same target object and
+/// returns this builder, so calls can be strung together, and a later call on the same setting
+/// wins.
+/// </summary>
+internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
+{
+  public QueryBuilder<TSource, TValue> WithNames(params string[] relationshipNames)
+  {
+    // An empty array is rejected with the same exception as null, so at least one name is
+    // required.
+    if (relationshipNames == null || relationshipNames.Length == 0)
+      throw new ArgumentNullException(StringTable.Lookup(1354040743));
+    // The registry is called here before the new names are handed to it. Keep this order.
+    this.__nbe0432c247f460e288d62cce().GetRegistry().rkj();
+    this.__nbe0432c247f460e288d62cce().GetRegistry().ldb((IEnumerable<string>) relationshipNames);
+    // Giving names also marks the member as required.
+    this.__nbe0432c247f460e288d62cce().SetIsRequired(true);
+    return this;
+  }
+
+  public QueryBuilder<TSource, TValue> SetCapacity(int offset)
+  {
+    this.__nbe0432c247f460e288d62cce().SetOrder(offset);
+    return this;
+  }
+
+  /// <summary>
+  /// Sets a position value, switches on the related flag, and then stores pageSize as the rank.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> SetRange(int current, int pageSize)
+  {
+    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93(current);
+    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93(true);
+    this.__nbe0432c247f460e288d62cce().SetRank(pageSize);
+    return this;
+  }
+
+  /// <summary>
+  /// Calling this with no argument is the same as calling SetFlag(true).
+  /// </summary>
+  public QueryBuilder<TSource, TValue> SetFlag()
+  {
+    this.__nbe0432c247f460e288d62cce().SetShouldSerialize(true);
+    return this;
+  }
+
+  public QueryBuilder<TSource, TValue> SetFlag(bool value)
+  {
+    this.__nbe0432c247f460e288d62cce().SetShouldSerialize(value);
+    return this;
+  }
+
+  /// <summary>
+  /// Storing a default also marks the member as a key. AddName below does the same thing for a
+  /// string value.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> AddItem(TValue value)
+  {
+    this.__nbe0432c247f460e288d62cce().SetDefaultValue((object) value);
+    this.__nbe0432c247f460e288d62cce().SetIsKey(true);
+    return this;
+  }
+
+  public QueryBuilder<TSource, TValue> AddName(string value)
+  {
+    this.__nbe0432c247f460e288d62cce().SetDefaultValue((object) value);
+    this.__nbe0432c247f460e288d62cce().SetIsKey(true);
+    return this;
+  }
+
+  /// <summary>
+  /// Stores the value and turns on the flag that marks it as constant.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> SetConstant(TValue value)
+  {
+    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93((object) value);
+    this.__nbe0432c247f460e288d62cce().__nc0d80abbbabc70c5ee350d22(true);
+    return this;
+  }
+
+  public QueryBuilder<TSource, TValue> WithConverter(ParameterBinder converter)
+  {
+    this.__nbe0432c247f460e288d62cce().SetHandler(converter);
+    return this;
+  }
+
+  /// <summary>
+  /// Creates the converter through ArrayFactory and then goes through the same path as the instance
+  /// overload.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> WithConverter<TConverter>() where TConverter : ParameterBinder => this.WithConverter((ParameterBinder) ArrayFactory.mnz<TConverter>());
+
+  /// <summary>
+  /// The delegate is placed in a holder object and reached through a field, so the expression tree
+  /// can invoke it with the context parameter. Each call builds a new holder.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> AddSelector(Func<Context, TValue> rule)
+  {
+    ParameterExpression expression = Expression.Parameter(typeof (Context), StringTable.Lookup(1354040769));
+    this.__nbe0432c247f460e288d62cce().SetValueExpression((Expression) Expression.Lambda<Func<Context, TValue>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.SelectorHolder()
+    {
+      Selector = rule
+    }, typeof (QueryBuilder<TSource, TValue>.SelectorHolder)), typeof (QueryBuilder<TSource, TValue>.SelectorHolder).GetField("Selector")), new Expression[1]{ expression }), new ParameterExpression[1]
+    {
+      expression
+    }));
+    return this;
+  }
+
+  /// <summary>
+  /// Builds the same kind of wrapper as AddSelector, but over TSource and returning a string name.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> AddNameSelector(Func<TSource, string> rule)
+  {
+    ParameterExpression expression = Expression.Parameter(typeof (TSource), StringTable.Lookup(1354040769));
+    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93((Expression) Expression.Lambda<Func<TSource, string>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.NameSelectorHolder()
+    {
+      NameSelector = rule
+    }, typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder)), typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder).GetField("NameSelector")), new Expression[1]{ expression }), new ParameterExpression[1]
+    {
+      expression
+    }));
+    return this;
+  }
+
+  public QueryBuilder<TSource, TValue> EnableSorting()
+  {
+    this.__nbe0432c247f460e288d62cce().SetIsEnabled(true);
+    return this;
+  }
+
+  /// <summary>
+  /// Wraps the filter the same way as the selectors and stores it as the setter expression. The
+  /// filter takes a string and returns whether it passes.
+  /// </summary>
+  public QueryBuilder<TSource, TValue> AddFilter(Func<string, bool> rule)
+  {
+    ParameterExpression expression = Expression.Parameter(typeof (string), StringTable.Lookup(1354040769));
+    this.__nbe0432c247f460e288d62cce().SetSetterExpression((Expression) Expression.Lambda<Func<string, bool>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.FilterHolder()
+    {
+      Filter = rule
+    }, typeof (QueryBuilder<TSource, TValue>.FilterHolder)), typeof (QueryBuilder<TSource, TValue>.FilterHolder).GetField("Filter")), new Expression[1]{ expression }), new ParameterExpression[1]
+    {
+      expression
+    }));
+    return this;
+  }
+
+  /// <summary>
+  /// These holder types exist only so that a delegate can be read through a named field. GetField
+  /// uses these exact field names, so renaming a field breaks the lookup.
+  /// </summary>
+  private sealed class SelectorHolder
+  {
+    public Func<Context, TValue> Selector;
+  }
+
+  private sealed class NameSelectorHolder
+  {
+    public Func<TSource, string> NameSelector;
+  }
+
+  private sealed class FilterHolder
+  {
+    public Func<string, bool> Filter;
+  }
+}

@@ -1,0 +1,31 @@
+internal sealed class ScopeKey : EquatableBase {
+    private Context2 context;
+    private ColorSource scope;
+    /// <summary>
+    /// Context defaults to default(Context2) when omitted.
+    /// </summary>
+    public ScopeKey(ColorSource scope, Context2 context = default(Context2)) {
+        Scope = scope;
+        Context = context;
+    }
+    public Context2 Context {
+        get { return context; }
+        set { context = value; }
+    }
+    public ColorSource Scope {
+        get { return scope; }
+        set { scope = value; }
+    }
+    public override bool Equals(EquatableBase other) {
+        ScopeKey key = other as ScopeKey;
+        if (key == null) {
+            return false;
+        }
+        // Keys are equal only when both the context and the scope match; any other EquatableBase,
+        // including null, compares unequal.
+        if (key.Context == Context) {
+            return key.Scope == Scope;
+        }
+        return false;
+    }
+}

@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+/// <summary>
+/// A read only list of unique <see cref="ChartPanel"/> items
+/// </summary>
+public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
+{
+    /// <summary>
+    /// Instantiates an empty collection
+    /// </summary>
+    public UniqueItemCollection()
+        : base(new List<ChartPanel>())
+    {
+    }
+
+    /// <summary>
+    /// adds the item to the list unless it is already there
+    /// </summary>
+    /// <param name="item">The item</param>
+    /// <returns> The index of item</returns>
+    internal int AddUnique(ChartPanel item)
+    {
+        // Keeps items unique; a duplicate is not added again and its existing index is returned
+        // instead.
+        if (Items.Contains(item))
+            return Items.IndexOf(item);
+
+        Items.Add(item);
+        // The new item was appended, so its index is the last one.
+        return Count - 1;
+    }
+
+    /// <summary>
+    /// Inserts the item in a given list 
+    /// of items at a specific index
+    /// </summary>
+    /// <param name="item">The item to insert</param>
+    /// <param name="targetIndex">The index</param>
+    internal void InsertUnique(ChartPanel item, int targetIndex)
+    {
+        if (targetIndex < 0)
+            return;
+
+        // An index equal to Count is rejected, so this method can never append; use AddUnique to
+        // add at the end.
+        if (targetIndex > Items.Count - 1)
+            return;
+
+        // Items already present are ignored silently, the same as an out-of-range index.
+        if (Contains(item))
+            return;
+
+        Items.Insert(targetIndex, item);
+    }
+
+    /// <summary>
+    /// Releases all the items in the list
+    /// </summary>
+    internal void DisposeAll()
+    {
+        if (FlagProvider.IsReadingProperties() == true)
+        {
+            // Copies the items first so that Clear on an item can change this collection without
+            // breaking the loop.
+            List<ChartPanel> tmp = new List<ChartPanel>(Items);
+            foreach (ChartPanel item in tmp)
+            {
+                item.Clear();
+            }
+            tmp.Clear();
+        }
+        else
+        {
+            // Walks backwards so the indexes still to be visited stay valid if clearing an item
+            // removes it from this collection.
+            for (int i = Count - 1; i >= 0; i--)
+            {
+                this[i].Clear();
+            }
+        }
+    }
+    /// <summary>
+    /// Removes a specific item from the list
+    /// </summary>
+    /// <param name="item">The item</param>
+    internal void RemoveItem(ChartPanel item)
+    {
+        Items.Remove(item);
+    }
+}

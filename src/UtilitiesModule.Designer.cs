@@ -1,0 +1,643 @@
+internal sealed partial class ReadOnlyItem : DeviceBase
+{
+    private int offset;
+    private byte[] pendingData;
+    private System.EventHandler<bool> finished;
+    public ReadOnlyItem(DeviceHost host)
+      : base(host)
+    {
+        string info = host.GetField(3);
+        SetMessage(host.GetField(4));
+        SetDescription(host.GetField(5));
+
+        string code = info.Substring(0, 3);
+        int boardType;
+
+        if (code == StringTable.Lookup(1354049757))
+            boardType = 1;
+        else if (code == StringTable.Lookup(1354049751))
+            boardType = 2;
+        else
+            boardType = 0;
+
+        if (GetMessage().Substring(0, 10) == StringTable.Lookup(1354049737))
+            SetText(string.Format(StringTable.Lookup(1354049700), boardType));
+        else
+            SetText(string.Format(StringTable.Lookup(1354049722), boardType, GetMessage().Replace(' ', '-'), GetDescription().Replace(':', '-')));
+
+        code = info.Substring(4, 2);
+        int statusCode;
+
+        if (code == StringTable.Lookup(1354049681))
+            statusCode = 1;
+        else if (code == StringTable.Lookup(1354049674))
+            statusCode = 2;
+        else if (code == StringTable.Lookup(1354049667))
+            statusCode = 5;
+        else if (code == StringTable.Lookup(1354049652))
+            statusCode = 20;
+        else if (code == StringTable.Lookup(1354049645))
+            statusCode = 25;
+        else if (code == StringTable.Lookup(1354049638))
+            statusCode = 200;
+        else if (code == StringTable.Lookup(1354049631))
+            statusCode = 1000;
+        else
+            statusCode = -1;
+
+        SetStatusCode(statusCode);
+
+        _ = System.DateTime.TryParse(GetMessage() + StringTable.Lookup(1354052743) + GetDescription(), out LastUpdated);
+    }
+
+    public void AddFinished(System.EventHandler<bool> handler)
+    {
+        System.EventHandler<bool> expected;
+        System.EventHandler<bool> current = finished;
+
+        do {
+            expected = current;
+            System.EventHandler<bool> combined = (System.EventHandler<bool>)System.Delegate.Combine(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref finished, combined, expected);
+        }
+        while (current != expected);
+    }
+
+    public void RemoveFinished(System.EventHandler<bool> handler)
+    {
+        System.EventHandler<bool> expected;
+        System.EventHandler<bool> current = finished;
+
+        do {
+            expected = current;
+            System.EventHandler<bool> remaining = (System.EventHandler<bool>)System.Delegate.Remove(expected, handler);
+            current = System.Threading.Interlocked.CompareExchange(ref finished, remaining, expected);
+        }
+        while (current != expected);
+    }
+
+    internal void StartTransfer(byte[] header, byte[] data)
+    {
+        offset = 0;
+        pendingData = data;
+
+        using (CommandBuffer writer = CreateWriter(CommandCode.INCOMMING_FIRMWARE)) {
+            writer.Write(header, 0, -1);
+            writer.Write(data.Length);
+            OnPacketReceived(writer);
+        }
+    }
+
+    public void SendRun()
+    {
+        SendCommand(CommandCode.RUN);
+    }
+
+    internal override void OnMessageReceived(object sender, ContextEventArgs args)
+    {
+        BinaryStreamReader reader = args.GetContext();
+
+        if (reader.ReadByte() == 1) {
+            FrameKind kind = (FrameKind)reader.ReadInt32();
+            reader.ReadInt32();
+
+            switch (kind) {
+                case FrameKind.NextBlock: {
+                    using (CommandBuffer writer = CreateWriter()) {
+                        if (offset >= pendingData.Length) {
+                            pendingData = null;
+                            finished?.Invoke(this, true);
+                            break;
+                        }
+
+                        int chunk = System.Math.Min(512, pendingData.Length - offset);
+                        writer.Write(pendingData, offset, chunk);
+
+                        if (chunk != 512)
+                            writer.WritePadding(512 - chunk);
+
+                        offset += chunk;
+                        OnPacketReceived(writer);
+                    }
+                    break;
+                }
+
+                case FrameKind.Error:
+                case FrameKind.Abort: {
+                    finished?.Invoke(this, false);
+                    break;
+                }
+            }
+        }
+    }
+
+    internal override void OnReset()
+    {
+    }
+
+    internal CommandBuffer CreateWriter(CommandCode code) => new CommandBuffer(code, 0);
+
+    internal void SendCommand(CommandCode code)
+    {
+        using (CommandBuffer writer = CreateWriter(code)) {
+            OnPacketReceived(writer);
+        }
+    }
+
+    internal void SendValueCommand<T>(CommandCode code, int value)
+    {
+        using (CommandBuffer writer = CreateWriter(code)) {
+            switch (System.Type.GetTypeCode(typeof(T))) {
+                case System.TypeCode.Int16: {
+                    writer.Write(value);
+                    break;
+                }
+
+                case System.TypeCode.Int32: {
+                    writer.Write(value);
+                    break;
+                }
+
+                default: {
+                    throw new System.ArgumentException(StringTable.Lookup(1354049616), StringTable.Lookup(1354049586));
+                }
+            }
+
+            OnPacketReceived(writer);
+        }
+    }
+
+    internal enum CommandCode
+      : byte
+    {
+        NONE = 0,
+        INCOMMING_SECURITY_BLOCK = 1,
+        INCOMMING_FIRMWARE = 2,
+        RUN = 3,
+    }
+}
+
+internal sealed partial class ResultFilter
+  : ChartComponent
+{
+    private System.Nullable<int> limit;
+    public System.Nullable<int> GetLimit() => limit;
+
+    public void SetLimit(System.Nullable<int> value)
+    {
+        limit = value;
+    }
+
+    public override System.Collections.Generic.IEnumerable<Node2> Filter(Node2 root, System.Collections.Generic.IEnumerable<Node2> current, bool errorWhenNoMatch) => new ResultFilterState(-2)
+    {
+        Owner = this,
+        Source = current,
+        ErrorWhenNoMatch = errorWhenNoMatch
+    };
+}
+
+internal sealed class AxisScale
+  : ShapeAnnotation
+{
+    private Bounds rect;
+    private double minX;
+    private double maxX;
+    private double minY;
+    private double maxY;
+    private bool autoScaleX;
+    private bool autoScaleY;
+
+    public AxisScale()
+    {
+        SetMinX(double.MinValue);
+        SetMaxX(double.MaxValue);
+        SetMinY(double.MinValue);
+        SetMaxY(double.MaxValue);
+        SetTextRotation(0.0);
+        SetAutoScaleX(true);
+        SetAutoScaleY(true);
+    }
+
+    public double GetMinX() => minX;
+
+    public void SetMinX(double value)
+    {
+        minX = value;
+    }
+
+    public double GetMaxX() => maxX;
+
+    public void SetMaxX(double value)
+    {
+        maxX = value;
+    }
+
+    public double GetMinY() => minY;
+
+    public void SetMinY(double value)
+    {
+        minY = value;
+    }
+
+    public double GetMaxY() => maxY;
+
+    public void SetMaxY(double value)
+    {
+        maxY = value;
+    }
+
+    public bool GetAutoScaleX() => autoScaleX;
+
+    public void SetAutoScaleX(bool value)
+    {
+        autoScaleX = value;
+    }
+
+    public bool GetAutoScaleY() => autoScaleY;
+
+    public void SetAutoScaleY(bool value)
+    {
+        autoScaleY = value;
+    }
+
+    public override void Render(RenderContext rc)
+    {
+        base.Render(rc);
+        Point2D corner;
+
+        double left;
+
+        if (!double.IsNaN(GetMinX()) && !GetMinX().Equals(double.MinValue))
+            left = GetMinX();
+        else if (!GetAutoScaleX())
+            left = GetXAxis().InverseTransform(GetPlotModel().GetPlotArea().Left());
+        else
+            left = GetXAxis().GetActualMinimum();
+
+        double right;
+
+        if (!double.IsNaN(GetMaxX()) && !GetMaxX().Equals(double.MaxValue))
+            right = GetMaxX();
+        else if (!GetAutoScaleX())
+            right = GetXAxis().InverseTransform(GetPlotModel().GetPlotArea().Right());
+        else
+            right = GetXAxis().GetActualMaximum();
+
+        double bottom;
+
+        if (!double.IsNaN(GetMinY()) && !GetMinY().Equals(double.MinValue))
+            bottom = GetMinY();
+        else if (!GetAutoScaleY())
+            bottom = GetYAxis().InverseTransform(GetPlotModel().GetPlotArea().Top());
+        else
+            bottom = GetYAxis().GetActualMinimum();
+
+        double top;
+
+        if (!double.IsNaN(GetMaxY()) && !GetMaxY().Equals(double.MaxValue))
+            top = GetMaxY();
+        else if (!GetAutoScaleY())
+            top = GetYAxis().InverseTransform(GetPlotModel().GetPlotArea().Bottom());
+        else
+            top = GetYAxis().GetActualMaximum();
+
+        rect = new Bounds(Transform(left, bottom), Transform(right, top));
+        double clipLeft;
+
+        if (!GetAutoScaleX()) {
+            clipLeft = GetPlotModel().GetPlotArea().Left();
+        }
+        else {
+            corner = GetXAxis().GetScreenMin();
+            clipLeft = corner.X();
+        }
+
+        double clipBottom;
+
+        if (!GetAutoScaleY()) {
+            clipBottom = GetPlotModel().GetPlotArea().Bottom();
+        }
+        else {
+            corner = GetYAxis().GetScreenMin();
+            clipBottom = corner.Y();
+        }
+
+        double clipRight;
+
+        if (!GetAutoScaleX()) {
+            clipRight = GetPlotModel().GetPlotArea().Right();
+        }
+        else {
+            corner = GetXAxis().GetScreenMax();
+            clipRight = corner.X();
+        }
+
+        double clipTop;
+
+        if (!GetAutoScaleY()) {
+            clipTop = GetPlotModel().GetPlotArea().Top();
+        }
+        else {
+            corner = GetYAxis().GetScreenMax();
+            clipTop = corner.Y();
+        }
+
+        Bounds clipping = Bounds.FromCorners(clipLeft, clipBottom, clipRight, clipTop);
+        DrawingExtensions.DrawClippedRect(rc, clipping, rect, GetSelectableFillColor(GetFill(), -1), GetSelectableColor(GetStroke(), -1), GetStrokeThickness());
+
+        if (!string.IsNullOrEmpty(GetText())) {
+            Point2D textPosition = GetActualTextPosition(GetCenter);
+            DrawingExtensions.DrawLabel(rc, clipping, textPosition, GetText(), GetActualTextColor(), GetFont(), GetFontSize(), GetFontWeight(), GetTextRotation(), HorizontalAlign.Center, VerticalAlign.Middle, default);
+        }
+    }
+
+    protected override FormatMatch HitTest(HitTestArgs args)
+    {
+        return rect.Contains(args.GetPosition()) ? new FormatMatch(this, args.GetPosition(), null, 0.0) : null;
+    }
+
+    private Point2D GetCenter() => rect.Center();
+}
+
+internal sealed partial class RecordMapper
+  : DataSeries<IDataPoint>
+{
+    protected override void InitializeBindings()
+    {
+        DataBinder<IDataPoint> binder = new DataBinder<IDataPoint>();
+        binder.AddBinding(GetDataFieldX(), double.NaN);
+        binder.AddBinding(GetDataFieldY(), double.NaN);
+        binder.AddBinding(GetDataFieldSize(), double.NaN);
+        binder.AddBinding(GetDataFieldValue(), double.NaN);
+        binder.AddBinding<object>(GetDataFieldTag(), null);
+        System.Collections.Generic.List<IDataPoint> points = GetItemsSourcePoints();
+        System.Collections.IEnumerable source = GetItemsSource();
+        bool missing = RecordMapper.MapperCache.Mapper == null;
+        if (missing) {
+            RecordMapper.MapperCache.Mapper = new System.Func<System.Collections.Generic.IList<object>, IDataPoint>(RecordMapper.MapperCache.Instance.CreatePoint);
+        }
+
+        binder.Populate(points, source, RecordMapper.MapperCache.Mapper);
+    }
+
+    [System.Serializable]
+    private sealed partial class MapperCache
+    {
+        public static System.Func<System.Collections.Generic.IList<object>, IDataPoint> Mapper;
+        public static readonly RecordMapper.MapperCache Instance = new RecordMapper.MapperCache();
+    }
+}
+
+public sealed class Registry
+{
+    private int level;
+    public int LineSpacing = 4;
+    public int CharSpacing = 4;
+    public int Margin = 6;
+
+    public Registry()
+    {
+    }
+
+    public int GetLevel() => level;
+
+    public void SetLevel(int value)
+    {
+        level = value;
+    }
+}
+
+internal sealed class EnumNameConverter
+  : CustomConverter
+{
+    private StringTransform namingStrategy;
+    private bool allowIntegers = true;
+
+    public EnumNameConverter()
+    {
+    }
+
+    [System.Obsolete("StringEnumConverter(bool) is obsolete. Create a converter with StringEnumConverter(NamingStrategy, bool) instead.")]
+    public EnumNameConverter(bool camelCase)
+    {
+        if (camelCase)
+            SetNamingStrategy(new FlaggedStringFormatter());
+    }
+
+    public EnumNameConverter(StringTransform strategy, bool integersAllowed = true)
+    {
+        SetNamingStrategy(strategy);
+        SetAllowIntegers(integersAllowed);
+    }
+
+    public EnumNameConverter(System.Type strategyType)
+    {
+        Guard.RequireNotNull(strategyType, StringTable.Lookup(1354071448));
+        SetNamingStrategy(DelegateFactory.CreateInstanceOf(strategyType, null));
+    }
+
+    public EnumNameConverter(System.Type strategyType, object[] strategyArgs)
+    {
+        Guard.RequireNotNull(strategyType, StringTable.Lookup(1354071448));
+        SetNamingStrategy(DelegateFactory.CreateInstanceOf(strategyType, strategyArgs));
+    }
+
+    public EnumNameConverter(System.Type strategyType, object[] strategyArgs, bool integersAllowed)
+    {
+        Guard.RequireNotNull(strategyType, StringTable.Lookup(1354071448));
+        SetNamingStrategy(DelegateFactory.CreateInstanceOf(strategyType, strategyArgs));
+        SetAllowIntegers(integersAllowed);
+    }
+
+    public bool IsCamelCase() => GetNamingStrategy() is FlaggedStringFormatter;
+
+    public void SetCamelCase(bool value)
+    {
+        if (value) {
+            if (!(GetNamingStrategy() is FlaggedStringFormatter))
+                SetNamingStrategy(new FlaggedStringFormatter());
+        }
+        else {
+            if (!(GetNamingStrategy() is FlaggedStringFormatter))
+                return;
+
+            SetNamingStrategy(null);
+        }
+    }
+
+    public StringTransform GetNamingStrategy() => namingStrategy;
+
+    public void SetNamingStrategy(StringTransform value)
+    {
+        namingStrategy = value;
+    }
+
+    public bool GetAllowIntegers() => allowIntegers;
+
+    public void SetAllowIntegers(bool value)
+    {
+        allowIntegers = value;
+    }
+
+    public override void Write(JsonWriter writer, object value, JsonSerializer serializer)
+    {
+        if (value == null) {
+            writer.WriteNull();
+        }
+        else {
+            System.Enum enumValue = (System.Enum)value;
+
+            if (EnumHelper.TryToEnumName(enumValue.GetType(), value, GetNamingStrategy(), out string enumName))
+                writer.WriteValue(enumName);
+            else if (!GetAllowIntegers())
+                throw CodedException.Wrap(null, writer.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354071425), System.Globalization.CultureInfo.InvariantCulture, enumValue.ToString(StringTable.Lookup(1354071385))), null);
+            else
+                writer.WriteValue(value);
+        }
+    }
+
+    public override object Read(IPipelineRunner reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+    {
+        if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null) {
+            if (!ReflectionHelper3.IsNullableType(objectType))
+                throw CodedException.Wrap(reader, MessageFormatter.FormatWith(StringTable.Lookup(1354068593), System.Globalization.CultureInfo.InvariantCulture, objectType));
+
+            return null;
+        }
+
+        bool isNullable = ReflectionHelper3.IsNullableType(objectType);
+        System.Type enumType = isNullable ? System.Nullable.GetUnderlyingType(objectType) : objectType;
+
+        try {
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.String) {
+                string text = reader.GetValue()?.ToString();
+                return MessageFormatter.IsNullOrEmpty(text) && isNullable ? null : EnumHelper.Parse(enumType, GetNamingStrategy(), text, !GetAllowIntegers());
+            }
+
+            if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Integer) {
+                return GetAllowIntegers() ? ConvertHelper.ConvertOrCast(reader.GetValue(), System.Globalization.CultureInfo.InvariantCulture, enumType)
+                    : throw CodedException.Wrap(reader, MessageFormatter.FormatWith(StringTable.Lookup(1354071425), System.Globalization.CultureInfo.InvariantCulture, reader.GetValue()));
+            }
+        }
+        catch (System.Exception ex) {
+            throw CodedException.Wrap(reader, MessageFormatter.FormatWith(StringTable.Lookup(1354071377), System.Globalization.CultureInfo.InvariantCulture, NameHelper.Describe(reader.GetValue()), objectType), ex);
+        }
+
+        throw CodedException.Wrap(reader, MessageFormatter.FormatWith(StringTable.Lookup(1354071329), System.Globalization.CultureInfo.InvariantCulture, reader.GetTokenType()));
+    }
+
+    public override bool CanConvert(System.Type objectType) => ReflectionHelper.IsEnumType(ReflectionHelper3.IsNullableType(objectType) ? System.Nullable.GetUnderlyingType(objectType)
+        : objectType);
+}
+
+internal sealed partial class NameFilter
+  : ChartComponent
+{
+    internal System.Collections.Generic.List<string> Names;
+
+    public NameFilter(System.Collections.Generic.List<string> names)
+    {
+        Names = names;
+    }
+
+    public override System.Collections.Generic.IEnumerable<Node2> Filter(Node2 root, System.Collections.Generic.IEnumerable<Node2> current, bool errorWhenNoMatch) => new NameFilterState(-2)
+    {
+        Owner = this,
+        Source = current,
+        ErrorWhenNoMatch = errorWhenNoMatch
+    };
+
+    [System.Serializable]
+    private sealed class DelegateCache
+    {
+        public static System.Func<string, string> Converter;
+        public static readonly DelegateCache Instance = new DelegateCache();
+    }
+}
+
+internal sealed class CustomNamingStrategy
+  : StringTransform
+{
+    public CustomNamingStrategy(bool compact, bool selected)
+    {
+        IsCompact(compact);
+        IsSelected(selected);
+    }
+
+    public CustomNamingStrategy(bool compact, bool selected, bool expanded)
+      : this(compact, selected)
+    {
+        IsExpanded(expanded);
+    }
+
+    protected override string Format(string name) => MessageFormatter.ConvertName(name);
+}
+
+internal class ArcMetrics
+  : Axis
+{
+    private double startAngle;
+    private double endAngle;
+
+    public ArcMetrics()
+    {
+        SetPosition(AxisPosition.None);
+        SetCapStyle(CapStyle.Round);
+        SetPanEnabled(false);
+        SetZoomEnabled(false);
+        SetMajorGridStyle(Alignment.Default);
+        SetMinorGridStyle(Alignment.Default);
+        SetStartAngle(0.0);
+        SetEndAngle(360.0);
+    }
+
+    public double GetStartAngle() => startAngle;
+
+    public void SetStartAngle(double value)
+    {
+        startAngle = value;
+    }
+
+    public double GetEndAngle() => endAngle;
+
+    public void SetEndAngle(double value)
+    {
+        endAngle = value;
+    }
+
+    public override void GetSamples(out System.Collections.Generic.IList<double> majorLabelValues, out System.Collections.Generic.IList<double> majorTickValues, out System.Collections.Generic.IList<double> minorTickValues)
+    {
+        double minimum = GetStartAngle() / GetScale();
+        double maximum = GetEndAngle() / GetScale();
+        minorTickValues = CreateTickValues(minimum, maximum, GetActualMinorStep(), 1000);
+        majorTickValues = CreateTickValues(minimum, maximum, GetActualMajorStep(), 1000);
+        majorLabelValues = CreateTickValues(GetMinimumValue(), GetMaximumValue(), GetActualMajorStep(), 1000);
+    }
+
+    public override DoublePoint CreateSample(double x, double y, Element3 other) => throw new System.InvalidOperationException(StringTable.Lookup(1354101764));
+
+    public override bool IsEmpty() => false;
+
+    public override void Draw(RenderContext rc, int pass)
+    {
+        RenderContext context = rc;
+        ArcMetrics axis = this;
+        new CircleLayerRenderer(context, GetPlotModel()).Render(axis, pass);
+    }
+
+    public override Point2D Transform(double x, double y, Element3 other) => throw new System.InvalidOperationException(StringTable.Lookup(1354101764));
+
+    internal override void ApplyViewport(Bounds bounds)
+    {
+        double scale;
+        double left = bounds.Left();
+        double right = bounds.Right();
+        double top = bounds.Top();
+        double bottom = bounds.Bottom();
+        SetScreenMin(new Point2D(left, bottom));
+        SetScreenMax(new Point2D(right, top));
+        scale = (GetEndAngle() - GetStartAngle()) / (GetActualMaximum() - GetActualMinimum());
+        double offset = GetActualMinimum() - GetStartAngle() / scale;
+        SetTransform(scale, offset);
+    }
+}

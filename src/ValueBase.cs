@@ -1,0 +1,17 @@
+using System;
+
+internal abstract class ValueBase : ObjectWrapper
+{
+	/// <summary>
+	/// Any value access through this base throws, so derived types must override it.
+	/// </summary>
+	public override object GetValue()
+	{
+		throw new InvalidOperationException();
+	}
+
+	public override void SetValue(object value)
+	{
+		throw new InvalidOperationException();
+	}
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Wraps a dock area into a hit result
+/// </summary>
+internal sealed class WrapperFactory : DockingComponents.IHitTester
+{
+    public DockArea.HitResult HitTest(DockArea area)
+    {
+        // Each hit test returns a new wrapper around the given area.
+        return new SourceWrapper2(area);
+    }
+}

@@ -1,0 +1,215 @@
+#pragma warning disable CS1591, CS8764
+using System.Diagnostics.Contracts;
+using System.Drawing;
+using System;
+using System.Globalization;
+using System.Numerics;
+using System.Windows.Forms;
+
+/// <summary>
+/// Wrapper that holds a native unsigned integer and converts other wrapped numeric kinds into it.
+/// </summary>
+internal sealed class NativeIntValue : ObjectWrapper
+{
+    private nuint value;
+
+    public nuint GetValue4()
+    {
+        return value;
+    }
+
+    public void SetValue(nuint bC)
+    {
+        value = bC;
+    }
+
+    public override ObjectWrapper Clone()
+    {
+        var o = new NativeIntValue();
+        o.SetValue(value);
+        // The clone keeps both the value and the target type.
+        o.SetTargetType(GetTargetType());
+        return o;
+    }
+
+    public override object GetValue()
+    {
+        return GetValue4();
+    }
+
+    public override void SetValue(object value)
+    {
+        // Throws if the boxed object is not a UIntPtr.
+        SetValue((System.UIntPtr) value);
+    }
+
+    public override ObjectWrapper Merge(ObjectWrapper value)
+    {
+        // The target type is taken from the source before conversion, so it has already changed if
+        // the kind is unknown and this throws.
+        SetTargetType(value.GetTargetType());
+        switch (value.GetKind())
+        {
+            case 0:
+                // Casting double to ulong drops the fraction; negative or too-large inputs give
+                // results that depend on the platform.
+                SetValue((System.UIntPtr) (ulong) ((DoubleValue) value).GetValue2());
+                break;
+            case 1:
+                SetValue((System.UIntPtr) (ulong) ((IntValueBox) value).Value());
+                break;
+            case 2:
+                SetValue((nuint) ((CktNode) value).GetNumber());
+                break;
+            case 3:
+                SetValue((System.UIntPtr) (ulong) ((LongValue) value).Value());
+                break;
+            case 6:
+                // Going through uint makes a negative Int16 wrap to a large unsigned value instead
+                // of being sign-extended to 64 bits.
+                SetValue((System.UIntPtr) (uint) ((Int16Value) value).GetInt16());
+                break;
+            case 9:
+                // On a 32-bit process a value above uint.MaxValue throws OverflowException in this
+                // explicit conversion.
+                SetValue((System.UIntPtr) ((UIntValue) value).GetValue7());
+                break;
+            case 14:
+                SetValue((System.UIntPtr) (uint) ((ByteValue) value).GetValue6());
+                break;
+            case 15:
+                SetValue(((NativeIntValue) value).GetValue4());
+                break;
+            case 19:
+                SetValue((System.UIntPtr) ((ULongValue) value).GetValue3());
+                break;
+            case 24:
+                SetValue((System.UIntPtr) (ulong) ((FloatValue) value).Value());
+                break;
+            case 25:
+                // Convert.ToUInt64 throws for negative enum values.
+                SetValue((System.UIntPtr) Convert.ToUInt64(((EnumBox) value).Target()));
+                break;
+            default:
+                throw new ArgumentOutOfRangeException();
+        }
+
+        return this;
+    }
+}
+
+public sealed class ColorPair
+{
+    private Color first;
+    private Color second;
+
+    public Color GetFirstColor()
+    {
+        return first;
+    }
+
+    public void SetFirstColor(Color value)
+    {
+        first = value;
+    }
+
+    public Color GetSecondColor()
+    {
+        return second;
+    }
+
+    public void SetSecondColor(Color value)
+    {
+        second = value;
+    }
+}
+
+// Only for BigInteger
+internal sealed class BigIntegerConverter : BaseConverter
+{
+    /// <summary>
+    /// Formats a BigInteger with the fixed format string only when no format is configured;
+    /// everything else goes to the base converter.
+    /// </summary>
+    public override string
+        FormatBigInteger(object value, Target formatProvider, MemberMap numberFormatInfo)
+    {
+        if (value is BigInteger bigInt)
+        {
+            var formats = numberFormatInfo.GetOptions().GetFormats();
+            var format = formats == null ? null : CollectionHelpers.FirstOrDefaultElement(formats);
+            if (format == null)
+            {
+                return bigInt.ToString(StringTable.Lookup(1354042309),
+                    numberFormatInfo.GetOptions().GetFormatProvider());
+            }
+        }
+
+        return base.FormatBigInteger(value, formatProvider, numberFormatInfo);
+    }
+
+    public override object ParseBigInteger(string text, Context formatProvider,
+        MemberMap numberFormatInfo)
+    {
+        var provider1 = numberFormatInfo;
+        // Defaults to NumberStyles.Integer, which allows surrounding whitespace and a leading
+        // sign.
+        var formatInfo = provider1.GetOptions().GetNumberStyles() ??
+                         NumberStyles.Integer;
+        if (BigInteger.TryParse(text,
+            formatInfo,
+            provider1.GetOptions().GetFormatProvider(), out var result))
+        {
+            return result;
+        }
+
+        // Text that BigInteger cannot parse is handed to the base converter instead of failing
+        // here.
+        return base.ParseBigInteger(text, formatProvider, numberFormatInfo);
+    }
+}
+
+public abstract class ToolbarHost : ThemedToolStripComponent
+{
+    public ToolbarHost(byte[] plugin)
+    {
+        // The palette is built from the plugin bytes, and the renderer below reads it through
+        // GetTheme, so the theme must be set first.
+        SetTheme(new ThemePalette(new ColorPalette(plugin)));
+        SetPalette(new SettingsHolder());
+        SetStrategy(new DefaultStrategy());
+        SetMetrics(new ToolbarMetrics(this));
+#pragma warning disable CA2000
+        var tsr = new ThemedRenderer(GetTheme());
+#pragma warning restore CA2000
+        tsr.SetRounded(false);
+        SetCustomRenderer(tsr);
+        GetDefaults().TopMargin = 6;
+        GetDefaults().BottomMargin = 3;
+        GetDefaults().SetItemSpacing(6);
+        // The host starts disabled.
+        SetEnabled(false);
+
+        GetHost().SetTabFactory(new TabFactory());
+        GetHost().SetHitTester(new WrapperFactory());
+        GetHost().SetPaneFactory(new DockContentFactory());
+        GetHost().SetShapeFactory(new ShapeFactory());
+        GetHost().SetWindowFactory(new WindowFactory());
+        GetHost().SetRegionFactory(new ViewFactory());
+        GetHost().SetCaptionFactory(new ResultWrapper());
+        GetHost().SetFloatingFactory(new FloatingFactory());
+        GetHost().SetDockPlacer(new DockPlacer());
+        GetHost().SetDropTargetFactory(new DockFactory());
+        GetHost().SetThemeProvider(new OverlayStyleProvider());
+        GetHost().SetNodeResolver(new NodeResolver());
+    }
+
+    public override void Restore(DockArea td)
+    {
+        // Menu items are updated before the base class restores the dock area.
+        GetStrategy().UpdateMenuItems();
+        base.Restore(td);
+    }
+}
+
+#pragma warning restore CS1591
