@@ -125,7 +125,7 @@ internal static class FormRegistry
 		if (sink != null)
 		{
 			string logLine = value;
-			sink.__nb13e7d2046e4332dcd495459(logLine);
+			sink.AppendEntry(logLine);
 		}
 	}
 
@@ -136,7 +136,7 @@ internal static class FormRegistry
 		if (sink != null)
 		{
 			string logLine = value;
-			sink.__n49cf1b09a8f4dbab8fac7c16(logLine);
+			sink.AppendLine(logLine);
 		}
 	}
 
@@ -156,7 +156,7 @@ internal static class FormRegistry
 		ILogHost sink = FormRegistry.remoteSink;
 		if (sink != null)
 		{
-			sink.__nc8c4a2551a05403855bf5ef0(message + ((tag != string.Empty) ? (StringTable.Lookup(1354043202) + tag) : string.Empty));
+			sink.AppendMessage(message + ((tag != string.Empty) ? (StringTable.Lookup(1354043202) + tag) : string.Empty));
 		}
 	}
 
@@ -167,7 +167,7 @@ internal static class FormRegistry
 		if (sink != null)
 		{
 			string logLine = value;
-			sink.__nc8c4a2551a05403855bf5ef0(logLine);
+			sink.AppendMessage(logLine);
 		}
 	}
 
@@ -178,7 +178,7 @@ internal static class FormRegistry
 		if (sink != null)
 		{
 			string logLine = value;
-			sink.__nc8c4a2551a05403855bf5ef0(logLine);
+			sink.AppendMessage(logLine);
 		}
 	}
 
@@ -193,7 +193,7 @@ internal static class FormRegistry
 		ILogHost sink = FormRegistry.remoteSink;
 		if (sink != null)
 		{
-			sink.__nc8c4a2551a05403855bf5ef0(message + ((tag != string.Empty) ? (StringTable.Lookup(1354043202) + tag) : string.Empty));
+			sink.AppendMessage(message + ((tag != string.Empty) ? (StringTable.Lookup(1354043202) + tag) : string.Empty));
 		}
 	}
 
@@ -208,7 +208,7 @@ internal static class FormRegistry
 		ILogHost sink = FormRegistry.remoteSink;
 		if (sink != null)
 		{
-			sink.__ndea37079cfe7f5819f15cd00(message + ((tag != string.Empty) ? (StringTable.Lookup(1354043202) + tag) : string.Empty));
+			sink.AppendRtfLine(message + ((tag != string.Empty) ? (StringTable.Lookup(1354043202) + tag) : string.Empty));
 		}
 	}
 
@@ -224,7 +224,7 @@ internal static class FormRegistry
 		if (sink != null)
 		{
 			string logLine = value;
-			sink.__nb13e7d2046e4332dcd495459(logLine);
+			sink.AppendEntry(logLine);
 		}
 	}
 

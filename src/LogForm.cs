@@ -12,17 +12,19 @@ public sealed class LogForm : BaseForm, ILogHost
     {
         InitializeComponent();
         // Registers the form as soon as it is built.
-        FormRegistry.Register(this);
+        FormRegistry.SetRemoteSink(this);
     }
 
     public void AppendRtfLine(string message)
     {
+        if (InvokeRequired) { BeginInvoke((Action<string>)AppendRtfLine, message); return; }
         // Rebuilds the whole Rtf on every call, so the cost grows with the size of the log.
         textData.Rtf = textData.Rtf + string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine);
     }
 
     public void AppendMessage(string message)
     {
+        if (InvokeRequired) { BeginInvoke((Action<string>)AppendMessage, message); return; }
         // Each entry is formatted with the current local time, the message and a newline through
         // the same format string.
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine));
@@ -30,11 +32,13 @@ public sealed class LogForm : BaseForm, ILogHost
 
     public void AppendEntry(string message)
     {
+        if (InvokeRequired) { BeginInvoke((Action<string>)AppendEntry, message); return; }
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine));
     }
 
     public void AppendLine(string str)
     {
+        if (InvokeRequired) { BeginInvoke((Action<string>)AppendLine, str); return; }
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, str, Environment.NewLine));
     }
 

@@ -1,0 +1,123 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+
+/// <summary>
+/// The program's settings, kept as a JSON file in the user's application-data folder.
+/// </summary>
+internal static class AppSettings
+{
+    internal static readonly string FilePath = Path.Combine(
+        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
+        typeof(AppSettings).Assembly.GetName().Name, "settings.json");
+
+    private static Values values = new Values();
+
+    /// <summary>
+    /// The "remember me" choice of the login window.
+    /// </summary>
+    public static bool IsEnabled
+    {
+        get { return values.IsEnabled; }
+        set { values.IsEnabled = value; }
+    }
+
+    /// <summary>
+    /// When the settings were last saved.
+    /// </summary>
+    public static DateTime LastUpdated
+    {
+        get { return values.LastUpdated; }
+    }
+
+    public static LoginResultEventArgs Account
+    {
+        get { return values.Account; }
+        set { values.Account = value; }
+    }
+
+    public static Color PositiveColor
+    {
+        get { return values.PositiveColor; }
+        set { values.PositiveColor = value; }
+    }
+
+    public static Color WarningColor
+    {
+        get { return values.WarningColor; }
+        set { values.WarningColor = value; }
+    }
+
+    public static Color NegativeColor
+    {
+        get { return values.NegativeColor; }
+        set { values.NegativeColor = value; }
+    }
+
+    /// <summary>
+    /// Reads the file; on a first start, with no file, the defaults stay.
+    /// </summary>
+    public static void LoadSettings()
+    {
+        values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Values>(File.ReadAllText(FilePath)) : new Values();
+    }
+
+    public static void SaveSettings()
+    {
+        values.LastUpdated = DateTime.Now;
+        Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+        File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
+    }
+
+    public static void ApplyTheme(ToolStrip[] strips)
+    {
+        foreach (ToolStrip strip in strips)
+        {
+            strip.BackColor = Theme.GetCurrent().GetPalette().GetBackColor();
+            strip.ForeColor = Theme.GetCurrent().GetPalette().GetForeColor();
+        }
+    }
+
+    /// <summary>
+    /// The colours the windows take.
+    /// </summary>
+    public sealed class Theme
+    {
+        private static readonly Theme current = new Theme();
+
+        private readonly ThemeColors palette = new ThemeColors();
+
+        private Theme()
+        {
+            palette.SetBackColor(SystemColors.Control);
+            palette.SetForeColor(SystemColors.ControlText);
+        }
+
+        public static Theme GetCurrent()
+        {
+            return current;
+        }
+
+        public ThemeColors GetPalette()
+        {
+            return palette;
+        }
+    }
+
+    private sealed class Values
+    {
+        public bool IsEnabled;
+
+        public DateTime LastUpdated;
+
+        public LoginResultEventArgs Account;
+
+        public Color PositiveColor = Color.Green;
+
+        public Color WarningColor = Color.Gold;
+
+        public Color NegativeColor = Color.Red;
+    }
+}
