@@ -15,6 +15,7 @@ public sealed class MainForm : Form
         MenuStrip menu = new MenuStrip();
         ToolStripMenuItem view = new ToolStripMenuItem("&View");
         view.DropDownItems.Add("&Log", null, (sender, e) => ShowWindow(logForm));
+        view.DropDownItems.Add("&Pulse chart", null, (sender, e) => ShowWindow(new MainForm2()));
         menu.Items.Add(view);
         AppSettings.ApplyTheme(new ToolStrip[] { menu });
         MainMenuStrip = menu;

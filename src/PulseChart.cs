@@ -413,8 +413,8 @@ public sealed partial class PulseChart : UserControl
             e.Graphics.DrawLine(Pens.Purple, _progressMarker.Item1, _progressMarker.Item2, _progressMarker.Item3,
                 _progressMarker.Item4);
 
-        // Markers are drawn only in processing mode, on top of the outline.
-        if (_mode != DisplayMode.Processing)
+        // Markers are drawn only in laboratory mode ("Line + Data Points"), on top of the outline.
+        if (_mode != DisplayMode.Laboratory)
             return;
         foreach (var pt in pts)
         {
