@@ -321,7 +321,7 @@ internal struct ArgbColor : IColorText, IEquatable<ArgbColor>
         return this;
     }
 
-    string IColorText.__na3dadc70231eb9ad64910926()
+    string IColorText.ToCode()
     {
         return ColorExtensions.GetDisplayName(this);
     }

@@ -500,7 +500,7 @@ internal sealed partial class BarSeries : ChartSeries
 
 		if (GetBarWidth() > 0)
 		{
-			rc.DrawLine(new Point2D[] { new Point2D(middleX, legendBox.Bottom()), new Point2D(middleX, legendBox.Top()) }, stroke, GetBarWidth(), dashArray, Alignment3.Miter, true);
+			rc.DrawPoints(new Point2D[] { new Point2D(middleX, legendBox.Bottom()), new Point2D(middleX, legendBox.Top()) }, stroke, GetBarWidth(), dashArray, Alignment3.Miter, true);
 
 			DrawingExtensions.DrawRectangleOutline(rc, new Bounds(middleX - width * 0.5, openY, width, closeY - openY), fill, stroke, GetBarWidth());
 		}

@@ -136,7 +136,7 @@ internal sealed class BarSeries2 : SeriesChart
         double width = legendBox.Width() * 0.75;
         if (Scale() > 0.0) {
             if (Mode() != Alignment.None) {
-                rc.DrawLine(new Point2D[] { new Point2D(xmid, legendBox.Bottom()), new Point2D(xmid, legendBox.Top()) }, ResolveOrDefault(ResolvedAxis(), -1), Scale(), dashes, Alignment3.Miter, true);
+                rc.DrawPoints(new Point2D[] { new Point2D(xmid, legendBox.Bottom()), new Point2D(xmid, legendBox.Top()) }, ResolveOrDefault(ResolvedAxis(), -1), Scale(), dashes, Alignment3.Miter, true);
             }
         }
         DrawingExtensions.DrawRectangleOutline(rc, new Bounds(xmid - width * 0.5, yclose, width, yopen - yclose), ResolveChain(PrimaryBrush(), -1), ResolveOrDefault(ResolvedAxis(), -1), Scale());

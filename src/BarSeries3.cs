@@ -283,7 +283,7 @@ internal sealed class BarSeries3 : ChartSeries
                 if (clippingRect.Contains(median))
                 {
                     var ellipseRect = new Bounds(median.X - this.MarkerSize2, median.Y - this.MarkerSize2, this.MarkerSize2 * 2, this.MarkerSize2 * 2);
-                    rc.DrawEllipse(ellipseRect, fillColor, NamedColors.Transparent, 0);
+                    rc.DrawShape(ellipseRect, fillColor, NamedColors.Transparent, 0);
                 }
             }
 
@@ -301,7 +301,7 @@ internal sealed class BarSeries3 : ChartSeries
                 if (clippingRect.Contains(mean))
                 {
                     var ellipseRect = new Bounds(mean.X - this.CapSize2, mean.Y - this.CapSize2, this.CapSize2 * 2, this.CapSize2 * 2);
-                    rc.DrawEllipse(ellipseRect, fillColor, NamedColors.Transparent, 0);
+                    rc.DrawShape(ellipseRect, fillColor, NamedColors.Transparent, 0);
                 }
             }
         }
@@ -332,14 +332,14 @@ internal sealed class BarSeries3 : ChartSeries
         var strokeColor = this.ResolveOrDefault(this.YAxis2, -1);
         var fillColor = this.ResolveChain(this.XAxis2, -1);
 
-        rc.DrawLine(new[] { new Point2D(xmid, legendBox.Bottom), new Point2D(xmid, yclose) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
-        rc.DrawLine(new[] { new Point2D(xmid, yopen), new Point2D(xmid, legendBox.Top) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+        rc.DrawPoints(new[] { new Point2D(xmid, legendBox.Bottom), new Point2D(xmid, yclose) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+        rc.DrawPoints(new[] { new Point2D(xmid, yopen), new Point2D(xmid, legendBox.Top) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
 
         if (this.JitterFactor2 > 0)
         {
             // The cap starts one pixel further left than it ends on the right.
-            rc.DrawLine(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Top), new Point2D(xmid + halfWhiskerWidth, legendBox.Top) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
-            rc.DrawLine(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Bottom), new Point2D(xmid + halfWhiskerWidth, legendBox.Bottom) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+            rc.DrawPoints(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Top), new Point2D(xmid + halfWhiskerWidth, legendBox.Top) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+            rc.DrawPoints(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Bottom), new Point2D(xmid + halfWhiskerWidth, legendBox.Bottom) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
         }
 
         if (this.ShowMarkers2)
@@ -349,12 +349,12 @@ internal sealed class BarSeries3 : ChartSeries
 
         if (!this.UseRectangleMarkers2)
         {
-            rc.DrawLine(new[] { new Point2D(xmid - halfBoxWidth, ymid), new Point2D(xmid + halfBoxWidth, ymid) }, strokeColor, this.ErrorWidth2, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+            rc.DrawPoints(new[] { new Point2D(xmid - halfBoxWidth, ymid), new Point2D(xmid + halfBoxWidth, ymid) }, strokeColor, this.ErrorWidth2, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
             return;
         }
 
         var ellipseRect = new Bounds(xmid - this.MarkerSize2, ymid - this.MarkerSize2, this.MarkerSize2 * 2, this.MarkerSize2 * 2);
-        rc.DrawEllipse(ellipseRect, fillColor, NamedColors.Transparent, 1);
+        rc.DrawShape(ellipseRect, fillColor, NamedColors.Transparent, 1);
     }
 
     /// <summary>

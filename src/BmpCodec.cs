@@ -45,7 +45,7 @@ internal sealed class BmpCodec : ImageCodec
 		binaryWriter.Write((ushort)0);
 		binaryWriter.Write((ushort)0);
 		binaryWriter.Write(54u);
-		WriteBitmapInfoHeader(binaryWriter, width, height, 32, data.Length, options.GetDpiX(), options.GetDpiY(), 0);
+		WriteBitmapInfoHeader(binaryWriter, width, height, 32, data.Length, options.HorizontalDpi, options.VerticalDpi, 0);
 		binaryWriter.Write(data);
 		return memoryStream.ToArray();
 	}
@@ -77,7 +77,7 @@ internal sealed class BmpCodec : ImageCodec
 		binaryWriter.Write((ushort)0);
 		binaryWriter.Write((ushort)0);
 		binaryWriter.Write((uint)offset);
-		WriteBitmapInfoHeader(binaryWriter, width, height, 8, imageSize, options.GetDpiX(), options.GetDpiY(), palette.Length);
+		WriteBitmapInfoHeader(binaryWriter, width, height, 8, imageSize, options.HorizontalDpi, options.VerticalDpi, palette.Length);
 		foreach (ArgbColor color in palette)
 		{
 			binaryWriter.Write(color.GetBlue());

@@ -58,14 +58,14 @@ internal sealed class BoundingBox : IColorText, IEquatable<BoundingBox>
 		return false;
 	}
 
-	public string ToColorText()
+	public string ToCode()
 	{
 		string text = StringTable.Lookup(1353979490);
 		object[] array = new object[3];
 		array[0] = GetMin();
 		array[1] = GetMax();
 		array[2] = GetDepth();
-		return StringFormatter.Format(GetType(), text, array);
+		return StringFormatter.FormatCall(GetType(), text, array);
 	}
 
 	/// <summary>

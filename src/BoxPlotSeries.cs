@@ -124,17 +124,17 @@ internal sealed class BoxPlotSeries : SeriesChart
 
         if (Scale > 0d && Mode != Alignment.None)
         {
-            rc.DrawLine(new[] { new Point2D(xmid, legendBox.Bottom), new Point2D(xmid, legendBox.Top) }, ResolveOrDefault(ResolvedAxis, -1), Scale, dashArray, Alignment3.Miter, true);
+            rc.DrawPoints(new[] { new Point2D(xmid, legendBox.Bottom), new Point2D(xmid, legendBox.Top) }, ResolveOrDefault(ResolvedAxis, -1), Scale, dashArray, Alignment3.Miter, true);
 
             if (WhiskerColor.IsVisible && LineWidth > 0d)
             {
                 var bottomLeft = new Point2D(xmid - BarWidth * 0.5 * LineWidth - 1d, legendBox.Bottom);
                 var bottomRight = new Point2D(xmid + BarWidth * 0.5 * LineWidth, legendBox.Bottom);
-                rc.DrawLine(new[] { bottomLeft, bottomRight }, ResolveOrDefault(WhiskerColor, -1), Scale, dashArray, Options, true);
+                rc.DrawPoints(new[] { bottomLeft, bottomRight }, ResolveOrDefault(WhiskerColor, -1), Scale, dashArray, Options, true);
 
                 var topLeft = new Point2D(xmid - BarWidth * 0.5 * LineWidth - 1d, legendBox.Top);
                 var topRight = new Point2D(xmid + BarWidth * 0.5 * LineWidth, legendBox.Top);
-                rc.DrawLine(new[] { topLeft, topRight }, ResolveOrDefault(WhiskerColor, -1), Scale, dashArray, Options, true);
+                rc.DrawPoints(new[] { topLeft, topRight }, ResolveOrDefault(WhiskerColor, -1), Scale, dashArray, Options, true);
             }
         }
 

@@ -235,7 +235,7 @@ internal partial class CachedSeries : ChartSeries2
         // with a tolerance of 2 it gets 4.
         double minDistanceSquared = SmoothingTolerance() * SmoothingTolerance();
         Bounds clip = qox();
-        rc.__nf7a6d411cea0ad7326fb36de(clip);
+        rc.CanDraw(clip);
 
         SegmentContext context = new SegmentContext();
         context.SetItems(points);
@@ -263,7 +263,7 @@ internal partial class CachedSeries : ChartSeries2
         // pieces no band is drawn; the clip set above is still released before returning.
         if (segments.Count != activeSegments.Count)
         {
-            rc.__nced3107cb18d9b6f36835316();
+            rc.ResetClip();
             return;
         }
 
@@ -283,7 +283,7 @@ internal partial class CachedSeries : ChartSeries2
             DrawingExtensions.DrawMarkers(rc, clip, activeSegment, ValueLabelMode(), null, markerSizes, HighlightStyle(), ShadowStyle(), ShadowOffset(), 1, default(Point2D));
         }
 
-        rc.__nced3107cb18d9b6f36835316();
+        rc.ResetClip();
     }
 
     /// <summary>
@@ -310,12 +310,12 @@ internal partial class CachedSeries : ChartSeries2
         {
             if (ResolveDefaultFormat() != Alignment.None)
             {
-                rc.__nf7a6d411cea0ad7326fb36de(upperLine, dqp(ResolveLineStyle(), -1), BaselineValue(), DashPatterns.ksf(ResolveDefaultFormat()), Alignment3.Miter, false);
-                rc.__nf7a6d411cea0ad7326fb36de(lowerLine, dqp(ComputeShiftedOffset(), -1), BaselineValue(), DashPatterns.ksf(ResolveDefaultFormat()), Alignment3.Miter, false);
+                rc.DrawPoints(upperLine, dqp(ResolveLineStyle(), -1), BaselineValue(), DashPatterns.GetDashArray(ResolveDefaultFormat()), Alignment3.Miter, false);
+                rc.DrawPoints(lowerLine, dqp(ComputeShiftedOffset(), -1), BaselineValue(), DashPatterns.GetDashArray(ResolveDefaultFormat()), Alignment3.Miter, false);
             }
         }
 
-        rc.__nf7a6d411cea0ad7326fb36de(outline, dqq(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, (double[])null, Alignment3.Miter, false);
+        rc.DrawPointGroups(outline, dqq(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, (double[])null, Alignment3.Miter, false);
     }
 
     /// <summary>
@@ -393,7 +393,7 @@ internal partial class CachedSeries : ChartSeries2
             // such point, so exactly one point beyond the visible range is kept and the line
             // reaches the right edge. With an upper bound of 10 and X values 9, 11, 12, 13, the
             // points 9 and 11 are drawn and the loop stops at 12 without drawing it.
-            beyondCount += point.X > context.GetStep() ? 1 : 0;
+            beyondCount += point.GetX() > context.GetStep() ? 1 : 0;
             if (beyondCount > 1)
             {
                 break;
@@ -423,7 +423,7 @@ internal partial class CachedSeries : ChartSeries2
         if (Smoother() != null)
         {
             IList<Point2D> reduced = Geometry.ktw(points, SmoothingTolerance());
-            points = Smoother().__n0ae61d996c7a9d64d31a5c4f(reduced, false, 0.25);
+            points = Smoother().BuildCurve(reduced, false, 0.25);
         }
 
         DrawingExtensions.DrawSimplifiedPolyline(context.GetTarget(), context.GetBounds(), points, context.GetWidth(), dqp(context.GetOffset(), -1), BaselineValue(), context.GetValues(), LabelAlignment(), false, null, null);
@@ -432,7 +432,7 @@ internal partial class CachedSeries : ChartSeries2
 
     protected double GetValue(DoublePoint point)
     {
-        return point.X;
+        return point.GetX();
     }
 
     protected class SegmentContext

@@ -178,7 +178,7 @@ public sealed class ChannelHeatMapForm : Form
         // The colour stops run negative, warning, positive, warning, negative over 256 entries.
         // The middle of the axis range (the center value) gets the positive colour, and both ends
         // get the negative colour.
-        this.channelColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
+        this.channelColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
         channelModel.GetAxes().Add(this.channelColorAxis);
 
         this.channelSeries = new HeatMapSeries();
@@ -233,7 +233,7 @@ public sealed class ChannelHeatMapForm : Form
         this.heatmapColorAxis.SetKey(StringTable.Lookup(1353975856));
         // This map must use the same stop order as the reference grid so that both plots colour a
         // given value the same way.
-        this.heatmapColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
+        this.heatmapColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
         this.heatmapModel.GetAxes().Add(this.heatmapColorAxis);
 
         this.heatmapSeries = new HeatMapSeries();
@@ -716,8 +716,8 @@ public sealed class ChannelHeatMapForm : Form
             var warning = ArgbColor.FromArgb((uint)this.warningColorPanel.BackColor.ToArgb());
             var negative = ArgbColor.FromArgb((uint)this.negativeColorPanel.BackColor.ToArgb());
 
-            this.heatmapColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
-            this.channelColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
+            this.heatmapColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
+            this.channelColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
 
             this.heatmapView.GetActualModel().InvalidatePlot(true);
             this.channelView.GetActualModel().InvalidatePlot(true);
@@ -740,8 +740,8 @@ public sealed class ChannelHeatMapForm : Form
             var warning = ArgbColor.FromArgb((uint)this.warningColorPanel.BackColor.ToArgb());
             var negative = ArgbColor.FromArgb((uint)this.negativeColorPanel.BackColor.ToArgb());
 
-            this.heatmapColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
-            this.channelColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
+            this.heatmapColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
+            this.channelColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
 
             this.heatmapView.GetActualModel().InvalidatePlot(true);
             this.channelView.GetActualModel().InvalidatePlot(true);
@@ -764,8 +764,8 @@ public sealed class ChannelHeatMapForm : Form
             var warning = ArgbColor.FromArgb((uint)this.warningColorPanel.BackColor.ToArgb());
             var negative = ArgbColor.FromArgb((uint)this.negativeColorPanel.BackColor.ToArgb());
 
-            this.heatmapColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
-            this.channelColorAxis.SetItems(ColorMap2.Interpolate(256, new[] { negative, warning, positive, warning, negative }));
+            this.heatmapColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
+            this.channelColorAxis.SetItems(ColorMap2.CreateRamp(256, new[] { negative, warning, positive, warning, negative }));
 
             this.heatmapView.GetActualModel().InvalidatePlot(true);
             this.channelView.GetActualModel().InvalidatePlot(true);

@@ -90,20 +90,20 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 		{
 			return GetOrigin();
 		}
-		if (index == Items().Colors().Count + 1)
+		if (index == Items().GetStops().Count + 1)
 		{
 			return GetEnd();
 		}
-		return Items().Colors()[index - 1];
+		return Items().GetStops()[index - 1];
 	}
 
 	public IEnumerable<ArgbColor> Enumerate()
 	{
 		int index = 0;
-		int count = Items().Colors().Count;
+		int count = Items().GetStops().Count;
 		while (index < count)
 		{
-			yield return Items().Colors()[index];
+			yield return Items().GetStops()[index];
 			index += 1;
 		}
 	}
@@ -132,20 +132,20 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 		{
 			if (value > GetActualMaximum())
 			{
-				return Items().Colors().Count + 1;
+				return Items().GetStops().Count + 1;
 			}
 		}
 		// With 200 colours on a 0..100 range, value 50 gives 1 + (int)(0.5 * 200) = 101. A
 		// zero-width range divides by zero, so the range must be non-empty.
-		int result = 1 + (int)((value - GetActualMinimum()) / (GetActualMaximum() - GetActualMinimum()) * Items().Colors().Count);
+		int result = 1 + (int)((value - GetActualMinimum()) / (GetActualMaximum() - GetActualMinimum()) * Items().GetStops().Count);
 		if (result < 1)
 		{
 			result = 1;
 		}
 		// The maximum itself computes to Count + 1, so this clamp keeps it in the last band.
-		if (result > Items().Colors().Count)
+		if (result > Items().GetStops().Count)
 		{
-			result = Items().Colors().Count;
+			result = Items().GetStops().Count;
 		}
 		return result;
 	}
@@ -212,14 +212,14 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 			else
 			{
 				Action<double, double, ArgbColor> drawBand = new Action<double, double, ArgbColor>(state.DrawBand);
-				int count = Items().Colors().Count;
+				int count = Items().GetStops().Count;
 				for (int index = 0; index < count; index++)
 				{
 					double low = Transform(ValueAt(index));
 					// Each band runs from its own lower value to the next band's lower value, so
 					// adjacent bands share an edge.
 					double high = Transform(LeftEdgeOf(index));
-					drawBand.Invoke(low, high, Items().Colors()[index]);
+					drawBand.Invoke(low, high, Items().GetStops()[index]);
 				}
 				// The out-of-range markers are 10 units long; the sign flips for horizontal axes
 				// so they extend outward past each end.
@@ -251,18 +251,18 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 	protected double ValueAt(int index)
 	{
 		double whole = index;
-		double fraction = whole / Items().Colors().Count;
+		double fraction = whole / Items().GetStops().Count;
 		return fraction * (GetActualMaximum() - GetActualMinimum()) + GetActualMinimum();
 	}
 
 	private ImageFile BuildImage(bool reverse)
 	{
-		int count = Items().Colors().Count;
+		int count = Items().GetStops().Count;
 		// One pixel per colour, laid along the axis direction.
 		ArgbColor[,] pixels = IsHorizontal() ? new ArgbColor[count, 1] : new ArgbColor[1, count];
 		for (int index = 0; index < count; index++)
 		{
-			ArgbColor color = Items().Colors()[index];
+			ArgbColor color = Items().GetStops()[index];
 			int target = reverse ? count - 1 - index : index;
 			if (IsHorizontal())
 			{

@@ -284,7 +284,7 @@ internal partial class ChartSeries2 : Grid
 	protected double[] ResolveDashPattern()
 	{
 		// An explicit DashPattern overrides the pattern derived from the resolved line format.
-		return DashPattern () ?? DashPatterns.ForStyle (ResolveDefaultFormat ());
+		return DashPattern () ?? DashPatterns.GetDashArray (ResolveDefaultFormat ());
 	}
 
 	protected List<DoublePoint> SmoothedSamples()
@@ -336,7 +336,7 @@ internal partial class ChartSeries2 : Grid
 		Bounds clip = GetClippingRect ();
 		// Labels are drawn inside the clip, but end caps after ResetClip so a title beyond the
 		// plot area still shows.
-		rc.SetClip (clip);
+		rc.CanDraw (clip);
 		DrawSegments (rc, clip, points);
 		// Per-point labels appear only when a template is set; they are skipped for invalid points
 		// or when the raised label position falls outside the clip.
@@ -355,7 +355,7 @@ internal partial class ChartSeries2 : Grid
 		double xmid = (legendBox.Left () + legendBox.Right ()) / 2d;
 		double ymid = (legendBox.Bottom () + legendBox.Top ()) / 2d;
 		Point2D[] line = new Point2D[] { new Point2D (legendBox.Left (), ymid), new Point2D (legendBox.Right (), ymid) };
-		rc.DrawLine (line, GetSelectableColor (ResolveLineStyle (), -1), BaselineValue (), ResolveDashPattern (), Alignment3.Near, false);
+		rc.DrawPoints (line, GetSelectableColor (ResolveLineStyle (), -1), BaselineValue (), ResolveDashPattern (), Alignment3.Near, false);
 		Point2D center = new Point2D (xmid, ymid);
 		DrawingExtensions.DrawMarker (rc, legendBox, center, ValueLabelMode (), ControlPoints (), MarkerSize (), ResolveHighlightStyle (), ShadowStyle (), ShadowOffset ());
 	}
@@ -403,7 +403,7 @@ internal partial class ChartSeries2 : Grid
 		// Gaps over invalid points are drawn only with a positive thickness and a TextFormat other
 		// than None.
 		bool drawBrokenLines = LineThickness () > 0d && TextFormat () != Alignment.None;
-		double[] brokenDashes = drawBrokenLines ? DashPatterns.ForStyle (TextFormat ()) : null;
+		double[] brokenDashes = drawBrokenLines ? DashPatterns.GetDashArray (TextFormat ()) : null;
 		List<Point2D> brokenSegments = drawBrokenLines ? new List<Point2D> (2) : null;
 
 		if (_SegmentBuffer == null)
@@ -583,7 +583,7 @@ internal partial class ChartSeries2 : Grid
 			// Points are first thinned by SmoothingTolerance in screen units, then splined with a
 			// fixed tolerance of 0.25.
 			IList<Point2D> reduced = Geometry.Reduce (points, SmoothingTolerance ());
-			pointsToRender = Smoother ().CreateSpline (reduced, false, 0.25);
+			pointsToRender = Smoother ().BuildCurve (reduced, false, 0.25);
 		}
 
 		// The main stroke is drawn only with a positive width and a dash style other than None.
@@ -619,7 +619,7 @@ internal partial class ChartSeries2 : Grid
 		// The spline tolerance is one two-hundredth of the larger data extent; an X range of
 		// 0..400 and a Y range of 0..50 give 2.
 		double tolerance = Math.Abs (Math.Max (MaxX () - MinX (), MaxY () - MinY ()) / 200d);
-		_SmoothedSamples = Smoother ().CreateSpline (ActualPoints (), false, tolerance);
+		_SmoothedSamples = Smoother ().BuildCurve (ActualPoints (), false, tolerance);
 	}
 
 	protected sealed partial class PointPair

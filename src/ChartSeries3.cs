@@ -324,7 +324,7 @@ abstract class ChartSeries3 : SettingsBase
 
         // The dash pattern is fetched even when the line is skipped; nothing is drawn when Tension
         // is zero or below or SmoothingMode is None.
-        double[] spacing = DashPatterns.ksf(SmoothingMode());
+        double[] spacing = DashPatterns.GetDashArray(SmoothingMode());
         if (Tension() > 0.0 && SmoothingMode() != Alignment.None)
         {
             DrawingExtensions.DrawSimplifiedPolyline(
@@ -396,7 +396,7 @@ abstract class ChartSeries3 : SettingsBase
             if (!string.IsNullOrEmpty(GetTitle()))
             {
                 Point2D labelPosition = ResolveWith(() => position);
-                if (GetMode().rcs())
+                if (GetMode().IsValid())
                 {
                     angle = GetWeight();
                 }
@@ -406,7 +406,7 @@ abstract class ChartSeries3 : SettingsBase
                 if (IsClosed())
                 {
                     SegmentFilter filter = new SegmentFilter(rect);
-                    if (filter.oxo(position))
+                    if (filter.IsInside(position))
                     {
                         DrawingExtensions.DrawLabel(container, rect, labelPosition, GetTitle(), CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), angle, GetOwner(), GetSource(), default(LabelStyle?));
                         return;
@@ -414,7 +414,7 @@ abstract class ChartSeries3 : SettingsBase
                 }
                 else
                 {
-                    container.__nf7a6d411cea0ad7326fb36de(labelPosition, GetTitle(), CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), angle, GetOwner(), GetSource(), default(LabelStyle?));
+                    container.DrawLabel(labelPosition, GetTitle(), CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), angle, GetOwner(), GetSource(), default(LabelStyle?));
                 }
             }
         }

@@ -360,7 +360,7 @@ internal sealed class ChartSeries8 : ChartSeries
       DrawingExtensions.DrawSimplifiedPolyline(rc, clip,
         new[] {baseStart, baseEnd}, 0d,
         this.GetNeutralBrush(), this.GetMarkerSize(),
-        DashPatterns.GetPattern(this.GetAlignment()),
+        DashPatterns.GetDashArray(this.GetAlignment()),
         Alignment3.Miter, true, null, null);
     }
   }
@@ -381,14 +381,14 @@ internal sealed class ChartSeries8 : ChartSeries
                   (legendBox.Top() -
                    legendBox.Bottom()) *
                   0.3;
-    double[] dashArray = DashPatterns.GetPattern(Alignment.Solid);
+    double[] dashArray = DashPatterns.GetDashArray(Alignment.Solid);
     ArgbColor fill = this.ResolveChain(this.primaryBrush, -1);
     ArgbColor stroke = this.ResolveOrDefault(ColorExtensions.ScaleBrightness(this.primaryBrush,
       this.GetFillRatio()), -1);
     double barWidth = legendBox.Width() * 0.75;
     if (this.GetThickness() > 0)
     {
-      rc.DrawLine(
+      rc.DrawPoints(
         new[]
         {
           new Point2D(xmid, legendBox.Bottom()),

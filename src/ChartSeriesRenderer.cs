@@ -168,7 +168,7 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		SetSampleCount(this.FindWindowStartIndex<DoublePoint>(belowPoints, new Func<DoublePoint, double>(GetValue), xMin, GetSampleCount()));
 		double minDistSquared = GetMinimumSegmentLength() * GetMinimumSegmentLength();
 		Bounds clippingRect = GetClippingRect();
-		rc.SetClip(clippingRect);
+		rc.CanDraw(clippingRect);
 		SeriesRenderState context = new SeriesRenderState();
 		context.SetPoints(abovePoints);
 		context.SetWindowStartIndex(GetWindowStartIndex());
@@ -213,8 +213,8 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 			{
 				// Same >= rule as SplitPoints, so each marker takes the colour of its area.
 				DoublePoint point = points[i];
-				(point.Y >= limit ? aboveMarkers : belowMarkers).Add(Transform(point.X, point.Y));
-				clipCount += point.X > xMax ? 1 : 0;
+				(point.GetY() >= limit ? aboveMarkers : belowMarkers).Add(Transform(point.GetX(), point.GetY()));
+				clipCount += point.GetX() > xMax ? 1 : 0;
 				if (clipCount > 1)
 				{
 					break;
@@ -287,7 +287,7 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		foreach (DoublePoint point in points)
 		{
 			// Points equal to the limit count as above. A NaN Y compares false and goes below.
-			bool isAbove = point.Y >= limit;
+			bool isAbove = point.GetY() >= limit;
 			if (previous.HasValue && isAbove != previousAbove)
 			{
 				DoublePoint crossing = new DoublePoint(InterpolateX(previous.Value, point, limit), limit);
@@ -332,7 +332,7 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 	/// </summary>
 	private double InterpolateX(DoublePoint start, DoublePoint end, double y)
 	{
-		return (y - start.Y) / (end.Y - start.Y) * (end.X - start.X) + start.X;
+		return (y - start.GetY()) / (end.GetY() - start.GetY()) * (end.GetX() - start.GetX()) + start.GetX();
 	}
 	
 	protected sealed class SeriesRenderState : SegmentContext

@@ -10,7 +10,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
         this.options = options;
     }
 
-    public byte[] ToPng(ArgbColor[,] pixels)
+    public byte[] ToBitmapBytes(ArgbColor[,] pixels)
     {
         int num = pixels.GetLength(0);
         int length = pixels.GetLength(1);
@@ -33,10 +33,26 @@ internal sealed partial class ChecksumHelper : ImageCodec
         binaryWriter.Write((byte)137);
         binaryWriter.Write("PNG\r\n\u001a\n".ToCharArray());
         ChecksumHelper.WriteChunk(binaryWriter, "IHDR", ChecksumHelper.CreateHeaderData(num, length));
-        ChecksumHelper.WriteChunk(binaryWriter, "pHYs", ChecksumHelper.CreatePhysicalDimensionsData(this.options.fhu(), this.options.fhv()));
+        ChecksumHelper.WriteChunk(binaryWriter, "pHYs", ChecksumHelper.CreatePhysicalDimensionsData(this.options.HorizontalDpi, this.options.VerticalDpi));
         ChecksumHelper.WriteChunk(binaryWriter, "IDAT", ChecksumHelper.CreateUncompressedBlocks(array));
         ChecksumHelper.WriteChunk(binaryWriter, "IEND", new byte[0]);
         return binaryWriter.iuv();
+    }
+
+    /// <summary>
+    /// PNG has no palette mode here: each index is looked up and the image written as RGBA.
+    /// </summary>
+    public byte[] ToPaletteBitmapBytes(byte[,] indices, ArgbColor[] palette)
+    {
+        ArgbColor[,] pixels = new ArgbColor[indices.GetLength(0), indices.GetLength(1)];
+        for (int x = 0; x < indices.GetLength(0); x++)
+        {
+            for (int y = 0; y < indices.GetLength(1); y++)
+            {
+                pixels[x, y] = palette[indices[x, y]];
+            }
+        }
+        return ToBitmapBytes(pixels);
     }
 
     internal static uint Adler32(IEnumerable<byte> data)
@@ -166,6 +182,23 @@ internal sealed partial class ChecksumHelper : ImageCodec
     }
 
     private readonly PngOptions options;
+
+    /// <summary>
+    /// A binary writer over its own memory stream; iuv returns the bytes written so far.
+    /// </summary>
+    private sealed class agv : BinaryWriter
+    {
+        public agv()
+            : base(new MemoryStream())
+        {
+        }
+
+        public byte[] iuv()
+        {
+            Flush();
+            return ((MemoryStream)BaseStream).ToArray();
+        }
+    }
 
     private static readonly ulong[] CrcTable;
 }

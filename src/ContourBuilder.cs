@@ -9,6 +9,20 @@ internal static partial class ContourBuilder
 		public double[] XCoords;
 
 		public double[] YCoords;
+
+		/// <summary>
+		/// Where the level crosses the edge between vertices from and to, found by linear
+		/// interpolation of their offsets from the level.
+		/// </summary>
+		public double XIntersect(int from, int to)
+		{
+			return (Offsets[to] * XCoords[from] - Offsets[from] * XCoords[to]) / (Offsets[to] - Offsets[from]);
+		}
+
+		public double YIntersect(int from, int to)
+		{
+			return (Offsets[to] * YCoords[from] - Offsets[from] * YCoords[to]) / (Offsets[to] - Offsets[from]);
+		}
 	}
 
 	/// <summary>

@@ -156,5 +156,10 @@ internal sealed partial class CurveGenerator : CurveBase
     {
         public static Func<DoublePoint, Point2D> cachedConverter;
         public static readonly DelegateCache Instance = new DelegateCache();
+
+        public Point2D ToPoint2D(DoublePoint point)
+        {
+            return new Point2D(point.GetX(), point.GetY());
+        }
     }
 }

@@ -368,7 +368,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
         Point2D binOffset = ToScreenPoint(MaxX, MinY);
         // The clip is set before any marker or label is drawn and reset only after labels, so
         // labels are clipped to the same area.
-        rc.SetClip(clippingRect);
+        rc.CanDraw(clippingRect);
         if (ColorAxis != null)
         {
             // Plus, star and cross markers are drawn as strokes only, so the group colour goes to
@@ -656,8 +656,13 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
 
 internal enum LabelPosition2
 {
+    None = 0,
+    Circle = 1,
     Square = 2,
+    Diamond = 3,
+    Triangle = 4,
     Cross = 5,
     Plus = 6,
-    Star = 7
+    Star = 7,
+    Custom = 8
 }

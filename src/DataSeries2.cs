@@ -29,7 +29,7 @@ internal sealed class DataSeries2 : ChartSeries3
         {
             var transformedPoints = Geometry.Transform(convertedPoints, SmoothingFactor());
 
-            return Model().Fit(transformedPoints, false, 0.25);
+            return Model().BuildCurve(transformedPoints, false, 0.25);
         }
 
         return Points().Select(ToPoint).ToList();

@@ -65,13 +65,13 @@ internal static class DrawingExtensions
             state.Output = new List<Point2D>(count);
         }
 
-        if (state.Target.SetClip(clip))
+        if (state.Target.CanDraw(clip))
         {
             // The clip is set before decimating, but decimation does not depend on it. The
             // context's clip hides whatever falls outside.
             DecimatePoints(points, minDistanceSquared, state.Output);
 
-            state.Target.DrawLine(state.Output, state.Origin, state.Step, state.Dashes, state.Pattern, state.Closed);
+            state.Target.DrawPoints(state.Output, state.Origin, state.Step, state.Dashes, state.Pattern, state.Closed);
             state.Target.ResetClip();
 
             if (state.Output != null)
@@ -91,7 +91,7 @@ internal static class DrawingExtensions
         // the clip area and again at the end.
         var flush = new Action(() =>
             {
-                state.Target.DrawLine(state.Output, state.Origin, state.Step, state.Dashes, state.Pattern, state.Closed);
+                state.Target.DrawPoints(state.Output, state.Origin, state.Step, state.Dashes, state.Pattern, state.Closed);
             });
 
         var filter = new SegmentFilter(clip);
@@ -153,9 +153,9 @@ internal static class DrawingExtensions
     /// </summary>
     public static void DrawFilteredSegments(this RenderContext context, Bounds clip, IList<Point2D> points, ArgbColor color, double thickness, double[] dashes, Alignment3 join, bool aliased)
     {
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
-            context.DrawLineSegments(points, color, thickness, dashes, join, aliased);
+            context.DrawSegments(points, color, thickness, dashes, join, aliased);
             context.ResetClip();
             return;
         }
@@ -174,12 +174,12 @@ internal static class DrawingExtensions
             }
         }
 
-        context.DrawLineSegments(segments, color, thickness, dashes, join, aliased);
+        context.DrawSegments(segments, color, thickness, dashes, join, aliased);
     }
 
     public static void DrawTiledImage(this RenderContext context, ImageFile image, double x, double y, double width, double height, double opacity, bool interpolate)
     {
-        context.DrawImage(image, 0, 0, image.GetWidth(), image.GetHeight(), x, y, width, height, opacity, interpolate);
+        context.ApplyStyle(image, 0, 0, image.GetWidth(), image.GetHeight(), x, y, width, height, opacity, interpolate);
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ internal static class DrawingExtensions
             return;
         }
 
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
             context.DrawTiledImage(image, x, y, width, height, opacity, interpolate);
             context.ResetClip();
@@ -239,7 +239,7 @@ internal static class DrawingExtensions
         double destWidth = width * srcWidth / image.GetWidth();
         double destHeight = height * srcHeight / image.GetHeight();
 
-        context.DrawImage(image, srcX, srcY, srcWidth, srcHeight, destX, destY, destWidth, destHeight, opacity, interpolate);
+        context.ApplyStyle(image, srcX, srcY, srcWidth, srcHeight, destX, destY, destWidth, destHeight, opacity, interpolate);
     }
 
     /// <summary>
@@ -256,20 +256,20 @@ internal static class DrawingExtensions
         var decimated = new List<Point2D>();
         DecimatePoints(points, minDistanceSquared, decimated);
 
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
-            context.DrawPolygon(decimated, fill, stroke, thickness, DashPatterns.GetDashArray(lineStyle), join, aliased);
+            context.DrawPointGroups(decimated, fill, stroke, thickness, DashPatterns.GetDashArray(lineStyle), join, aliased);
             context.ResetClip();
             return;
         }
 
         var clipped = PolygonClipper.ClipPolygon(clip, decimated);
-        context.DrawPolygon(clipped, fill, stroke, thickness, DashPatterns.GetDashArray(lineStyle), join, aliased);
+        context.DrawPointGroups(clipped, fill, stroke, thickness, DashPatterns.GetDashArray(lineStyle), join, aliased);
     }
 
     public static void DrawClippedRect(this RenderContext context, Bounds clip, Bounds rect, ArgbColor fill, ArgbColor stroke, double thickness)
     {
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
             context.DrawRectangle(rect, fill, stroke, thickness);
             context.ResetClip();
@@ -287,7 +287,7 @@ internal static class DrawingExtensions
 
     public static void DrawIntersectedRect(this RenderContext context, Bounds clip, Bounds rect, ArgbColor fill, ArgbColor stroke, double thickness)
     {
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
             context.DrawRectangleOutline(rect, fill, stroke, thickness);
             context.ResetClip();
@@ -310,9 +310,9 @@ internal static class DrawingExtensions
     /// </summary>
     public static void DrawEllipsePoints(this RenderContext context, Bounds clip, Bounds rect, ArgbColor fill, ArgbColor stroke, double thickness, int segments)
     {
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
-            context.DrawEllipse(rect, fill, stroke, thickness);
+            context.DrawShape(rect, fill, stroke, thickness);
             context.ResetClip();
             return;
         }
@@ -335,7 +335,7 @@ internal static class DrawingExtensions
 
     public static void DrawLabel(this RenderContext context, Bounds clip, Point2D point, string text, ArgbColor color, string font, double fontSize, double fontWeight, double rotation, HorizontalAlign horizontalAlign, VerticalAlign verticalAlign, LabelStyle? maxSize)
     {
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
             context.DrawText(point, text, color, font, fontSize, fontWeight, rotation, horizontalAlign, verticalAlign, maxSize);
             context.ResetClip();
@@ -350,7 +350,7 @@ internal static class DrawingExtensions
 
     public static void DrawLabelIfInside(this RenderContext context, Bounds clip, Point2D point, string text, ArgbColor color, string font, double fontSize, double fontWeight, double rotation, HorizontalAlign horizontalAlign, VerticalAlign verticalAlign, LabelStyle? maxSize)
     {
-        if (context.SetClip(clip))
+        if (context.CanDraw(clip))
         {
             LabelRenderer.DrawText(context, point, text, color, font, fontSize, fontWeight, rotation, horizontalAlign, verticalAlign, maxSize);
             context.ResetClip();
@@ -382,7 +382,7 @@ internal static class DrawingExtensions
             return;
         }
 
-        context.DrawLine(
+        context.DrawPoints(
         new[]
         {
             new Point2D(x0, y0),
@@ -397,7 +397,7 @@ internal static class DrawingExtensions
             return;
         }
 
-        context.DrawLineSegments(points, config.Source(), config.Scale(), config.ResolveSamples(), config.Options(), aliased);
+        context.DrawSegments(points, config.Source(), config.Scale(), config.ResolveSamples(), config.Options(), aliased);
     }
 
     public static void DrawMarker(this RenderContext context, Bounds clip, Point2D point, LabelPosition2 type, IList<Point2D> outline, double size, ArgbColor fill, ArgbColor stroke, double thickness)
@@ -472,7 +472,7 @@ internal static class DrawingExtensions
 
         if (ellipses.Count > 0)
         {
-            context.DrawEllipses(ellipses, fill, stroke, thickness);
+            context.DrawShapes(ellipses, fill, stroke, thickness);
         }
 
         if (rectangles.Count > 0)
@@ -482,12 +482,12 @@ internal static class DrawingExtensions
 
         if (polygons.Count > 0)
         {
-            context.DrawPolygons(polygons, fill, stroke, thickness, null, Alignment3.Miter, false);
+            context.DrawPointGroups(polygons, fill, stroke, thickness, null, Alignment3.Miter, false);
         }
 
         if (lines.Count > 0)
         {
-            context.DrawLineSegments(lines, stroke, thickness, null, Alignment3.Miter, false);
+            context.DrawSegments(lines, stroke, thickness, null, Alignment3.Miter, false);
         }
     }
 
@@ -497,7 +497,7 @@ internal static class DrawingExtensions
         var bottomRight = new Point2D(rect.Right(), rect.Bottom());
         var topRight = new Point2D(rect.Right(), rect.Top());
         var topLeft = new Point2D(rect.Left(), rect.Top());
-        context.DrawPolygon(new[] { bottomLeft, bottomRight, topRight, topLeft }, fill, stroke, thickness, null, Alignment3.Miter, true);
+        context.DrawPointGroups(new[] { bottomLeft, bottomRight, topRight, topLeft }, fill, stroke, thickness, null, Alignment3.Miter, true);
     }
 
     /// <summary>
@@ -512,7 +512,7 @@ internal static class DrawingExtensions
     /// <param name="thickness">Thickness of the outline.</param>
     public static void DrawSquareAt(this RenderContext context, double x, double y, double radius, ArgbColor fill, ArgbColor stroke, double thickness)
     {
-        context.DrawEllipse(new Bounds(x - radius, y - radius, radius * 2, radius * 2), fill, stroke, thickness);
+        context.DrawShape(new Bounds(x - radius, y - radius, radius * 2, radius * 2), fill, stroke, thickness);
     }
 
     /// <summary>
@@ -559,11 +559,11 @@ internal static class DrawingExtensions
         var bottomRight = new Point2D(rect.Right(), rect.Bottom());
         var topRight = new Point2D(rect.Right(), rect.Top());
         var topLeft = new Point2D(rect.Left(), rect.Top());
-        context.DrawPolygon(new[] { bottomLeft, bottomRight, topRight, topLeft }, fill, NamedColors.Transparent, 0.0, null, Alignment3.Miter, true);
-        context.DrawLine(new[] { bottomLeft, bottomRight }, stroke, thickness.GetMinY(), null, Alignment3.Miter, true);
-        context.DrawLine(new[] { bottomRight, topRight }, stroke, thickness.GetMaxX(), null, Alignment3.Miter, true);
-        context.DrawLine(new[] { topRight, topLeft }, stroke, thickness.GetMaxY(), null, Alignment3.Miter, true);
-        context.DrawLine(new[] { topLeft, bottomLeft }, stroke, thickness.GetMinX(), null, Alignment3.Miter, true);
+        context.DrawPointGroups(new[] { bottomLeft, bottomRight, topRight, topLeft }, fill, NamedColors.Transparent, 0.0, null, Alignment3.Miter, true);
+        context.DrawPoints(new[] { bottomLeft, bottomRight }, stroke, thickness.GetMinY(), null, Alignment3.Miter, true);
+        context.DrawPoints(new[] { bottomRight, topRight }, stroke, thickness.GetMaxX(), null, Alignment3.Miter, true);
+        context.DrawPoints(new[] { topRight, topLeft }, stroke, thickness.GetMaxY(), null, Alignment3.Miter, true);
+        context.DrawPoints(new[] { topLeft, bottomLeft }, stroke, thickness.GetMinX(), null, Alignment3.Miter, true);
     }
 
     public static LabelStyle MeasureText(this RenderContext context, string text, string font, double fontSize, double fontWeight, double angle)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Text.RegularExpressions;
 
 /// <summary>
@@ -77,10 +78,83 @@ internal static partial class FormatHelpers
         };
     }
 
+    /// <summary>
+    /// The value of the named member of item: a property, or else a method without parameters
+    /// of that name or of that name with Get before it. Null when there is none.
+    /// </summary>
+    private static object ReadMember(object item, string name)
+    {
+        if (item == null || string.IsNullOrEmpty(name))
+        {
+            return item;
+        }
+        Type type = item.GetType();
+        PropertyInfo property = type.GetProperty(name);
+        if (property != null)
+        {
+            return property.GetValue(item, null);
+        }
+        MethodInfo method = type.GetMethod(name, Type.EmptyTypes) ?? type.GetMethod("Get" + name, Type.EmptyTypes);
+        return method != null ? method.Invoke(item, null) : null;
+    }
+
     private sealed partial class ReplaceContext
     {
         public object Argument;
 
         public IFormatProvider Provider;
+
+        /// <summary>
+        /// Replaces one format item: its first group names a member of the argument, its second
+        /// (if any) is the format, colon included. An item that is a number is left for
+        /// string.Format; an unknown member gives empty text.
+        /// </summary>
+        public string mlj(Match match)
+        {
+            string name = match.Groups[1].Value;
+            if (name.Length > 0 && char.IsDigit(name[0]))
+            {
+                return match.Value;
+            }
+            object value = ReadMember(Argument, name);
+            if (value == null)
+            {
+                return string.Empty;
+            }
+            return string.Format(Provider, "{0" + match.Groups[2].Value + "}", value);
+        }
+    }
+
+    /// <summary>
+    /// The sequence Join returns: each item's member named mlq (the item itself when none is
+    /// named), formatted with Label(mlo) in the culture mlu.
+    /// </summary>
+    private sealed class FormatEnumerator : IEnumerable<string>
+    {
+        public IEnumerable mls;
+
+        public string mlq;
+
+        public string mlo;
+
+        public IFormatProvider mlu;
+
+        public FormatEnumerator(int state)
+        {
+        }
+
+        public IEnumerator<string> GetEnumerator()
+        {
+            string template = Label(mlo);
+            foreach (object item in mls)
+            {
+                yield return string.Format(mlu, template, ReadMember(item, mlq));
+            }
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
     }
 }

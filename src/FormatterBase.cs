@@ -158,5 +158,12 @@ internal abstract partial class FormatterBase : EventHostBase, IChartOwner
     {
         public static Func<PropertyInfo, bool> CachedFilter;
         public static readonly PropertyFilterCache Instance = new PropertyFilterCache();
+
+        /// <summary>Public instance properties that are not indexers.</summary>
+        public bool IsIncluded(PropertyInfo property)
+        {
+            MethodInfo getter = property.GetMethod;
+            return getter != null && getter.IsPublic && !getter.IsStatic && property.GetIndexParameters().Length == 0;
+        }
     }
 }

@@ -33,7 +33,7 @@ internal static class Geometry
                     candidate = ProjectOntoSegment(point, start, end);
                     if (!Point2D.IsEmptyPoint(candidate))
                     {
-                        distance = (point - candidate).jkm();
+                        distance = (point - candidate).MagnitudeSquared();
                         if (distance < bestDistance)
                         {
                             nearest = candidate;

@@ -104,7 +104,7 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 		_graphics.DrawPolygon(pen, pts);
 	}
 
-	public override void DrawRect(Bounds coords, ArgbColor fill, ArgbColor stroke, Double strokeThickness)
+	public override void DrawRectangle(Bounds coords, ArgbColor fill, ArgbColor stroke, Double strokeThickness)
 	{
 		if (fill.IsVisible())
 			_graphics.FillRectangle(GetBrush(fill), (Single)coords.Left(), (Single)coords.Bottom(), (Single)coords.Width(), (Single) coords.Height());
@@ -201,7 +201,7 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 	public override LabelStyle MeasureText(String text, String fontFamily, Double fontSize, Double fontWeight)
 	{
 		if (text == null)
-			return LabelStyle.Zero;
+			return LabelStyle.Empty;
 
 		var fontStyle = fontWeight < 700 ? FontStyle.Regular : FontStyle.Bold;
 		using (Font font = GetFont(fontFamily, fontSize, fontStyle))
@@ -220,7 +220,7 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 	/// dropped, and the used set starts empty for the next round. The keys are copied to a list
 	/// first because the dictionary is changed inside the loop.
 	/// </summary>
-	public override void IsActive()
+	public override void Prepare()
 	{
 		var ids = this._textures.Keys.Where(IsUnused).ToList();
 		foreach (ImageFile id in ids)
@@ -277,7 +277,7 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 	}
 
 	/// <summary>
-	/// Sets a clip that replaces any earlier clip, and always reports true. UnclipFromRect clears
+	/// Sets a clip that replaces any earlier clip, and always reports true. ResetClip clears
 	/// it.
 	/// </summary>
 	public override Boolean CanDraw(Bounds region)
@@ -286,7 +286,7 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 		return true;
 	}
 
-	public override void UnclipFromRect()
+	public override void ResetClip()
 	{
 		_graphics.ResetClip();
 	}

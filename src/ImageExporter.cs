@@ -82,7 +82,7 @@ internal sealed class ImageExporter : ExporterBase
 	{
 		using (Bitmap image = this.Render(element))
 		{
-			image.Save(stream, ImageFormat.Png);
+			image.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
 		}
 	}
 
@@ -98,14 +98,14 @@ internal sealed class ImageExporter : ExporterBase
 			// keeps its transparent pixels.
 			if (background.IsVisible())
 			{
-				using (Brush brush = GraphicsHelper.jir(this.GetBackground()))
+				using (Brush brush = GraphicsHelper.ToGdiBrush(this.GetBackground()))
 				{
 					graph.FillRectangle(brush, 0, 0, this.GetWidth(), this.GetHeight());
 				}
 			}
 			using (GraphicsRenderer renderer = new GraphicsRenderer(graph))
 			{
-				renderer.dqu(false);
+				renderer.SetActive(false);
 				element.__n08518a9c9c0fea96a60596cd(true);
 				element.__n08518a9c9c0fea96a60596cd((RenderContext)renderer, this.GetWidth(), this.GetHeight());
 			}

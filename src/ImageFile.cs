@@ -69,7 +69,7 @@ internal sealed class ImageFile
 	/// </summary>
 	public static ImageFile Encode(byte[,] indices, ArgbColor[] palette, ImageFormat format, CodecOptions options)
 	{
-		ImageFile image = new ImageFile(CreateCodec(format, options).__na8a8879cbcef723fd381589c(indices, palette));
+		ImageFile image = new ImageFile(CreateCodec(format, options).ToPaletteBitmapBytes(indices, palette));
 		return image;
 	}
 
@@ -77,7 +77,7 @@ internal sealed class ImageFile
 	{
 		// Keeping the caller's grid lets GetPixels skip decoding; later changes to that array show
 		// through.
-		ImageFile image = new ImageFile(CreateCodec(format, options).__na8a8879cbcef723fd381589c(colors))
+		ImageFile image = new ImageFile(CreateCodec(format, options).ToBitmapBytes(colors))
 		{
 			pixels = colors
 		};
@@ -96,7 +96,7 @@ internal sealed class ImageFile
 			return this.pixels;
 		}
 		// Without a cached grid the bytes are decoded on every call; nothing is stored.
-		return CreateReader(this.GetFormat()).__n954d9d475b8d0129249e7284(this.data);
+		return CreateReader(this.GetFormat()).Decode(this.data);
 	}
 
 	private static ImageReaderBase CreateReader(ImageFormat format)
@@ -175,7 +175,7 @@ internal sealed class ImageFile
 
 	private void ReadInfo()
 	{
-		ReadingSet info = CreateReader(this.GetFormat()).__n954d9d475b8d0129249e7284(data);
+		ReadingSet info = CreateReader(this.GetFormat()).GetImageInfo(data);
 		// With no info returned, size, depth and resolution stay zero.
 		if (info != null)
 		{

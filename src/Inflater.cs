@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using iSpindel_CalroVan;
 
 // Decompressor for DEFLATE (RFC 1951), which is based on Huffman coding plus LZ77.
 internal sealed class Inflater : IDisposable
@@ -212,7 +213,7 @@ internal sealed class Inflater : IDisposable
                 throw new Exception(StringTable.Lookup(1354103820));
             writer.Write((byte)b);
             // Stored bytes also go into the window, because later blocks may refer back into them.
-            window.Append(b);
+            window.Put(b);
         }
     }
 
@@ -233,7 +234,7 @@ internal sealed class Inflater : IDisposable
             if (sym < 256)  // Literal byte
             {
                 writer.Write((byte)sym);
-                window.Append(sym);
+                window.Put(sym);
             }
             else  // Length and distance for copying
             {
@@ -244,7 +245,7 @@ internal sealed class Inflater : IDisposable
                 int dist = DecodeDistance(distSym);
                 // The copy goes through the window so that runs longer than the distance work. A
                 // distance of 1 with a run of 5 repeats the last byte five times.
-                window.Copy(dist, run, writer);
+                window.CopyFromHistory(dist, run, writer);
             }
         }
     }
@@ -266,7 +267,7 @@ internal sealed class Inflater : IDisposable
                 throw new Exception();
 
             if (temp is HuffmanLeaf)
-                return ((HuffmanLeaf)temp).Symbol();
+                return ((HuffmanLeaf)temp).GetValue();
             else if (temp is Pair)
                 node = (Pair)temp;
             else

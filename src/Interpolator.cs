@@ -41,7 +41,7 @@ internal sealed partial class Interpolator : CurveBase
 	/// <param name="isClosed"> will the end point meet the start point, then indicate <c>true</c></param>
 	/// <param name="vol">volume to stretch or condense <paramref name="points" /> by</param>
 	/// <returns />
-	public List<DoublePoint> Interpolate(List<DoublePoint> points, bool isClosed, double vol)
+	public List<DoublePoint> BuildCurve(List<DoublePoint> points, bool isClosed, double vol)
 	{
 		return SmoothPoints(points, Length(), isClosed, vol, Segments());
 	}
@@ -51,7 +51,7 @@ internal sealed partial class Interpolator : CurveBase
 	/// <param name="isClosed"> will the end point meet the start point, then indicate <c>true</c></param>
 	/// <param name="vol">volume to stretch or condense <paramref name="points" /> by</param>
 	/// <returns />
-	public List<Point2D> Interpolate(IList<Point2D> points, bool isClosed, double vol)
+	public List<Point2D> BuildCurve(IList<Point2D> points, bool isClosed, double vol)
 	{
 		return SmoothCurve(points, Length(), isClosed, vol, Segments());
 	}
@@ -254,5 +254,10 @@ internal sealed partial class Interpolator : CurveBase
 		public static Func<DoublePoint, Point2D> Selector;
 
 		public static readonly SelectorHolder Instance = new SelectorHolder();
+
+		public Point2D dao(DoublePoint point)
+		{
+			return new Point2D(point.GetX(), point.GetY());
+		}
 	}
 }

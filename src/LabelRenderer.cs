@@ -95,10 +95,10 @@ public static LabelStyle DrawTextAndMeasure(this RenderContext @this, Point2D po
         }
         return size;
     }
-    @this.DrawString(position, text, color, fontName, fontSize, spacing, rotation, horizontal, vertical, style);
+    @this.DrawLabel(position, text, color, fontName, fontSize, spacing, rotation, horizontal, vertical, style);
     if (measure)
     {
-        return @this.MeasureString(text, fontName, fontSize, spacing);
+        return @this.MeasureText(text, fontName, fontSize, spacing);
     }
     return LabelStyle.Empty;
 }
@@ -112,7 +112,7 @@ public static LabelStyle MeasureText(this RenderContext @this, string text, stri
     {
         return LabelRenderer.LayoutText(@this, 0.0, 0.0, 0.0, 0.0, text, NamedColors.Black, fontName, fontSize, spacing, true, 0.0);
     }
-    return @this.MeasureString(text, fontName, fontSize, spacing);
+    return @this.MeasureText(text, fontName, fontSize, spacing);
 }
 private static LabelStyle LayoutText(RenderContext context, double x, double y, double offsetX, double offsetY, string text, ArgbColor color, string fontName, double fontSize, double spacing, bool measureOnly, double rotation)
 {
@@ -223,5 +223,22 @@ private sealed partial class TextLayoutState
     public string FontName;
     public double Spacing;
     public double Rotation;
+
+    /// <summary>
+    /// Draws one run of text at (x, y) of the unrotated layout, shifted by the alignment offsets
+    /// (Size, Gap) and turned about the origin by the rotation, unless only measuring; returns the
+    /// run's size.
+    /// </summary>
+    public LabelStyle RenderRun(double x, double y, string text, double fontSize)
+    {
+        if (!Measure)
+        {
+            double dx = x - OriginX + Size;
+            double dy = y - OriginY + Gap;
+            Point2D position = new Point2D(OriginX + dx * CosAngle - dy * SinAngle, OriginY + dx * SinAngle + dy * CosAngle);
+            Context.DrawLabel(position, text, Font, FontName, fontSize, Spacing, Rotation, HorizontalAlign.Left, VerticalAlign.Top, null);
+        }
+        return Context.MeasureText(text, FontName, fontSize, Spacing);
+    }
 }
 }

@@ -80,21 +80,21 @@ internal sealed class LayoutBox : IColorText
         height = value;
     }
 
-    public string Describe()
+    public string ToCode()
     {
         if (!Appearance().IsEmpty())
         {
-            return StringFormatter.Format(GetType(), StringTable.Lookup(1353977981),
+            return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353977981),
                 new object[] { X(), Width(), Y(), Height(), Label(), ColorExtensions.GetDisplayName(Appearance()) });
         }
 
         if (Label() != null)
         {
-            return StringFormatter.Format(GetType(), StringTable.Lookup(1353978449),
+            return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353978449),
                 new object[] { X(), Width(), Y(), Height(), Label() });
         }
 
-        return StringFormatter.Format(GetType(), StringTable.Lookup(1354102868),
+        return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354102868),
             new object[] { X(), Width(), Y(), Height() });
     }
 }

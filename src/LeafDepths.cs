@@ -35,7 +35,7 @@ internal sealed class LeafDepths
     public LeafDepths(HuffmanTree tree, int size)
     {
         this.depths = new int[size];
-        AssignDepths((Criterion)tree.ndu(), 0);
+        AssignDepths((Criterion)tree.Root(), 0);
     }
 
     public int LeafCount()
@@ -102,7 +102,7 @@ internal sealed class LeafDepths
         }
         if (node is HuffmanLeaf leaf)
         {
-            int index = leaf.eor();
+            int index = leaf.GetValue();
             if (index >= this.depths.Length)
             {
                 throw new Exception(StringTable.Lookup(1354101088));

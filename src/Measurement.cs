@@ -50,12 +50,12 @@ class Measurement : IndexedBase, IColorText {
 	/// Three formats are chosen in order: an empty brush adds the colour name, a non-null label
 	/// adds the label, otherwise only maximum and minimum are shown.
 	/// </summary>
-	public string GetText() {
+	public string ToCode() {
 		if (GetBrush().IsEmpty())
-			return StringFormatter.Format(GetType(), StringTable.Lookup(1354102868), new object[] { GetMaximum(), GetMinimum(), GetLabel(), ColorExtensions.GetDisplayName(GetBrush()) });
+			return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354102868), new object[] { GetMaximum(), GetMinimum(), GetLabel(), ColorExtensions.GetDisplayName(GetBrush()) });
 		else if (GetLabel() != null)
-			return StringFormatter.Format(GetType(), StringTable.Lookup(1353979490), new object[] { GetMaximum(), GetMinimum(), GetLabel() });
+			return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353979490), new object[] { GetMaximum(), GetMinimum(), GetLabel() });
 
-		return StringFormatter.Format(GetType(), StringTable.Lookup(1354103973), new object[] { GetMaximum(), GetMinimum() });
+		return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354103973), new object[] { GetMaximum(), GetMinimum() });
 	}
 }

@@ -100,9 +100,9 @@ internal sealed partial class PathSmoother : ShapeRendererBase
         target.Annotate(text);
     }
 
-    public override void IsActive()
+    public override void Prepare()
     {
-        target.IsActive();
+        target.Prepare();
     }
 
     public override void ApplyStyle(ImageFile image, double a, double b, double c, double d, double e, double f, double g, double h, double i, bool flag)
@@ -115,9 +115,9 @@ internal sealed partial class PathSmoother : ShapeRendererBase
         return target.CanDraw(bounds);
     }
 
-    public override void __nced3107cb18d9b6f36835316()
+    public override void ResetClip()
     {
-        target.__nced3107cb18d9b6f36835316();
+        target.ResetClip();
     }
 
     private string CurrentLabel(string font)
@@ -156,6 +156,29 @@ internal sealed partial class PathSmoother : ShapeRendererBase
             }
         }
         return newPoints;
+    }
+
+    /// <summary>
+    /// Resamples the path so that no step is longer than the given distance, keeping every input
+    /// point; long segments thus get enough points to wobble.
+    /// </summary>
+    private static IEnumerable<Point2D> Wrap(IEnumerable<Point2D> points, double distance)
+    {
+        Point2D[] input = points.ToArray();
+        if (input.Length == 0)
+        {
+            yield break;
+        }
+        yield return input[0];
+        for (int i = 1; i < input.Length; i++)
+        {
+            Vector2 segment = input[i] - input[i - 1];
+            int steps = Math.Max(1, (int)Math.Ceiling(segment.Magnitude() / distance));
+            for (int j = 1; j <= steps; j++)
+            {
+                yield return input[i - 1] + segment * ((double)j / steps);
+            }
+        }
     }
 
     private double[] RandomValues(int count)

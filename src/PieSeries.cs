@@ -558,7 +558,7 @@ internal sealed class PieSeries : ItemSourceBase
             innerPoints.Add(outerPoints[0]);
             List<Point2D> polygon = outerPoints;
             polygon.AddRange(innerPoints);
-            context.DrawPolygon(polygon, item.ResolvedTint(), this.SliceFill(), this.StrokeWidth(), null, Alignment3.Bevel, false);
+            context.DrawPointGroups(polygon, item.ResolvedTint(), this.SliceFill(), this.StrokeWidth(), null, Alignment3.Bevel, false);
             // Polygons are stored in slice order; HitTest maps a polygon's index straight back to
             // this.slices.
             this.slicePolygons.Add(polygon);
@@ -575,7 +575,7 @@ internal sealed class PieSeries : ItemSourceBase
                 var leaderStart = new Point2D(sliceCenter.X() + (outerArcRadius + this.LeaderGap()) * Math.Cos(midRadians), sliceCenter.Y() + (outerArcRadius + this.LeaderGap()) * Math.Sin(midRadians));
                 var leaderElbow = new Point2D(leaderStart.X() + this.LeaderElbow() * Math.Cos(midRadians), leaderStart.Y() + this.LeaderElbow() * Math.Sin(midRadians));
                 var leaderEnd = new Point2D(leaderElbow.X() + this.LeaderLength() * sign, leaderElbow.Y());
-                context.DrawLine(new List<Point2D>
+                context.DrawPoints(new List<Point2D>
                 {
                     leaderStart,
                     leaderElbow,

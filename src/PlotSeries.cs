@@ -142,7 +142,7 @@ internal sealed class PlotSeries : ChartSeries
         List<BoundingBox> xyPoints = ResolveItems();
         ValidateAxes();
         Bounds drawingArea = CreateSegment();
-        graph.SetClip(drawingArea);
+        graph.CanDraw(drawingArea);
         RenderItems(graph, drawingArea, xyPoints);
         graph.ResetClip();
     }

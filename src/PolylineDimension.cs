@@ -178,7 +178,7 @@ internal sealed partial class PolylineDimension : ChartSeries2
 
         context.line = GetClipBounds();
         context.dimensionOffsets = ResolveDashPattern();
-        context.dimensionTicks = DashPatterns.GetPattern(LabelStyle());
+        context.dimensionTicks = DashPatterns.GetDashArray(LabelStyle());
         context.labelStyle = ResolveDefaultFormat();
         context.scale = double.IsNaN(Scale()) ? BaselineValue() : Scale();
         context.brush = ResolveOrDefault(ResolveLineStyle(), -1);

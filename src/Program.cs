@@ -79,47 +79,47 @@ internal static class PresetPalettes
 
 	public static ColorMap2 BuildFirstPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Black, NamedColors.White, NamedColors.Red });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Black, NamedColors.White, NamedColors.Red });
 	}
 
 	public static ColorMap2 BuildSecondPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Blue, NamedColors.White, NamedColors.Red });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Blue, NamedColors.White, NamedColors.Red });
 	}
 
 	public static ColorMap2 BuildThirdPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Cyan, NamedColors.Magenta });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Cyan, NamedColors.Magenta });
 	}
 
 	public static ColorMap2 BuildWarmPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Black, NamedColors.White });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Black, NamedColors.White });
 	}
 
 	public static ColorMap2 BuildRgbPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Black, ArgbColor.FromRgb(127, 0, 0), ArgbColor.FromRgb(255, 127, 0), ArgbColor.FromRgb(255, 255, 127), NamedColors.White });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Black, ArgbColor.FromRgb(127, 0, 0), ArgbColor.FromRgb(255, 127, 0), ArgbColor.FromRgb(255, 255, 127), NamedColors.White });
 	}
 
 	public static ColorMap2 BuildDivergingPalette(int count)
 	{
 		// The list begins and ends with red, so the map wraps around smoothly.
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Red, NamedColors.Yellow, NamedColors.Green, NamedColors.Cyan, NamedColors.Blue, NamedColors.Magenta, NamedColors.Red });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Red, NamedColors.Yellow, NamedColors.Green, NamedColors.Cyan, NamedColors.Blue, NamedColors.Magenta, NamedColors.Red });
 	}
 
 	public static ColorMap2 BuildReversedDivergingPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Magenta, NamedColors.Blue, NamedColors.Cyan, NamedColors.Green, NamedColors.Yellow, NamedColors.Red });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Magenta, NamedColors.Blue, NamedColors.Cyan, NamedColors.Green, NamedColors.Yellow, NamedColors.Red });
 	}
 
 	public static ColorMap2 BuildSparsePalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.DarkBlue, NamedColors.Cyan, NamedColors.Yellow, NamedColors.Orange, NamedColors.DarkRed });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.DarkBlue, NamedColors.Cyan, NamedColors.Yellow, NamedColors.Orange, NamedColors.DarkRed });
 	}
 
 	public static ColorMap2 BuildLongPalette(int count)
 	{
-		return ColorMap2.Interpolate(count, new ArgbColor[] { NamedColors.Violet, NamedColors.Indigo, NamedColors.Blue, NamedColors.Green, NamedColors.Yellow, NamedColors.Orange, NamedColors.Red });
+		return ColorMap2.CreateRamp(count, new ArgbColor[] { NamedColors.Violet, NamedColors.Indigo, NamedColors.Blue, NamedColors.Green, NamedColors.Yellow, NamedColors.Orange, NamedColors.Red });
 	}
 }

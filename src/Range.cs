@@ -101,10 +101,10 @@ internal sealed class Range : IColorText {
             || point.GetX() <= GetStart() && point.GetX() >= GetEnd() && point.GetY() <= GetRatio() && point.GetY() >= 0d;
     }
 
-    public string GetColorText() {
+    public string ToCode() {
         // The anchor color is included in the text only when it is not white.
         if (!GetAnchor().IsWhite()) {
-            return StringFormatter.lfj(GetType(), StringTable.Lookup(1353978449), new object[] {
+            return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353978449), new object[] {
                 GetStart(),
                 GetEnd(),
                 GetAmount(),
@@ -112,7 +112,7 @@ internal sealed class Range : IColorText {
                 GetAnchor()
             });
         }
-        return StringFormatter.lfj(GetType(), StringTable.Lookup(1354102868), new object[] {
+        return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354102868), new object[] {
             GetStart(),
             GetEnd(),
             GetAmount(),

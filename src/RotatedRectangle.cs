@@ -89,7 +89,7 @@ internal sealed class RotatedRectangle : SettingsBase
         // The text is measured before the clip is set, so the clip does not affect the measured
         // size.
         LabelStyle bounds = dc.MeasureText(GetTitle(), ResolveFormat(), ResolveNumericValue(), GetWidth());
-        dc.SetClip(clipArea);
+        dc.CanDraw(clipArea);
 
         // Calculate each of the bounding box's corners.
         corners = ComputeCorners(center, bounds, Padding(), GetWeight(), GetOwner(), GetSource());
@@ -98,7 +98,7 @@ internal sealed class RotatedRectangle : SettingsBase
         if ((GetWeight() % 90.0).Equals(0.0))
         {
             // Draw the outline of the shape.
-            Bounds outlineArea = new Bounds(corners[0], corners[2]);
+            Bounds outlineArea = Bounds.FromCorners(corners[0].X(), corners[0].Y(), corners[2].X(), corners[2].Y());
             // At multiples of 90 degrees the box is axis-aligned, so the opposite corners 0 and 2
             // fully define it. At 90 or 270 those corners still span the box, because the
             // rectangle is rebuilt from the two points.
@@ -107,7 +107,7 @@ internal sealed class RotatedRectangle : SettingsBase
         else
         {
             // Draw the outline of the shape.
-            dc.DrawPolygon(corners, Fill(), Stroke(), Thickness(), null, default(Alignment3), false);
+            dc.DrawPointGroups(corners, Fill(), Stroke(), Thickness(), null, default(Alignment3), false);
         }
 
         // The text is drawn with the same anchor, angle and alignment as the corners, so the box
@@ -130,9 +130,9 @@ internal sealed class RotatedRectangle : SettingsBase
             return null;
         }
 
-        if (Geometry.IsPointInPolygon(args.GetPoint(), corners))
+        if (Geometry.IsPointInPolygon(args.Item(), corners))
         {
-            return new FormatMatch(this, args.GetPoint(), null, 0.0);
+            return new FormatMatch(this, args.Item(), null, 0.0);
         }
         else
         {
@@ -152,19 +152,19 @@ internal sealed class RotatedRectangle : SettingsBase
         switch (horizontalAlign)
         {
             case HorizontalAlign.Center:
-                xInsideLeftSide = -bounds.GetWidth() * 0.5;
+                xInsideLeftSide = -bounds.Width() * 0.5;
                 // Example: a width of 40 gives the edges -20 and 20.
                 xInsideRightSide = -xInsideLeftSide;
                 break;
 
             case HorizontalAlign.Right:
-                xInsideLeftSide = -bounds.GetWidth();
+                xInsideLeftSide = -bounds.Width();
                 xInsideRightSide = 0;
                 break;
 
             default:
                 xInsideLeftSide = 0;
-                xInsideRightSide = bounds.GetWidth();
+                xInsideRightSide = bounds.Width();
                 break;
         }
 
@@ -175,20 +175,20 @@ internal sealed class RotatedRectangle : SettingsBase
         switch (verticalAlign)
         {
             case VerticalAlign.Middle:
-                yInsideTopSide = -bounds.GetHeight() * 0.5;
+                yInsideTopSide = -bounds.Height() * 0.5;
                 yInsideBottomSide = -yInsideTopSide;
                 break;
 
             case VerticalAlign.Bottom:
                 // With Bottom, the text sits above the anchor, so the anchor is on the bottom
                 // edge.
-                yInsideTopSide = -bounds.GetHeight();
+                yInsideTopSide = -bounds.Height();
                 yInsideBottomSide = 0;
                 break;
 
             default:
                 yInsideTopSide = 0;
-                yInsideBottomSide = bounds.GetHeight();
+                yInsideBottomSide = bounds.Height();
                 break;
         }
 

@@ -81,25 +81,25 @@ internal sealed class ScaleRange : IndexedBase, IColorText
     /// Picks the richest format that applies: with an upper colour it also lists the lower colour,
     /// even when that one is empty.
     /// </summary>
-    public string __na3dadc70231eb9ad64910926()
+    public string ToCode()
     {
         if (!UpperUnit().IsEmpty())
         {
-            return StringFormatter.lfj(GetType(), StringTable.Lookup(1353978449), new object[5] { Maximum(), Minimum(), Nominal(), ColorExtensions.GetDisplayName(LowerUnit()), ColorExtensions.GetDisplayName(UpperUnit()) });
+            return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353978449), new object[5] { Maximum(), Minimum(), Nominal(), ColorExtensions.GetDisplayName(LowerUnit()), ColorExtensions.GetDisplayName(UpperUnit()) });
         }
 
         if (!LowerUnit().IsEmpty())
         {
-            return StringFormatter.lfj(GetType(), StringTable.Lookup(1354102868), new object[4] { Maximum(), Minimum(), Nominal(), ColorExtensions.GetDisplayName(LowerUnit()) });
+            return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354102868), new object[4] { Maximum(), Minimum(), Nominal(), ColorExtensions.GetDisplayName(LowerUnit()) });
         }
 
         // Nominal is shown only when both colours are empty and it is not NaN; maximum and minimum
         // always appear.
         if (!double.IsNaN(Nominal()))
         {
-            return StringFormatter.lfj(GetType(), StringTable.Lookup(1353979490), new object[3] { Maximum(), Minimum(), Nominal() });
+            return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353979490), new object[3] { Maximum(), Minimum(), Nominal() });
         }
 
-        return StringFormatter.lfj(GetType(), StringTable.Lookup(1354103973), new object[2] { Maximum(), Minimum() });
+        return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354103973), new object[2] { Maximum(), Minimum() });
     }
 }

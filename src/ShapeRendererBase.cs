@@ -77,7 +77,7 @@ internal abstract class ShapeRendererBase : RenderContext {
         return false;
     }
 
-    public virtual void Finish() {
+    public virtual void ResetClip() {
     }
 
     /// <summary>

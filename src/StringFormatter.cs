@@ -19,6 +19,19 @@ internal sealed partial class StringFormatter
         public static Func<ConstructorInfo, bool> ConstructorFilter;
         public static Func<PropertyInfo, bool> PropertyFilter;
         public static readonly Predicates Instance = new();
+
+        /// <summary>A public constructor without parameters.</summary>
+        public bool lfn(ConstructorInfo constructor)
+        {
+            return constructor.IsPublic && constructor.GetParameters().Length == 0;
+        }
+
+        /// <summary>A public instance property that is not an indexer.</summary>
+        public bool lfn(PropertyInfo property)
+        {
+            MethodInfo getter = property.GetMethod;
+            return getter != null && getter.IsPublic && !getter.IsStatic && property.GetIndexParameters().Length == 0;
+        }
     }
 
     /// <summary>

@@ -136,7 +136,7 @@ internal static class ValueFormatter
         }
         if (value is IColorText)
         {
-            return ((IColorText)value).__na3dadc70231eb9ad64910926();
+            return ((IColorText)value).ToCode();
         }
         return null;
     }

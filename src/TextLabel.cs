@@ -81,9 +81,9 @@ sealed class TextLabel : IColorText
 
 
 
-    public string Describe()
+    public string ToCode()
     {
-        return StringFormatter.lfj(GetType(), StringTable.Lookup(1353977998), new object[] { Text(), Weight() });
+        return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353977998), new object[] { Text(), Weight() });
     }
 
 

@@ -394,17 +394,17 @@ internal class SeriesChart : ChartSeries
     {
       if( this.Mode() != Alignment.None )
       {
-        context.DrawLine( new Point2D[]
+        context.DrawPoints( new Point2D[]
         {
           new Point2D(centerX, legendBox.Bottom()),
           new Point2D(centerX, legendBox.Top())
         }, color, this.Scale(), dashArray, Alignment3.Miter, true );
-        context.DrawLine( new Point2D[]
+        context.DrawPoints( new Point2D[]
         {
           new Point2D(centerX - this.Offset(), openY),
           new Point2D(centerX, openY)
         }, color, this.Scale(), dashArray, Alignment3.Miter, true );
-        context.DrawLine( new Point2D[]
+        context.DrawPoints( new Point2D[]
         {
           new Point2D(centerX + this.Offset(), closeY),
           new Point2D(centerX, closeY)

@@ -198,7 +198,7 @@ internal sealed partial class PointSeries : ChartSeries
         System.Collections.Generic.List<Range> items = GetPoints();
         ValidateAxes();
         Bounds clippingRect = GetBounds();
-        rc.SetClip(clippingRect);
+        rc.CanDraw(clippingRect);
         DrawItems(rc, clippingRect, items);
         rc.ResetClip();
     }

@@ -1,0 +1,6 @@
+/// <summary>
+/// Options of the BMP encoder (resolution).
+/// </summary>
+internal sealed class BmpOptions : CodecOptions
+{
+}

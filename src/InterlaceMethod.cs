@@ -1,0 +1,7 @@
+/// <summary>
+/// Interlace method of a PNG image header.
+/// </summary>
+internal enum InterlaceMethod : byte
+{
+    None = 0
+}
