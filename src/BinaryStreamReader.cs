@@ -17,7 +17,7 @@ internal sealed class BinaryStreamReader : IDisposable
 		// Scratch buffer for fixed-size reads; 16 bytes is the largest FillBuffer request
 		// (ReadGuid), so every typed read fits.
 		this._buffer = ArrayPool<byte>.Instance().Rent(16);
-		this._stream = ayv.lsm().rnn();
+		this._stream = MemoryStreamFactory.GetInstance().GetStream();
 	}
 
 	internal StreamState GetState()
@@ -121,7 +121,7 @@ internal sealed class BinaryStreamReader : IDisposable
 		}
 		finally
 		{
-			ArrayPool<byte>.Instance().__n03fdad4ed7cf1f2b22f2eb95(array2, false);
+			ArrayPool<byte>.Instance().Return(array2, false);
 		}
 		return result;
 	}
@@ -649,7 +649,7 @@ internal sealed class BinaryStreamReader : IDisposable
 		}
 		finally
 		{
-			ArrayPool<byte>.Instance().__n03fdad4ed7cf1f2b22f2eb95(array, false);
+			ArrayPool<byte>.Instance().Return(array, false);
 		}
 		return result;
 	}
@@ -661,7 +661,7 @@ internal sealed class BinaryStreamReader : IDisposable
 	internal void Reset()
 	{
 		this._stream.Dispose();
-		this._stream = ayv.lsm().rnn();
+		this._stream = MemoryStreamFactory.GetInstance().GetStream();
 		this._length = (int)0;
 		this._startPosition = (int)0;
 		this.SetState(StreamState.Header);
@@ -758,7 +758,7 @@ internal sealed class BinaryStreamReader : IDisposable
 		{
 			this._stream.Dispose();
 			this._stream = null;
-			ArrayPool<byte>.Instance().__n03fdad4ed7cf1f2b22f2eb95(this._buffer, false);
+			ArrayPool<byte>.Instance().Return(this._buffer, false);
 			this._buffer = null;
 			this._disposed = true;
 		}

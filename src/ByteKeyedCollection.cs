@@ -68,6 +68,23 @@ public sealed partial class ByteKeyedCollection : IEnumerable<TransferStream>, I
 			}
 		}
 
+		object IEnumerator.Current
+		{
+			get
+			{
+				return this.fkk();
+			}
+		}
+
+		/// <summary>
+		/// The stream at the current position; before the first MoveNext and after the last one it
+		/// throws.
+		/// </summary>
+		private TransferStream fkk()
+		{
+			return this.items[this.position];
+		}
+
 		public Enumerator2(TransferStream[] items)
 		{
 			this.items = items;

@@ -539,7 +539,7 @@ internal sealed class LocalizedStrings
     }
 }
 
-public sealed class BinaryPacketWriter : IDisposable
+public class BinaryPacketWriter : IDisposable
 {
     private readonly bool writeLength;
     private readonly byte[] buffer;
@@ -550,7 +550,7 @@ public sealed class BinaryPacketWriter : IDisposable
     public BinaryPacketWriter(bool includeLength = true, bool isLittleEndian = true)
     {
         buffer = ArrayPool<byte>.Instance().Rent(16);
-        stream = MemoryStreamFactory.emm().qcn();
+        stream = MemoryStreamFactory.GetInstance().GetStream();
         writeLength = includeLength;
         SetLittleEndian(isLittleEndian);
         if (writeLength)
@@ -562,7 +562,7 @@ public sealed class BinaryPacketWriter : IDisposable
     public BinaryPacketWriter(short category, bool includeLength = true, bool isLittleEndian = true)
     {
         buffer = ArrayPool<byte>.Instance().Rent(16);
-        stream = MemoryStreamFactory.emm().qcn();
+        stream = MemoryStreamFactory.GetInstance().GetStream();
         writeLength = includeLength;
         SetLittleEndian(isLittleEndian);
         if (writeLength)
@@ -575,7 +575,7 @@ public sealed class BinaryPacketWriter : IDisposable
     public BinaryPacketWriter(Enum category, bool includeLength = true, bool isLittleEndian = true)
     {
         buffer = ArrayPool<byte>.Instance().Rent(16);
-        stream = MemoryStreamFactory.emm().qcn();
+        stream = MemoryStreamFactory.GetInstance().GetStream();
         writeLength = includeLength;
         SetLittleEndian(isLittleEndian);
         if (writeLength)
@@ -1144,6 +1144,6 @@ public sealed class BinaryPacketWriter : IDisposable
 
         stream.Dispose();
         SetDisposed(true);
-        ArrayPool<byte>.Instance().__n03fdad4ed7cf1f2b22f2eb95(buffer, false);
+        ArrayPool<byte>.Instance().Return(buffer, false);
     }
 }

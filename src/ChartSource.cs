@@ -74,8 +74,8 @@ public sealed class ChartSource : CommandNames
         ebs = (short)value;
         using (CommandBuffer buffer = eca(CommandCode.AdjustCDAC))
         {
-            buffer.kfd((long)value);
-            __nd239a4e84567920a1dc4f0d4(buffer);
+            buffer.WriteInt64AsInt32((long)value);
+            SendCommand(buffer);
         }
         return ScaledCdacValue();
     }
@@ -93,8 +93,8 @@ public sealed class ChartSource : CommandNames
         ebt = (short)value;
         using (CommandBuffer buffer = eca(CommandCode.SetDutyCycle))
         {
-            buffer.kfd((long)value);
-            __nd239a4e84567920a1dc4f0d4(buffer);
+            buffer.WriteInt64AsInt32((long)value);
+            SendCommand(buffer);
         }
     }
 
@@ -114,8 +114,8 @@ public sealed class ChartSource : CommandNames
         {
             // Integer division drops the remainder: 12345 is sent as 123, and the full range
             // becomes 1 to 255 on the wire.
-            buffer.kfd((long)(ebu / 100));
-            __nd239a4e84567920a1dc4f0d4(buffer);
+            buffer.WriteInt64AsInt32((long)(ebu / 100));
+            SendCommand(buffer);
         }
     }
 
@@ -132,14 +132,14 @@ public sealed class ChartSource : CommandNames
         ebv = (short)value;
         using (CommandBuffer buffer = eca(CommandCode.SlewAdjustment))
         {
-            buffer.kfd((long)value);
-            __nd239a4e84567920a1dc4f0d4(buffer);
+            buffer.WriteInt64AsInt32((long)value);
+            SendCommand(buffer);
         }
     }
     #endregion
 
     /// <inheritdoc/>
-    internal override void ParseResponse(object sender, ContextEventArgs e)
+    internal override void OnMessageReceived(object sender, ContextEventArgs e)
     {
         BinaryStreamReader reader = e.GetContext();
         // The first byte is skipped, and the second byte selects the message. Codes not listed are
@@ -214,7 +214,7 @@ public sealed class ChartSource : CommandNames
     }
 
     /// <inheritdoc/>
-    internal override void ProcessPendingCommands()
+    internal override void OnUpdate()
     {
         if (!isConfigured || !bzx)
         {

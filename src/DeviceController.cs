@@ -67,8 +67,8 @@ public sealed class DeviceController : CommandNames
         currentCdacLevel = (short)dutyCycle;
         using (var command = CreateCommand(CommandCode.AdjustCDAC))
         {
-            command.WriteValue((long)dutyCycle);
-            Send(command);
+            command.WriteInt64AsInt32((long)dutyCycle);
+            SendCommand(command);
         }
         return GetFrequencyForCdacLevel();
     }
@@ -88,8 +88,8 @@ public sealed class DeviceController : CommandNames
         currentDutyCycle = (short)frequencyMultiplier;
         using (var command = CreateCommand(CommandCode.SetDutyCycle))
         {
-            command.WriteValue((long)frequencyMultiplier);
-            Send(command);
+            command.WriteInt64AsInt32((long)frequencyMultiplier);
+            SendCommand(command);
         }
     }
 
@@ -108,8 +108,8 @@ public sealed class DeviceController : CommandNames
         {
             // The unit takes hundreds by integer division. 250 sends 2 and 2500 sends 25, while
             // the cache keeps the full value.
-            command.WriteValue((long)(currentFrequency / 100));
-            Send(command);
+            command.WriteInt64AsInt32((long)(currentFrequency / 100));
+            SendCommand(command);
         }
     }
 
@@ -132,8 +132,8 @@ public sealed class DeviceController : CommandNames
         currentSlewRate = (short)slewAdjustment;
         using (var command = CreateCommand(CommandCode.SlewAdjustment))
         {
-            command.WriteValue((long)slewAdjustment);
-            Send(command);
+            command.WriteInt64AsInt32((long)slewAdjustment);
+            SendCommand(command);
         }
     }
 
@@ -141,7 +141,7 @@ public sealed class DeviceController : CommandNames
     /// Layout is one ignored byte, the message code byte, then fixed-width text fields. Unknown
     /// codes are ignored.
     /// </summary>
-    internal override void ProcessReport(object sender, ContextEventArgs args)
+    internal override void OnMessageReceived(object sender, ContextEventArgs args)
     {
         var packet = args.GetContext();
         packet.ReadByte();
@@ -227,7 +227,7 @@ public sealed class DeviceController : CommandNames
     /// Sends one request per call, cycling through three. Nothing is sent and the index stays put
     /// until a status report marks the unit ready and connected.
     /// </summary>
-    internal override void FlushCommands()
+    internal override void OnUpdate()
     {
         if (!isReady || !isConnected)
         {

@@ -4,6 +4,14 @@ using System.Runtime.InteropServices;
 
 internal sealed partial class DeviceException : Exception
 {
+    public DeviceException(string message) : base(message)
+    {
+    }
+
+    public DeviceException(string message, Exception innerException) : base(message, innerException)
+    {
+    }
+
     public static DeviceException FromLastError(string message)
     {
         // Only meaningful right after a P/Invoke declared with SetLastError = true; any call in

@@ -16,6 +16,10 @@ public sealed class DeviceLink : DeviceBase
 
 	private EventHandler<string> messageReceived;
 
+	public DeviceLink(DeviceHost host) : base(host)
+	{
+	}
+
 	public void AddMessageHandler(EventHandler<string> handler)
 	{
 		// Lock-free add: retries the compare-exchange until no other thread changed the list
@@ -44,7 +48,7 @@ public sealed class DeviceLink : DeviceBase
 		while (eventHandler != previous);
 	}
 
-	internal override void WriteRecord(object sender, ContextEventArgs e)
+	internal override void OnMessageReceived(object sender, ContextEventArgs e)
 	{
 		BinaryStreamReader reader = e.GetContext();
 		// Only records whose first byte is 1 are handled; anything else is ignored without a
@@ -92,7 +96,7 @@ public sealed class DeviceLink : DeviceBase
 		}
 	}
 
-	internal override void Flush()
+	internal override void OnUpdate()
 	{
 	}
 
@@ -106,7 +110,7 @@ public sealed class DeviceLink : DeviceBase
 		revisionChangeRequested = true;
 		using (CommandBuffer command = CreateCommand(Command.CHANGE_HWREV))
 		{
-			command.Write(revision, 4);
+			command.WriteFixedString(revision, 4);
 			SendCommand(command);
 		}
 	}
@@ -143,11 +147,11 @@ public sealed class DeviceLink : DeviceBase
 		{
 			// Field order rate, name, value, coefficient, bandwidth is the wire layout the device
 			// expects.
-			command.Write(sampleRate);
-			command.Write(name, 4);
-			command.Write(value);
-			command.Write(coefficient);
-			command.Write(bandwidth);
+			command.WriteInt32(sampleRate);
+			command.WriteFixedString(name, 4);
+			command.WriteSingle(value);
+			command.WriteSingle(coefficient);
+			command.WriteSingle(bandwidth);
 			SendCommand(command);
 		}
 	}

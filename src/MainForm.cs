@@ -1,14 +1,24 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 /// <summary>
 /// The main window. Its menu opens the program's windows; the log window is made at start so that
-/// FormRegistry has a sink from the first line on.
+/// FormRegistry has a sink from the first line on. The device list shows what
+/// ServerSelection.DiscoverAll finds, every second and whenever Windows reports a device coming or
+/// going; opening an entry opens the device.
 /// </summary>
 public sealed class MainForm : Form
 {
     private readonly LogForm logForm = new LogForm();
+
+    private readonly ListView deviceList = new ListView();
+
+    private readonly Timer refreshTimer = new Timer();
+
+    private readonly HotKeyRegistration deviceNotifier;
 
     public MainForm()
     {
@@ -18,6 +28,18 @@ public sealed class MainForm : Form
         menu.Items.Add(view);
         AppSettings.ApplyTheme(new ToolStrip[] { menu });
         MainMenuStrip = menu;
+        deviceList.View = View.Details;
+        deviceList.FullRowSelect = true;
+        deviceList.MultiSelect = false;
+        deviceList.Sorting = SortOrder.Ascending;
+        deviceList.Dock = DockStyle.Fill;
+        deviceList.Columns.Add("Device", 300);
+        deviceList.Columns.Add("Product id", 70);
+        deviceList.Columns.Add("Serial number", 100);
+        deviceList.Columns.Add("Manufacturer", 90);
+        deviceList.Columns.Add("Address", 200);
+        deviceList.ItemActivate += (sender, e) => OpenDevice((ServerSelection)deviceList.SelectedItems[0].Tag);
+        Controls.Add(deviceList);
         Controls.Add(menu);
         Text = Application.ProductName;
         ClientSize = new Size(640, 400);
@@ -31,6 +53,58 @@ public sealed class MainForm : Form
             }
         };
         FormRegistry.LogInfo(Application.ProductName + " " + Application.ProductVersion);
+        deviceNotifier = new HotKeyRegistration(this, ServerSelection.ServiceGuid);
+        deviceNotifier.AddPressedHandler((sender, e) => RefreshDevices());
+        deviceNotifier.AddReleasedHandler((sender, e) => RefreshDevices());
+        refreshTimer.Interval = 1000;
+        refreshTimer.Tick += (sender, e) => RefreshDevices();
+        refreshTimer.Start();
+        RefreshDevices();
+    }
+
+    /// <summary>
+    /// Entries are keyed by device path: a device that stays keeps its entry and its selection.
+    /// </summary>
+    private void RefreshDevices()
+    {
+        IReadOnlyDictionary<string, ServerSelection> devices = ServerSelection.DiscoverAll();
+        foreach (ListViewItem item in deviceList.Items.Cast<ListViewItem>().ToArray())
+        {
+            if (!devices.ContainsKey(item.Name))
+            {
+                deviceList.Items.Remove(item);
+            }
+        }
+        foreach (KeyValuePair<string, ServerSelection> pair in devices)
+        {
+            if (!deviceList.Items.ContainsKey(pair.Key))
+            {
+                ServerSelection device = pair.Value;
+                ListViewItem item = new ListViewItem(new[] { device.Identifier, device.GetPort().ToString(), device.ServiceName, device.ServiceType, device.GetAddress() });
+                item.Name = pair.Key;
+                item.Tag = device;
+                deviceList.Items.Add(item);
+            }
+        }
+    }
+
+    /// <summary>
+    /// CreateClient shows why when it cannot open the device. The device windows come in with
+    /// their devices: ProgressForm for a PulseGenerator, DeviceTestForm for a PulseController,
+    /// DeviceSettingsForm for a WaveformDriver, BasicDevice or ExtendedDevice, and PageLoaderForm
+    /// for a StatusReporter; until then opening one says so.
+    /// </summary>
+    private void OpenDevice(ServerSelection selection)
+    {
+        DeviceBase device = selection.CreateClient();
+        if (device == null)
+        {
+            return;
+        }
+        bool hasWindow = device is PulseGenerator || device is PulseController || device is WaveformDriver
+            || device is BasicDevice || device is ExtendedDevice || device is StatusReporter;
+        device.Dispose();
+        MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
     }
 
     private void ShowWindow(Form window)

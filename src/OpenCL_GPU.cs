@@ -555,8 +555,8 @@ public class WaveformDriver : DeviceDriver
         phaseSetting = (short)value;
         using (var command = CreateCommand(CommandId.AdjustCDAC))
         {
-            command.Write(value);
-            Send(command);
+            command.WriteInt32(value);
+            SendCommand(command);
         }
 
         return PhaseDegrees();
@@ -572,8 +572,8 @@ public class WaveformDriver : DeviceDriver
         dutyCycleSetting = (short)value;
         using (var command = CreateCommand(CommandId.SetDutyCycle))
         {
-            command.Write(value);
-            Send(command);
+            command.WriteInt32(value);
+            SendCommand(command);
         }
     }
 
@@ -589,8 +589,8 @@ public class WaveformDriver : DeviceDriver
         frequencySetting = (short)value;
         using (var command = CreateCommand(CommandId.FrequencyAdjust))
         {
-            command.Write(frequencySetting / 100);
-            Send(command);
+            command.WriteInt32(frequencySetting / 100);
+            SendCommand(command);
         }
     }
 
@@ -604,12 +604,12 @@ public class WaveformDriver : DeviceDriver
         slewRateSetting = (short)value;
         using (var command = CreateCommand(CommandId.SlewAdjustment))
         {
-            command.Write(value);
-            Send(command);
+            command.WriteInt32(value);
+            SendCommand(command);
         }
     }
 
-    internal override void ParseResponse(object sender, ContextEventArgs e)
+    internal override void OnMessageReceived(object sender, ContextEventArgs e)
     {
         BinaryStreamReader reader = e.GetContext();
 
@@ -746,7 +746,7 @@ public class WaveformDriver : DeviceDriver
         }
     }
 
-    internal override void RotatePhase()
+    internal override void OnUpdate()
     {
         // Polling only runs after a text-protocol identity reply and while the device is not
         // disabled; binary-protocol devices are never polled here.

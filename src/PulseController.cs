@@ -244,15 +244,15 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         this.isEnabled = true;
         this.Settings = new PulseController.PulseSettings(this);
         this.Driver = new SweepScanner(this);
-        string dataString = host.qyu(3);
-        this.cag(host.qyu(4));
-        this.cah(host.qyu(5));
+        string dataString = host.GetStringDescriptor(3);
+        this.SetBuildDate(host.GetStringDescriptor(4));
+        this.SetBuildTime(host.GetStringDescriptor(5));
         // If the combined text does not parse, cae stays DateTime.MinValue, which makes the Epoch
         // comparison false.
-        DateTime.TryParse(this.cai() + StringTable.Lookup(1354052743) + this.caj(), out this.cae);
+        DateTime.TryParse(this.GetBuildDate() + StringTable.Lookup(1354052743) + this.GetBuildTime(), out this.buildTimestamp);
         // Spaces and colons are replaced by dashes, which keeps the result free of those
         // characters.
-        this.cai(StringTable.Lookup(1354061162) + this.cai().Replace(' ', '-') + StringTable.Lookup(1354043310) + this.caj().Replace(':', '-'));
+        this.SetDisplayName(StringTable.Lookup(1354061162) + this.GetBuildDate().Replace(' ', '-') + StringTable.Lookup(1354043310) + this.GetBuildTime().Replace(':', '-'));
 
         int serialPortSpeed;
         // Characters 4 and 5 of the third host string select the model code. A string shorter than
@@ -279,7 +279,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         {
             serialPortSpeed = -1;
         }
-        this.cag(serialPortSpeed);
+        this.SetModelCode(serialPortSpeed);
 
         // Handshake with device
         this.SendCommandWithInt<int>(PulseController.DeviceCommand.HANDSHAKE, -1);
@@ -289,9 +289,9 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
 
     protected void SetCurrentMode(PulseController.OutputMode mode) => this.currentMode = mode;
 
-    public bool IsRunning() => this.bzx;
+    public bool IsRunning() => this.enabled;
 
-    public void SetRunning(bool value) => this.bzx = value;
+    public void SetRunning(bool value) => this.enabled = value;
 
     public int GetStepIndex() => this.stepIndex;
 
@@ -330,7 +330,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     {
         using (CommandBuffer packet = this.CreateCommand(PulseController.DeviceCommand.SLAM))
         {
-            packet.kfd(mode);
+            packet.WriteEnumAsInt32(mode);
             switch (mode)
             {
                 default:
@@ -360,7 +360,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
             }
             // The mode is recorded only after the packet has been sent. If sending throws, the
             // previous mode is kept.
-            this.__nd239a4e84567920a1dc4f0d4(packet);
+            this.SendCommand(packet);
             this.SetCurrentMode(mode);
         }
 
@@ -370,7 +370,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     bool IPulseDevice.__n8d29edc736b247d2f224e45b()
     {
         // True only when the parsed device date is later than Epoch.
-        return this.cae > PulseController.Epoch;
+        return this.buildTimestamp > PulseController.Epoch;
     }
 
     bool IPulseDevice.__na1e1d53194ae5a73cacdf314() => true;
@@ -393,7 +393,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
 
     double IPulseDevice.__ne6bab22f8ad12b4318e27156()
     {
-        int serialPortSpeed = this.pig();
+        int serialPortSpeed = this.GetModelCode();
         // Returns the value for the model code parsed in the constructor. An unknown code gives 0.
         switch (serialPortSpeed)
         {
@@ -427,7 +427,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
 
     ElectricCurrent IPulseDevice.__ne667530a4f11c11ee5268760()
     {
-        int serialPortSpeed = this.pig();
+        int serialPortSpeed = this.GetModelCode();
         switch (serialPortSpeed)
         {
             case 1:
@@ -446,7 +446,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
 
     ElectricCurrent IPulseDevice.__n00f1596eb7674e80b82e3b45()
     {
-        int serialPortSpeed = this.pig();
+        int serialPortSpeed = this.GetModelCode();
         switch (serialPortSpeed)
         {
             case 1:
@@ -463,7 +463,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
 
     ElectricCurrent IPulseDevice.__n0965c663f02df8993c53bf47()
     {
-        int serialPortSpeed = this.pig();
+        int serialPortSpeed = this.GetModelCode();
         switch (serialPortSpeed)
         {
             case 1:
@@ -546,11 +546,11 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
                 // which gives a tick count at 120 MHz, matching the 120000000 value reported as
                 // the clock. For example, an on time of 1000 ns becomes 1e-6 s / 8.333e-9 s, which
                 // is about 120 ticks.
-                packet.kfe(onTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
-                packet.kfe(offTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
-                packet.kfe(riseTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
-                packet.kfe(fallTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
-                this.__nd239a4e84567920a1dc4f0d4(packet);
+                packet.WriteDoubleAsInt32(onTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+                packet.WriteDoubleAsInt32(offTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+                packet.WriteDoubleAsInt32(riseTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+                packet.WriteDoubleAsInt32(fallTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+                this.SendCommand(packet);
             }
         }
     }
@@ -590,7 +590,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         }
         // Info is polled only while running and enabled. RequestInfo applies its own one-second
         // throttle.
-        if (this.bzx)
+        if (this.enabled)
         {
             this.RequestInfo();
         }
@@ -605,7 +605,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     {
         using (CommandBuffer packet = this.CreateCommand(command))
         {
-            this.__nd239a4e84567920a1dc4f0d4(packet);
+            this.SendCommand(packet);
         }
     }
 
@@ -621,16 +621,16 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
             switch (typeCode = Type.GetTypeCode(typeof(T)))
             {
                 case TypeCode.Int16:
-                    packet.kfd(value);
+                    packet.WriteInt32(value);
                     break;
                 case TypeCode.Int32:
-                    packet.kfd(value);
+                    packet.WriteInt32(value);
                     break;
                 default:
                     throw new ArgumentException(StringTable.Lookup(1354049616),
                         StringTable.Lookup(1354060744));
             }
-            this.__nd239a4e84567920a1dc4f0d4(packet);
+            this.SendCommand(packet);
         }
     }
 
@@ -646,16 +646,16 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
             switch (typeCode = Type.GetTypeCode(typeof(T)))
             {
                 case TypeCode.UInt16:
-                    packet.kfd(value);
+                    packet.WriteUInt32(value);
                     break;
                 case TypeCode.UInt32:
-                    packet.kfd(value);
+                    packet.WriteUInt32(value);
                     break;
                 default:
                     throw new ArgumentException(StringTable.Lookup(1354049616),
                         StringTable.Lookup(1354060739));
             }
-            this.__nd239a4e84567920a1dc4f0d4(packet);
+            this.SendCommand(packet);
         }
     }
 

@@ -71,19 +71,19 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         Sweeper = new SweepScanner(this);
         GetSquareSettings(new SquareSettings(this));
         GetTrapezoidSettings(new TrapezoidSettings(this));
-        HardwareVersion(host.ReadInfoString((byte)4));
-        PartNumber(host.ReadInfoString((byte)5));
+        SetBuildDate(host.GetStringDescriptor((byte)4));
+        SetBuildTime(host.GetStringDescriptor((byte)5));
 
         // If parsing fails, buildTimestamp holds the default DateTime. RequestDeviceInfo and the
         // trapezoid multiplier field both depend on comparing it with UnsetTime.
-        DateTime.TryParse(BuildDate() + StringTable.Lookup(1354052743) + BuildTime(), out buildTimestamp);
+        DateTime.TryParse(GetBuildDate() + StringTable.Lookup(1354052743) + GetBuildTime(), out buildTimestamp);
 
-        BuildDate(StringTable.Lookup(1354061791) + BuildDate().Replace(' ', '-') + StringTable.Lookup(1354043310) + BuildTime().Replace(':', '-'));
+        SetDisplayName(StringTable.Lookup(1354061791) + GetBuildDate().Replace(' ', '-') + StringTable.Lookup(1354043310) + GetBuildTime().Replace(':', '-'));
 
         // The current range comes from two characters at offset 4 of the part number. A part
         // number shorter than 6 characters makes Substring throw. An unmatched code leaves the
         // range at -1.
-        string text = PartNumber().Substring(4, 2);
+        string text = GetBuildTime().Substring(4, 2);
         int range;
         if (text == StringTable.Lookup(1354049674))
         {
@@ -105,7 +105,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         {
             range = -1;
         }
-        CurrentRange(range);
+        SetModelCode(range);
         enabled = true;
         pollingEnabled = true;
     }
@@ -405,41 +405,41 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         }
         using (CommandBuffer buffer = CreateCommand(Command.SLAM))
         {
-            buffer.Add((Enum)mode);
+            buffer.WriteEnumAsInt32((Enum)mode);
             switch (mode)
             {
                 case WaveformMode.Square:
                     on = GetSquareSettings().OnTime;
                     // 8.333... ns is one tick of the 120 MHz clock (1e9 / 1.2e8), so times go out
                     // as tick counts. For example, 7500 ns becomes 900 ticks.
-                    buffer.AddDouble(on.Nanoseconds / 8.333333333333334);
+                    buffer.WriteDoubleAsInt32(on.Nanoseconds / 8.333333333333334);
                     off = GetSquareSettings().OffTime;
-                    buffer.AddDouble(off.Nanoseconds / 8.333333333333334);
+                    buffer.WriteDoubleAsInt32(off.Nanoseconds / 8.333333333333334);
                     current = GetSquareSettings().Current;
-                    buffer.AddDouble(current.Milliamperes);
-                    buffer.Add(0);
+                    buffer.WriteDoubleAsInt32(current.Milliamperes);
+                    buffer.WriteInt32(0);
                     break;
                 case WaveformMode.Trapezoid:
-                    buffer.SetSingleShot(GetTrapezoidSettings().SingleShot);
+                    buffer.WriteBool(GetTrapezoidSettings().SingleShot);
                     // The multiplier field is written only when a build timestamp was parsed.
                     // Otherwise the command omits it.
                     if (buildTimestamp > UnsetTime)
                     {
-                        buffer.Add((long)Multiplier);
+                        buffer.WriteInt64AsInt32((long)Multiplier);
                     }
 
-                    buffer.AddLong((long)Width);
+                    buffer.WriteInt64((long)Width);
                     on = GetTrapezoidSettings().OnTime;
                     // Trapezoid ticks are the 120 MHz clock divided by Multiplier. With Multiplier
                     // 8 one tick is 66.67 ns, so 7500 ns becomes 112.5.
-                    buffer.AddDouble(on.Nanoseconds / (Multiplier * 1e+09 / 1.2e+08));
+                    buffer.WriteDoubleAsInt32(on.Nanoseconds / (Multiplier * 1e+09 / 1.2e+08));
                     off = GetTrapezoidSettings().OffTime;
-                    buffer.AddDouble(off.Nanoseconds / (Multiplier * 1e+09 / 1.2e+08));
+                    buffer.WriteDoubleAsInt32(off.Nanoseconds / (Multiplier * 1e+09 / 1.2e+08));
                     current = GetTrapezoidSettings().Current;
-                    buffer.AddDouble(current.Milliamperes);
+                    buffer.WriteDoubleAsInt32(current.Milliamperes);
                     break;
                 case WaveformMode.TestPattern:
-                    buffer.SetSingleShot(GetTrapezoidSettings().SingleShot);
+                    buffer.WriteBool(GetTrapezoidSettings().SingleShot);
                     break;
                 case WaveformMode.Sweep:
                     // A sweep whose settings report state 1 is not restarted. Otherwise the
@@ -456,9 +456,9 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
                     break;
             }
 
-            // Waveform is recorded only after Transmit returns. If Transmit throws, the previous
+            // Waveform is recorded only after SendCommand returns. If SendCommand throws, the previous
             // mode is kept.
-            Transmit(buffer);
+            SendCommand(buffer);
             Waveform(mode);
             return true;
         }
@@ -668,7 +668,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
     /// Polling does nothing unless both pollingEnabled and enabled are set. The constructor sets
     /// both.
     /// </summary>
-    internal override void Poll()
+    internal override void OnUpdate()
     {
         if (!pollingEnabled)
         {
@@ -715,7 +715,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
     {
         using (CommandBuffer buffer = CreateCommand(command))
         {
-            Transmit(buffer);
+            SendCommand(buffer);
         }
     }
 
@@ -728,15 +728,15 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
                 // Int16 and Int32 are both written through the same int overload. Any other type
                 // argument throws ArgumentException before anything is transmitted.
                 case TypeCode.Int16:
-                    buffer.Add(value);
+                    buffer.WriteInt32(value);
                     break;
                 case TypeCode.Int32:
-                    buffer.Add(value);
+                    buffer.WriteInt32(value);
                     break;
                 default:
                     throw new ArgumentException(StringTable.Lookup(1354049616), StringTable.Lookup(1354060981));
             }
-            Transmit(buffer);
+            SendCommand(buffer);
         }
     }
 
@@ -749,15 +749,15 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
                 // UInt16 and UInt32 share the uint overload. Other types throw before
                 // transmission.
                 case TypeCode.UInt16:
-                    buffer.Add(value);
+                    buffer.WriteUInt32(value);
                     break;
                 case TypeCode.UInt32:
-                    buffer.Add(value);
+                    buffer.WriteUInt32(value);
                     break;
                 default:
                     throw new ArgumentException(StringTable.Lookup(1354049616), StringTable.Lookup(1354060968));
             }
-            Transmit(buffer);
+            SendCommand(buffer);
         }
     }
 
@@ -988,9 +988,9 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
 
                 using (CommandBuffer time = parent.CreateCommand(Command.SET_TIME))
                 {
-                    time.AddDouble(onTime.Nanoseconds / 8.333333333333334);
-                    time.AddDouble(offTime.Nanoseconds / 8.333333333333334);
-                    parent.Transmit(time);
+                    time.WriteDoubleAsInt32(onTime.Nanoseconds / 8.333333333333334);
+                    time.WriteDoubleAsInt32(offTime.Nanoseconds / 8.333333333333334);
+                    parent.SendCommand(time);
                 }
             }
         }
@@ -1022,9 +1022,9 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
 
                 using (CommandBuffer time = parent.CreateCommand(Command.SET_TIME))
                 {
-                    time.AddDouble(onTime.Nanoseconds / 8.333333333333334);
-                    time.AddDouble(offTime.Nanoseconds / 8.333333333333334);
-                    parent.Transmit(time);
+                    time.WriteDoubleAsInt32(onTime.Nanoseconds / 8.333333333333334);
+                    time.WriteDoubleAsInt32(offTime.Nanoseconds / 8.333333333333334);
+                    parent.SendCommand(time);
                 }
             }
         }

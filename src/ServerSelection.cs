@@ -24,9 +24,9 @@ internal sealed class ServerSelection
     public ServerSelection(MetadataReader metadata, DeviceHost host, uint tick)
     {
         this.metadata = metadata;
-        ServiceType = host.GetDescriptor().GetServiceType();
+        ServiceType = host.GetDescriptor().Manufacturer;
         Identifier = this.metadata.GetAuthor();
-        ServiceName = host.GetDescriptor().GetServiceName();
+        ServiceName = host.GetDescriptor().SerialNumber;
         LastSeenTick = tick;
 
         // Needs a ServiceName of at least three characters. Otherwise this throws, and DiscoverAll
@@ -155,7 +155,7 @@ internal sealed class ServerSelection
                 case 1:
                     return new DeviceController(host);
                 case 2:
-                    if (host.GetDescriptor().GetProductName() == StringTable.Lookup(1354061481))
+                    if (host.GetDescriptor().Product == StringTable.Lookup(1354061481))
                     {
                         return new WaveformDriver(host);
                     }

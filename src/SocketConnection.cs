@@ -336,7 +336,7 @@ internal partial class SocketConnection : IDisposable
 			if (sendQueue.TryPeek(out var result) && result.Count == sendOffset)
 			{
 				sendQueue.TryDequeue(out result);
-				bufferPool.__n03fdad4ed7cf1f2b22f2eb95(result.Array, false);
+				bufferPool.Return(result.Array, false);
 				sendOffset = 0;
 			}
 			if (!sendQueue.IsEmpty)
@@ -485,7 +485,7 @@ internal partial class SocketConnection : IDisposable
 			GetReadBuffer().Dispose();
 			if (receiveBuffer != null)
 			{
-				bufferPool.__n03fdad4ed7cf1f2b22f2eb95(receiveBuffer, false);
+				bufferPool.Return(receiveBuffer, false);
 			}
 		}
 	}

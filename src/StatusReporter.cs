@@ -3,6 +3,10 @@ using System.Threading;
 
 public sealed class StatusReporter : DeviceBase
 {
+	public StatusReporter(DeviceHost host) : base(host)
+	{
+	}
+
 	/// <summary>
 	/// Lock-free subscribe: it retries the compare-exchange until no other thread has swapped the
 	/// delegate in the meantime.
@@ -37,7 +41,7 @@ public sealed class StatusReporter : DeviceBase
 	/// Replies that do not start with 1 are ignored; the rest read an 8-character text field and 16
 	/// bytes reported as Base64.
 	/// </summary>
-	internal override void HandleMessage(object sender, ContextEventArgs e)
+	internal override void OnMessageReceived(object sender, ContextEventArgs e)
 	{
 		BinaryStreamReader reader = e.GetContext();
 		if (reader.ReadByte() != 1)
@@ -82,7 +86,7 @@ public sealed class StatusReporter : DeviceBase
 		}
 	}
 
-	internal override void Initialize()
+	internal override void OnUpdate()
 	{
 	}
 
@@ -100,8 +104,8 @@ public sealed class StatusReporter : DeviceBase
 		textMode = true;
 		using (CommandBuffer buffer = CreateMessage(CommandKind.CHANGE_HWREV))
 		{
-			buffer.kfd(barcode, 4);
-			__nd239a4e84567920a1dc4f0d4(buffer);
+			buffer.WriteFixedString(barcode, 4);
+			SendCommand(buffer);
 		}
 	}
 
@@ -132,18 +136,18 @@ public sealed class StatusReporter : DeviceBase
 		float num2 = num;
 		using (CommandBuffer buffer = CreateMessage(CommandKind.CONFIGURE_DEVICE))
 		{
-			buffer.kfd(maxRange);
-			buffer.kfd(chipType, 4);
+			buffer.WriteInt32(maxRange);
+			buffer.WriteFixedString(chipType, 4);
 			rangeOffset = num2;
-			buffer.kfd(rangeOffset);
+			buffer.WriteSingle(rangeOffset);
 			this.warningLimit = warningLimit;
-			buffer.kfd(this.warningLimit);
+			buffer.WriteSingle(this.warningLimit);
 			this.rotationRate = rotationRate;
-			buffer.kfd(this.rotationRate);
+			buffer.WriteInt32(this.rotationRate);
 			this.noise = noise;
-			buffer.kfd(this.noise);
+			buffer.WriteSingle(this.noise);
 			this.currentAlarm = currentAlarm;
-			__nd239a4e84567920a1dc4f0d4(buffer);
+			SendCommand(buffer);
 		}
 	}
 

@@ -66,7 +66,7 @@ internal sealed class TrackingController : CommandNames
 
         using (var buffer = this.CreateCommand(CommandCode.AdjustCDAC))
         {
-            buffer.AppendByte((long) value);
+            buffer.WriteLongAsByte((long) value);
             this.SendCommand(buffer);
         }
 
@@ -90,7 +90,7 @@ internal sealed class TrackingController : CommandNames
 
         using (var buffer = this.CreateCommand(CommandCode.SetDutyCycle))
         {
-            buffer.AppendShort((long) value);
+            buffer.WriteInt16FromLong((long) value);
             this.SendCommand(buffer);
         }
     }
@@ -113,7 +113,7 @@ internal sealed class TrackingController : CommandNames
         {
             // Sent in steps of 100 as one byte: 2550 goes out as 25, and 150 as 1 because the
             // remainder is dropped.
-            buffer.AppendByte((long) (this.frequency / 100));
+            buffer.WriteLongAsByte((long) (this.frequency / 100));
             this.SendCommand(buffer);
         }
     }
@@ -131,12 +131,12 @@ internal sealed class TrackingController : CommandNames
 
         using (var buffer = this.CreateCommand(CommandCode.SlewAdjustment))
         {
-            buffer.AppendByte((long) value);
+            buffer.WriteLongAsByte((long) value);
             this.SendCommand(buffer);
         }
     }
 
-    internal override void HandleCommand(object sender, ContextEventArgs e)
+    internal override void OnMessageReceived(object sender, ContextEventArgs e)
     {
         BinaryStreamReader reader = e.GetContext();
         // The first byte is skipped; the second selects the message.
@@ -223,7 +223,7 @@ internal sealed class TrackingController : CommandNames
     /// <summary>
     /// Each call sends one request, rotating through upper limit, lower limit and range.
     /// </summary>
-    internal override void ProcessPendingCycle()
+    internal override void OnUpdate()
     {
         if (!this.configLoaded || !this.isInitialized || this.deviceState == DeviceState.Stopped)
             return;

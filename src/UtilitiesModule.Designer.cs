@@ -6,9 +6,9 @@ internal sealed partial class ReadOnlyItem : DeviceBase
     public ReadOnlyItem(DeviceHost host)
       : base(host)
     {
-        string info = host.GetField(3);
-        SetMessage(host.GetField(4));
-        SetDescription(host.GetField(5));
+        string info = host.GetStringDescriptor(3);
+        SetBuildDate(host.GetStringDescriptor(4));
+        SetBuildTime(host.GetStringDescriptor(5));
 
         string code = info.Substring(0, 3);
         int boardType;
@@ -20,10 +20,10 @@ internal sealed partial class ReadOnlyItem : DeviceBase
         else
             boardType = 0;
 
-        if (GetMessage().Substring(0, 10) == StringTable.Lookup(1354049737))
-            SetText(string.Format(StringTable.Lookup(1354049700), boardType));
+        if (GetBuildDate().Substring(0, 10) == StringTable.Lookup(1354049737))
+            SetDisplayName(string.Format(StringTable.Lookup(1354049700), boardType));
         else
-            SetText(string.Format(StringTable.Lookup(1354049722), boardType, GetMessage().Replace(' ', '-'), GetDescription().Replace(':', '-')));
+            SetDisplayName(string.Format(StringTable.Lookup(1354049722), boardType, GetBuildDate().Replace(' ', '-'), GetBuildTime().Replace(':', '-')));
 
         code = info.Substring(4, 2);
         int statusCode;
@@ -45,9 +45,9 @@ internal sealed partial class ReadOnlyItem : DeviceBase
         else
             statusCode = -1;
 
-        SetStatusCode(statusCode);
+        SetModelCode(statusCode);
 
-        _ = System.DateTime.TryParse(GetMessage() + StringTable.Lookup(1354052743) + GetDescription(), out LastUpdated);
+        _ = System.DateTime.TryParse(GetBuildDate() + StringTable.Lookup(1354052743) + GetBuildTime(), out buildTimestamp);
     }
 
     public void AddFinished(System.EventHandler<bool> handler)
@@ -83,8 +83,8 @@ internal sealed partial class ReadOnlyItem : DeviceBase
 
         using (CommandBuffer writer = CreateWriter(CommandCode.INCOMMING_FIRMWARE)) {
             writer.Write(header, 0, -1);
-            writer.Write(data.Length);
-            OnPacketReceived(writer);
+            writer.WriteInt32(data.Length);
+            SendCommand(writer);
         }
     }
 
@@ -117,7 +117,7 @@ internal sealed partial class ReadOnlyItem : DeviceBase
                             writer.WritePadding(512 - chunk);
 
                         offset += chunk;
-                        OnPacketReceived(writer);
+                        SendCommand(writer);
                     }
                     break;
                 }
@@ -131,7 +131,7 @@ internal sealed partial class ReadOnlyItem : DeviceBase
         }
     }
 
-    internal override void OnReset()
+    internal override void OnUpdate()
     {
     }
 
@@ -140,7 +140,7 @@ internal sealed partial class ReadOnlyItem : DeviceBase
     internal void SendCommand(CommandCode code)
     {
         using (CommandBuffer writer = CreateWriter(code)) {
-            OnPacketReceived(writer);
+            SendCommand(writer);
         }
     }
 
@@ -149,12 +149,12 @@ internal sealed partial class ReadOnlyItem : DeviceBase
         using (CommandBuffer writer = CreateWriter(code)) {
             switch (System.Type.GetTypeCode(typeof(T))) {
                 case System.TypeCode.Int16: {
-                    writer.Write(value);
+                    writer.WriteInt32(value);
                     break;
                 }
 
                 case System.TypeCode.Int32: {
-                    writer.Write(value);
+                    writer.WriteInt32(value);
                     break;
                 }
 
@@ -163,7 +163,7 @@ internal sealed partial class ReadOnlyItem : DeviceBase
                 }
             }
 
-            OnPacketReceived(writer);
+            SendCommand(writer);
         }
     }
 

@@ -80,11 +80,11 @@ internal sealed class WinUsbDevice : IDisposable
 		uint num2;
 		if (!WinUsbDevice.WinUsb_GetDescriptor(this.handle, 1, 0, 0, out result, num, out num2))
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354056396));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354056396));
 		}
 		if (num2 != num)
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354056359));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354056359));
 		}
 		return result;
 	}
@@ -98,7 +98,7 @@ internal sealed class WinUsbDevice : IDisposable
 		uint transferred;
 		if (!WinUsbDevice.WinUsb_GetDescriptor(this.handle, 3, index, languageId, buffer, (uint)buffer.Length, out transferred))
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354056319) + index.ToString() + StringTable.Lookup(1354056275));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354056319) + index.ToString() + StringTable.Lookup(1354056275));
 		}
 		if (transferred == 0u)
 		{
@@ -173,7 +173,7 @@ internal sealed class WinUsbDevice : IDisposable
 
         if (!WinUsbDevice.WinUsb_ControlTransfer(this.handle, setupPacket, buffer, (uint)length, ref num, IntPtr.Zero))
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354056615));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354056615));
 		}
 	}
 	#endregion
@@ -193,7 +193,7 @@ internal sealed class WinUsbDevice : IDisposable
 			this.safeHandle = safeFileHandle;
 			if (this.safeHandle.IsInvalid)
 			{
-				throw DeviceException.mqe(StringTable.Lookup(1354056567));
+				throw DeviceException.FromLastError(StringTable.Lookup(1354056567));
 			}
 			this.InitializeDevice();
 		}
@@ -251,7 +251,7 @@ internal sealed class WinUsbDevice : IDisposable
 		// Only alternate setting 0 is queried, for both the interface and its pipes.
 		if (!WinUsbDevice.WinUsb_QueryInterfaceSettings(this.GetInterfaceHandle(@interface), 0, out descriptor))
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354056522));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354056522));
 		}
 		IntPtr interfaceHandle = this.GetInterfaceHandle(@interface);
 		for (byte pipeIndex = 0; pipeIndex < descriptor.oju; pipeIndex++)
@@ -263,7 +263,7 @@ internal sealed class WinUsbDevice : IDisposable
             list.Add(item);
 			if (!flag)
 			{
-				throw DeviceException.mqe(StringTable.Lookup(1354056466));
+				throw DeviceException.FromLastError(StringTable.Lookup(1354056466));
 			}
 		}
 		pipeInformation = list.ToArray();
@@ -272,7 +272,7 @@ internal sealed class WinUsbDevice : IDisposable
 	{
 		if (!WinUsbDevice.WinUsb_Initialize(this.safeHandle, ref this.handle))
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354055902));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354055902));
 		}
 		List<IntPtr> list = new List<IntPtr>();
 		byte associatedInterfaceIndex = 0;
@@ -289,7 +289,7 @@ internal sealed class WinUsbDevice : IDisposable
 					{
 						break;
 					}
-					throw DeviceException.mqe(StringTable.Lookup(1354055831));
+					throw DeviceException.FromLastError(StringTable.Lookup(1354055831));
 				}
 				else
 				{
@@ -318,7 +318,7 @@ internal sealed class WinUsbDevice : IDisposable
 			{
 				Overlapped.Unpack(overlapped);
 				Overlapped.Free(overlapped);
-				throw DeviceException.mqe(operation);
+				throw DeviceException.FromLastError(operation);
 			}
 		}
 		else
@@ -360,7 +360,7 @@ internal sealed class WinUsbDevice : IDisposable
         {
             if (error != 0u)
             {
-                exceptionResult = DeviceException.mqe(StringTable.Lookup(1354056063), (int)error);
+                exceptionResult = DeviceException.FromErrorCode(StringTable.Lookup(1354056063), (int)error);
             }
             Overlapped overlapped2 = Overlapped.Unpack(overlapped);
             AsyncOperation asyncOperation = (AsyncOperation)overlapped2.AsyncResult;
@@ -388,23 +388,86 @@ internal sealed class WinUsbDevice : IDisposable
 	{
 		if (!WinUsbDevice.WinUsb_AbortPipe(this.GetInterfaceHandle(@interface), pipeId))
 		{
-			throw DeviceException.mqe(StringTable.Lookup(1354056005));
+			throw DeviceException.FromLastError(StringTable.Lookup(1354056005));
 		}
 	}
     public void FlushPipe(int @interface, byte pipeId)
     {
         if (!WinUsbDevice.WinUsb_FlushPipe(this.GetInterfaceHandle(@interface), pipeId))
         {
-            throw DeviceException.mqe(StringTable.Lookup(1354059503));
+            throw DeviceException.FromLastError(StringTable.Lookup(1354059503));
         }
     }
+    /// <summary>
+    /// Reads up to bytesToRead bytes into buffer at offset and waits for the transfer to end.
+    /// </summary>
+    public unsafe void ReadPipe(int @interface, byte pipeId, byte[] buffer, int offset, int bytesToRead, out uint bytesRead)
+    {
+        bool success;
+        fixed (byte* pBuffer = buffer)
+        {
+            success = WinUsbDevice.WinUsb_ReadPipe(this.GetInterfaceHandle(@interface), pipeId, pBuffer + offset, (uint)bytesToRead, out bytesRead, IntPtr.Zero);
+        }
+        if (!success)
+        {
+            throw DeviceException.FromLastError("Reading the pipe failed.");
+        }
+    }
+
+    /// <summary>
+    /// Starts a read and returns; result completes when the transfer ends, as in
+    /// SendControlRequestAsync.
+    /// </summary>
+    public unsafe void ReadPipeOverlapped(int @interface, byte pipeId, byte[] buffer, int offset, int bytesToRead, AsyncOperation result)
+    {
+        Overlapped overlapped = new Overlapped();
+        overlapped.AsyncResult = result;
+        NativeOverlapped* ptr = overlapped.Pack(new IOCompletionCallback(this._TransferCompleted), buffer);
+        uint transferred;
+        bool success;
+        fixed (byte* pBuffer = buffer)
+        {
+            success = WinUsbDevice.WinUsb_ReadPipe(this.GetInterfaceHandle(@interface), pipeId, pBuffer + offset, (uint)bytesToRead, out transferred, ptr);
+        }
+        this.Transfer_Callback(success, "Reading the pipe failed.", ptr, result, (int)transferred);
+    }
+
+    public unsafe void WritePipe(int @interface, byte pipeId, byte[] buffer, int offset, int length)
+    {
+        uint written;
+        bool success;
+        fixed (byte* pBuffer = buffer)
+        {
+            success = WinUsbDevice.WinUsb_WritePipe(this.GetInterfaceHandle(@interface), pipeId, pBuffer + offset, (uint)length, out written, IntPtr.Zero);
+        }
+        // A write that ends short counts as a failure.
+        if (!success || written != (uint)length)
+        {
+            throw DeviceException.FromLastError("Writing the pipe failed.");
+        }
+    }
+
+    public unsafe void WritePipeOverlapped(int @interface, byte pipeId, byte[] buffer, int offset, int length, AsyncOperation result)
+    {
+        Overlapped overlapped = new Overlapped();
+        overlapped.AsyncResult = result;
+        NativeOverlapped* ptr = overlapped.Pack(new IOCompletionCallback(this._TransferCompleted), buffer);
+        uint written;
+        bool success;
+        fixed (byte* pBuffer = buffer)
+        {
+            success = WinUsbDevice.WinUsb_WritePipe(this.GetInterfaceHandle(@interface), pipeId, pBuffer + offset, (uint)length, out written, ptr);
+        }
+        this.Transfer_Callback(success, "Writing the pipe failed.", ptr, result, (int)written);
+    }
+
     public void SetPipePolicyFlag(int @interface, byte pipeID, PipePolicyType PolicyType, bool Value)
     {
         // The flag policies take a single byte, with 1 meaning true and 0 meaning false.
         byte Value2 = Value ? ((byte)1) : ((byte)0);
         if (!WinUsbDevice.WinUsb_SetPipePolicy(this.GetInterfaceHandle(@interface), pipeID, (uint)PolicyType, 1u, ref Value2))
         {
-            throw DeviceException.mqe(StringTable.Lookup(1354059452));
+            throw DeviceException.FromLastError(StringTable.Lookup(1354059452));
         }
     }
 
@@ -413,7 +476,7 @@ internal sealed class WinUsbDevice : IDisposable
         // Value policies are 4-byte integers, so the length passed is 4.
         if (!WinUsbDevice.WinUsb_SetPipePolicy(this.GetInterfaceHandle(@interface), pipeID, (uint)PolicyType, 4u, ref Value))
         {
-            throw DeviceException.mqe(StringTable.Lookup(1354059452));
+            throw DeviceException.FromLastError(StringTable.Lookup(1354059452));
         }
     }
 
@@ -425,7 +488,7 @@ internal sealed class WinUsbDevice : IDisposable
         // failure, just like a false return.
         if (!WinUsbDevice.WinUsb_GetPipePolicy(this.GetInterfaceHandle(@interface), pipeID, (uint)PolicyType, ref num, out result) || num != 1u)
         {
-            throw DeviceException.mqe(StringTable.Lookup(1354059412));
+            throw DeviceException.FromLastError(StringTable.Lookup(1354059412));
         }
         return result != 0;
     }
@@ -436,7 +499,7 @@ internal sealed class WinUsbDevice : IDisposable
         uint result = 0;
         if (!WinUsbDevice.WinUsb_GetPipePolicy(this.GetInterfaceHandle(@interface), pipeID, (uint)PolicyType, ref num, out result) || num != 4u)
         {
-            throw DeviceException.mqe(StringTable.Lookup(1354059412));
+            throw DeviceException.FromLastError(StringTable.Lookup(1354059412));
         }
         return result;
     }
@@ -455,7 +518,7 @@ internal sealed class WinUsbDevice : IDisposable
         byte speed;
         if (!WinUsbDevice.WinUsb_QueryDeviceInformation(this.handle, 1u, ref num, out speed) || num != 1u)
         {
-            throw DeviceException.mqe(StringTable.Lookup(1354059372));
+            throw DeviceException.FromLastError(StringTable.Lookup(1354059372));
         }
         return speed;
     }

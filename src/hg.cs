@@ -93,7 +93,7 @@ public sealed class TransferStream
 		ValidateSendParameters(buffer, offset, size);
 		try
 		{
-			Provider().qyq().ffi(Endpoint().rav(), registers.cqy, buffer, offset, size, out var bytesTransferred);
+			Provider().qyq().ReadPipe(Endpoint().rav(), registers.cqy, buffer, offset, size, out var bytesTransferred);
 			result = (int)bytesTransferred;
 		}
 		catch (DeviceException e)
@@ -154,7 +154,7 @@ public sealed class TransferStream
 		AsyncOperation sendData = new AsyncOperation(callback, state);
 		try
 		{
-			Provider().qyq().ffi(Endpoint().rav(), registers.cqy, buffer, offset, size, sendData);
+			Provider().qyq().ReadPipeOverlapped(Endpoint().rav(), registers.cqy, buffer, offset, size, sendData);
 		}
 		catch (DeviceException e)
 		{
@@ -217,7 +217,7 @@ public sealed class TransferStream
 		ValidateReceiveParameters(buffer, offset, size);
 		try
 		{
-			Provider().qyq().ffi(Endpoint().rav(), registers.cqy, buffer, offset, size);
+			Provider().qyq().WritePipe(Endpoint().rav(), registers.cqy, buffer, offset, size);
 		}
 		catch (DeviceException e)
 		{
@@ -231,7 +231,7 @@ public sealed class TransferStream
 		AsyncOperation sendData = new AsyncOperation(callback, state);
 		try
 		{
-			Provider().qyq().ffj(Endpoint().rav(), registers.cqy, buffer, offset, size, sendData);
+			Provider().qyq().WritePipeOverlapped(Endpoint().rav(), registers.cqy, buffer, offset, size, sendData);
 		}
 		catch (DeviceException e)
 		{
@@ -285,7 +285,7 @@ public sealed class TransferStream
 	{
 		try
 		{
-			Provider().qyq().ffi(Endpoint().rav(), registers.cqy);
+			Provider().qyq().AbortPipe(Endpoint().rav(), registers.cqy);
 		}
 		catch (DeviceException e)
 		{
@@ -302,7 +302,7 @@ public sealed class TransferStream
 		}
 		try
 		{
-			Provider().qyq().ffj(Endpoint().rav(), registers.cqy);
+			Provider().qyq().FlushPipe(Endpoint().rav(), registers.cqy);
 		}
 		catch (DeviceException e)
 		{

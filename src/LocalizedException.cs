@@ -1,0 +1,8 @@
+using System;
+
+internal sealed partial class LocalizedException : Exception
+{
+    private LocalizedException(string message) : base(message)
+    {
+    }
+}

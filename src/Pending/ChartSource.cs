@@ -1,0 +1,16 @@
+// The smallest form of ChartSource while src/ChartSource.cs is left out of the build, so that
+// ServerSelection.CreateClient compiles and can open the device. It goes when that file comes in.
+public sealed class ChartSource : DeviceBase
+{
+    public ChartSource(DeviceHost host) : base(host)
+    {
+    }
+
+    internal override void OnMessageReceived(object sender, ContextEventArgs e)
+    {
+    }
+
+    internal override void OnUpdate()
+    {
+    }
+}
