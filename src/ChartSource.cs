@@ -183,7 +183,7 @@ public sealed class ChartSource : CommandNames
                 }
             case MessageCode.Status:
                 {
-                    // Both flags must be set before ProcessPendingCommands starts polling.
+                    // Both flags must be set before OnUpdate starts polling.
                     isConfigured = true;
                     bzx = true;
                     string mode = reader.ReadRawString(1);

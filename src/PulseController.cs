@@ -247,8 +247,8 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         string dataString = host.GetStringDescriptor(3);
         this.SetBuildDate(host.GetStringDescriptor(4));
         this.SetBuildTime(host.GetStringDescriptor(5));
-        // If the combined text does not parse, cae stays DateTime.MinValue, which makes the Epoch
-        // comparison false.
+        // If the combined text does not parse, buildTimestamp stays DateTime.MinValue, which makes the
+        // Epoch comparison false.
         DateTime.TryParse(this.GetBuildDate() + StringTable.Lookup(1354052743) + this.GetBuildTime(), out this.buildTimestamp);
         // Spaces and colons are replaced by dashes, which keeps the result free of those
         // characters.

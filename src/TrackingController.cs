@@ -189,7 +189,7 @@ internal sealed class TrackingController : CommandNames
                 break;
             case MessageCode.Version:
             {
-                // Setting these enables polling in ProcessPendingCycle.
+                // Setting these enables polling in OnUpdate.
                 this.configLoaded = true;
                 this.isInitialized = true;
 
