@@ -90,10 +90,10 @@ public sealed class MainForm : Form
     }
 
     /// <summary>
-    /// CreateClient shows why when it cannot open the device. The device windows come in with
-    /// their devices: ProgressForm for a PulseGenerator, DeviceTestForm for a PulseController,
-    /// DeviceSettingsForm for a WaveformDriver, BasicDevice or ExtendedDevice, and PageLoaderForm
-    /// for a StatusReporter; until then opening one says so.
+    /// CreateClient shows why when it cannot open the device. A StatusReporter opens in a
+    /// PageLoaderForm. The other device windows come in with their devices: ProgressForm for a
+    /// PulseGenerator, DeviceTestForm for a PulseController, DeviceSettingsForm for a
+    /// WaveformDriver, BasicDevice or ExtendedDevice; until then opening one says so.
     /// </summary>
     private void OpenDevice(ServerSelection selection)
     {
@@ -102,8 +102,13 @@ public sealed class MainForm : Form
         {
             return;
         }
+        if (device is StatusReporter reporter)
+        {
+            ShowWindow(new PageLoaderForm(reporter));
+            return;
+        }
         bool hasWindow = device is PulseGenerator || device is PulseController || device is WaveformDriver
-            || device is BasicDevice || device is ExtendedDevice || device is StatusReporter;
+            || device is BasicDevice || device is ExtendedDevice;
         device.Dispose();
         MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
     }

@@ -29,12 +29,12 @@ public sealed class PageLoaderForm : BaseForm
     {
         InitializeComponent();
         cbFrequency.SelectedIndex = 0;
-        BackColor = AppSettings.AppHost.GetInstance().GetColors().GetBackColor();
-        ForeColor = AppSettings.AppHost.GetInstance().GetColors().GetForeColor();
+        BackColor = AppSettings.Theme.GetCurrent().GetPalette().GetBackColor();
+        ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
         Store = reporter;
-        Store.AddStoppedHandler(new EventHandler<EventArgs>(OnRecordingStopped));
+        Store.AddDisconnected(new EventHandler<EventArgs>(OnRecordingStopped));
         Store.AddStatusChangedHandler(new EventHandler<string>(OnAppendedTranscriptionText));
-        Text = Store.GetName();
+        Text = Store.GetDisplayName();
     }
 
     private void btnStart_Click(object sender, EventArgs e)
@@ -45,9 +45,9 @@ public sealed class PageLoaderForm : BaseForm
         // gives -1.
         int value = ((selectedIndex == 0) ? 2 : ((selectedIndex != 1) ? ((selectedIndex != 2) ? ((selectedIndex != 3) ? (-1) : 1000) : 200) : 20));
         int frequency = value;
-        // The text after the first '-' in the mode entry is sent, so "4-0x09 PG" sends "0x09 PG";
-        // text with no '-' throws IndexOutOfRangeException.
-        Store.SendConfiguration(frequency, cbMode.Text.Split('-')[1], Convert.ToSingle(nudGain.Value), Convert.ToSingle(nudKEmission.Value), (int)nudTimeout.Value, Convert.ToSingle(nudKDetection.Value));
+        // The text before the first '-' in the mode entry is sent, so "4-0x09 PG" sends "4"; the
+        // device's field holds 3 characters.
+        Store.SendConfiguration(frequency, cbMode.Text.Split('-')[0], Convert.ToSingle(nudGain.Value), Convert.ToSingle(nudKEmission.Value), (int)nudTimeout.Value, Convert.ToSingle(nudKDetection.Value));
         // Both buttons stay disabled after sending; nothing here enables them again, and the form
         // closes once the stopped event arrives.
         btnStop.Enabled = false;
@@ -56,7 +56,7 @@ public sealed class PageLoaderForm : BaseForm
 
     private void btnStop_Click(object sender, EventArgs e)
     {
-        Store.SendText(cbMode.Text.Split('-')[1]);
+        Store.SendText(cbMode.Text.Split('-')[0]);
         btnStop.Enabled = false;
         btnStart.Enabled = false;
     }

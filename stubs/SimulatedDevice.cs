@@ -6,6 +6,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Threading.Tasks;
 
 internal class SimulatedDevice
 {
@@ -18,8 +21,8 @@ internal class SimulatedDevice
         new SimulatedDevice(2, StringTable.Lookup(1354061481), "SIM-02-0001"),
         new SimulatedDevice(3, "Simulated device", "SIM-03-0001"),
         new SimulatedDevice(4, "Simulated device", "SIM-04-0001"),
-        new SimulatedDevice(34, "Simulated device", "SIM-34-0001"),
-        new SimulatedDevice(35, "Simulated device", "SIM-35-0001"),
+        new SimulatedConfigurator(34, "Simulated device", "SIM-34-0001"),
+        new SimulatedConfigurator(35, "Simulated device", "SIM-35-0001"),
     };
 
     private readonly List<DeviceHost> openHosts = new List<DeviceHost>();
@@ -145,5 +148,68 @@ internal class SimulatedDevice
         {
             host.Deliver(packet);
         }
+    }
+}
+
+/// <summary>
+/// The configurator boards, ids 34 (DeviceLink) and 35 (StatusReporter). They take
+/// CONFIGURE_DEVICE (1: int, 4-byte name, then the board's fields) and CHANGE_HWREV (2: 4-byte
+/// revision), and answer each with byte 1, an 8-character id (the last name sent and the board's
+/// revision, 4 characters each) and 16 bytes: the MD5 digest of the command as it came. Board 35
+/// stops its recording after the timeout sent in its configuration (the int after the three
+/// floats, in seconds), and both boards restart once their revision changes; a stop or restart
+/// ends the reads of the hosts open on the board, which stays on the bus.
+/// </summary>
+internal sealed class SimulatedConfigurator : SimulatedDevice
+{
+    private string name = "    ";
+    private string revision = "A1  ";
+
+    public SimulatedConfigurator(int productId, string product, string serial) : base(productId, product, serial)
+    {
+    }
+
+    public override void Receive(byte[] packet)
+    {
+        if (packet[0] == 1 && packet.Length == (ProductId == 34 ? 21 : 25))
+        {
+            name = Field(packet, 5);
+        }
+        else if (packet[0] == 2 && packet.Length == 5)
+        {
+            revision = Field(packet, 1);
+        }
+        else
+        {
+            return;
+        }
+        byte[] reply = new byte[25];
+        reply[0] = 1;
+        Encoding.ASCII.GetBytes(name + revision, 0, 8, reply, 1);
+        using (MD5 md5 = MD5.Create())
+        {
+            Buffer.BlockCopy(md5.ComputeHash(packet), 0, reply, 9, 16);
+        }
+        Reply(reply);
+        if (packet[0] == 2)
+        {
+            Stop();
+        }
+        else if (ProductId == 35)
+        {
+            int timeout = BitConverter.ToInt32(packet, 17);
+            Task.Delay(TimeSpan.FromSeconds(Math.Max(timeout, 0))).ContinueWith(task => Stop());
+        }
+    }
+
+    private static string Field(byte[] packet, int offset)
+    {
+        return Encoding.ASCII.GetString(packet, offset, 4).Replace('\0', ' ');
+    }
+
+    private void Stop()
+    {
+        Unplug();
+        Plug(this);
     }
 }
