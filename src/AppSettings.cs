@@ -2,10 +2,9 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Newtonsoft.Json;
 
 /// <summary>
-/// The program's settings, kept as a JSON file in the user's application-data folder.
+/// The program's settings, kept as a JSON file in the user's application-data folder through ConfigStore.
 /// </summary>
 internal static class AppSettings
 {
@@ -61,14 +60,14 @@ internal static class AppSettings
     /// </summary>
     public static void LoadSettings()
     {
-        values = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Values>(File.ReadAllText(FilePath)) : new Values();
+        values = File.Exists(FilePath) ? ConfigStore.Load<Values>(FilePath) : new Values();
     }
 
     public static void SaveSettings()
     {
         values.LastUpdated = DateTime.Now;
         Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
-        File.WriteAllText(FilePath, JsonConvert.SerializeObject(values, Formatting.Indented));
+        ConfigStore.Save(FilePath, values);
     }
 
     public static void ApplyTheme(ToolStrip[] strips)

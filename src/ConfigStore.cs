@@ -182,5 +182,13 @@ internal static partial class ConfigStore
 		public static Func<string, bool> Filter;
 
 		public static readonly PredicateCache Instance = new PredicateCache();
+
+		/// <summary>
+		/// An override is given as --NAME=value.
+		/// </summary>
+		internal bool IsOverrideArgument(string arg)
+		{
+			return arg.StartsWith("--", StringComparison.Ordinal) && arg.IndexOf('=') > 2;
+		}
 	}
 }

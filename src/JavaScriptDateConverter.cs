@@ -39,7 +39,7 @@ internal sealed class JavaScriptDateConverter : JsonConverterBase
             {
                 throw CodedException.Wrap(
                     reader,
-                    MessageFormatter.Format(StringTable.Lookup(1354068593), CultureInfo.InvariantCulture, objectType));
+                    MessageFormatter.FormatWith(StringTable.Lookup(1354068593), CultureInfo.InvariantCulture, objectType));
             }
 
             return null;
@@ -51,7 +51,7 @@ internal sealed class JavaScriptDateConverter : JsonConverterBase
         {
             throw CodedException.Wrap(
                 reader,
-                MessageFormatter.Format(StringTable.Lookup(1354071813), CultureInfo.InvariantCulture, reader.GetTokenType(), reader.GetValue()));
+                MessageFormatter.FormatWith(StringTable.Lookup(1354071813), CultureInfo.InvariantCulture, reader.GetTokenType(), reader.GetValue()));
         }
 
         if (!JavaScriptDateParser.TryParse(reader, out DateTime date, out string errorMessage))

@@ -9,24 +9,24 @@ using Newtonsoft.Json;
 /// Reads JSON into ExpandoObject for objects, List of object for arrays and raw token values for
 /// scalars. Write produces nothing.
 /// </summary>
-internal sealed class JsonDynamicConverter : CustomConverter
+internal sealed class JsonDynamicConverter : JsonConverter
 {
-    public override void Write(JsonWriter writer, object? value, JsonSerializer serializer)
+    public override void WriteJson(JsonWriter writer, object? value, JsonSerializer serializer)
     {
     }
 
-    public override object? Read(IPipelineRunner reader, Type objectType, object? existingValue, JsonSerializer serializer)
+    public override object? ReadJson(IPipelineRunner reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
         return ReadValue(reader);
     }
 
     private object? ReadValue(IPipelineRunner reader)
     {
-        if (!reader.pvt())
+        if (!reader.MoveToContent())
         {
             throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
         }
-        switch (reader.__n53589eed6af26636bb7ac3d7())
+        switch (reader.GetTokenType())
         {
             case JsonToken.StartObject:
                 return ReadObject(reader);
@@ -37,11 +37,11 @@ internal sealed class JsonDynamicConverter : CustomConverter
             default:
                 // Scalar tokens are returned as they are. Any other token throws, with the token
                 // formatted in the message using the invariant culture.
-                if (TokenTypes.IsValueToken(reader.__n53589eed6af26636bb7ac3d7()))
+                if (TokenTypes.IsValueToken(reader.GetTokenType()))
                 {
-                    return reader.__n53589eed6af26636bb7ac3d7();
+                    return reader.GetValue();
                 }
-                throw CodedException.Wrap(reader, MessageFormatter.oxd(StringTable.Lookup(1354071607), (IFormatProvider)CultureInfo.InvariantCulture, (object)reader.__n53589eed6af26636bb7ac3d7()));
+                throw CodedException.Wrap(reader, MessageFormatter.FormatWith(StringTable.Lookup(1354071607), CultureInfo.InvariantCulture, reader.GetTokenType()));
         }
     }
 
@@ -50,9 +50,9 @@ internal sealed class JsonDynamicConverter : CustomConverter
         IList<object?> list = new List<object?>();
         // Items are read until EndArray, and comments are skipped. Input that ends before EndArray
         // throws.
-        while (reader.__nea0f7104cc93f2208d1cc41d())
+        while (reader.Read())
         {
-            switch (reader.__n53589eed6af26636bb7ac3d7())
+            switch (reader.GetTokenType())
             {
                 case JsonToken.EndArray:
                     return list;
@@ -75,16 +75,16 @@ internal sealed class JsonDynamicConverter : CustomConverter
         // ExpandoObject is used through IDictionary so names taken from the JSON can become
         // members. A repeated name overwrites the earlier value.
         IDictionary<string, object> dictionary = new ExpandoObject();
-        while (reader.__nea0f7104cc93f2208d1cc41d())
+        while (reader.Read())
         {
-            switch (reader.__n53589eed6af26636bb7ac3d7())
+            switch (reader.GetTokenType())
             {
                 case JsonToken.PropertyName:
                     {
-                        string propertyName = reader.__n53589eed6af26636bb7ac3d7().ToString();
+                        string propertyName = reader.GetValue().ToString();
                         // A property name must be followed by a value, so input that ends here
                         // throws.
-                        if (!reader.__nea0f7104cc93f2208d1cc41d())
+                        if (!reader.Read())
                         {
                             throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
                         }
@@ -107,9 +107,6 @@ internal sealed class JsonDynamicConverter : CustomConverter
         return objectType == typeof(ExpandoObject);
     }
 
-    public override bool IsReadable()
-    {
-        return false;
-    }
+    public override bool CanWrite => false;
 }
 #nullable disable

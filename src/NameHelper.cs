@@ -49,7 +49,7 @@ internal static class NameHelper
 
 	public static ArgumentOutOfRangeException CreateOutOfRange(string paramName, object value, string text)
 	{
-		string message = text + Environment.NewLine + MessageFormatter.Format(StringTable.Lookup(1354090903), CultureInfo.InvariantCulture, value);
+		string message = text + Environment.NewLine + MessageFormatter.FormatWith(StringTable.Lookup(1354090903), CultureInfo.InvariantCulture, value);
 		return new ArgumentOutOfRangeException(paramName, message);
 	}
 

@@ -3,14 +3,14 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 
-internal sealed class RegexJsonConverter : CustomConverter
+internal sealed class RegexJsonConverter : JsonConverter
 {
 	/// <summary>
 	/// Null becomes a JSON null; any other value must be a Regex or the cast throws. BSON writers
 	/// get a native regex value, and all other writers get the pattern and options as named
 	/// properties.
 	/// </summary>
-	public override void Write(JsonWriter writer, object value, JsonSerializer serializer)
+	public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
 	{
 		if (value == null)
 		{
@@ -66,16 +66,16 @@ internal sealed class RegexJsonConverter : CustomConverter
 	{
 		// Property names go through the naming resolver when one is set; reading matches them
 		// case-insensitively, so either casing reads back.
-		NamingContractResolver resolver = serializer.GetContractResolver() as NamingContractResolver;
-		writer.WriteStartArray();
-		writer.WriteRawValue((resolver == null) ? StringTable.Lookup(1354071160) : resolver.GetResolvedPropertyName(StringTable.Lookup(1354071160)));
-		writer.WriteStringValue(regex.ToString());
-		writer.WriteRawValue((resolver != null) ? resolver.GetResolvedPropertyName(StringTable.Lookup(1354071150)) : StringTable.Lookup(1354071150));
+		NamingContractResolver resolver = serializer.ContractResolver as NamingContractResolver;
+		writer.WriteStartObject();
+		writer.WritePropertyName((resolver == null) ? StringTable.Lookup(1354071160) : resolver.GetResolvedPropertyName(StringTable.Lookup(1354071160)));
+		writer.WriteValue(regex.ToString());
+		writer.WritePropertyName((resolver != null) ? resolver.GetResolvedPropertyName(StringTable.Lookup(1354071150)) : StringTable.Lookup(1354071150));
 		serializer.Serialize(writer, regex.Options);
 		writer.WriteEndObject();
 	}
 
-	public override object Read(IPipelineRunner reader, Type objectType, object existingValue, JsonSerializer serializer)
+	public override object ReadJson(IPipelineRunner reader, Type objectType, object existingValue, JsonSerializer serializer)
 	{
 		switch (reader.GetTokenType())
 		{

@@ -1,0 +1,7 @@
+/// <summary>
+/// How a date is written as text.
+/// </summary>
+internal enum DateFormatStyle
+{
+    IsoDate
+}

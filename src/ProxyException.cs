@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.Serialization;
+
+/// <summary>
+/// The error the JSON copy raises while reading, writing or querying; the message carries the path
+/// and, where known, the line and position.
+/// </summary>
+[Serializable]
+internal class ProxyException : Exception
+{
+    public ProxyException()
+    {
+    }
+
+    public ProxyException(string message) : base(message)
+    {
+    }
+
+    public ProxyException(string message, Exception innerException) : base(message, innerException)
+    {
+    }
+
+    protected ProxyException(SerializationInfo info, StreamingContext context) : base(info, context)
+    {
+    }
+
+    internal static ProxyException jqn(ITokenReader lineInfo, string path, string message)
+    {
+        return new ProxyException(MessageFormatter2.fkq(lineInfo, path, message));
+    }
+}
