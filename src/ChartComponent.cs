@@ -1,7 +1,13 @@
 using System;
+using System.Collections.Generic;
 
 internal abstract class ChartComponent
 {
+    /// <summary>
+    /// The nodes this step of a query selects from the current ones.
+    /// </summary>
+    public abstract IEnumerable<Node2> Filter(Node2 root, IEnumerable<Node2> current, bool errorWhenNoMatch);
+
     /// <summary>
     /// Gets a child by position from either list form. Other node types have no children. A missing
     /// child throws when throwIfMissing is set, otherwise it returns null.

@@ -36,7 +36,7 @@ internal sealed class ConditionFilter : NodeProvider
             return QueryEvaluator.Evaluate(filters, root, current, false);
         }
 
-        return CollectionUtils.Empty<Node2>();
+        return CollectionHelper.EmptyArray<Node2>();
     }
 
     public override bool Matches(Node2 root, Node2 current)
@@ -182,7 +182,7 @@ internal sealed class ConditionFilter : NodeProvider
         string patternText = regexText.Substring(1, optionsIndex - 1);
         string optionsText = regexText.Substring(optionsIndex + 1);
 
-        return Regex.IsMatch((string)input.GetValue(), patternText, NameHelper.GetRegexOptions(optionsText));
+        return Regex.IsMatch((string)input.GetValue(), patternText, NameHelper.ParseRegexOptions(optionsText));
     }
 
     /// <summary>

@@ -2,6 +2,21 @@ using System.Collections.Generic;
 
 internal sealed partial class DescendantFinder : ChartComponent
 {
+    private readonly string pattern;
+
+    /// <summary>
+    /// A null pattern selects every node below the current ones.
+    /// </summary>
+    public DescendantFinder(string pattern)
+    {
+        this.pattern = pattern;
+    }
+
+    public override IEnumerable<Node2> Filter(Node2 root, IEnumerable<Node2> current, bool errorWhenNoMatch)
+    {
+        return FindDescendants(current);
+    }
+
     /// <summary>
     /// Walks every node below each root; with a pattern, yields only the values of named nodes
     /// whose name matches.
@@ -22,7 +37,7 @@ internal sealed partial class DescendantFinder : ChartComponent
                 ElementGroup container = value as ElementGroup;
                 // The current node is passed as a container so the walk can descend into it or
                 // move past it within root.
-                value = NextDescendant(root, container, value);
+                value = FindNearestAncestor(root, container, value);
                 if (value == null)
                 {
                     break;

@@ -9,4 +9,12 @@ internal sealed class ElementFilterSet : ChartComponent
 	{
 		this.provider = provider;
 	}
+
+	/// <summary>
+	/// Keeps the children of the current nodes that meet the condition.
+	/// </summary>
+	public override System.Collections.Generic.IEnumerable<Node2> Filter(Node2 root, System.Collections.Generic.IEnumerable<Node2> current, bool errorWhenNoMatch)
+	{
+		return new MatchingItemSource(provider).Filter(root, current, errorWhenNoMatch);
+	}
 }

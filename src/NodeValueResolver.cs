@@ -2,22 +2,18 @@ using System.Collections.Generic;
 
 internal sealed partial class NodeValueResolver : ChartComponent
 {
-	internal string Tag;
+	internal string Name;
 
-	public NodeValueResolver(string tag)
+	public NodeValueResolver(string name)
 	{
-		Tag = tag;
+		Name = name;
 	}
 
 	/// <summary>
 	/// Returns a lazy enumerator; nothing in current is read until it is iterated.
 	/// </summary>
-	public override IEnumerable<Node2> Wrap(Node2 root, IEnumerable<Node2> current, bool errorWhenNoMatch)
+	public override IEnumerable<Node2> Filter(Node2 root, IEnumerable<Node2> current, bool errorWhenNoMatch)
 	{
-		ResolvedValueEnumerator enumerator = new ResolvedValueEnumerator(-2);
-		enumerator.Owner = this;
-		enumerator.Source = current;
-		enumerator.ErrorWhenNoMatch = errorWhenNoMatch;
-		return enumerator;
+		return ResolveValues(current, errorWhenNoMatch);
 	}
 }

@@ -11,7 +11,7 @@ internal sealed class SingleSelector : ChartComponent
     public static readonly SingleSelector Instance = new SingleSelector();
 
     /// <inheritdoc />
-    public override IEnumerable<Node2> SelectSingle(Node2 member, IEnumerable<Node2> existingThings, bool useValue)
+    public override IEnumerable<Node2> Filter(Node2 member, IEnumerable<Node2> existingThings, bool useValue)
     {
         // The existing nodes and the flag are ignored; the result always holds exactly this one
         // node.
