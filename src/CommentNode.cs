@@ -5,18 +5,22 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class CommentNode : NodeAdapter
 {
+    public CommentNode(XComment comment) : base(comment)
+    {
+    }
+
     /// <summary>
     /// Reads the wrapped object through the base accessor; the cast throws if that object is not an
     /// XComment.
     /// </summary>
     private XComment GetComment()
     {
-        var xml = (XComment)base.Children();
+        var xml = (XComment)this.WrappedObject();
 
         return xml;
     }
 
-    public override string Descendants()
+    public override string Value()
     {
         return this.GetComment().Value;
     }
@@ -29,14 +33,14 @@ internal sealed class CommentNode : NodeAdapter
     /// <summary>
     /// A comment with no parent yields null rather than a container.
     /// </summary>
-    public override IXmlAttributeContainer Children()
+    public override IXmlAttributeContainer Parent()
     {
         if (this.GetComment().Parent == null)
         {
             return null;
         }
 
-        var option = NodeFactory.odq(this.GetComment().Parent);
+        var option = NodeFactory.Create(this.GetComment().Parent);
         return option;
     }
 }

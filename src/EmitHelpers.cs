@@ -11,7 +11,7 @@ internal static class EmitHelpers
 	public static void EmitUnboxOrCast(this ILGenerator generator, Type type)
 	{
 		generator.Emit(OpCodes.Ldarg_0);
-		if (ReflectionHelper.igx(type))
+		if (ReflectionHelper.IsValueType(type))
 		{
 			generator.Emit(OpCodes.Unbox, type);
 		}
@@ -34,7 +34,7 @@ internal static class EmitHelpers
 
 	public static void EmitBoxOrCast(this ILGenerator generator, Type type)
 	{
-		if (ReflectionHelper.igx(type))
+		if (ReflectionHelper.IsValueType(type))
 		{
 			generator.Emit(OpCodes.Box, type);
 		}
@@ -46,7 +46,7 @@ internal static class EmitHelpers
 
 	public static void EmitUnboxAnyOrCast(this ILGenerator generator, Type type)
 	{
-		if (ReflectionHelper.igx(type))
+		if (ReflectionHelper.IsValueType(type))
 		{
 			generator.Emit(OpCodes.Unbox_Any, type);
 		}

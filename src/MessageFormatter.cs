@@ -23,4 +23,43 @@ internal static class MessageFormatter
     {
         return new StringWriter(new StringBuilder(capacity), CultureInfo.InvariantCulture);
     }
+
+    /// <summary>
+    /// Lower-cases a name and puts an underscore where a new word starts: "ItemCount" gives
+    /// "item_count", "HTTPServer" gives "http_server".
+    /// </summary>
+    public static string Normalize(string value)
+    {
+        if (string.IsNullOrEmpty(value))
+        {
+            return value;
+        }
+        StringBuilder text = new StringBuilder(value.Length + 4);
+        for (int i = 0; i < value.Length; i++)
+        {
+            char c = value[i];
+            if (char.IsUpper(c))
+            {
+                bool previousLower = i > 0 && (char.IsLower(value[i - 1]) || char.IsDigit(value[i - 1]));
+                bool nextLower = i > 0 && i + 1 < value.Length && char.IsLower(value[i + 1]) && char.IsUpper(value[i - 1]);
+                if ((previousLower || nextLower) && text.Length > 0 && text[text.Length - 1] != '_')
+                {
+                    text.Append('_');
+                }
+                text.Append(char.ToLowerInvariant(c));
+            }
+            else if (c == ' ')
+            {
+                if (text.Length > 0 && text[text.Length - 1] != '_')
+                {
+                    text.Append('_');
+                }
+            }
+            else
+            {
+                text.Append(c);
+            }
+        }
+        return text.ToString();
+    }
 }

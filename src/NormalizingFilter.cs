@@ -2,8 +2,8 @@ internal sealed class NormalizingFilter : StringTransform
 {
     public NormalizingFilter(bool compact, bool selected)
     {
-        this.IsCompact(compact);
-        this.IsSelected(selected);
+        this.IsCompact = compact;
+        this.IsSelected = selected;
     }
 
     public NormalizingFilter(
@@ -13,7 +13,7 @@ internal sealed class NormalizingFilter : StringTransform
       : this(compact, selected)
     {
         // Expanded is applied after the chained constructor has set compact and selected.
-        this.IsExpanded(expanded);
+        this.IsExpanded = expanded;
     }
 
     protected override string Format(string value)

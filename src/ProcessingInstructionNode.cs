@@ -2,19 +2,23 @@ using System.Xml.Linq;
 
 internal sealed class ProcessingInstructionNode : NodeAdapter
 {
+	public ProcessingInstructionNode(XProcessingInstruction instruction) : base(instruction)
+	{
+	}
+
 	private XProcessingInstruction GetInstruction()
 	{
-		XProcessingInstruction instruction = (XProcessingInstruction)GetWrappedNode();
+		XProcessingInstruction instruction = (XProcessingInstruction)WrappedObject();
 		return instruction;
 	}
 
-	public override string Children()
+	public override string Name()
 	{
 		string target = GetInstruction().Target;
 		return target;
 	}
 
-	public override string Descendants()
+	public override string Value()
 	{
 		string data = GetInstruction().Data;
 		return data;

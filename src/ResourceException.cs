@@ -26,7 +26,7 @@ internal sealed class ResourceException
     {
         var source = writer;
         // The key is read from the writer at the moment of failure.
-        return Create ( source.ryn ( ), message, inner );
+        return Create ( source.Path, message, inner );
     }
 
     internal static ResourceException Create ( string key, string message, Exception? inner )

@@ -44,7 +44,7 @@ internal sealed class TypeNameBinder : SerializationBinder, BinderBase
                 }
 
             if (assembly == null)
-                throw new CodedException(MessageFormatter.oxd(StringTable.Lookup(1354086647), CultureInfo.InvariantCulture, assemblyName));
+                throw new CodedException(MessageFormatter.FormatWith(StringTable.Lookup(1354086647), CultureInfo.InvariantCulture, assemblyName));
             var type = assembly.GetType(typeName);
             if (type == null)
             {
@@ -58,12 +58,12 @@ internal sealed class TypeNameBinder : SerializationBinder, BinderBase
                     }
                     catch (Exception exception)
                     {
-                        throw new CodedException(MessageFormatter.oxd(StringTable.Lookup(1354086604), CultureInfo.InvariantCulture, typeName, assembly.FullName), exception);
+                        throw new CodedException(MessageFormatter.FormatWith(StringTable.Lookup(1354086604), CultureInfo.InvariantCulture, typeName, assembly.FullName), exception);
                     }
                 }
 
                 if (type == null)
-                    throw new CodedException(MessageFormatter.oxd(StringTable.Lookup(1354086604), CultureInfo.InvariantCulture, typeName, assembly.FullName));
+                    throw new CodedException(MessageFormatter.FormatWith(StringTable.Lookup(1354086604), CultureInfo.InvariantCulture, typeName, assembly.FullName));
             }
 
             return type;

@@ -6,20 +6,24 @@ using System.Xml.Linq;
 /// </summary>
 internal sealed class XmlAttributeNode : NodeAdapter
 {
-	private XAttribute GetAttribute() => (XAttribute)GetWrappedObject();
+	public XmlAttributeNode(XAttribute attribute) : base(attribute)
+	{
+	}
 
-	public override string Descendants() => GetAttribute().Value;
+	private XAttribute GetAttribute() => (XAttribute)WrappedObject();
+
+	public override string Value() => GetAttribute().Value;
 
 	public override void SetName(string value)
 	{
 		GetAttribute().Value = value;
 	}
 
-	public override string LocalName() => GetAttribute().Name.LocalName;
+	public override string Name() => GetAttribute().Name.LocalName;
 
 	public override string Key() => GetAttribute().Name.NamespaceName;
 
-	public override IXmlAttributeContainer Children()
+	public override IXmlAttributeContainer Parent()
 	{
 		// A detached attribute has no container, so this returns null.
 		if (GetAttribute().Parent == null)

@@ -20,5 +20,5 @@ internal sealed class XmlDoctypeNode : XmlNodeWrapper, IDocumentNode, IXmlAttrib
 
     public string InternalSubset => _documentType.InternalSubset;
 
-    public override string Label => StringTable.Lookup(1354070825);
+    public override string GetName() => StringTable.Lookup(1354070825);
 }

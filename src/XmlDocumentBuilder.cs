@@ -5,16 +5,20 @@
 internal sealed class XmlDocumentBuilder : NodeFactory, IXmlDocumentHolder, IXmlAttributeContainer
 {
 	
+	public XmlDocumentBuilder(global::System.Xml.Linq.XDocument document) : base(document)
+	{
+	}
+
 	private global::System.Xml.Linq.XDocument GetDocument() {
-		return (global::System.Xml.Linq.XDocument)(((NodeAdapter)this).Children());
+		return (global::System.Xml.Linq.XDocument)(((NodeAdapter)this).WrappedObject());
 	}
 
 	/// <summary>
 	/// Puts the declaration first in the list only once, even if the base list already begins with
 	/// one.
 	/// </summary>
-	public override global::System.Collections.Generic.List<IXmlAttributeContainer> GetNodes() {
-		global::System.Collections.Generic.List<IXmlAttributeContainer> result = base.GetNodes();
+	public override global::System.Collections.Generic.List<IXmlAttributeContainer> Children() {
+		global::System.Collections.Generic.List<IXmlAttributeContainer> result = base.Children();
 		
 		if ((GetDocument().Declaration != null)) {
 			if ((((result.Count == 0) || (result[0].NodeType() != global::System.Xml.XmlNodeType.XmlDeclaration)))) {
@@ -73,7 +77,7 @@ internal sealed class XmlDocumentBuilder : NodeFactory, IXmlDocumentHolder, IXml
 	/// comes from namespaceUri.
 	/// </summary>
 	public IXmlElement CreateElement(global::System.String qualifiedName, global::System.String namespaceUri) {
-		return new XmlElementNode(new global::System.Xml.Linq.XElement(global::System.Xml.Linq.XName.Get(NameHelper.GetLocalName(qualifiedName), namespaceUri)));
+		return new XmlElementNode(new global::System.Xml.Linq.XElement(global::System.Xml.Linq.XName.Get(NameHelper.GetSuffix(qualifiedName), namespaceUri)));
 	}
 
 	public IXmlAttributeContainer CreateAttribute(global::System.String aname, global::System.String value)
@@ -83,7 +87,7 @@ internal sealed class XmlDocumentBuilder : NodeFactory, IXmlDocumentHolder, IXml
 
 	public IXmlAttributeContainer CreateQualifiedAttribute(global::System.String qualifiedName, global::System.String namespaceUri, global::System.String value)
 	{
-		global::System.Xml.Linq.XName name = global::System.Xml.Linq.XName.Get(NameHelper.GetLocalName(qualifiedName), namespaceUri);
+		global::System.Xml.Linq.XName name = global::System.Xml.Linq.XName.Get(NameHelper.GetSuffix(qualifiedName), namespaceUri);
 		return new XmlAttributeNode(new global::System.Xml.Linq.XAttribute(name, (global::System.Object) value));
 	}
 	

@@ -18,7 +18,7 @@ internal sealed class XmlElementAdapter : XmlNodeWrapper, IXmlElement, IXmlAttri
 	/// </summary>
 	public void AttachAttribute(IXmlAttributeContainer attribute)
 	{
-		element.SetAttributeNode((XmlAttribute)((XmlNodeWrapper)attribute).__n5426575be77c5950a4ab86c5());
+		element.SetAttributeNode((XmlAttribute)((XmlNodeWrapper)attribute).GetWrappedNode());
 	}
 
 	public string GetPrefix(string namespaceUri)

@@ -23,7 +23,7 @@ internal class XmlNodeWrapper : IXmlAttributeContainer
 		return _node;
 	}
 
-	public XmlNodeType GetNodeType()
+	public XmlNodeType NodeType()
 	{
 		return _node.NodeType;
 	}

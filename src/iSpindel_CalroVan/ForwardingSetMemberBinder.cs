@@ -32,7 +32,7 @@ namespace iSpindel_CalroVan
             // Create the fallback rewrite
             var originalExpression = originalBinder.Bind(target, new DynamicMetaObject[] { value });
             // Transform it
-            return new DynamicMetaObject(new sm().Visit(originalExpression.Expression), originalExpression.Restrictions);
+            return new DynamicMetaObject(new ConditionalThrowRewriter().Visit(originalExpression.Expression), originalExpression.Restrictions);
         }
     }
 }

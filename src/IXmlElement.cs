@@ -1,0 +1,6 @@
+/// <summary>
+/// An element node of an XML tree.
+/// </summary>
+internal interface IXmlElement : IXmlAttributeContainer
+{
+}

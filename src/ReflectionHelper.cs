@@ -1,0 +1,22 @@
+using System;
+
+/// <summary>
+/// Type questions the JSON copy asks.
+/// </summary>
+internal static class ReflectionHelper
+{
+    public static bool IsValueType(Type type)
+    {
+        return type.IsValueType;
+    }
+
+    public static bool IsVisible(Type type)
+    {
+        return type.IsVisible;
+    }
+
+    public static Type GetBaseType(Type type)
+    {
+        return type.BaseType;
+    }
+}
