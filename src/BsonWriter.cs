@@ -180,7 +180,7 @@ using System.Globalization;
                 case Descriptor.CodeWScope:
                 case Descriptor.TimeStamp:
                 default:
-                    throw new ArgumentOutOfRangeException("value", MessageFormatter.Format(StringTable.Lookup(1354069596), CultureInfo.InvariantCulture, value.Kind()));
+                    throw new ArgumentOutOfRangeException("value", MessageFormatter.FormatWith(StringTable.Lookup(1354069596), CultureInfo.InvariantCulture, value.Kind()));
             }
         }
         private void WriteString(string value, int byteCount, int? christmas)
@@ -316,7 +316,7 @@ using System.Globalization;
                 case Descriptor.CodeWScope:
                 case Descriptor.TimeStamp:
                 default:
-                    throw new ArgumentOutOfRangeException("document", MessageFormatter.Format(StringTable.Lookup(1354069596), CultureInfo.InvariantCulture, value.Kind()));
+                    throw new ArgumentOutOfRangeException("document", MessageFormatter.FormatWith(StringTable.Lookup(1354069596), CultureInfo.InvariantCulture, value.Kind()));
             }
         }
     }
