@@ -9,6 +9,16 @@ internal sealed partial class ItemRegistry
 	private sealed partial class NameFilter
 	{
 		public string Name;
+
+		internal bool hih(PathSegment segment)
+		{
+			return segment.GetId() == Name;
+		}
+
+		internal bool hii(PathSegment segment)
+		{
+			return segment.cnq() == Name;
+		}
 	}
 
 	public ItemRegistry()

@@ -18,7 +18,7 @@ internal sealed class SchemaBuilder
     /// </summary>
     private readonly IDictionary<string, PathSegment> _documentSchemas;
     private PathSegment _currentSchema;
-    private JObject _rootSchema;
+    private ObjectNode _rootSchema;
 
     public SchemaBuilder(ItemRegistry resolver)
     {
@@ -62,7 +62,7 @@ internal sealed class SchemaBuilder
     internal PathSegment Build(IPipelineRunner reader)
     {
         Node2 schemaToken = Node2.gcl(reader);
-        _rootSchema = schemaToken as JObject;
+        _rootSchema = schemaToken as ObjectNode;
 
         PathSegment schema = BuildSchema(schemaToken);
         // Resolution runs only after the whole tree is built, so references to parts of the
@@ -147,7 +147,7 @@ internal sealed class SchemaBuilder
                 if (resolvedSchema == null)
                 {
                     // Thrown when neither the name lookup nor the path walk finds a target.
-                    throw new ProxyException(MessageFormatter.oxd(StringTable.Lookup(1354085624), CultureInfo.InvariantCulture, schema.cns()));
+                    throw new ProxyException(MessageFormatter.FormatWith(StringTable.Lookup(1354085624), CultureInfo.InvariantCulture, schema.cns()));
                 }
             }
 
@@ -216,10 +216,10 @@ internal sealed class SchemaBuilder
     /// </summary>
     private PathSegment BuildSchema(Node2 token)
     {
-        JObject schemaObject = token as JObject;
+        ObjectNode schemaObject = token as ObjectNode;
         if (schemaObject == null)
         {
-            throw ProxyException.jqn(token, token.qit(), MessageFormatter.oxd(StringTable.Lookup(1354085576), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085576), CultureInfo.InvariantCulture, token.Type));
         }
 
         Node2 referenceToken;
@@ -234,7 +234,7 @@ internal sealed class SchemaBuilder
         // Path separators become '/'. For example, "properties.a" becomes "properties/a" before
         // the prefixes are added.
         string location = token.qit().Replace('.', '/').Replace('[', '/').Replace(StringTable.Lookup(1354085516), string.Empty);
-        if (!MessageFormatter.oxd(location))
+        if (!MessageFormatter.IsNullOrEmpty(location))
         {
             location = string.Concat(StringTable.Lookup(1354069760), location);
         }
@@ -259,7 +259,7 @@ internal sealed class SchemaBuilder
         return Pop();
     }
 
-    private void ProcessSchemaProperties(JObject schemaObject)
+    private void ProcessSchemaProperties(ObjectNode schemaObject)
     {
         // Keys that match none of the looked-up names are ignored.
         foreach (KeyValuePair<string, Node2> property in schemaObject)
@@ -362,7 +362,7 @@ internal sealed class SchemaBuilder
     {
         if (token.Type != JTokenType.Array)
         {
-            throw ProxyException.jqn(token, token.qit(), MessageFormatter.oxd(StringTable.Lookup(1354085074), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085074), CultureInfo.InvariantCulture, token.Type));
         }
 
         // The list is set before the loop, so an empty array still gives an empty list.
@@ -411,17 +411,17 @@ internal sealed class SchemaBuilder
 
         if (token.Type != JTokenType.Object)
         {
-            throw ProxyException.jqn(token, token.qit(), MessageFormatter.oxd(StringTable.Lookup(1354085009), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085009), CultureInfo.InvariantCulture, token.Type));
         }
 
-        foreach (JProperty propertyToken in token)
+        foreach (NamedNode propertyToken in token)
         {
-            if (properties.ContainsKey(propertyToken.ghy()))
+            if (properties.ContainsKey(propertyToken.GetName()))
             {
-                throw new ProxyException(MessageFormatter.oxd(StringTable.Lookup(1354084943), CultureInfo.InvariantCulture, propertyToken.ghy()));
+                throw new ProxyException(MessageFormatter.FormatWith(StringTable.Lookup(1354084943), CultureInfo.InvariantCulture, propertyToken.GetName()));
             }
 
-            properties.Add(propertyToken.ghy(), BuildSchema(propertyToken.qkg()));
+            properties.Add(propertyToken.GetName(), BuildSchema(propertyToken.GetValue()));
         }
 
         return properties;
@@ -448,7 +448,7 @@ internal sealed class SchemaBuilder
                 }
                 break;
             default:
-                throw ProxyException.jqn(token, token.qit(), MessageFormatter.oxd(StringTable.Lookup(1354084886), CultureInfo.InvariantCulture, token.Type));
+                throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354084886), CultureInfo.InvariantCulture, token.Type));
         }
     }
 
@@ -467,7 +467,7 @@ internal sealed class SchemaBuilder
                 {
                     if (typeToken.Type != JTokenType.String)
                     {
-                        throw ProxyException.jqn(typeToken, typeToken.qit(), MessageFormatter.oxd(StringTable.Lookup(1354085347), CultureInfo.InvariantCulture, token.Type));
+                        throw ProxyException.jqn(typeToken, typeToken.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085347), CultureInfo.InvariantCulture, token.Type));
                     }
 
                     allowedTypes = allowedTypes | ParseSchemaType((string)typeToken);
@@ -477,7 +477,7 @@ internal sealed class SchemaBuilder
             case JTokenType.String:
                 return ParseSchemaType((string)token);
             default:
-                throw ProxyException.jqn(token, token.qit(), MessageFormatter.oxd(StringTable.Lookup(1354085290), CultureInfo.InvariantCulture, token.Type));
+                throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085290), CultureInfo.InvariantCulture, token.Type));
         }
     }
 
@@ -489,7 +489,7 @@ internal sealed class SchemaBuilder
         JsonSchemaType schemaType;
         if (!TypeNameMap.TypeMap.TryGetValue(type, out schemaType))
         {
-            throw new ProxyException(MessageFormatter.oxd(StringTable.Lookup(1354085226), CultureInfo.InvariantCulture, type));
+            throw new ProxyException(MessageFormatter.FormatWith(StringTable.Lookup(1354085226), CultureInfo.InvariantCulture, type));
         }
 
         return schemaType;
@@ -506,5 +506,10 @@ internal sealed class SchemaBuilder
     private sealed partial class SchemaTypeHolder
     {
         public JsonSchemaType SchemaType;
+
+        internal bool fcu(KeyValuePair<string, JsonSchemaType> entry)
+        {
+            return entry.Value == SchemaType;
+        }
     }
 }

@@ -5,17 +5,25 @@ using System.Threading.Tasks;
 
 internal sealed partial class SerializedDocument : RawValueNode
 {
+    public SerializedDocument(string rawJson) : base(rawJson)
+    {
+    }
+
+    public SerializedDocument(SerializedDocument other) : base(other)
+    {
+    }
+
     /// <summary>
     /// The invariant culture keeps numbers and dates written the same on any machine locale.
     /// </summary>
     public static async Task<SerializedDocument> SerializeAsync(IPipelineRunner runner, CancellationToken cancellationToken)
     {
         using (StringWriter stringWriter = new StringWriter(CultureInfo.InvariantCulture))
-        using (DocumentWriter writer = new DocumentWriter(stringWriter))
+        using (Newtonsoft.Json.JsonTextWriter writer = new Newtonsoft.Json.JsonTextWriter(stringWriter))
         {
             // ConfigureAwait(false) avoids resuming on the UI thread, so the result is produced
             // without the UI synchronization context.
-            await writer.WriteAsync(runner, cancellationToken).ConfigureAwait(false);
+            await writer.WriteTokenAsync(runner, cancellationToken).ConfigureAwait(false);
             // The text is read before the writers are disposed, inside the using blocks.
             return new SerializedDocument(stringWriter.ToString());
         }
@@ -27,9 +35,9 @@ internal sealed partial class SerializedDocument : RawValueNode
     public static SerializedDocument Serialize(IPipelineRunner runner)
     {
         using (StringWriter stringWriter = new StringWriter(CultureInfo.InvariantCulture))
-        using (DocumentWriter writer = new DocumentWriter(stringWriter))
+        using (Newtonsoft.Json.JsonTextWriter writer = new Newtonsoft.Json.JsonTextWriter(stringWriter))
         {
-            writer.Write(runner);
+            writer.WriteToken(runner);
             return new SerializedDocument(stringWriter.ToString());
         }
     }
