@@ -10,7 +10,7 @@ internal static partial class DelegateFactory
 {
     private static bool? s_fullyTrusted;
     private static bool? s_homogenous;
-    private static tb? s_metadataTypeAccessor;
+    private static MemberBinder2? s_metadataTypeAccessor;
     /// <summary>
     /// Creators and metadata types are memoized per Type, so GetCreator and
     /// GetAssociatedMetadataType run through these caches.
@@ -20,7 +20,7 @@ internal static partial class DelegateFactory
 
     public static T? GetCachedAttribute<T>(object attributeProvider) where T : Attribute
     {
-        return go<T>.cwx(attributeProvider);
+        return CachedConverter<T>.ConvertValue(attributeProvider);
     }
 
     /// <summary>
@@ -49,9 +49,9 @@ internal static partial class DelegateFactory
     public static DataContractAttribute? GetDataContract(Type type)
     {
         // The nearest type in the chain given by ReflectionHelper.qrn wins.
-        for (Type? currentType = type; currentType != null; currentType = ReflectionHelper.qrn(currentType))
+        for (Type? currentType = type; currentType != null; currentType = ReflectionHelper.GetBaseType(currentType))
         {
-            DataContractAttribute? attribute = go<DataContractAttribute>.cwx(currentType);
+            DataContractAttribute? attribute = CachedConverter<DataContractAttribute>.ConvertValue(currentType);
             if (attribute != null)
             {
                 return attribute;
@@ -62,24 +62,24 @@ internal static partial class DelegateFactory
 
     public static DataMemberAttribute? GetDataMember(MemberInfo memberInfo)
     {
-        if (ReflectionHelper.igo(memberInfo) == MemberTypes.Field)
+        if (ReflectionHelper.MemberType(memberInfo) == MemberTypes.Field)
         {
-            return go<DataMemberAttribute>.cwx(memberInfo);
+            return CachedConverter<DataMemberAttribute>.ConvertValue(memberInfo);
         }
         // Any member that is neither a field nor a property makes this cast throw
         // InvalidCastException.
         PropertyInfo propertyInfo = (PropertyInfo)memberInfo;
-        DataMemberAttribute? result = go<DataMemberAttribute>.cwx(propertyInfo);
+        DataMemberAttribute? result = CachedConverter<DataMemberAttribute>.ConvertValue(propertyInfo);
         if (result == null && ReflectionHelper3.hxp(propertyInfo))
         {
             // If the property has no DataMember attribute, the declaring types are searched until
             // one is found.
-            for (Type? declaringType = propertyInfo.DeclaringType; result == null && declaringType != null; declaringType = ReflectionHelper.qrn(declaringType))
+            for (Type? declaringType = propertyInfo.DeclaringType; result == null && declaringType != null; declaringType = ReflectionHelper.GetBaseType(declaringType))
             {
                 PropertyInfo? baseProperty = (PropertyInfo?)ReflectionHelper3.hxp(declaringType, (MemberInfo)propertyInfo);
                 if (baseProperty != null && ReflectionHelper3.hxp(baseProperty))
                 {
-                    result = go<DataMemberAttribute>.cwx(baseProperty);
+                    result = CachedConverter<DataMemberAttribute>.ConvertValue(baseProperty);
                 }
             }
         }
@@ -108,14 +108,14 @@ internal static partial class DelegateFactory
 
     public static CustomConverter? CreateConverterFromAttribute(object attributeProvider)
     {
-        gn? converterAttribute = GetCachedAttribute<gn>(attributeProvider);
+        TypeArgsAttribute? converterAttribute = GetCachedAttribute<TypeArgsAttribute>(attributeProvider);
         if (converterAttribute != null)
         {
             // The converter type comes from cwv and the constructor arguments from pnv.
-            Func<object?[]?, object> creator = s_creatorCache.GetOrCreate(converterAttribute.cwv());
+            Func<object?[]?, object> creator = s_creatorCache.GetOrCreate(converterAttribute.GetAttributeType());
             if (creator != null)
             {
-                return (CustomConverter)creator(converterAttribute.pnv());
+                return (CustomConverter)creator(converterAttribute.GetArguments());
             }
         }
         return null;
@@ -151,9 +151,9 @@ internal static partial class DelegateFactory
     {
         FactoryClosure closure = new FactoryClosure();
         closure.targetType = type;
-        // The default factory is built only when hxp(type, false) holds. Otherwise the creator is
+        // The default factory is built only when HasDefaultConstructor(type, false) holds. Otherwise the creator is
         // null and ixu receives it as null.
-        closure.creator = ReflectionHelper3.hxp(closure.targetType, false) ? GetProvider().CreateDefaultFactory<object>(closure.targetType) : null;
+        closure.creator = ReflectionHelper3.HasDefaultConstructor(closure.targetType, false) ? GetProvider().CreateDefaultFactory<object>(closure.targetType) : null;
         return new Func<object?[]?, object>(closure.ixu);
     }
 
@@ -174,9 +174,9 @@ internal static partial class DelegateFactory
                 // every later call.
                 if (s_metadataTypeAccessor == null)
                 {
-                    s_metadataTypeAccessor = tb.fkv(attributeType, new string[] { StringTable.Lookup(1354095569) });
+                    s_metadataTypeAccessor = MemberBinder2.Create(attributeType, new string[] { StringTable.Lookup(1354095569) });
                 }
-                return (Type)s_metadataTypeAccessor.fkv((object)attribute, StringTable.Lookup(1354095569));
+                return (Type)s_metadataTypeAccessor.Get((object)attribute, StringTable.Lookup(1354095569));
             }
         }
         return null;
@@ -330,6 +330,33 @@ internal static partial class DelegateFactory
     {
         public Type targetType = null!;
         public Func<object>? creator;
+
+        /// <summary>
+        /// With arguments, the constructor whose parameters take their types is called; without,
+        /// the default factory. Neither found throws.
+        /// </summary>
+        internal object ixu(object?[]? parameters)
+        {
+            if (parameters != null)
+            {
+                Type[] types = new Type[parameters.Length];
+                for (int i = 0; i < parameters.Length; i++)
+                {
+                    types[i] = parameters[i]?.GetType() ?? typeof(object);
+                }
+                ConstructorInfo? constructor = targetType.GetConstructor(types);
+                if (constructor == null)
+                {
+                    throw new ProxyException(MessageFormatter.FormatWith("No matching parameterized constructor found for '{0}'.", System.Globalization.CultureInfo.InvariantCulture, targetType));
+                }
+                return GetProvider().CreateMethodFactory(constructor)(parameters);
+            }
+            if (creator == null)
+            {
+                throw new ProxyException(MessageFormatter.FormatWith("No parameterless constructor defined for '{0}'.", System.Globalization.CultureInfo.InvariantCulture, targetType));
+            }
+            return creator();
+        }
     }
 }
 #nullable disable

@@ -40,7 +40,7 @@ internal static partial class GenericTypeResolver
 		1
 	})] [ParameterFlagAttribute2(true)] out ValueAccessor<object> accessor)
 	{
-		if (ReflectionHelper.igq(sourceType))
+		if (ReflectionHelper.IsGenericType(sourceType))
 		{
 			GenericTypeResolver.SingleNameFilter filter = new GenericTypeResolver.SingleNameFilter();
 			Type genericTypeDefinition = sourceType.GetGenericTypeDefinition();
@@ -50,8 +50,8 @@ internal static partial class GenericTypeResolver
 			{
 				// Both types are loaded from the assembly returned by qro for the definition. If
 				// either is missing, the method returns false instead of throwing.
-				Type type = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgf());
-				Type type2 = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgg());
+				Type type = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgf());
+				Type type2 = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgg());
 				if (type != null && type2 != null)
 				{
 					// The filter delegate is created lazily and cached in a static field, so it is
@@ -67,7 +67,7 @@ internal static partial class GenericTypeResolver
 						{
 							argumentType
 						});
-						accessor = DelegateFactory.qvq().__nb951f91d272a86c4b6976986(mi);
+						accessor = DelegateFactory.GetProvider().CreateMethodFactory(mi);
 						return true;
 					}
 				}
@@ -89,7 +89,7 @@ internal static partial class GenericTypeResolver
 		1
 	})] [ParameterFlagAttribute2(true)] out ValueAccessor<object> accessor)
 	{
-		if (ReflectionHelper.igq(sourceType))
+		if (ReflectionHelper.IsGenericType(sourceType))
 		{
 			GenericTypeResolver.PairNameFilter filter = new GenericTypeResolver.PairNameFilter();
 			Type genericTypeDefinition = sourceType.GetGenericTypeDefinition();
@@ -97,8 +97,8 @@ internal static partial class GenericTypeResolver
 			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.PairArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.fga));
 			if (entry != null)
 			{
-				Type type = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgf());
-				Type type2 = ReflectionHelper.qro(genericTypeDefinition).GetType(entry.fgg());
+				Type type = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgf());
+				Type type2 = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgg());
 				if (type != null && type2 != null)
 				{
 					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.PairArgFilter ?? (GenericTypeResolver.DelegateCache.PairArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.ffw)));
@@ -114,7 +114,7 @@ internal static partial class GenericTypeResolver
 							keyType,
 							valueType
 						});
-						accessor = DelegateFactory.qvq().__nb951f91d272a86c4b6976986(mi);
+						accessor = DelegateFactory.GetProvider().CreateMethodFactory(mi);
 						return true;
 					}
 				}
@@ -135,6 +135,30 @@ internal static partial class GenericTypeResolver
 
         [Payload(0)]
         public static readonly GenericTypeResolver.DelegateCache Instance = new GenericTypeResolver.DelegateCache();
+
+		/// <summary>
+		/// The factory method takes the items as one sequence and has one type parameter for a
+		/// list or set (ffv), two for a dictionary (ffw).
+		/// </summary>
+		internal bool ffv(MethodInfo method)
+		{
+			return IsRangeFactory(method, 1);
+		}
+
+		internal bool ffw(MethodInfo method)
+		{
+			return IsRangeFactory(method, 2);
+		}
+
+		private static bool IsRangeFactory(MethodInfo method, int typeArguments)
+		{
+			if (!method.IsStatic || !method.IsGenericMethodDefinition || method.GetGenericArguments().Length != typeArguments)
+			{
+				return false;
+			}
+			ParameterInfo[] parameters = method.GetParameters();
+			return parameters.Length == 1 && parameters[0].ParameterType.IsGenericType && parameters[0].ParameterType.GetGenericTypeDefinition() == typeof(IEnumerable<>);
+		}
 	}
 
 	[Payload(0)]
@@ -154,17 +178,39 @@ internal static partial class GenericTypeResolver
 		private string fgb;
 		private string fgc;
 		private string fgd;
+
+		public string fge() => fgb;
+
+		private void fge(string value) => fgb = value;
+
+		public string fgf() => fgc;
+
+		private void fgf(string value) => fgc = value;
+
+		public string fgg() => fgd;
+
+		private void fgg(string value) => fgd = value;
 	}
 
 	private sealed partial class SingleNameFilter
 	{
 		[Payload(0)]
 		public string TargetDefinitionName;
+
+		internal bool ffy(GenericTypeResolver.ResolverEntry entry)
+		{
+			return entry.fge() == TargetDefinitionName;
+		}
 	}
 
 	private sealed partial class PairNameFilter
 	{
 		[Payload(0)]
 		public string PairDefinitionName;
+
+		internal bool fga(GenericTypeResolver.ResolverEntry entry)
+		{
+			return entry.fge() == PairDefinitionName;
+		}
 	}
 }

@@ -25,13 +25,13 @@ internal sealed class MemberAccessor2 : Accessor2 {
     public void Write(object target, object value) {
         try {
             if (this.setter == null) {
-                this.setter = DelegateFactory2.GetInstance().CreateSetter<object>(this.member);
+                this.setter = DelegateFactory.GetProvider().CreateMemberSetter<object>(this.member);
             }
 
             this.setter(target, value);
         }
         catch (global::System.Exception ex) {
-            throw new CodedException(MessageFormatter.Format(StringTable.Lookup(1354086505), CultureInfo.InvariantCulture, member.Name, target.GetType()), ex);
+            throw new CodedException(MessageFormatter.FormatWith(StringTable.Lookup(1354086505), CultureInfo.InvariantCulture, member.Name, target.GetType()), ex);
         }
     }
 
@@ -42,13 +42,13 @@ internal sealed class MemberAccessor2 : Accessor2 {
         object result;
         try {
             if (this.getter == null) {
-                this.getter = DelegateFactory2.GetInstance().CreateGetter<object>(this.member);
+                this.getter = DelegateFactory.GetProvider().CreateMemberGetter<object>(this.member);
             }
             var instance = this.getter(target);
             result = instance;
         }
         catch (global::System.Exception ex) {
-            throw new CodedException(MessageFormatter.Format(StringTable.Lookup(1354086462), CultureInfo.InvariantCulture, member.Name, target.GetType()), ex);
+            throw new CodedException(MessageFormatter.FormatWith(StringTable.Lookup(1354086462), CultureInfo.InvariantCulture, member.Name, target.GetType()), ex);
         }
 
         return result;

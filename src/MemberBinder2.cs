@@ -36,17 +36,17 @@ internal sealed class MemberBinder2
 	/// </summary>
 	public object Get(object target, string name)
 	{
-		return this.GetAccessors()[name].Converter(target);
+		return this.GetAccessors()[name].Converter()(target);
 	}
 
 	public void Set(object target, string name, object value)
 	{
-		this.GetAccessors()[name].Assigner(target, value);
+		this.GetAccessors()[name].Assigner()(target, value);
 	}
 
 	public Type GetMemberType(string name)
 	{
-		return this.GetAccessors()[name].TargetType;
+		return this.GetAccessors()[name].TargetType();
 	}
 
 	public static MemberBinder2 Create(Type type, string[] memberNames)
@@ -100,12 +100,12 @@ internal sealed class MemberBinder2
 				if (parameters.Length == 0 && methodInfo.ReturnType != typeof(void))
 				{
 					InvokerDelegate<object, object> getterCall = provider.CreateMethodCall<object>(methodInfo);
-					item.Converter = target => getterCall(target);
+					item.Converter(target => getterCall(target));
 				}
 				else if (parameters.Length == 1 && methodInfo.ReturnType == typeof(void))
 				{
 					InvokerDelegate<object, object> setterCall = provider.CreateMethodCall<object>(methodInfo);
-					item.Assigner = (target, arg) => setterCall(target, arg);
+					item.Assigner((target, arg) => setterCall(target, arg));
 				}
 				break;
 			}
@@ -114,18 +114,18 @@ internal sealed class MemberBinder2
 			{
 				if (ReflectionHelper3.CanReadMemberValue(member, false))
 				{
-					item.Converter = provider.CreateMemberGetter<object>(member);
+					item.Converter(provider.CreateMemberGetter<object>(member));
 				}
 				if (ReflectionHelper3.CanSetMemberValue(member, false, false))
 				{
-					item.Assigner = provider.CreateMemberSetter<object>(member);
+					item.Assigner(provider.CreateMemberSetter<object>(member));
 				}
 				break;
 			}
 			default:
 				throw new ArgumentException(MessageFormatter.FormatWith(StringTable.Lookup(1354102517), CultureInfo.InvariantCulture, ReflectionHelper.MemberType(member), member.Name));
 			}
-			item.TargetType = ReflectionHelper3.GetMemberUnderlyingType(member);
+			item.TargetType(ReflectionHelper3.GetMemberUnderlyingType(member));
 			// Indexer assignment, so a repeated name overwrites the earlier entry instead of
 			// throwing.
 			binder.GetAccessors()[text] = item;

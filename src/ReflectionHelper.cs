@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 
 /// <summary>
 /// Type questions the JSON copy asks.
@@ -18,5 +19,20 @@ internal static class ReflectionHelper
     public static Type GetBaseType(Type type)
     {
         return type.BaseType;
+    }
+
+    public static MemberTypes MemberType(MemberInfo member)
+    {
+        return member.MemberType;
+    }
+
+    public static bool IsGenericType(Type type)
+    {
+        return type.IsGenericType;
+    }
+
+    public static Assembly GetAssembly(Type type)
+    {
+        return type.Assembly;
     }
 }
