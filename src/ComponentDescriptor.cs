@@ -18,7 +18,7 @@ internal sealed class ComponentDescriptor : TypeDescriptorBase
     public ComponentDescriptor(Type type) : base(type)
     {
         Kind = DescriptorKind.Component;
-        cache = new MemberCollection(GetModel());
+        cache = new MemberCollection(GetUnderlyingType());
     }
 
     public Dialect Parent { get; set; }
@@ -40,7 +40,7 @@ internal sealed class ComponentDescriptor : TypeDescriptorBase
         {
             if (lazyCache == null)
             {
-                lazyCache = new MemberCollection(GetModel());
+                lazyCache = new MemberCollection(GetUnderlyingType());
             }
 
             return lazyCache;
@@ -112,11 +112,11 @@ internal sealed class ComponentDescriptor : TypeDescriptorBase
     {
         // The uninitialised instance runs no constructor or field initialisers, so callers must
         // set every field they rely on.
-        if (!DelegateFactory.CanCreateUninitialized())
+        if (!DelegateFactory.HasReflectionPermission())
         {
-            throw new ProxyException(MessageFormatter.Format(StringTable.Lookup(1354086773), CultureInfo.InvariantCulture, DescribedType));
+            throw new ProxyException(MessageFormatter.FormatWith(StringTable.Lookup(1354086773), CultureInfo.InvariantCulture, GetUnderlyingType()));
         }
 
-        return FormatterServices.GetUninitializedObject(DescribedType);
+        return FormatterServices.GetUninitializedObject(GetUnderlyingType());
     }
 }

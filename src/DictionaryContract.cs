@@ -13,7 +13,7 @@ internal sealed class DictionaryContract : ContainerContractBase
     private Func<string, string> nameResolver;
     private readonly Type keyType;
     private readonly Type valueType;
-    private ContractAdapter adapter;
+    private TypeDescriptorBase adapter;
     private readonly Type dictionaryDefinition;
     private Type wrapperType;
     private ValueAccessor<object> wrapperCreator;
@@ -26,7 +26,7 @@ internal sealed class DictionaryContract : ContainerContractBase
 
     public DictionaryContract(Type underlyingType) : base(underlyingType)
     {
-        Kind = ContractKind.Dictionary;
+        Kind = DescriptorKind.Dictionary;
         Type keyType, valueType;
         if (TypeUtils.ImplementsGenericDefinition(underlyingType, typeof(IDictionary<,>), out dictionaryDefinition))
         {
@@ -128,12 +128,12 @@ internal sealed class DictionaryContract : ContainerContractBase
         return valueType;
     }
 
-    internal ContractAdapter GetAdapter()
+    internal TypeDescriptorBase GetAdapter()
     {
         return adapter;
     }
 
-    internal void SetAdapter(ContractAdapter value)
+    internal void SetAdapter(TypeDescriptorBase value)
     {
         adapter = value;
     }
@@ -151,7 +151,7 @@ internal sealed class DictionaryContract : ContainerContractBase
     {
         if (parameterizedCreator == null && parameterizedConstructor != null)
         {
-            parameterizedCreator = DelegateFactory.GetDefault().CreateParameterizedConstructor(parameterizedConstructor);
+            parameterizedCreator = DelegateFactory.GetProvider().CreateMethodFactory(parameterizedConstructor);
         }
         return parameterizedCreator;
     }
@@ -195,7 +195,7 @@ internal sealed class DictionaryContract : ContainerContractBase
         {
             wrapperType = typeof(DictionaryWrapper<,>).MakeGenericType(GetKeyType(), GetValueType());
             ConstructorInfo constructor = wrapperType.GetConstructor(new Type[] { dictionaryDefinition });
-            wrapperCreator = DelegateFactory.GetDefault().CreateParameterizedConstructor(constructor);
+            wrapperCreator = DelegateFactory.GetProvider().CreateMethodFactory(constructor);
         }
         return (IWrappedDictionary)wrapperCreator.Invoke(new object[] { dictionary });
     }
@@ -207,7 +207,7 @@ internal sealed class DictionaryContract : ContainerContractBase
             // Missing key or value types fall back to object, so the non-generic path still yields
             // a usable dictionary.
             Type dictionaryType = typeof(Dictionary<,>).MakeGenericType(GetKeyType() ?? typeof(object), GetValueType() ?? typeof(object));
-            dictionaryCreator = DelegateFactory.GetDefault().CreateDefaultConstructor<object>(dictionaryType);
+            dictionaryCreator = DelegateFactory.GetProvider().CreateDefaultFactory<object>(dictionaryType);
         }
         return (IDictionary)dictionaryCreator.Invoke();
     }

@@ -1,10 +1,11 @@
 using System;
 using System.Dynamic;
 using System.Runtime.CompilerServices;
+using iSpindel_CalroVan;
 
-internal sealed class DynamicMemberAccessor : ki
+internal sealed class DynamicMemberAccessor : ContainerContractBase
 {
-	private readonly azg context;
+	private readonly MemberCollection context;
 
 	private Func<string, string> transform;
 
@@ -19,11 +20,11 @@ internal sealed class DynamicMemberAccessor : ki
 	public DynamicMemberAccessor(Type type)
 		: base(type)
 	{
-		buc = apf.lot;
-		context = new azg(bus());
+		Kind = DescriptorKind.Dynamic;
+		context = new MemberCollection(GetUnderlyingType());
 	}
 
-	public azg GetContext()
+	public MemberCollection GetContext()
 	{
 		return context;
 	}
@@ -56,7 +57,7 @@ internal sealed class DynamicMemberAccessor : ki
 		object result = site.Target(site, provider);
 		// The binder returns a sentinel object instead of throwing when the member is missing;
 		// that sentinel maps to false.
-		if (result != sm.fhr)
+		if (result != ConditionalThrowRewriter.ThrowMarker)
 		{
 			value = result;
 			return true;
@@ -72,6 +73,6 @@ internal sealed class DynamicMemberAccessor : ki
 		Guard.RequireNotNull(provider, StringTable.Lookup(1354086848));
 		CallSite<Func<CallSite, object, object, object>> site = setSites.GetOrCreate(propertyName);
 		// A write succeeds whenever the binder returns anything but the sentinel.
-		return site.Target(site, provider, value) != sm.fhr;
+		return site.Target(site, provider, value) != ConditionalThrowRewriter.ThrowMarker;
 	}
 }

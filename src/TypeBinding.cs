@@ -1,11 +1,11 @@
 #pragma warning disable
 using System;
 
-internal sealed class TypeBinding : t
+internal sealed class TypeBinding : TypeDescriptorBase
 {
 	public TypeBinding(Type type) : base(type)
 	{
 		// Marks this binding with the Type kind.
-		this.buc = apf.Type;
+		this.Kind = DescriptorKind.Type;
 	}
 }
