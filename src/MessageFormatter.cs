@@ -62,4 +62,12 @@ internal static class MessageFormatter
         }
         return text.ToString();
     }
+
+    /// <summary>
+    /// The same word breaks as Normalize, joined by hyphens: "ItemCount" gives "item-count".
+    /// </summary>
+    public static string ConvertName(string value)
+    {
+        return Normalize(value)?.Replace('_', '-');
+    }
 }

@@ -35,4 +35,9 @@ internal static class ReflectionHelper
     {
         return type.Assembly;
     }
+
+    public static bool IsEnumType(Type type)
+    {
+        return type.IsEnum;
+    }
 }

@@ -490,7 +490,7 @@ internal sealed class EnumNameConverter
             if (EnumHelper.TryToEnumName(enumValue.GetType(), value, GetNamingStrategy(), out string enumName))
                 writer.WriteValue(enumName);
             else if (!GetAllowIntegers())
-                throw CodedException.Wrap(null, writer.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354071425), System.Globalization.CultureInfo.InvariantCulture, enumValue.ToString(StringTable.Lookup(1354071385))), null);
+                throw CodedException.Wrap(null, writer.Path, MessageFormatter.FormatWith(StringTable.Lookup(1354071425), System.Globalization.CultureInfo.InvariantCulture, enumValue.ToString(StringTable.Lookup(1354071385))), null);
             else
                 writer.WriteValue(value);
         }
@@ -560,14 +560,14 @@ internal sealed class CustomNamingStrategy
 {
     public CustomNamingStrategy(bool compact, bool selected)
     {
-        IsCompact(compact);
-        IsSelected(selected);
+        IsCompact = compact;
+        IsSelected = selected;
     }
 
     public CustomNamingStrategy(bool compact, bool selected, bool expanded)
       : this(compact, selected)
     {
-        IsExpanded(expanded);
+        IsExpanded = expanded;
     }
 
     protected override string Format(string name) => MessageFormatter.ConvertName(name);

@@ -709,13 +709,31 @@ internal static class ConcurrentDictionaryExtensions
     }
 }
 
-internal abstract class CustomConverter
+/// <summary>
+/// The package's converter seen under the copy's member names: writing goes to Write, reading to
+/// Read, and IsDefaultAllowed and IsReadable say whether it reads and writes at all.
+/// </summary>
+internal abstract class CustomConverter : Newtonsoft.Json.JsonConverter
 {
     public abstract void Write(DataWriter writer, object value, DataSerializer serializer);
 
     public abstract object Read(IPipelineRunner reader, System.Type objectType, object existingValue, DataSerializer serializer);
 
-    public abstract bool CanConvert(System.Type objectType);
+    public abstract override bool CanConvert(System.Type objectType);
+
+    public sealed override void WriteJson(DataWriter writer, object value, DataSerializer serializer)
+    {
+        Write(writer, value, serializer);
+    }
+
+    public sealed override object ReadJson(IPipelineRunner reader, System.Type objectType, object existingValue, DataSerializer serializer)
+    {
+        return Read(reader, objectType, existingValue, serializer);
+    }
+
+    public sealed override bool CanRead => IsDefaultAllowed();
+
+    public sealed override bool CanWrite => IsReadable();
 
     public virtual bool IsDefaultAllowed()
     {
