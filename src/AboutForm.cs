@@ -16,8 +16,8 @@ public sealed partial class AboutForm : Form
     private void AboutForm_Load(object sender, EventArgs e)
     {
         string version = Application.ProductVersion;
-        Log.qml(version);
-        Log.gtb(OnStatusReceived);
+        Log.RequestStatus(version);
+        Log.SubscribeStatus(OnStatusReceived);
     }
 
     private void closeButton_Click(object sender, EventArgs e)
@@ -29,7 +29,7 @@ public sealed partial class AboutForm : Form
     {
         // Detaches the handler that AboutForm_Load attached, so a closed form stops receiving
         // status updates.
-        Log.gtc(OnStatusReceived);
+        Log.UnsubscribeStatus(OnStatusReceived);
     }
 
     /// <summary>
@@ -49,7 +49,7 @@ public sealed partial class AboutForm : Form
                 FormBorderStyle = FormBorderStyle.FixedSingle;
                 MaximizeBox = false;
                 MinimizeBox = false;
-                titleLabel.Text = StringTable.Lookup(1353992138) + Log.jom;
+                titleLabel.Text = StringTable.Lookup(1353992138) + Log.AccountName;
                 nameValueLabel.Text = status.Item1 + StringTable.Lookup(1355761385);
                 // The count of 1 or less gets one suffix and anything above 1 gets the other, so 0
                 // and negative counts take the same suffix as 1.
@@ -60,9 +60,9 @@ public sealed partial class AboutForm : Form
         catch (Exception ex)
         {
             // Errors from Invoke, such as the form's handle being gone because the form closed
-            // while an update was in flight, are passed to FormRegistry.hhc instead of escaping to
+            // while an update was in flight, are passed to FormRegistry.CaptureError instead of escaping to
             // the caller.
-            FormRegistry.hhc(ex);
+            FormRegistry.CaptureError(ex);
         }
     }
 }

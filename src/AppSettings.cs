@@ -38,6 +38,30 @@ internal static class AppSettings
         set { values.Account = value; }
     }
 
+    /// <summary>
+    /// The login server's address and port (Log connects there).
+    /// </summary>
+    public static string ServerHost
+    {
+        get { return values.ServerHost; }
+        set { values.ServerHost = value; }
+    }
+
+    public static int ServerPort
+    {
+        get { return values.ServerPort; }
+        set { values.ServerPort = value; }
+    }
+
+    /// <summary>
+    /// The branch chosen in the server picker.
+    /// </summary>
+    public static string Branch
+    {
+        get { return values.Branch; }
+        set { values.Branch = value; }
+    }
+
     public static Color PositiveColor
     {
         get { return values.PositiveColor; }
@@ -113,6 +137,12 @@ internal static class AppSettings
         public DateTime LastUpdated;
 
         public LoginResultEventArgs Account;
+
+        public string ServerHost = "127.0.0.1";
+
+        public int ServerPort = 5150;
+
+        public string Branch;
 
         public Color PositiveColor = Color.Green;
 

@@ -33,7 +33,7 @@ internal sealed class Connection : SocketConnection
 		}
 		else
 		{
-			Socket socket = this.Connection2().CreateSocket(address.ToString(), port);
+			Socket socket = this.Connection2().OpenTunnel(address.ToString(), port);
 			base.AttachSocket(socket);
 		}
 		base.Start(null);
@@ -88,7 +88,7 @@ internal sealed class Connection : SocketConnection
 		}
 	}
 
-	internal static BinaryPacketWriter CreateEnumValue(EnumSource source)
+	internal static BinaryPacketWriter CreateEnumValue(PacketKind source)
 	{
 		BinaryPacketWriter writer = new BinaryPacketWriter(source, true, true);
 		return writer;

@@ -33,8 +33,8 @@ public sealed class LoginForm : Form
 		InitializeComponent();
 		// The theme colours are applied after InitializeComponent so they override the designer
 		// defaults.
-		BackColor = AppSettings.Theme.GetActive().GetPalette().GetBackColor();
-		ForeColor = AppSettings.Theme.GetActive().GetPalette().GetForeColor();
+		BackColor = AppSettings.Theme.GetCurrent().GetPalette().GetBackColor();
+		ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
 		// This subscription is removed in FormClosed, so every path that closes the form must let
 		// that handler run.
 		Log.SubscribeLoginResult(OnLoginResult);

@@ -27,6 +27,11 @@ public sealed class MainForm : Form
         view.DropDownItems.Add("&Log", null, (sender, e) => ShowWindow(logForm));
         view.DropDownItems.Add("&Pulse chart", null, (sender, e) => ShowWindow(new MainForm2()));
         menu.Items.Add(view);
+        ToolStripMenuItem server = new ToolStripMenuItem("&Server");
+        server.DropDownItems.Add("&Login...", null, (sender, e) => ShowLogin());
+        server.DropDownItems.Add("Server &picker...", null, (sender, e) => ShowServerDialog(new ServerPickerForm(new BranchSelection(AppSettings.ServerHost))));
+        server.DropDownItems.Add("&About...", null, (sender, e) => ShowServerDialog(new AboutForm()));
+        menu.Items.Add(server);
         AppSettings.ApplyTheme(new ToolStrip[] { menu });
         MainMenuStrip = menu;
         deviceList.View = View.Details;
@@ -106,6 +111,31 @@ public sealed class MainForm : Form
             || device is BasicDevice || device is ExtendedDevice || device is StatusReporter;
         device.Dispose();
         MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
+    }
+
+    /// <summary>
+    /// The login, server picker and about windows talk to the login server: Log connects first,
+    /// unless it is connected. The login window closes at once when that fails.
+    /// </summary>
+    private void ShowLogin()
+    {
+        Log.Connect();
+        using (LoginForm login = new LoginForm())
+        {
+            if (login.ShowDialog(this) == DialogResult.OK)
+            {
+                Text = Application.ProductName + " - " + login.UserName;
+            }
+        }
+    }
+
+    private void ShowServerDialog(Form dialog)
+    {
+        Log.Connect();
+        using (dialog)
+        {
+            dialog.ShowDialog(this);
+        }
     }
 
     private void ShowWindow(Form window)

@@ -3,6 +3,10 @@ using System;
 [Serializable]
 internal sealed partial class ProtocolException2 : Exception
 {
+	public ProtocolException2(string message) : base(message)
+	{
+	}
+
 	/// <summary>
 	/// Builds the exception with its fixed message from the string table.
 	/// </summary>

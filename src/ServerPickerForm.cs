@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// </summary>
 internal sealed class ServerPickerForm : Form
 {
-	private ServerSelection selection;
+	private BranchSelection selection;
 
 	private IContainer components;
 
@@ -24,11 +24,11 @@ internal sealed class ServerPickerForm : Form
 
 	private Label branchLabel;
 
-	public ServerPickerForm(ServerSelection serverSelection)
+	public ServerPickerForm(BranchSelection serverSelection)
 	{
 		selection = serverSelection;
 		InitializeComponent();
-		IReadOnlyCollection<string> readOnlyCollection = Log.gtb(selection.izb);
+		IReadOnlyCollection<string> readOnlyCollection = Log.GetBranches(selection.Server);
 		if (readOnlyCollection == null || readOnlyCollection.Count == 0)
 		{
 			saveButton.Enabled = false;
@@ -37,7 +37,7 @@ internal sealed class ServerPickerForm : Form
 		foreach (string item in readOnlyCollection)
 		{
 			TreeNode treeNode = new TreeNode(item);
-			if (item == selection.izg())
+			if (item == selection.GetBranch())
 			{
 				treeNode.BackColor = System.Drawing.Color.LightGreen;
 				treeNode.Text += " (selected)";
@@ -81,9 +81,9 @@ internal sealed class ServerPickerForm : Form
 			Close();
 			return;
 		}
-		if (Log.gtb(selection, branch))
+		if (Log.SelectBranch(selection, branch))
 		{
-			Log.gtb(OnBranchChanged);
+			Log.SubscribeBranchChanged(OnBranchChanged);
 		}
 	}
 
@@ -101,7 +101,7 @@ internal sealed class ServerPickerForm : Form
 		{
 			MessageBox.Show("Specified path is not valid! Please enter a path to the game executable file. For example : C:\\WAKFU\\StartWakfu.exe", "Unable to change path...", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 		}
-		Log.gtc(OnBranchChanged);
+		Log.UnsubscribeBranchChanged(OnBranchChanged);
 		Invoke(new Action(CloseForm));
 	}
 

@@ -182,11 +182,23 @@ internal partial class SocketConnection : IDisposable
 		}
 		socket = ((newSocket != null) ? newSocket : throw new ArgumentNullException("socket"));
 		socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, Convert.ToInt32(true));
-		kqt(true, TimedLoop.ReportInterval(), TimedLoop.HeartbeatInterval());
+		SetKeepAlive(true, TimedLoop.ReportInterval(), TimedLoop.HeartbeatInterval());
 		// Endpoints are captured now so ToString and GetRemoteAddress still answer after the
 		// socket is closed.
 		RemoteEndPoint = (socket.RemoteEndPoint as IPEndPoint);
 		LocalEndPoint = (socket.LocalEndPoint as IPEndPoint);
+	}
+
+	/// <summary>
+	/// TCP keep-alive: the first probe after time without traffic, then one every interval.
+	/// </summary>
+	private void SetKeepAlive(bool on, TimeSpan time, TimeSpan interval)
+	{
+		byte[] values = new byte[12];
+		BitConverter.GetBytes(on ? 1u : 0u).CopyTo(values, 0);
+		BitConverter.GetBytes((uint)time.TotalMilliseconds).CopyTo(values, 4);
+		BitConverter.GetBytes((uint)interval.TotalMilliseconds).CopyTo(values, 8);
+		socket.IOControl(IOControlCode.KeepAliveValues, values, null);
 	}
 
 	/// <summary>
@@ -225,7 +237,7 @@ internal partial class SocketConnection : IDisposable
 	/// </summary>
 	public virtual void CloseConnection(string reason)
 	{
-		if (!Closing.dnw(false))
+		if (!Closing.TrySwitch(false))
 		{
 			return;
 		}
@@ -237,7 +249,7 @@ internal partial class SocketConnection : IDisposable
 		}
 		catch (Exception ex)
 		{
-			FormRegistry.hhe(ex.ToString(), string.Empty);
+			FormRegistry.LogErrorTagged(ex.ToString(), string.Empty);
 		}
 	}
 
@@ -250,19 +262,19 @@ internal partial class SocketConnection : IDisposable
 		{
 			throw new ArgumentNullException("message");
 		}
-		if (!IsRunning() || Closing.dnw())
+		if (!IsRunning() || Closing.IsSet())
 		{
 			return;
 		}
 		ArraySegment<byte> segment = writer.ToArraySegment();
 		if (writer.IsLittleEndian())
 		{
-			GetDataSink().bzq(segment);
+			GetDataSink().Encrypt(segment);
 		}
 		sendQueue.Enqueue(segment);
 		// Reset the offset only when starting a fresh chain; otherwise the running chain picks up
 		// the new segment itself.
-		if (sending.dnw(false))
+		if (sending.TrySwitch(false))
 		{
 			sendOffset = 0;
 			SendPending();
@@ -276,13 +288,13 @@ internal partial class SocketConnection : IDisposable
 		{
 			// SendAsync returning false means it finished synchronously and Completed will not
 			// fire, so the result is handled here in the loop; true hands off to OnSendCompleted.
-			while (!Closing.dnw() && !socket.SendAsync(sendArgs) && ContinueSending(sendArgs) && !Closing.dnw())
+			while (!Closing.IsSet() && !socket.SendAsync(sendArgs) && ContinueSending(sendArgs) && !Closing.IsSet())
 			{
 			}
 		}
 		catch (ObjectDisposedException ex)
 		{
-			FormRegistry.hhc(ex);
+			FormRegistry.CaptureError(ex);
 		}
 	}
 
@@ -319,7 +331,7 @@ internal partial class SocketConnection : IDisposable
 	/// </summary>
 	private bool HandleSendCompleted(SocketAsyncEventArgs args)
 	{
-		if (Closing.dnw())
+		if (Closing.IsSet())
 		{
 			return false;
 		}
@@ -346,11 +358,11 @@ internal partial class SocketConnection : IDisposable
 		}
 		catch (Exception e)
 		{
-			FormRegistry.hhd(e.ToString(), "");
+			FormRegistry.LogDebugTagged(e.ToString(), "");
 		}
 		// Cleared after the queue looked empty, so a Send that enqueued just before can see the
 		// flag still set and rely on this chain.
-		sending.puu(false);
+		sending.SetValue(false);
 		return false;
 	}
 
@@ -378,13 +390,13 @@ internal partial class SocketConnection : IDisposable
 	{
 		try
 		{
-			while (!Closing.dnw() && !socket.ReceiveAsync(receiveArgs) && ProcessReceive(receiveArgs) && !Closing.dnw())
+			while (!Closing.IsSet() && !socket.ReceiveAsync(receiveArgs) && ProcessReceive(receiveArgs) && !Closing.IsSet())
 			{
 			}
 		}
 		catch (ObjectDisposedException ex)
 		{
-			FormRegistry.hhc(ex);
+			FormRegistry.CaptureError(ex);
 		}
 	}
 
@@ -403,7 +415,7 @@ internal partial class SocketConnection : IDisposable
 
 	private bool HandleReceive(SocketAsyncEventArgs args)
 	{
-		if (Closing.dnw())
+		if (Closing.IsSet())
 		{
 			return false;
 		}
@@ -421,7 +433,7 @@ internal partial class SocketConnection : IDisposable
 		}
 		catch (Exception e)
 		{
-			FormRegistry.hhd(e.ToString(), "");
+			FormRegistry.LogDebugTagged(e.ToString(), "");
 			return false;
 		}
 	}
@@ -446,12 +458,12 @@ internal partial class SocketConnection : IDisposable
 			{
 				num += num3;
 				num2 -= num3;
-				if (GetReadBuffer().GetState() == ReadState.Finished)
+				if (GetReadBuffer().GetState() == ReadState.ReadTypeLength)
 				{
-					GetDataSink()?.bzq(GetReadBuffer());
+					GetDataSink()?.Decrypt(GetReadBuffer());
 					OnPacketReady(GetReadBuffer());
 					// Reset is skipped once closing, since the reader is being disposed.
-					if (!Closing.dnw())
+					if (!Closing.IsSet())
 					{
 						GetReadBuffer().Reset();
 					}

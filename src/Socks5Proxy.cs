@@ -281,7 +281,7 @@ internal sealed partial class Socks5Proxy : ClientConnection
                         networkStream.Write(authentication.Array, 0, authentication.Count);
                         // The segment's array is handed back to the pool right after writing; it
                         // must not be used after this line.
-                        ArrayPool<byte>.Instance.Return(authentication.Array, false);
+                        ArrayPool<byte>.Instance().Return(authentication.Array, false);
                     }
 
                     var serverAuthenticationReply = new byte[2];
@@ -376,7 +376,7 @@ internal sealed partial class Socks5Proxy : ClientConnection
             tcpClientStream.WriteInt16(IPAddress.HostToNetworkOrder((short) port));
             var cleint = tcpClientStream.ToArraySegment();
             networkStream.Write(cleint.Array, 0, cleint.Count);
-            ArrayPool<byte>.Instance.Return(cleint.Array, false);
+            ArrayPool<byte>.Instance().Return(cleint.Array, false);
         }
 
         // One Read of up to 255 bytes takes the reply, and only the reply code in byte 1 is used;
