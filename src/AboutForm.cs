@@ -16,8 +16,9 @@ public sealed partial class AboutForm : Form
     private void AboutForm_Load(object sender, EventArgs e)
     {
         string version = Application.ProductVersion;
-        Log.RequestStatus(version);
+        // Subscribed before asking, so that an answer that comes at once is not missed.
         Log.SubscribeStatus(OnStatusReceived);
+        Log.RequestStatus(version);
     }
 
     private void closeButton_Click(object sender, EventArgs e)

@@ -29,8 +29,8 @@ public sealed class MainForm : Form
         menu.Items.Add(view);
         ToolStripMenuItem server = new ToolStripMenuItem("&Server");
         server.DropDownItems.Add("&Login...", null, (sender, e) => ShowLogin());
-        server.DropDownItems.Add("Server &picker...", null, (sender, e) => ShowServerDialog(new ServerPickerForm(new BranchSelection(AppSettings.ServerHost))));
-        server.DropDownItems.Add("&About...", null, (sender, e) => ShowServerDialog(new AboutForm()));
+        server.DropDownItems.Add("Server &picker...", null, (sender, e) => ShowServerDialog(() => new ServerPickerForm(new BranchSelection(AppSettings.ServerHost))));
+        server.DropDownItems.Add("&About...", null, (sender, e) => ShowServerDialog(() => new AboutForm()));
         menu.Items.Add(server);
         AppSettings.ApplyTheme(new ToolStrip[] { menu });
         MainMenuStrip = menu;
@@ -129,10 +129,10 @@ public sealed class MainForm : Form
         }
     }
 
-    private void ShowServerDialog(Form dialog)
+    private void ShowServerDialog(Func<Form> create)
     {
         Log.Connect();
-        using (dialog)
+        using (Form dialog = create())
         {
             dialog.ShowDialog(this);
         }

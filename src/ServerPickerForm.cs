@@ -81,9 +81,11 @@ internal sealed class ServerPickerForm : Form
 			Close();
 			return;
 		}
-		if (Log.SelectBranch(selection, branch))
+		// Subscribed before asking, so that an answer that comes at once is not missed.
+		Log.SubscribeBranchChanged(OnBranchChanged);
+		if (!Log.SelectBranch(selection, branch))
 		{
-			Log.SubscribeBranchChanged(OnBranchChanged);
+			Log.UnsubscribeBranchChanged(OnBranchChanged);
 		}
 	}
 
