@@ -32,6 +32,8 @@ internal sealed class LoginServer : IDisposable
 
     private readonly DateTime started = DateTime.Now;
 
+    private readonly List<TcpClient> clients = new List<TcpClient>();
+
     private int loggedIn;
 
     /// <summary>
@@ -57,9 +59,16 @@ internal sealed class LoginServer : IDisposable
         new Thread(AcceptClients) { IsBackground = true }.Start();
     }
 
+    /// <summary>
+    /// Stops listening and closes the connections of the clients.
+    /// </summary>
     public void Dispose()
     {
         listener.Stop();
+        lock (clients)
+        {
+            clients.ForEach(client => client.Close());
+        }
     }
 
     /// <summary>
@@ -115,6 +124,10 @@ internal sealed class LoginServer : IDisposable
             {
                 return;
             }
+            lock (clients)
+            {
+                clients.Add(client);
+            }
             new Thread(() => Serve(client)) { IsBackground = true }.Start();
         }
     }
@@ -168,6 +181,9 @@ internal sealed class LoginServer : IDisposable
             }
         }
         catch (IOException)
+        {
+        }
+        catch (ObjectDisposedException)
         {
         }
         finally
