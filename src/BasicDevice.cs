@@ -1,17 +1,10 @@
 /// <summary>
-/// A waveform device with the burst mode (product id 4). ServerSelection.CreateClient opens it.
+/// A waveform driver that also runs bursts (product id 4). ServerSelection.CreateClient opens it;
+/// its window offers the burst mode.
 /// </summary>
-public class BasicDevice : DeviceBase
+public class BasicDevice : WaveformDriver
 {
     public BasicDevice(DeviceHost host) : base(host)
-    {
-    }
-
-    internal override void OnMessageReceived(object sender, ContextEventArgs e)
-    {
-    }
-
-    internal override void OnUpdate()
     {
     }
 }

@@ -1,66 +1,70 @@
 using System;
 
 /// <summary>
-/// Runs the device through the state in ebr. Initialize and Pause act only from Idle, and Shutdown
-/// acts from any other state. Each Apply method range-checks its value, stores it and sends one
-/// command.
+/// Runs the device through the state in deviceState. StartContinuous and StartSweep act only from
+/// Idle, and Stop acts from any other state. Each setter range-checks its value, stores it and
+/// sends one command.
 /// </summary>
-public sealed class ChartSource : CommandNames
+public sealed class ChartSource : DeviceDriver
 {
     internal byte phaseIndex;
     internal bool isConfigured;
 
+    public ChartSource(DeviceHost host) : base(host)
+    {
+    }
+
     /// <inheritdoc/>
-    public override short ScaledCdacValue()
+    public override short Frequency()
     {
         // The cast truncates, so 200 gives 300 and 1 gives 1, not 1.5.
-        return (short)(ebs * 1.5);
+        return (short)(phaseSetting * 1.5);
     }
 
     /// <inheritdoc/>
-    public override void Initialize()
+    public override void StartContinuous()
     {
-        if (ebr != DeviceState.Idle)
+        if (deviceState != DeviceState.Idle)
         {
             return;
         }
-        // The state becomes Running before Start is sent. If a stored value read below is out of
-        // range, the Apply call throws after Start has already gone out.
-        ebr = DeviceState.Running;
-        __n7438306635f65ae9f86e3d79(CommandCode.Start);
-        ApplyDutyCycle((int)__ndd28d40f6bf3747d5682501f());
-        ApplyFrequencyAdjust((int)__nc3b464f2939eeff98ce92a1f());
-        ApplyCdac((int)__nf729e8cb2784e126e9856c0a());
-        ApplySlewAdjustment((int)__n846dd83ef069b0aec6e25232());
+        // The state becomes Continuous before Start is sent. If a stored value read below is out of
+        // range, the setter throws after Start has already gone out.
+        deviceState = DeviceState.Continuous;
+        SendCommand(CommandId.Start);
+        DutyCycle((int)GetDutyCycleSetting());
+        Frequency((int)GetFrequencySetting());
+        PhaseAngle((int)GetPhaseSetting());
+        SlewRate((int)GetSlewRateSetting());
     }
 
     /// <inheritdoc/>
-    public override void Pause()
+    public override void StartSweep()
     {
-        if (ebr != DeviceState.Idle)
+        if (deviceState != DeviceState.Idle)
         {
             return;
         }
-        ebr = DeviceState.Paused;
-        __n7438306635f65ae9f86e3d79(CommandCode.Pause);
+        deviceState = DeviceState.Sweep;
+        SendCommand(CommandId.Sweep);
     }
 
     /// <inheritdoc/>
-    public override void Shutdown()
+    public override void Stop()
     {
-        if (ebr == DeviceState.Idle)
+        if (deviceState == DeviceState.Idle)
         {
             return;
         }
         // Stop is sent before the state is reset, so if the send throws, the state stays as it
         // was.
-        __n7438306635f65ae9f86e3d79(CommandCode.Stop);
-        ebr = DeviceState.Idle;
+        SendCommand(CommandId.Stop);
+        deviceState = DeviceState.Idle;
     }
 
     #region Set Values
     /// <inheritdoc/>
-    public override short ApplyCdac(int value)
+    public override short PhaseAngle(int value)
     {
         int lowerBound = 1;
         int upperBound = 255;
@@ -71,17 +75,17 @@ public sealed class ChartSource : CommandNames
         }
         // The value is stored before the command is sent, so a failed send still leaves the new
         // value stored.
-        ebs = (short)value;
-        using (CommandBuffer buffer = eca(CommandCode.AdjustCDAC))
+        phaseSetting = (short)value;
+        using (CommandBuffer buffer = CreateCommand(CommandId.AdjustCDAC))
         {
             buffer.WriteInt64AsInt32((long)value);
             SendCommand(buffer);
         }
-        return ScaledCdacValue();
+        return Frequency();
     }
 
     /// <inheritdoc/>
-    public override void ApplyDutyCycle(int value)
+    public override void DutyCycle(int value)
     {
         int lowerBound = 0;
         int upperBound = 255;
@@ -90,8 +94,8 @@ public sealed class ChartSource : CommandNames
         {
             throw new ArgumentOutOfRangeException(StringTable.Lookup(1354050432), string.Format(StringTable.Lookup(1354050832), lowerBound, upperBound));
         }
-        ebt = (short)value;
-        using (CommandBuffer buffer = eca(CommandCode.SetDutyCycle))
+        dutyCycleSetting = (short)value;
+        using (CommandBuffer buffer = CreateCommand(CommandId.SetDutyCycle))
         {
             buffer.WriteInt64AsInt32((long)value);
             SendCommand(buffer);
@@ -99,7 +103,7 @@ public sealed class ChartSource : CommandNames
     }
 
     /// <inheritdoc/>
-    public override void ApplyFrequencyAdjust(int value)
+    public override void Frequency(int value)
     {
         int lowerBound = 100;
         // 25500 still fits in a short, and the wire value is the value divided by 100.
@@ -109,18 +113,18 @@ public sealed class ChartSource : CommandNames
         {
             throw new ArgumentOutOfRangeException(StringTable.Lookup(1354050432), string.Format(StringTable.Lookup(1354050832), lowerBound, upperBound));
         }
-        ebu = (short)value;
-        using (CommandBuffer buffer = eca(CommandCode.FrequencyAdjust))
+        frequencySetting = (short)value;
+        using (CommandBuffer buffer = CreateCommand(CommandId.FrequencyAdjust))
         {
             // Integer division drops the remainder: 12345 is sent as 123, and the full range
             // becomes 1 to 255 on the wire.
-            buffer.WriteInt64AsInt32((long)(ebu / 100));
+            buffer.WriteInt64AsInt32((long)(frequencySetting / 100));
             SendCommand(buffer);
         }
     }
 
     /// <inheritdoc/>
-    public override void ApplySlewAdjustment(int value)
+    public override void SlewRate(int value)
     {
         int lowerBound = 0;
         int upperBound = 255;
@@ -129,8 +133,8 @@ public sealed class ChartSource : CommandNames
         {
             throw new ArgumentOutOfRangeException(StringTable.Lookup(1354050432), string.Format(StringTable.Lookup(1354050832), lowerBound, upperBound));
         }
-        ebv = (short)value;
-        using (CommandBuffer buffer = eca(CommandCode.SlewAdjustment))
+        slewRateSetting = (short)value;
+        using (CommandBuffer buffer = CreateCommand(CommandId.SlewAdjustment))
         {
             buffer.WriteInt64AsInt32((long)value);
             SendCommand(buffer);
@@ -145,30 +149,30 @@ public sealed class ChartSource : CommandNames
         // The first byte is skipped, and the second byte selects the message. Codes not listed are
         // ignored.
         reader.ReadByte();
-        MessageCode code = (MessageCode)reader.ReadByte();
+        ResponseType code = (ResponseType)reader.ReadByte();
         switch (code)
         {
-            case MessageCode.Current:
+            case ResponseType.Current:
                 {
                     double current;
                     // The field is five characters, parsed with the current culture. If it fails
                     // to parse, the last reading is kept.
                     if (double.TryParse(reader.ReadRawString(5), out current))
                     {
-                        ebw = current;
+                        this.current = current;
                     }
                     break;
                 }
-            case MessageCode.Temperature:
+            case ResponseType.Temperature:
                 {
                     double temperature;
                     if (double.TryParse(reader.ReadRawString(5), out temperature))
                     {
-                        ebx = temperature;
+                        this.temperature = temperature;
                     }
                     break;
                 }
-            case MessageCode.Voltage:
+            case ResponseType.Voltage:
                 {
                     double first;
                     double second;
@@ -176,16 +180,16 @@ public sealed class ChartSource : CommandNames
                     // second is not read.
                     if (double.TryParse(reader.ReadRawString(5), out first) && double.TryParse(reader.ReadRawString(5), out second))
                     {
-                        eby = first;
-                        ebz = second;
+                        inputVoltage = first;
+                        outputVoltage = second;
                     }
                     break;
                 }
-            case MessageCode.Status:
+            case ResponseType.TextIdentity:
                 {
                     // Both flags must be set before OnUpdate starts polling.
                     isConfigured = true;
-                    bzx = true;
+                    isTextProtocol = true;
                     string mode = reader.ReadRawString(1);
                     // After the one-character mode, the fields of 2, 2, 2 and 3 characters are
                     // skipped.
@@ -193,20 +197,20 @@ public sealed class ChartSource : CommandNames
                     reader.ReadRawString(2);
                     reader.ReadRawString(2);
                     reader.ReadRawString(3);
-                    // Every Status message resends these defaults. Frequency 100 goes on the wire
+                    // Every identity message resends these defaults. Frequency 100 goes on the wire
                     // as 1.
-                    ApplyDutyCycle(1);
-                    ApplyFrequencyAdjust(100);
-                    ApplySlewAdjustment(5);
-                    ApplyCdac(1);
+                    DutyCycle(1);
+                    Frequency(100);
+                    SlewRate(5);
+                    PhaseAngle(1);
                     // A mode matching neither value leaves the state unchanged.
                     if (mode == StringTable.Lookup(1354050378))
                     {
-                        ebr = DeviceState.Running;
+                        deviceState = DeviceState.Continuous;
                     }
                     else if (mode == StringTable.Lookup(1354050370))
                     {
-                        ebr = DeviceState.Paused;
+                        deviceState = DeviceState.Sweep;
                     }
                     break;
                 }
@@ -216,22 +220,22 @@ public sealed class ChartSource : CommandNames
     /// <inheritdoc/>
     internal override void OnUpdate()
     {
-        if (!isConfigured || !bzx)
+        if (!isConfigured || !isTextProtocol)
         {
             return;
         }
         // One query is sent per call, in the order current, temperature, voltage. Polling stays
-        // off until a Status message sets both flags.
+        // off until an identity message sets both flags.
         switch (phaseIndex++)
         {
             case 0:
-                __n7438306635f65ae9f86e3d79(CommandCode.QueryCurrent);
+                SendCommand(CommandId.RequestCurrent);
                 break;
             case 1:
-                __n7438306635f65ae9f86e3d79(CommandCode.QueryTemperature);
+                SendCommand(CommandId.RequestTemperature);
                 break;
             case 2:
-                __n7438306635f65ae9f86e3d79(CommandCode.QueryVoltage);
+                SendCommand(CommandId.RequestVoltage);
                 break;
         }
         // After 0, 1 and 2 the index reaches 3 and wraps to 0. An index of 3 or more on entry

@@ -17,6 +17,16 @@ internal sealed class CommandBuffer : BinaryPacketWriter
     }
 
     /// <summary>
+    /// Count bytes of data from offset on; a count of -1 takes the rest of the array.
+    /// </summary>
+    public void Write(byte[] data, int offset, int count)
+    {
+        byte[] bytes = new byte[count == -1 ? data.Length - offset : count];
+        Buffer.BlockCopy(data, offset, bytes, 0, bytes.Length);
+        WriteBytes(bytes);
+    }
+
+    /// <summary>
     /// Four bytes in machine order, the order BinaryStreamReader.ReadSingle reads them in.
     /// </summary>
     public float WriteSingle(float value)

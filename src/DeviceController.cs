@@ -4,13 +4,17 @@ using System;
 /// Each setter checks its argument, caches it, then sends one command. Reports from the unit update
 /// the measured and calibration fields.
 /// </summary>
-public sealed class DeviceController : CommandNames
+public sealed class DeviceController : DeviceDriver
 {
     internal byte commandIndex;
 
     internal bool isReady;
 
-    public override short ReadFrequency() => GetFrequencyForCdacLevel();
+    public DeviceController(DeviceHost host) : base(host)
+    {
+    }
+
+    public override short Frequency() => GetFrequencyForCdacLevel();
 
     /// <summary>
     /// Maps the CDAC level to a frequency. A level that is not a multiple of 5 from 5 to 75 falls
@@ -18,7 +22,7 @@ public sealed class DeviceController : CommandNames
     /// </summary>
     private short GetFrequencyForCdacLevel()
     {
-        var level = GetCdacLevel();
+        var level = GetPhaseSetting();
         switch (level)
         {
             case 5: return 34;
@@ -48,7 +52,7 @@ public sealed class DeviceController : CommandNames
     /// Accepts only multiples of 5 from 5 to 75, so every accepted value has an entry in the
     /// frequency table.
     /// </summary>
-    public override short SetCdacLevel(int dutyCycle)
+    public override short PhaseAngle(int dutyCycle)
     {
         const int minValue = 5, maxValue = 75;
         const string paramName = "Duty cycle value";
@@ -64,8 +68,8 @@ public sealed class DeviceController : CommandNames
         }
 
         // The cache is written before sending, so it already holds the new value if Send throws.
-        currentCdacLevel = (short)dutyCycle;
-        using (var command = CreateCommand(CommandCode.AdjustCDAC))
+        phaseSetting = (short)dutyCycle;
+        using (var command = CreateCommand(CommandId.AdjustCDAC))
         {
             command.WriteInt64AsInt32((long)dutyCycle);
             SendCommand(command);
@@ -73,7 +77,7 @@ public sealed class DeviceController : CommandNames
         return GetFrequencyForCdacLevel();
     }
 
-    public override void SetDutyCycle(int frequencyMultiplier)
+    public override void DutyCycle(int frequencyMultiplier)
     {
         const int minValue = 0, maxValue = 16;
         const string paramName = "Frequency multiplier";
@@ -85,15 +89,15 @@ public sealed class DeviceController : CommandNames
 
         // The value goes to the duty-cycle cache and command despite the parameter name. Range is
         // 0 to 16 inclusive.
-        currentDutyCycle = (short)frequencyMultiplier;
-        using (var command = CreateCommand(CommandCode.SetDutyCycle))
+        dutyCycleSetting = (short)frequencyMultiplier;
+        using (var command = CreateCommand(CommandId.SetDutyCycle))
         {
             command.WriteInt64AsInt32((long)frequencyMultiplier);
             SendCommand(command);
         }
     }
 
-    public override void SetFrequency(int frequency)
+    public override void Frequency(int frequency)
     {
         const int minValue = 100, maxValue = 2500;
         const string paramName = "Frequency adjust";
@@ -103,17 +107,17 @@ public sealed class DeviceController : CommandNames
             throw new ArgumentOutOfRangeException(paramName, string.Format("Must be between {0} and {1}", minValue, maxValue));
         }
 
-        currentFrequency = (short)frequency;
-        using (var command = CreateCommand(CommandCode.FrequencyAdjust))
+        frequencySetting = (short)frequency;
+        using (var command = CreateCommand(CommandId.FrequencyAdjust))
         {
             // The unit takes hundreds by integer division. 250 sends 2 and 2500 sends 25, while
             // the cache keeps the full value.
-            command.WriteInt64AsInt32((long)(currentFrequency / 100));
+            command.WriteInt64AsInt32((long)(frequencySetting / 100));
             SendCommand(command);
         }
     }
 
-    public override void SetSlewRate(int slewAdjustment)
+    public override void SlewRate(int slewAdjustment)
     {
         // Only these six values pass. Any other throws before anything is cached or sent.
         switch (slewAdjustment)
@@ -129,8 +133,8 @@ public sealed class DeviceController : CommandNames
                 throw new ArgumentOutOfRangeException("Slew adjustment", "The slew adjustment value must be 1, 2, 5, 10, 20, or 50");
         }
 
-        currentSlewRate = (short)slewAdjustment;
-        using (var command = CreateCommand(CommandCode.SlewAdjustment))
+        slewRateSetting = (short)slewAdjustment;
+        using (var command = CreateCommand(CommandId.SlewAdjustment))
         {
             command.WriteInt64AsInt32((long)slewAdjustment);
             SendCommand(command);
@@ -145,13 +149,13 @@ public sealed class DeviceController : CommandNames
     {
         var packet = args.GetContext();
         packet.ReadByte();
-        var command = (MessageCode)packet.ReadByte();
+        var command = (ResponseType)packet.ReadByte();
         switch (command)
         {
-            case MessageCode.AutoStatusFb:
+            case ResponseType.TextIdentity:
                 {
                     isReady = true;
-                    isConnected = true;
+                    isTextProtocol = true;
 
                     var mode = packet.ReadRawString(1);
 
@@ -165,10 +169,10 @@ public sealed class DeviceController : CommandNames
                     // Every status report resets four settings to defaults, and each sends its own
                     // command. The values must stay inside the setters' ranges or this handler
                     // throws.
-                    SetDutyCycle(1);
-                    SetFrequency(100);
-                    SetSlewRate(5);
-                    SetCdacLevel(5);
+                    DutyCycle(1);
+                    Frequency(100);
+                    SlewRate(5);
+                    PhaseAngle(5);
 
                     if (mode == null)
                     {
@@ -179,43 +183,43 @@ public sealed class DeviceController : CommandNames
                     switch (mode)
                     {
                         case "AdELILspA":
-                            deviceState = DeviceState.HbdcSoftware;
+                            deviceState = DeviceState.Continuous;
                             break;
                         case "AdELILspB":
-                            deviceState = DeviceState.HbdcHardware;
+                            deviceState = DeviceState.Sweep;
                             break;
                     }
 
                     break;
                 }
-            case MessageCode.FrequencyFb:
+            case ResponseType.Current:
                 {
                     // A field that doesn't parse keeps the previous value.
                     if (double.TryParse(packet.ReadRawString(5), out double value1))
                     {
-                        measuredFrequency = value1;
+                        current = value1;
                     }
 
                     break;
                 }
-            case MessageCode.Calibration:
+            case ResponseType.Temperature:
                 {
                     if (double.TryParse(packet.ReadRawString(5), out double value1))
                     {
-                        calibrationValue = value1;
+                        temperature = value1;
                     }
 
                     break;
                 }
-            case MessageCode.TopBottomCalFb:
+            case ResponseType.Voltage:
                 {
                     // Both fields must parse or neither value changes. If the first fails, the
                     // second field is not read.
                     if (double.TryParse(packet.ReadRawString(5), out double value1) &&
                         double.TryParse(packet.ReadRawString(5), out double value2))
                     {
-                        topCalibration = value1;
-                        bottomCalibration = value2;
+                        inputVoltage = value1;
+                        outputVoltage = value2;
                     }
 
                     break;
@@ -229,7 +233,7 @@ public sealed class DeviceController : CommandNames
     /// </summary>
     internal override void OnUpdate()
     {
-        if (!isReady || !isConnected)
+        if (!isReady || !isTextProtocol)
         {
             return;
         }
@@ -237,15 +241,15 @@ public sealed class DeviceController : CommandNames
         switch (commandIndex++)
         {
             case 0:
-                SendRequest(CommandCode.SetAutoFreq);
+                SendCommand(CommandId.RequestCurrent);
                 break;
 
             case 1:
-                SendRequest(CommandCode.SetAutoSpeed);
+                SendCommand(CommandId.RequestTemperature);
                 break;
 
             case 2:
-                SendRequest(CommandCode.RequestCL);
+                SendCommand(CommandId.RequestVoltage);
                 break;
         }
 

@@ -57,13 +57,13 @@ public sealed class DeviceSettingsForm : BaseForm
     public DeviceSettingsForm(WaveformDriver Item)
     {
         this.InitializeComponent();
-        base.BackColor = AppSettings.AppHost.GetInstance().GetColors().GetBackColor();
-        base.ForeColor = AppSettings.AppHost.GetInstance().GetColors().GetForeColor();
-        this.phaseGroupBox.ForeColor = AppSettings.AppHost.GetInstance().GetColors().GetForeColor();
-        this.dutyCycleGroupBox.ForeColor = AppSettings.AppHost.GetInstance().GetColors().GetForeColor();
-        this.readbackGroupBox.ForeColor = AppSettings.AppHost.GetInstance().GetColors().GetForeColor();
+        base.BackColor = AppSettings.Theme.GetCurrent().GetPalette().GetBackColor();
+        base.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.phaseGroupBox.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.dutyCycleGroupBox.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.readbackGroupBox.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
         this.Device = Item;
-        this.Device.AddDisconnectedHandler(new EventHandler<EventArgs>(this.Device_Disconnected));
+        this.Device.AddDisconnected(new EventHandler<EventArgs>(this.Device_Disconnected));
         // Burst is offered only for BasicDevice. Other drivers hide the button.
         if (!(Item is BasicDevice))
         {
@@ -75,7 +75,7 @@ public sealed class DeviceSettingsForm : BaseForm
         {
             this.phaseTrackBar.Maximum = 4095;
         }
-        base.Text = this.Device.GetName();
+        base.Text = this.Device.GetDisplayName();
         this.backgroundWorker.DoWork += new DoWorkEventHandler(this.BackgroundWorker_DoWork);
         this.backgroundWorker.WorkerSupportsCancellation = true;
     }

@@ -91,9 +91,9 @@ public sealed class MainForm : Form
 
     /// <summary>
     /// CreateClient shows why when it cannot open the device. A StatusReporter opens in a
-    /// PageLoaderForm. The other device windows come in with their devices: ProgressForm for a
-    /// PulseGenerator, DeviceTestForm for a PulseController, DeviceSettingsForm for a
-    /// WaveformDriver, BasicDevice or ExtendedDevice; until then opening one says so.
+    /// PageLoaderForm, and a WaveformDriver (BasicDevice and ExtendedDevice among them) in a
+    /// DeviceSettingsForm. The other device windows come in with their devices: ProgressForm for a
+    /// PulseGenerator, DeviceTestForm for a PulseController; until then opening one says so.
     /// </summary>
     private void OpenDevice(ServerSelection selection)
     {
@@ -107,8 +107,12 @@ public sealed class MainForm : Form
             ShowWindow(new PageLoaderForm(reporter));
             return;
         }
-        bool hasWindow = device is PulseGenerator || device is PulseController || device is WaveformDriver
-            || device is BasicDevice || device is ExtendedDevice;
+        if (device is WaveformDriver driver)
+        {
+            ShowWindow(new DeviceSettingsForm(driver));
+            return;
+        }
+        bool hasWindow = device is PulseGenerator || device is PulseController;
         device.Dispose();
         MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
     }

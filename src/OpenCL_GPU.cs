@@ -381,6 +381,46 @@ internal sealed class SpatialIndex<T>
         internal T item;
         internal BoundingBox bounds;
     }
+
+    /// <summary>
+    /// The index's rectangle: left, top, right and bottom edges, a point on an edge being inside.
+    /// It is a mutable struct, so the quadrant array holds its rectangles in place.
+    /// </summary>
+    internal struct BoundingBox
+    {
+        internal float Left;
+        internal float Top;
+        internal float Right;
+        internal float Bottom;
+
+        public BoundingBox(float left, float top, float right, float bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public void Set(float left, float top, float right, float bottom)
+        {
+            this = new BoundingBox(left, top, right, bottom);
+        }
+
+        public bool Overlaps(ref BoundingBox other)
+        {
+            return other.Left <= Right && other.Right >= Left && other.Top <= Bottom && other.Bottom >= Top;
+        }
+
+        public bool Contains(ref BoundingBox other)
+        {
+            return other.Left >= Left && other.Right <= Right && other.Top >= Top && other.Bottom <= Bottom;
+        }
+
+        public bool Contains(float x, float y)
+        {
+            return x >= Left && x <= Right && y >= Top && y <= Bottom;
+        }
+    }
 }
 
 internal sealed class ExpandoObjectWriter : ObjectWriter
@@ -669,11 +709,11 @@ public class WaveformDriver : DeviceDriver
                 // A model code matching neither table entry leaves deviceState unchanged.
                 if (model == StringTable.Lookup(1354050378))
                 {
-                    deviceState = DeviceState.Standard;
+                    deviceState = DeviceState.Continuous;
                 }
                 else if (model == StringTable.Lookup(1354050370))
                 {
-                    deviceState = DeviceState.Advanced;
+                    deviceState = DeviceState.Sweep;
                 }
                 return;
             case ResponseType.BinaryIdentity:
@@ -700,10 +740,10 @@ public class WaveformDriver : DeviceDriver
                 switch (modelId)
                 {
                     case 6:
-                        deviceState = DeviceState.Standard;
+                        deviceState = DeviceState.Continuous;
                         return;
                     case 7:
-                        deviceState = DeviceState.Advanced;
+                        deviceState = DeviceState.Sweep;
                         return;
                 }
                 return;

@@ -23,11 +23,11 @@ public sealed class SettingsForm : BaseForm {
     
     public SettingsForm( ExtendedDevice device ) {
         InitializeComponent( );
-        BackColor                   = AppSettings.Theme.gwz( ).rvy( ).jeh( );
-        ForeColor                   = AppSettings.Theme.gwz( ).rvy( ).jei( );
+        BackColor                   = AppSettings.Theme.GetCurrent( ).GetPalette( ).GetBackColor( );
+        ForeColor                   = AppSettings.Theme.GetCurrent( ).GetPalette( ).GetForeColor( );
         Model                       = device;
-        Model.cag                   ( new EventHandler<EventArgs>( Model_Closed ) );
-        Text                        = Model.cag( );
+        Model.AddDisconnected       ( new EventHandler<EventArgs>( Model_Closed ) );
+        Text                        = Model.GetDisplayName( );
         worker.DoWork              += Worker_DoWork;
         worker.WorkerSupportsCancellation
                                     = true;
@@ -79,12 +79,12 @@ public sealed class SettingsForm : BaseForm {
         percentLabel.Text           = string.Format( StringTable.Lookup( 1353980687 ), percentTrackBar.Value );
         // The device receives the slider value on every change, including the one raised by the
         // snapping in TrackBar_Scroll.
-        Model.__nd93b50d81c9eaaf82b605259( percentTrackBar.Value );
+        Model.DutyCycle( percentTrackBar.Value );
     }
 
     private void LevelTrackBar_ValueChanged( object sender, EventArgs e ) {
         levelLabel.Text             = string.Format( StringTable.Lookup( 1353980149 ), levelTrackBar.Value );
-        Model.__n7438306635f65ae9f86e3d79( levelTrackBar.Value );
+        Model.PhaseAngle( levelTrackBar.Value );
     }
 
     private void TrackBar_Scroll( object sender, EventArgs e ) {
@@ -118,16 +118,16 @@ public sealed class SettingsForm : BaseForm {
     }
 
     private void StatusTextBox_Click( object sender, EventArgs e ) {
-        firstStatusTextBox.Text     = string.Format( StringTable.Lookup( 1353980131 ), Model.__n5d69b1367702d8d82f37b539( ) );
-        secondStatusTextBox.Text    = string.Format( StringTable.Lookup( 1353980104 ), Model.__n6873423dc07893d7c1ebb358( ) );
+        firstStatusTextBox.Text     = string.Format( StringTable.Lookup( 1353980131 ), Model.ReadSlewRate( ) );
+        secondStatusTextBox.Text    = string.Format( StringTable.Lookup( 1353980104 ), Model.ReadFrequency( ) );
     }
 
     private void InfoTextBox_Click( object sender, EventArgs e ) {
-        infoTextBox.Text            = string.Format( StringTable.Lookup( 1353980085 ), Model.__nf85094cb30878790136f7e93( ) );
+        infoTextBox.Text            = string.Format( StringTable.Lookup( 1353980085 ), Model.ReadPhaseAngle( ) );
     }
 
     private void DetailTextBox_Click( object sender, EventArgs e ) {
-        detailTextBox.Text          = string.Format( StringTable.Lookup( 1353980068 ), Model.__n86dbdc2bb773950b7b0cbdd4( ) );
+        detailTextBox.Text          = string.Format( StringTable.Lookup( 1353980068 ), Model.ReadDutyCycle( ) );
     }
 
     /// <summary>
@@ -293,19 +293,19 @@ public sealed class SettingsForm : BaseForm {
     }
 
     private void UpdateInfo( ) {
-        infoTextBox.Text            = string.Format( StringTable.Lookup( 1353980085 ), Model.__nf85094cb30878790136f7e93( ) );
+        infoTextBox.Text            = string.Format( StringTable.Lookup( 1353980085 ), Model.ReadPhaseAngle( ) );
     }
 
     private void UpdateDetail( ) {
-        detailTextBox.Text          = string.Format( StringTable.Lookup( 1353980068 ), Model.__n86dbdc2bb773950b7b0cbdd4( ) );
+        detailTextBox.Text          = string.Format( StringTable.Lookup( 1353980068 ), Model.ReadDutyCycle( ) );
     }
 
     private void UpdateFirstStatus( ) {
-        firstStatusTextBox.Text     = string.Format( StringTable.Lookup( 1353980131 ), Model.__n5d69b1367702d8d82f37b539( ) );
+        firstStatusTextBox.Text     = string.Format( StringTable.Lookup( 1353980131 ), Model.ReadSlewRate( ) );
     }
 
     private void UpdateSecondStatus( ) {
-        secondStatusTextBox.Text    = string.Format( StringTable.Lookup( 1353980104 ), Model.__n6873423dc07893d7c1ebb358( ) );
+        secondStatusTextBox.Text    = string.Format( StringTable.Lookup( 1353980104 ), Model.ReadFrequency( ) );
     }
 
     private void CloseForm( ) {

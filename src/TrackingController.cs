@@ -2,9 +2,9 @@ using System;
 
 /// <summary>
 /// Drives the tracking device: sends setup commands, parses its replies by message code, and polls
-/// the limits and range in turn.
+/// the current, temperature and voltage in turn.
 /// </summary>
-internal sealed class TrackingController : CommandNames
+internal sealed class TrackingController : DeviceDriver
 {
     internal byte cycleIndex;
     internal bool configLoaded;
@@ -12,29 +12,29 @@ internal sealed class TrackingController : CommandNames
     internal float[] table = new float[1900];
 
     /// <summary>
-    /// Initialize is sent at once. The Version reply then marks the config loaded and pushes the
+    /// RequestModel is sent at once. The identity reply then marks the config loaded and pushes the
     /// default settings.
     /// </summary>
     public TrackingController(DeviceHost host) : base(host)
     {
-        this.SendCommand(CommandCode.Initialize);
+        this.SendCommand(CommandId.RequestModel);
     }
 
-    public override short DutyCycle()
+    public override short Frequency()
     {
-        return this.dutyCycle;
+        return this.phaseSetting;
     }
 
     public override void Stop()
     {
         // Only a running device is stopped. Resetting loadedCount makes the next table load fill
         // from index 0 again.
-        if (this.deviceState != DeviceState.Running)
+        if (this.deviceState != DeviceState.Continuous)
             return;
 
         this.loadedCount = 0;
-        this.deviceState = DeviceState.Stopped;
-        this.SendCommand(CommandCode.StopTracking);
+        this.deviceState = DeviceState.Idle;
+        this.SendCommand(CommandId.Stop);
     }
 
     public float[] GetTable()
@@ -53,7 +53,7 @@ internal sealed class TrackingController : CommandNames
     /// <summary>
     /// Accepts 1..255, sent as one byte. The field is set before the command goes out.
     /// </summary>
-    public override short AdjustDutyCycle(int value)
+    public override short PhaseAngle(int value)
     {
         int lower = 1;
         int upper = (int) byte.MaxValue;
@@ -62,22 +62,22 @@ internal sealed class TrackingController : CommandNames
         if (value < lower || value > upper)
             throw new ArgumentOutOfRangeException(argument, string.Format(StringTable.Lookup(1354050832), lower, upper));
 
-        this.dutyCycle = Convert.ToInt16(value);
+        this.phaseSetting = Convert.ToInt16(value);
 
-        using (var buffer = this.CreateCommand(CommandCode.AdjustCDAC))
+        using (var buffer = this.CreateCommand(CommandId.AdjustCDAC))
         {
             buffer.WriteLongAsByte((long) value);
             this.SendCommand(buffer);
         }
 
-        return this.DutyCycle();
+        return this.Frequency();
     }
 
     /// <summary>
-    /// Accepts 0..255 but is sent as a short. It is stored in dutyCycleSetting, so DutyCycle() does
+    /// Accepts 0..255 but is sent as a short. It is stored in dutyCycleSetting, so Frequency() does
     /// not report it.
     /// </summary>
-    public override void ApplyDutyCycle(int value)
+    public override void DutyCycle(int value)
     {
         int lower = 0;
         int upper = (int) byte.MaxValue;
@@ -88,7 +88,7 @@ internal sealed class TrackingController : CommandNames
 
         this.dutyCycleSetting = Convert.ToInt16(value);
 
-        using (var buffer = this.CreateCommand(CommandCode.SetDutyCycle))
+        using (var buffer = this.CreateCommand(CommandId.SetDutyCycle))
         {
             buffer.WriteInt16FromLong((long) value);
             this.SendCommand(buffer);
@@ -98,7 +98,7 @@ internal sealed class TrackingController : CommandNames
     /// <summary>
     /// Accepts 100..25500, which fits in a short.
     /// </summary>
-    public override void ApplyFrequencyAdjust(int value)
+    public override void Frequency(int value)
     {
         int lower = 100;
         int upper = 25500;
@@ -107,18 +107,18 @@ internal sealed class TrackingController : CommandNames
         if (value < lower || value > upper)
             throw new ArgumentOutOfRangeException(argument, string.Format(StringTable.Lookup(1354050832), lower, upper));
 
-        this.frequency = Convert.ToInt16(value);
+        this.frequencySetting = Convert.ToInt16(value);
 
-        using (CommandBuffer buffer = this.CreateCommand(CommandCode.FrequencyAdjust))
+        using (CommandBuffer buffer = this.CreateCommand(CommandId.FrequencyAdjust))
         {
             // Sent in steps of 100 as one byte: 2550 goes out as 25, and 150 as 1 because the
             // remainder is dropped.
-            buffer.WriteLongAsByte((long) (this.frequency / 100));
+            buffer.WriteLongAsByte((long) (this.frequencySetting / 100));
             this.SendCommand(buffer);
         }
     }
 
-    public override void ApplySlewAdjustment(int value)
+    public override void SlewRate(int value)
     {
         int lower = 0;
         int upper = (int) byte.MaxValue;
@@ -127,9 +127,9 @@ internal sealed class TrackingController : CommandNames
         if (value < lower || value > upper)
             throw new ArgumentOutOfRangeException(argument, string.Format(StringTable.Lookup(1354050832), lower, upper));
 
-        this.slewRate = Convert.ToInt16(value);
+        this.slewRateSetting = Convert.ToInt16(value);
 
-        using (var buffer = this.CreateCommand(CommandCode.SlewAdjustment))
+        using (var buffer = this.CreateCommand(CommandId.SlewAdjustment))
         {
             buffer.WriteLongAsByte((long) value);
             this.SendCommand(buffer);
@@ -141,25 +141,25 @@ internal sealed class TrackingController : CommandNames
         BinaryStreamReader reader = e.GetContext();
         // The first byte is skipped; the second selects the message.
         reader.ReadByte();
-        var code = (MessageCode) reader.ReadByte();
+        var code = (ResponseType) reader.ReadByte();
 
         switch (code)
         {
-            case MessageCode.UpperLimit:
+            case ResponseType.Current:
                 // Each value is a 5-character text field. A reply that fails to parse leaves the
                 // previous value in place.
                 if (!double.TryParse(reader.ReadRawString(5), out var result1))
                     break;
 
-                this.upperLimit = result1;
+                this.current = result1;
                 break;
-            case MessageCode.LowerLimit:
+            case ResponseType.Temperature:
                 if (!double.TryParse(reader.ReadRawString(5), out var result2))
                     break;
 
-                this.lowerLimit = result2;
+                this.temperature = result2;
                 break;
-            case MessageCode.Range:
+            case ResponseType.Voltage:
             {
                 double first;
                 double second;
@@ -168,11 +168,11 @@ internal sealed class TrackingController : CommandNames
                 if (!double.TryParse(reader.ReadRawString(5), out first) || !double.TryParse(reader.ReadRawString(5), out second))
                     break;
 
-                this.rangeStart = first;
-                this.rangeEnd = second;
+                this.inputVoltage = first;
+                this.outputVoltage = second;
                 break;
             }
-            case MessageCode.TableData:
+            case ResponseType.Samples:
                 if (this.loadedCount < this.table.Length)
                 {
                     int count = reader.GetAvailableBytes() / 4;
@@ -187,11 +187,11 @@ internal sealed class TrackingController : CommandNames
                     }
                 }
                 break;
-            case MessageCode.Version:
+            case ResponseType.TextIdentity:
             {
                 // Setting these enables polling in OnUpdate.
                 this.configLoaded = true;
-                this.isInitialized = true;
+                this.isTextProtocol = true;
 
                 string version = reader.ReadRawString(1);
                 // These fields are read only to move past them.
@@ -200,32 +200,32 @@ internal sealed class TrackingController : CommandNames
                 reader.ReadRawString(2);
                 reader.ReadRawString(3);
 
-                // Defaults are sent on every Version reply. A frequency of 100 goes out as the
+                // Defaults are sent on every identity reply. A frequency of 100 goes out as the
                 // byte 1.
-                this.ApplyDutyCycle(1);
-                this.ApplyFrequencyAdjust(100);
-                this.ApplySlewAdjustment(5);
-                this.AdjustDutyCycle(5);
+                this.DutyCycle(1);
+                this.Frequency(100);
+                this.SlewRate(5);
+                this.PhaseAngle(5);
 
                 // A null or unrecognised variant leaves deviceState unchanged.
                 if (version == null)
                     break;
 
                 if (version == StringTable.Lookup(1354050378))
-                    this.deviceState = DeviceState.Classic;
+                    this.deviceState = DeviceState.Continuous;
                 else if (version == StringTable.Lookup(1354050370))
-                    this.deviceState = DeviceState.Extended;
+                    this.deviceState = DeviceState.Sweep;
                 break;
             }
         }
     }
 
     /// <summary>
-    /// Each call sends one request, rotating through upper limit, lower limit and range.
+    /// Each call sends one request, rotating through current, temperature and voltage.
     /// </summary>
     internal override void OnUpdate()
     {
-        if (!this.configLoaded || !this.isInitialized || this.deviceState == DeviceState.Stopped)
+        if (!this.configLoaded || !this.isTextProtocol || this.deviceState == DeviceState.Idle)
             return;
 
         byte current = this.cycleIndex;
@@ -234,13 +234,13 @@ internal sealed class TrackingController : CommandNames
         switch (current)
         {
             case 0:
-                this.SendCommand(CommandCode.RequestUpperLimit);
+                this.SendCommand(CommandId.RequestCurrent);
                 break;
             case 1:
-                this.SendCommand(CommandCode.RequestLowerLimit);
+                this.SendCommand(CommandId.RequestTemperature);
                 break;
             case 2:
-                this.SendCommand(CommandCode.RequestRange);
+                this.SendCommand(CommandId.RequestVoltage);
                 break;
         }
 

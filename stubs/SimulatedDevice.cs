@@ -18,9 +18,9 @@ internal class SimulatedDevice
         new SimulatedDevice(64, "Simulated device", "SIM-64-0001"),
         // CreateClient takes id 2 for a waveform driver when the product name is the one it
         // compares with; any other name makes it a firmware flasher.
-        new SimulatedDevice(2, StringTable.Lookup(1354061481), "SIM-02-0001"),
-        new SimulatedDevice(3, "Simulated device", "SIM-03-0001"),
-        new SimulatedDevice(4, "Simulated device", "SIM-04-0001"),
+        new SimulatedWaveformDevice(2, StringTable.Lookup(1354061481), "SIM-02-0001", false),
+        new SimulatedWaveformDevice(3, "Simulated device", "SIM-03-0001", true),
+        new SimulatedWaveformDevice(4, "Simulated device", "SIM-04-0001", false),
         new SimulatedConfigurator(34, "Simulated device", "SIM-34-0001"),
         new SimulatedConfigurator(35, "Simulated device", "SIM-35-0001"),
     };
@@ -211,5 +211,174 @@ internal sealed class SimulatedConfigurator : SimulatedDevice
     {
         Unplug();
         Plug(this);
+    }
+}
+
+/// <summary>
+/// The waveform drivers, ids 2 and 4 (text protocol) and 3 (binary protocol). They take the
+/// commands of DeviceDriver.CommandId, the four settings with their value as an int (or as the
+/// byte or short some classes send), and answer: RequestModel with their identity; a reading
+/// request with that reading as 5-character text; and, in the binary protocol, every setting with
+/// all four readings at once. The readings follow the settings: the current the CDAC level, the
+/// temperature the duty cycle, the input voltage the slew rate and the output voltage the
+/// frequency. While a mode runs, each change of the output sends the waveform it makes -- a header
+/// with the count of blocks, then 32 blocks of 128 samples: pulses of the set frequency (rising
+/// across the window in a sweep, the first quarter only in a burst), high for the duty cycle's
+/// share of each period, as high as the CDAC level and with edges as steep as the slew rate; a
+/// stop sends a flat one.
+/// </summary>
+internal sealed class SimulatedWaveformDevice : SimulatedDevice
+{
+    private const int BlockCount = 32;
+    private const int BlockSamples = 128;
+
+    private readonly object sync = new object();
+    private readonly bool binary;
+    private int level;
+    private int duty;
+    private int frequency;
+    private int slew;
+    private DeviceDriver.CommandId mode = DeviceDriver.CommandId.Stop;
+
+    public SimulatedWaveformDevice(int productId, string product, string serial, bool binary) : base(productId, product, serial)
+    {
+        this.binary = binary;
+    }
+
+    public override void Receive(byte[] packet)
+    {
+        var command = (DeviceDriver.CommandId)packet[0];
+        int value = packet.Length >= 5 ? BitConverter.ToInt32(packet, 1) : packet.Length == 3 ? BitConverter.ToInt16(packet, 1) : packet.Length == 2 ? packet[1] : 0;
+        lock (sync)
+        {
+            switch (command)
+            {
+                case DeviceDriver.CommandId.RequestModel:
+                    SendIdentity();
+                    return;
+                case DeviceDriver.CommandId.RequestCurrent:
+                    Reply(DeviceDriver.ResponseType.Current, Text(Current()));
+                    return;
+                case DeviceDriver.CommandId.RequestTemperature:
+                    Reply(DeviceDriver.ResponseType.Temperature, Text(Temperature()));
+                    return;
+                case DeviceDriver.CommandId.RequestVoltage:
+                    Reply(DeviceDriver.ResponseType.Voltage, Text(InputVoltage()).Concat(Text(OutputVoltage())).ToArray());
+                    return;
+                case DeviceDriver.CommandId.AdjustCDAC:
+                    level = value;
+                    break;
+                case DeviceDriver.CommandId.SetDutyCycle:
+                    duty = value;
+                    break;
+                case DeviceDriver.CommandId.FrequencyAdjust:
+                    frequency = value;
+                    break;
+                case DeviceDriver.CommandId.SlewAdjustment:
+                    slew = value;
+                    break;
+                case DeviceDriver.CommandId.Start:
+                case DeviceDriver.CommandId.Sweep:
+                case DeviceDriver.CommandId.Burst:
+                case DeviceDriver.CommandId.Stop:
+                    mode = command;
+                    SendWaveform();
+                    return;
+                default:
+                    return;
+            }
+            if (binary)
+            {
+                SendMeasurements();
+            }
+            if (mode != DeviceDriver.CommandId.Stop)
+            {
+                SendWaveform();
+            }
+        }
+    }
+
+    private double Current() => level * 0.01;
+
+    private double Temperature() => 25 + duty * 0.2;
+
+    private double InputVoltage() => 12 - slew * 0.02;
+
+    private double OutputVoltage() => frequency * 0.4;
+
+    /// <summary>
+    /// Text: the mode letter, then hardware revision, firmware major and minor, and build number.
+    /// Binary: firmware version, model id (6 running continuous, 7 sweeping), then four words.
+    /// </summary>
+    private void SendIdentity()
+    {
+        bool sweeping = mode == DeviceDriver.CommandId.Sweep;
+        if (!binary)
+        {
+            Reply(DeviceDriver.ResponseType.TextIdentity, Encoding.ASCII.GetBytes((sweeping ? "B" : "A") + "01" + "02" + "03" + "004"));
+            return;
+        }
+        short model = (short)(mode == DeviceDriver.CommandId.Start ? 6 : sweeping ? 7 : 0);
+        Reply(DeviceDriver.ResponseType.BinaryIdentity, new short[] { 203, model, 1, 0, 0, 0 }.SelectMany(BitConverter.GetBytes).ToArray());
+        SendMeasurements();
+    }
+
+    private void SendMeasurements()
+    {
+        Reply(DeviceDriver.ResponseType.Measurements, BitConverter.GetBytes((short)0)
+            .Concat(new[] { Current(), Temperature(), InputVoltage(), OutputVoltage() }.SelectMany(v => BitConverter.GetBytes((float)v)))
+            .ToArray());
+    }
+
+    private void SendWaveform()
+    {
+        Reply(DeviceDriver.ResponseType.WaveformHeader, BitConverter.GetBytes((short)BlockCount));
+        short[] samples = Waveform();
+        for (int block = 0; block < BlockCount; block++)
+        {
+            byte[] bytes = new byte[BlockSamples * 2];
+            Buffer.BlockCopy(samples, block * bytes.Length, bytes, 0, bytes.Length);
+            Reply(bytes);
+        }
+    }
+
+    private short[] Waveform()
+    {
+        int count = BlockCount * BlockSamples;
+        short[] samples = new short[count];
+        if (mode == DeviceDriver.CommandId.Stop)
+        {
+            return samples;
+        }
+        double high = Math.Min(level * 8, short.MaxValue);
+        double step = Math.Max(high * Math.Max(slew, 1) / 100.0, 1);
+        double share = Math.Min(Math.Max(duty, 0), 255) / 255.0;
+        double cycles = Math.Max(frequency, 1);
+        double phase = 0;
+        double output = 0;
+        for (int i = 0; i < count; i++)
+        {
+            double rate = mode == DeviceDriver.CommandId.Sweep ? cycles * (1 + (double)i / count) : cycles;
+            phase += rate / count;
+            bool on = phase - Math.Floor(phase) < share && (mode != DeviceDriver.CommandId.Burst || i < count / 4);
+            double target = on ? high : 0;
+            output += Math.Max(-step, Math.Min(step, target - output));
+            samples[i] = (short)output;
+        }
+        return samples;
+    }
+
+    private void Reply(DeviceDriver.ResponseType type, byte[] fields)
+    {
+        Reply(new byte[] { 0, (byte)type }.Concat(fields).ToArray());
+    }
+
+    /// <summary>
+    /// Five characters, as the device classes read a field: right-aligned, cut to fit.
+    /// </summary>
+    private static byte[] Text(double value)
+    {
+        string text = value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
+        return Encoding.ASCII.GetBytes(text.Length > 5 ? text.Substring(0, 5) : text.PadLeft(5));
     }
 }
