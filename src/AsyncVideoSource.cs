@@ -62,24 +62,24 @@ internal sealed class LayoutBuilder : ViewElement
             return;
         // Rebuilt on every render, so changes to Children reach HitTest only after the next
         // Render.
-        this._Points = System.Linq.Enumerable.ToList<Point2D>(System.Linq.Enumerable.Select((System.Collections.Generic.IEnumerable<DoublePoint>) this.Children(), new Func<DoublePoint, Point2D>(this.ToPoint)));
+        this._Points = System.Linq.Enumerable.ToList<Point2D>(System.Linq.Enumerable.Select((System.Collections.Generic.IEnumerable<DoublePoint>) this.Children(), new Func<DoublePoint, Point2D>(this.CreateBoundsFromRect)));
 
         if (this._Points.Count == 0)
             return;
 
-        Bounds bounds = this.GetBounds();
-        DrawingExtensions.DrawPolylineShape(context, bounds, this._Points, 16.0, this.ResolveStrokeColor(this.StrokeColor(), -1), this.ResolveFillColor(this.FillColor(), -1), this.StrokeThickness(), this.Footer(), this.Header(), false);
+        Bounds bounds = this.ComputeUnionRect();
+        DrawingExtensions.DrawPolylineShape(context, bounds, this._Points, 16.0, this.ResolveOrDefault(this.GetStroke(), -1), this.ResolveChain(this.GetFill(), -1), this.GetStrokeThickness(), this.Footer(), this.Header(), false);
 
-        if (!string.IsNullOrEmpty(this.Label()))
+        if (!string.IsNullOrEmpty(this.GetTitle()))
         {
             // The centroid is passed as a callback and is computed only if GetLabelPosition
             // invokes it.
-            Point2D labelPosition = this.GetLabelPosition(new Func<Point2D>(this.ComputeCentroid));
-            DrawingExtensions.DrawLabel(context, bounds, labelPosition, this.Label(), this.LabelColor(), this.FontFamily(), this.FontSize(), this.FontWeight(), this.LabelRotation(), this.HorizontalAlignment(), this.VerticalAlignment(), default(LabelStyle?));
+            Point2D labelPosition = this.ResolveWith(new Func<Point2D>(this.ComputeCentroid));
+            DrawingExtensions.DrawLabel(context, bounds, labelPosition, this.GetTitle(), this.CreateStyle(), this.ResolveFormat(), this.ResolveNumericValue(), this.GetWidth(), this.GetWeight(), this.GetOwner(), this.GetSource(), default(LabelStyle?));
         }
     }
 
-    protected override FormatMatch HitTest(HitTestArgs args)
+    protected override FormatMatch ResolveItemCore(HitTestArgs args)
     {
         // Before the first Render there are no points, so nothing is hit.
         if (this._Points == null)

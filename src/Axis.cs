@@ -51,7 +51,7 @@ internal class Axis : Element3
 		return true;
 	}
 
-	public override bool SupportsText()
+	public override bool IsLogarithmic()
 	{
 		return false;
 	}

@@ -31,6 +31,14 @@ internal struct Bounds : IFormattable, IEquatable<Bounds>
     }
     
     /// <summary>
+    /// The rectangle with the two points as opposite corners, in either order.
+    /// </summary>
+    public Bounds(Point2D first, Point2D second)
+        : this(Math.Min(first.x, second.x), Math.Min(first.y, second.y), Math.Abs(second.x - first.x), Math.Abs(second.y - first.y))
+    {
+    }
+
+    /// <summary>
     /// Top is the origin plus the height, not the origin itself; for (0, 10, 5, 4) Top is 14 and
     /// Bottom is 10.
     /// </summary>

@@ -112,7 +112,7 @@ internal partial class CachedSeries : ChartSeries2
     /// </summary>
     protected List<DoublePoint> GetActiveItems()
     {
-        if (this.fgu() != null)
+        if (GetSourceItems() != null)
         {
             return overlayItems;
         }
@@ -140,37 +140,37 @@ internal partial class CachedSeries : ChartSeries2
         isBuilt = value;
     }
 
-    public override HitResult SelectNearest(Point2D point, bool interpolate)
+    public override HitResult FindCandidate(Point2D point, bool interpolate)
     {
         HitResult result;
         HitResult nearest;
         HitResult activeNearest;
-        double x = hkk(point).GetX();
+        double x = InverseTransform(point).GetX();
 
         // The start index found by the search is only a starting point for the nearest-point scan;
         // without range limiting, the scan starts at index 0.
-        int startIndex = qor()
-            ? this.hkn<DoublePoint>(rii(), item => item.X, x, qos())
+        int startIndex = IsXMonotonic()
+            ? this.FindWindowStartIndex<DoublePoint>(GetActualPoints(), item => item.GetX(), x, GetWindowStartIndex())
             : 0;
-        int activeStartIndex = qor()
-            ? this.hkn<DoublePoint>(GetActiveItems(), item => item.X, x, GetSampleCount())
+        int activeStartIndex = IsXMonotonic()
+            ? this.FindWindowStartIndex<DoublePoint>(GetActiveItems(), item => item.GetX(), x, GetSampleCount())
             : 0;
 
-        if (interpolate && kws())
+        if (interpolate && CanInterpolate())
         {
-            nearest = hkk(rii(), startIndex, point);
-            activeNearest = hkk(GetActiveItems(), activeStartIndex, point);
+            nearest = GetNearestInterpolatedPoint(GetActualPoints(), startIndex, point);
+            activeNearest = GetNearestInterpolatedPoint(GetActiveItems(), activeStartIndex, point);
         }
         else
         {
-            nearest = hkk((IEnumerable<DoublePoint>)rii(), startIndex, point);
-            activeNearest = hkk((IEnumerable<DoublePoint>)GetActiveItems(), activeStartIndex, point);
+            nearest = GetNearestPoint((IEnumerable<DoublePoint>)GetActualPoints(), startIndex, point);
+            activeNearest = GetNearestPoint((IEnumerable<DoublePoint>)GetActiveItems(), activeStartIndex, point);
         }
 
         if (nearest != null && activeNearest != null)
         {
-            double nearestDistance = nearest.pkg().DistanceTo(point);
-            double activeDistance = activeNearest.pkg().DistanceTo(point);
+            double nearestDistance = nearest.GetPosition().DistanceTo(point);
+            double activeDistance = activeNearest.GetPosition().DistanceTo(point);
             // On a tie the hit from the second line is returned.
             result = nearestDistance < activeDistance ? nearest : activeNearest;
         }
@@ -183,27 +183,27 @@ internal partial class CachedSeries : ChartSeries2
 
         if (result != null)
         {
-            result.ckq(FormatHelpers.FormatTemplate(
-                qsn(),
-                pml(),
-                result.pkc(),
+            result.SetText(FormatHelpers.FormatTemplate(
+                GetCulture(),
+                GetTitle(),
+                result.GetItem(),
                 new object[]
                 {
-                    pmk(),
-                    qop().rqr() ?? StringTable.Lookup(1354098691),
-                    qop().__n46e8f6299da650f0050937aa(result.ckq().GetX()),
-                    qov().rqr() ?? StringTable.Lookup(1354099195),
-                    qov().__n46e8f6299da650f0050937aa(result.ckq().GetY())
+                    GetLabel(),
+                    XAxis().Title() ?? StringTable.Lookup(1354098691),
+                    XAxis().FormatValue(result.GetDataPoint().GetX()),
+                    YAxis().Title() ?? StringTable.Lookup(1354099195),
+                    YAxis().FormatValue(result.GetDataPoint().GetY())
                 }));
         }
 
         return result;
     }
 
-    public override void Draw(RenderContext rc)
+    public override void Write(RenderContext rc)
     {
-        qou();
-        List<DoublePoint> points = rii();
+        ValidateAxes();
+        List<DoublePoint> points = GetActualPoints();
         // Nothing is drawn unless both lines have data, because the band needs two edges.
         if (points == null || points.Count == 0)
         {
@@ -221,20 +221,20 @@ internal partial class CachedSeries : ChartSeries2
         // Without range limiting, the upper bound stays at double.MaxValue so the beyond-range
         // count never rises and every point is drawn.
         double maximum = double.MaxValue;
-        if (qor())
+        if (IsXMonotonic())
         {
-            double minimum = qop().mgk();
-            maximum = qop().mgj();
-            hkk(this.hkm<DoublePoint>(points, item => item.X, minimum, qos()));
-            SetSampleCount(this.hkm<DoublePoint>(activePoints, item => item.X, minimum, GetSampleCount()));
-            startIndex = qos();
+            double minimum = XAxis().GetActualMinimum();
+            maximum = XAxis().GetActualMaximum();
+            SetWindowStartIndex(this.FindWindowStartIndex<DoublePoint>(points, item => item.GetX(), minimum, GetWindowStartIndex()));
+            SetSampleCount(this.FindWindowStartIndex<DoublePoint>(activePoints, item => item.GetX(), minimum, GetSampleCount()));
+            startIndex = GetWindowStartIndex();
             activeStartIndex = GetSampleCount();
         }
 
         // The tolerance is squared here because the drawing helper takes it as a squared distance;
         // with a tolerance of 2 it gets 4.
         double minDistanceSquared = SmoothingTolerance() * SmoothingTolerance();
-        Bounds clip = qox();
+        Bounds clip = CreateSegment();
         rc.CanDraw(clip);
 
         SegmentContext context = new SegmentContext();
@@ -276,7 +276,7 @@ internal partial class CachedSeries : ChartSeries2
             // segment, giving a polygon that runs out along one edge and back along the other.
             polygon.AddRange(activeSegment);
             polygon.AddRange(segment);
-            DrawingExtensions.DrawPolylineShape(rc, clip, polygon, minDistanceSquared, dqq(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, Alignment.Solid, Alignment3.Miter, false);
+            DrawingExtensions.DrawPolylineShape(rc, clip, polygon, minDistanceSquared, ResolveChain(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, Alignment.Solid, Alignment3.Miter, false);
 
             double[] markerSizes = new double[] { MarkerSize() };
             DrawingExtensions.DrawMarkers(rc, clip, segment, ValueLabelMode(), null, markerSizes, HighlightStyle(), ShadowStyle(), ShadowOffset(), 1, default(Point2D));
@@ -291,7 +291,7 @@ internal partial class CachedSeries : ChartSeries2
     /// sloping from 20% at the right to 40% at the left, filled as one band. For bounds with top 0
     /// and bottom 100, the upper line sits at 20 and the lower line runs from 80 to 40.
     /// </summary>
-    public override void DrawWithBounds(RenderContext rc, Bounds bounds)
+    public override void WriteWith(RenderContext rc, Bounds bounds)
     {
         double upperY = bounds.Bottom() * 0.2 + bounds.Top() * 0.8;
         double middleY = bounds.Bottom() * 0.4 + bounds.Top() * 0.6;
@@ -310,12 +310,12 @@ internal partial class CachedSeries : ChartSeries2
         {
             if (ResolveDefaultFormat() != Alignment.None)
             {
-                rc.DrawPoints(upperLine, dqp(ResolveLineStyle(), -1), BaselineValue(), DashPatterns.GetDashArray(ResolveDefaultFormat()), Alignment3.Miter, false);
-                rc.DrawPoints(lowerLine, dqp(ComputeShiftedOffset(), -1), BaselineValue(), DashPatterns.GetDashArray(ResolveDefaultFormat()), Alignment3.Miter, false);
+                rc.DrawPoints(upperLine, ResolveOrDefault(ResolveLineStyle(), -1), BaselineValue(), DashPatterns.GetDashArray(ResolveDefaultFormat()), Alignment3.Miter, false);
+                rc.DrawPoints(lowerLine, ResolveOrDefault(ComputeShiftedOffset(), -1), BaselineValue(), DashPatterns.GetDashArray(ResolveDefaultFormat()), Alignment3.Miter, false);
             }
         }
 
-        rc.DrawPointGroups(outline, dqq(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, (double[])null, Alignment3.Miter, false);
+        rc.DrawPointGroups(outline, ResolveChain(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, (double[])null, Alignment3.Miter, false);
     }
 
     /// <summary>
@@ -323,10 +323,10 @@ internal partial class CachedSeries : ChartSeries2
     /// points, otherwise the generated sequence. With a bound source, both field names must be set;
     /// missing fields read as NaN, which later breaks the line into segments.
     /// </summary>
-    protected internal override void BuildItems()
+    protected internal override void Finish()
     {
-        base.BuildItems();
-        if (this.fgu() == null)
+        base.Finish();
+        if (GetSourceItems() == null)
         {
             SetBuilt(items.Count > 0);
             if (IsBuilt())
@@ -337,7 +337,7 @@ internal partial class CachedSeries : ChartSeries2
                 return;
             }
 
-            primaryItems = CreateItemSequence().ToList();
+            primaryItems = GetBaselinePoints().ToList();
             return;
         }
 
@@ -347,19 +347,19 @@ internal partial class CachedSeries : ChartSeries2
         if (IsBuilt())
         {
             DataBinder<DoublePoint> binder = new DataBinder<DoublePoint>();
-            binder.jid<double>(GetLabel(), double.NaN);
-            binder.jid<double>(GetUnit(), double.NaN);
-            binder.jif(overlayItems, this.fgu(), args => new DoublePoint(Convert.ToDouble(args[0]), Convert.ToDouble(args[1])));
+            binder.AddColumn<double>(GetLabel(), double.NaN);
+            binder.AddColumn<double>(GetUnit(), double.NaN);
+            binder.Fill(overlayItems, GetSourceItems(), args => new DoublePoint(Convert.ToDouble(args[0]), Convert.ToDouble(args[1])));
             return;
         }
 
-        overlayItems.AddRange(CreateItemSequence());
+        overlayItems.AddRange(GetBaselinePoints());
     }
 
-    protected internal override void Refresh()
+    protected internal override void Close()
     {
-        base.Refresh();
-        hkk(GetActiveItems());
+        base.Close();
+        UpdateRange(GetActiveItems());
     }
 
     protected List<List<Point2D>> BuildSegments(SegmentContext context)
@@ -385,7 +385,7 @@ internal partial class CachedSeries : ChartSeries2
             }
             else
             {
-                Point2D screenPoint = hkk(point.GetX(), point.GetY());
+                Point2D screenPoint = ToScreenPoint(point.GetX(), point.GetY());
                 current.Add(screenPoint);
             }
 
@@ -422,11 +422,11 @@ internal partial class CachedSeries : ChartSeries2
 
         if (Smoother() != null)
         {
-            IList<Point2D> reduced = Geometry.ktw(points, SmoothingTolerance());
+            IList<Point2D> reduced = Geometry.Simplify(points, SmoothingTolerance());
             points = Smoother().BuildCurve(reduced, false, 0.25);
         }
 
-        DrawingExtensions.DrawSimplifiedPolyline(context.GetTarget(), context.GetBounds(), points, context.GetWidth(), dqp(context.GetOffset(), -1), BaselineValue(), context.GetValues(), LabelAlignment(), false, null, null);
+        DrawingExtensions.DrawSimplifiedPolyline(context.GetTarget(), context.GetBounds(), points, context.GetWidth(), ResolveOrDefault(context.GetOffset(), -1), BaselineValue(), context.GetValues(), LabelAlignment(), false, null, null);
         return points;
     }
 

@@ -71,7 +71,7 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 		isRotated = value;
 	}
 
-	public override bool IsCollapsed()
+	public override bool SupportsNumbers()
 	{
 		return false;
 	}
@@ -166,7 +166,7 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 		if (pass == 0)
 		{
 			double distance = GetAxisDistance();
-			Bounds area = GetPlot().GetPlotArea();
+			Bounds area = GetHost().GetPlotArea();
 			state.x = area.Left();
 			state.y = area.Bottom();
 			state.offset = GetTickSize() - 2d;
@@ -284,5 +284,17 @@ internal sealed partial class ChartAxis : Axis, IRenderable, IChartOwner
 		public double height;
 		public double x;
 		public double offset;
+
+		/// <summary>
+		/// Fills the band between two screen positions along the axis, half a pixel longer so that
+		/// adjacent bands leave no gap; across the axis it spans the tick height (or width).
+		/// </summary>
+		public void DrawBand(double low, double high, ArgbColor color)
+		{
+			double start = Math.Min(low, high);
+			double end = Math.Max(low, high) + 0.5;
+			Bounds band = axis.IsHorizontal() ? new Bounds(start, y, end - start, height) : new Bounds(x, start, offset, end - start);
+			graphics.DrawRectangle(band, color, NamedColors.Transparent, 0d);
+		}
 	}
 }

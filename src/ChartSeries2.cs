@@ -292,7 +292,7 @@ internal partial class ChartSeries2 : Grid
 		return _SmoothedSamples;
 	}
 
-	public override HitResult SelectNearest(Point2D point, bool interpolate)
+	public override HitResult FindCandidate(Point2D point, bool interpolate)
 	{
 		if (interpolate)
 		{
@@ -311,29 +311,29 @@ internal partial class ChartSeries2 : Grid
 			HitResult result = GetNearestInterpolatedPoint (SmoothedSamples (), point);
 			if (result != null)
 			{
-				result.Text (FormatHelpers.FormatTemplate (ActualCulture (), TrackerFormatString (), result.Item (), new object[]
+				result.SetText (FormatHelpers.FormatTemplate (GetCulture (), GetTitle (), result.GetItem (), new object[]
 				{
-					Title (),
+					GetLabel (),
 					XAxis ().Title () ?? StringTable.Lookup (1354098691),
-					XAxis ().FormatValue (result.DataPoint ().GetX ()),
+					XAxis ().FormatValue (result.GetDataPoint ().GetX ()),
 					YAxis ().Title () ?? StringTable.Lookup (1354099195),
-					YAxis ().FormatValue (result.DataPoint ().GetY ())
+					YAxis ().FormatValue (result.GetDataPoint ().GetY ())
 				}));
 			}
 			return result;
 		}
 
-		return base.SelectNearest (point, interpolate);
+		return base.FindCandidate (point, interpolate);
 	}
 
-	public override void Draw(RenderContext rc)
+	public override void Write(RenderContext rc)
 	{
-		List<DoublePoint> points = ActualPoints ();
+		List<DoublePoint> points = GetActualPoints ();
 		if (points == null || points.Count == 0)
 			return;
 
-		VerifyAxes ();
-		Bounds clip = GetClippingRect ();
+		ValidateAxes ();
+		Bounds clip = CreateSegment ();
 		// Labels are drawn inside the clip, but end caps after ResetClip so a title beyond the
 		// plot area still shows.
 		rc.CanDraw (clip);
@@ -344,18 +344,18 @@ internal partial class ChartSeries2 : Grid
 			DrawPointLabels (rc, clip);
 		rc.ResetClip ();
 		// End caps need both an end mode and a non-empty Title.
-		if (ArrowMode () != EndLabelMode.None && !string.IsNullOrEmpty (Title ()))
+		if (ArrowMode () != EndLabelMode.None && !string.IsNullOrEmpty (GetLabel ()))
 			DrawEndCaps (rc, clip);
 	}
 
-	public override void DrawWithBounds(RenderContext rc, Bounds legendBox)
+	public override void WriteWith(RenderContext rc, Bounds legendBox)
 	{
 		// The legend symbol is a horizontal line across the box at mid height, with one marker at
 		// its center.
 		double xmid = (legendBox.Left () + legendBox.Right ()) / 2d;
 		double ymid = (legendBox.Bottom () + legendBox.Top ()) / 2d;
 		Point2D[] line = new Point2D[] { new Point2D (legendBox.Left (), ymid), new Point2D (legendBox.Right (), ymid) };
-		rc.DrawPoints (line, GetSelectableColor (ResolveLineStyle (), -1), BaselineValue (), ResolveDashPattern (), Alignment3.Near, false);
+		rc.DrawPoints (line, ResolveOrDefault (ResolveLineStyle (), -1), BaselineValue (), ResolveDashPattern (), Alignment3.Near, false);
 		Point2D center = new Point2D (xmid, ymid);
 		DrawingExtensions.DrawMarker (rc, legendBox, center, ValueLabelMode (), ControlPoints (), MarkerSize (), ResolveHighlightStyle (), ShadowStyle (), ShadowOffset ());
 	}
@@ -364,23 +364,23 @@ internal partial class ChartSeries2 : Grid
 	/// Defaults are taken from the plot model only for settings left Automatic or white, and are
 	/// read through the Resolve methods at draw time.
 	/// </summary>
-	protected internal override void SetDefaultValues()
+	protected internal override void Reset2()
 	{
 		if (FallbackFormat () == Alignment.Automatic)
-			_DefaultFormat = PlotModel ().GetDefaultLineStyle ();
+			_DefaultFormat = GetHost ().GetDefaultLineStyle ();
 
 		if (LineStyle ().IsWhite ())
-			_DefaultLineColor = PlotModel ().GetDefaultColor ();
+			_DefaultLineColor = GetHost ().GetDefaultColor ();
 
 		if (HighlightStyle ().IsWhite ())
 			_DefaultHighlightColor = LineStyle ().IsWhite () ? _DefaultLineColor : LineStyle ();
 	}
 
-	protected internal override void Refresh()
+	protected internal override void Close()
 	{
 		if (Smoother () != null)
 		{
-			base.Refresh ();
+			base.Close ();
 			SmoothSamples ();
 			// With no spline samples the range stays as base.Refresh set it. NaN coordinates are
 			// filtered before Min and Max.
@@ -394,7 +394,7 @@ internal partial class ChartSeries2 : Grid
 			return;
 		}
 
-		base.Refresh ();
+		base.Close ();
 	}
 
 	protected void DrawSegments(RenderContext rc, Bounds clip, IList<DoublePoint> points)
@@ -416,10 +416,10 @@ internal partial class ChartSeries2 : Grid
 		// stays at double.MaxValue.
 		if (IsXMonotonic ())
 		{
-			double xmin = XAxis ().ActualMinimum ();
-			xmax = XAxis ().ActualMaximum ();
-			WindowStartIndex (FindWindowStartIndex (points, p => p.GetX (), xmin, WindowStartIndex ()));
-			startIndex = WindowStartIndex ();
+			double xmin = XAxis ().GetActualMinimum ();
+			xmax = XAxis ().GetActualMaximum ();
+			SetWindowStartIndex (FindWindowStartIndex (points, p => p.GetX (), xmin, GetWindowStartIndex ()));
+			startIndex = GetWindowStartIndex ();
 		}
 
 		for (int i = startIndex; i < points.Count; i++)
@@ -489,7 +489,7 @@ internal partial class ChartSeries2 : Grid
 		if (!found)
 			return false;
 
-		Point2D screenPoint = Transform (current);
+		Point2D screenPoint = ToScreenPoint (current);
 		// When a previous run ended, its last screen point and this run's first point form a gap
 		// segment, drawn dashed by DrawSegments.
 		if (lastValidPoint.HasValue)
@@ -512,7 +512,7 @@ internal partial class ChartSeries2 : Grid
 			if (beyondRange > 1 || !IsValidPoint (current))
 				break;
 
-			screenPoint = Transform (current);
+			screenPoint = ToScreenPoint (current);
 			segment.Add (screenPoint);
 			index = index + 1;
 		}
@@ -525,7 +525,7 @@ internal partial class ChartSeries2 : Grid
 	protected void DrawPointLabels(RenderContext rc, Bounds clip)
 	{
 		int index = -1;
-		foreach (DoublePoint point in ActualPoints ())
+		foreach (DoublePoint point in GetActualPoints ())
 		{
 			index++;
 			if (!IsValidPoint (point))
@@ -533,12 +533,12 @@ internal partial class ChartSeries2 : Grid
 
 			// The label is raised by LabelOffset pixels above the point and anchored at its bottom
 			// center.
-			Point2D position = Transform (point) + new Vector2 (0d, -LabelOffset ());
+			Point2D position = ToScreenPoint (point) + new Vector2 (0d, -LabelOffset ());
 			if (clip.Contains (position))
 			{
 				object item = GetItem (index);
-				string text = FormatHelpers.FormatTemplate (ActualCulture (), LabelTemplate (), item, new object[] { point.GetX (), point.GetY () });
-				DrawingExtensions.DrawLabel (rc, clip, position, text, ActualTextColor (), ActualFont (), ActualFontSize (), ActualFontWeight (), 0d, HorizontalAlign.Center, VerticalAlign.Bottom, default (LabelStyle?));
+				string text = FormatHelpers.FormatTemplate (GetCulture (), LabelTemplate (), item, new object[] { point.GetX (), point.GetY () });
+				DrawingExtensions.DrawLabel (rc, clip, position, text, CreateStyle (), ResolveFormat (), ResolveNumericValue (), GetWidth (), 0d, HorizontalAlign.Center, VerticalAlign.Bottom, default (LabelStyle?));
 			}
 		}
 	}
@@ -553,14 +553,14 @@ internal partial class ChartSeries2 : Grid
 		switch (ArrowMode ())
 		{
 		case EndLabelMode.Start:
-			point = ActualPoints ()[0];
+			point = GetActualPoints ()[0];
 			horizontalAlignment = HorizontalAlign.Right;
 			// At the start, the label sits left of the first point and is right-aligned; at the
 			// end it sits right of the last point. Both are rotated with the axis orientation.
 			dx = -dx;
 			break;
 		case EndLabelMode.End:
-			point = ActualPoints ()[ActualPoints ().Count - 1];
+			point = GetActualPoints ()[GetActualPoints ().Count - 1];
 			horizontalAlignment = HorizontalAlign.Left;
 			break;
 		case EndLabelMode.None:
@@ -571,8 +571,8 @@ internal partial class ChartSeries2 : Grid
 		}
 
 		Orientate (ref horizontalAlignment, ref verticalAlignment);
-		Point2D position = Transform (point) + Orientate (new Vector2 (dx, 0d));
-		DrawingExtensions.DrawLabel (rc, clip, position, Title (), ActualTextColor (), ActualFont (), ActualFontSize (), ActualFontWeight (), 0d, horizontalAlignment, verticalAlignment, default (LabelStyle?));
+		Point2D position = ToScreenPoint (point) + Orientate (new Vector2 (dx, 0d));
+		DrawingExtensions.DrawLabel (rc, clip, position, GetLabel (), CreateStyle (), ResolveFormat (), ResolveNumericValue (), GetWidth (), 0d, horizontalAlignment, verticalAlignment, default (LabelStyle?));
 	}
 
 	protected virtual void DrawSeriesLine(RenderContext rc, Bounds clip, IList<Point2D> points)
@@ -582,7 +582,7 @@ internal partial class ChartSeries2 : Grid
 		{
 			// Points are first thinned by SmoothingTolerance in screen units, then splined with a
 			// fixed tolerance of 0.25.
-			IList<Point2D> reduced = Geometry.Reduce (points, SmoothingTolerance ());
+			IList<Point2D> reduced = Geometry.Simplify (points, SmoothingTolerance ());
 			pointsToRender = Smoother ().BuildCurve (reduced, false, 0.25);
 		}
 
@@ -598,7 +598,7 @@ internal partial class ChartSeries2 : Grid
 			if (LabelIndex () <= 0)
 				markerOffset = default (Point2D);
 			else
-				markerOffset = Transform (MinX (), MinY ());
+				markerOffset = ToScreenPoint (MinX (), MinY ());
 
 			DrawingExtensions.DrawMarkers (rc, clip, points, ValueLabelMode (), ControlPoints (), new double[] { MarkerSize () }, ResolveHighlightStyle (), ShadowStyle (), ShadowOffset (), LabelIndex (), markerOffset);
 		}
@@ -611,7 +611,7 @@ internal partial class ChartSeries2 : Grid
 			_ShadowBuffer = new List<Point2D> (points.Count);
 
 		// The simplify tolerance is squared, so a tolerance of 2 gives 4.
-		DrawingExtensions.DrawSimplifiedPolyline (rc, clip, points, SmoothingTolerance () * SmoothingTolerance (), GetSelectableColor (ResolveLineStyle (), -1), BaselineValue (), dashes, LabelAlignment (), false, _ShadowBuffer, null);
+		DrawingExtensions.DrawSimplifiedPolyline (rc, clip, points, SmoothingTolerance () * SmoothingTolerance (), ResolveOrDefault (ResolveLineStyle (), -1), BaselineValue (), dashes, LabelAlignment (), false, _ShadowBuffer, null);
 	}
 
 	protected virtual void SmoothSamples()
@@ -619,7 +619,7 @@ internal partial class ChartSeries2 : Grid
 		// The spline tolerance is one two-hundredth of the larger data extent; an X range of
 		// 0..400 and a Y range of 0..50 give 2.
 		double tolerance = Math.Abs (Math.Max (MaxX () - MinX (), MaxY () - MinY ()) / 200d);
-		_SmoothedSamples = Smoother ().BuildCurve (ActualPoints (), false, tolerance);
+		_SmoothedSamples = Smoother ().BuildCurve (GetActualPoints (), false, tolerance);
 	}
 
 	protected sealed partial class PointPair
@@ -631,6 +631,26 @@ internal partial class ChartSeries2 : Grid
 		{
 			First (first);
 			Second (second);
+		}
+
+		public DoublePoint First()
+		{
+			return _First;
+		}
+
+		private void First(DoublePoint value)
+		{
+			_First = value;
+		}
+
+		public DoublePoint Second()
+		{
+			return _Second;
+		}
+
+		private void Second(DoublePoint value)
+		{
+			_Second = value;
 		}
 	}
 }

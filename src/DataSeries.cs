@@ -209,7 +209,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
 
     public override HitResult FindCandidate(Point2D position, bool interpolate)
     {
-        if (XAxis == null || YAxis == null)
+        if (XAxis() == null || YAxis() == null)
         {
             return null;
         }
@@ -235,17 +235,17 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
 
         // Null axis titles fall back to table strings so the template always receives a title
         // argument.
-        string xaxisTitle = XAxis.GetTitle();
+        string xaxisTitle = XAxis().Title();
         if (xaxisTitle == null)
         {
             xaxisTitle = StringTable.Lookup(1354098691);
         }
-        string yaxisTitle = YAxis.GetTitle();
+        string yaxisTitle = YAxis().Title();
         if (yaxisTitle == null)
         {
             yaxisTitle = StringTable.Lookup(1354099195);
         }
-        string colorAxisTitle = ColorAxis != null ? ((Element3)ColorAxis).GetTitle() : null;
+        string colorAxisTitle = ColorAxis != null ? ((Element3)ColorAxis).Title() : null;
         if (colorAxisTitle == null)
         {
             colorAxisTitle = StringTable.Lookup(1354050432);
@@ -255,13 +255,13 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
         {
             // Points outside either axis's actual range are skipped but still advance i, so i
             // stays the index into the full list and GetItem(i) matches the right source item.
-            if (point.X < XAxis.GetActualMinimum() || point.X > XAxis.GetActualMaximum() || point.Y < YAxis.GetActualMinimum() || point.Y > YAxis.GetActualMaximum())
+            if (point.GetFirst() < XAxis().GetActualMinimum() || point.GetFirst() > XAxis().GetActualMaximum() || point.GetSecond() < YAxis().GetActualMinimum() || point.GetSecond() > YAxis().GetActualMaximum())
             {
                 i++;
             }
             else
             {
-                screenPoint = ToScreenPoint(point.X, point.Y);
+                screenPoint = ToScreenPoint(point.GetFirst(), point.GetSecond());
                 double dx = screenPoint.x - position.x;
                 double dy = screenPoint.y - position.y;
                 double squaredDistanceToTested = dx * dx + dy * dy;
@@ -276,17 +276,17 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
                     object valueField = null;
                     // NaN or infinite values are passed to the template as null rather than as a
                     // number.
-                    if (!double.IsNaN(point.Value) && !double.IsInfinity(point.Value))
+                    if (!double.IsNaN(point.GetFourth()) && !double.IsInfinity(point.GetFourth()))
                     {
-                        valueField = point.Value;
+                        valueField = point.GetFourth();
                     }
                     tempMatch = new HitResult();
-                    tempMatch.Series = this;
-                    tempMatch.DataPoint = new DoublePoint(point.X, point.Y);
-                    tempMatch.Position = screenPoint;
-                    tempMatch.Item = translatedPoint;
-                    tempMatch.Index = i;
-                    tempMatch.Text = FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), translatedPoint, new object[] { GetLabel(), xaxisTitle, XAxis.FormatValue(point.X), yaxisTitle, YAxis.FormatValue(point.Y), colorAxisTitle, valueField });
+                    tempMatch.SetSeries(this);
+                    tempMatch.SetDataPoint(new DoublePoint(point.GetFirst(), point.GetSecond()));
+                    tempMatch.SetPosition(screenPoint);
+                    tempMatch.SetItem(translatedPoint);
+                    tempMatch.SetIndex(i);
+                    tempMatch.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), translatedPoint, new object[] { GetLabel(), xaxisTitle, XAxis().FormatValue(point.GetFirst()), yaxisTitle, YAxis().FormatValue(point.GetSecond()), colorAxisTitle, valueField }));
                     bestMatch = tempMatch;
                     currentSeparation = squaredDistanceToTested;
                 }
@@ -315,7 +315,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
         bool hasStore = HasStore();
         for (int i = 0; i < count; i++)
         {
-            DoublePoint point = new DoublePoint(points[i].X, points[i].Y);
+            DoublePoint point = new DoublePoint(points[i].GetFirst(), points[i].GetSecond());
             if (IsValidPoint(point))
             {
                 double size = double.NaN;
@@ -323,8 +323,8 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
                 T p = points[i];
                 if (p != null)
                 {
-                    size = p.Size;
-                    value = p.Value;
+                    size = p.GetThird();
+                    value = p.GetFourth();
                 }
                 // A NaN per-point size falls back to the series MarkerSize.
                 if (double.IsNaN(size))
@@ -348,7 +348,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
                         // Points are grouped by palette index so each colour is drawn in one
                         // batch. The two maps always get keys added together, which keeps
                         // groupToSizeListMap[item.Key] valid.
-                        int group = ColorAxis.GetPaletteIndex(value);
+                        int group = ColorAxis.IndexOf(value);
                         if (!groupToPointListMap.ContainsKey(group))
                         {
                             groupToPointListMap.Add(group, new List<Point2D>());
@@ -365,7 +365,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
                 }
             }
         }
-        Point2D binOffset = ToScreenPoint(MaxX, MinY);
+        Point2D binOffset = ToScreenPoint(MaxX(), MinY());
         // The clip is set before any marker or label is drawn and reset only after labels, so
         // labels are clipped to the same area.
         rc.CanDraw(clippingRect);
@@ -376,12 +376,12 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
             bool strokeOnly = MarkerType == LabelPosition2.Plus || MarkerType == LabelPosition2.Star || MarkerType == LabelPosition2.Cross;
             foreach (KeyValuePair<int, IList<Point2D>> item in groupToPointListMap)
             {
-                ArgbColor groupColor = ColorAxis.GetPaletteColor(item.Key);
+                ArgbColor groupColor = ColorAxis.ItemAt(item.Key);
                 DrawingExtensions.DrawMarkers(rc, clippingRect, item.Value, MarkerType, MarkerOutline, groupToSizeListMap[item.Key], MarkerFill.ReplaceIfWhite(groupColor), strokeOnly ? groupColor : MarkerStroke, MarkerStrokeThickness, BinSize, binOffset);
             }
         }
         DrawingExtensions.DrawMarkers(rc, clippingRect, points1, MarkerType, MarkerOutline, markerSizes, ActualMarkerFill, MarkerStroke, MarkerStrokeThickness, BinSize, binOffset);
-        DrawingExtensions.DrawMarkers(rc, clippingRect, points2, MarkerType, MarkerOutline, markerSizesInSelect, GetHost().GetSelectionColor(), GetHost().GetSelectionColor(), MarkerStrokeThickness, BinSize, binOffset);
+        DrawingExtensions.DrawMarkers(rc, clippingRect, points2, MarkerType, MarkerOutline, markerSizesInSelect, GetHost().GetOrigin(), GetHost().GetOrigin(), MarkerStrokeThickness, BinSize, binOffset);
         // Labels are drawn only when a format string is set.
         if (LabelFormatString != null)
         {
@@ -394,27 +394,27 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
     {
         // The legend symbol is centred in the legend box at the series MarkerSize; per-point sizes
         // are not used here.
-        double xmid = (legendBox.Left + legendBox.Right) / 2;
-        double ymid = (legendBox.Bottom + legendBox.Top) / 2;
+        double xmid = (legendBox.Left() + legendBox.Right()) / 2;
+        double ymid = (legendBox.Bottom() + legendBox.Top()) / 2;
         Point2D midpoint = new Point2D(xmid, ymid);
-        DrawingExtensions.DrawMarker(rc, legendBox, midpoint, MarkerType, MarkerOutline, MarkerSize, HasStore() ? GetHost().GetSelectionColor() : ActualMarkerFill, HasStore() ? GetHost().GetSelectionColor() : MarkerStroke, MarkerStrokeThickness);
+        DrawingExtensions.DrawMarker(rc, legendBox, midpoint, MarkerType, MarkerOutline, MarkerSize, HasStore() ? GetHost().GetOrigin() : ActualMarkerFill, HasStore() ? GetHost().GetOrigin() : MarkerStroke, MarkerStrokeThickness);
     }
 
-    protected internal override void Reset2()
+    protected internal override void ReadHeader()
     {
-        base.Reset2();
+        base.ReadHeader();
         // An explicit ColorAxisKey wins over the host default. A key naming an axis that is not an
         // IRenderable leaves ColorAxis null, which turns off colour grouping.
         ColorAxis = ColorAxisKey != null ? GetHost().GetAxis(ColorAxisKey) as IRenderable : GetHost().GetDefaultColorAxis();
     }
 
-    protected internal override void ReadHeader()
+    protected internal override void Reset2()
     {
         // A default fill is taken from the host only when MarkerFill is white. ActualMarkerFill
         // then replaces white with that default.
         if (MarkerFill.IsWhite())
         {
-            m_defaultMarkerFill = GetHost().GetNextDefaultColor();
+            m_defaultMarkerFill = GetHost().GetDefaultColor();
         }
     }
 
@@ -449,7 +449,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
             // i starts at -1 and is incremented first, so it indexes every point, including
             // skipped ones, and stays aligned with GetItem.
             i++;
-            DoublePoint dataPoint = new DoublePoint(p.X, p.Y);
+            DoublePoint dataPoint = new DoublePoint(p.GetFirst(), p.GetSecond());
             if (IsValidPoint(dataPoint))
             {
                 // The label is anchored LabelMargin pixels above the marker, and is dropped when
@@ -458,7 +458,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
                 if (clippingRect.Contains(labelPoint))
                 {
                     object item = GetItem(i);
-                    string textToDraw = FormatHelpers.FormatTemplate(GetCulture(), LabelFormatString, item, new object[] { p.X, p.Y });
+                    string textToDraw = FormatHelpers.FormatTemplate(GetCulture(), LabelFormatString, item, new object[] { p.GetFirst(), p.GetSecond() });
                     DrawingExtensions.DrawLabel(rc, clippingRect, labelPoint, textToDraw, CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), 0, HorizontalAlign.Center, VerticalAlign.Bottom, null);
                 }
             }
@@ -479,13 +479,13 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
         double localMaxValue = double.MinValue;
         foreach (T p in mPoints)
         {
-            double x = p.X;
-            double y = p.Y;
+            double x = p.GetFirst();
+            double y = p.GetSecond();
             // Points with NaN X or Y are left out of every extreme. A NaN value alone never wins a
             // comparison, so it does not affect MinValue or MaxValue.
             if (!double.IsNaN(x) && !double.IsNaN(y))
             {
-                double value = p.Value;
+                double value = p.GetFourth();
                 if (x < localMinX)
                 {
                     localMinX = x;
@@ -516,19 +516,19 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
         // the previous bounds unchanged.
         if (localMinX < double.MaxValue)
         {
-            MaxX = localMinX;
+            MaxX(localMinX);
         }
         if (localMinY < double.MaxValue)
         {
-            MaxY = localMinY;
+            MaxY(localMinY);
         }
         if (localMaxX > double.MinValue)
         {
-            MinX = localMaxX;
+            MinX(localMaxX);
         }
         if (localMaxY > double.MinValue)
         {
-            MinY = localMaxY;
+            MinY(localMaxY);
         }
         if (localMinValue < double.MaxValue)
         {
@@ -559,7 +559,7 @@ internal abstract class DataSeries<T> : ChartSeries where T : IDataPoint
         double localMaxValue = double.NaN;
         foreach (IDataPoint point in mPoints)
         {
-            double value = point.Value;
+            double value = point.GetFourth();
             if (value < localMinValue || double.IsNaN(localMinValue))
             {
                 localMinValue = value;

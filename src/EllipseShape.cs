@@ -77,26 +77,26 @@ internal sealed class EllipseShape : ViewElement
     /// Renders this ellipse and, when a text is set, its label.
     /// </summary>
     /// <param name="dc">The render context to draw into.</param>
-    public override void __n8caab143a53f73ceafdcefd8(RenderContext dc)
+    public override void Render(RenderContext dc)
     {
-        base.__n8caab143a53f73ceafdcefd8(dc);
+        base.Render(dc);
         // The rectangle is cached here for hit testing and for the label position, so it must be
         // computed before the label is drawn, and it reflects only the last render. For example,
         // center (10, 20) with size 4 by 6 maps corners (8, 17) and (12, 23).
-        this.screenRectangle = new Bounds(this.lnp(this.X() - this.Width() / 2.0, this.Y() - this.Height() / 2.0), this.lnp(this.X() + this.Width() / 2.0, this.Y() + this.Height() / 2.0));
-        Bounds geometry = this.rms();
-        DrawingExtensions.DrawEllipsePoints(dc, geometry, this.screenRectangle, this.dqq(this.kfr(), -1), this.dqp(this.kfs(), -1), this.rdb(), 100);
-        if (!string.IsNullOrEmpty(this.dtd()))
+        this.screenRectangle = new Bounds(this.CreateBounds(this.X() - this.Width() / 2.0, this.Y() - this.Height() / 2.0), this.CreateBounds(this.X() + this.Width() / 2.0, this.Y() + this.Height() / 2.0));
+        Bounds geometry = this.ComputeUnionRect();
+        DrawingExtensions.DrawEllipsePoints(dc, geometry, this.screenRectangle, this.ResolveChain(this.GetFill(), -1), this.ResolveOrDefault(this.GetStroke(), -1), this.GetStrokeThickness(), 100);
+        if (!string.IsNullOrEmpty(this.GetTitle()))
         {
-            Point2D vector = this.dtd(() => this.GetTextPosition());
-            DrawingExtensions.DrawLabel(dc, geometry, vector, this.dtd(), this.qsp(), this.ioc(), this.qsq(), this.iod(), this.pxj(), this.pxh(), this.pxi(), default(LabelStyle?));
+            Point2D vector = this.ResolveWith(() => this.GetTextPosition());
+            DrawingExtensions.DrawLabel(dc, geometry, vector, this.GetTitle(), this.CreateStyle(), this.ResolveFormat(), this.ResolveNumericValue(), this.GetWidth(), this.GetWeight(), this.GetOwner(), this.GetSource(), default(LabelStyle?));
         }
     }
 
     /// <summary>
     /// Returns a hit result when the specified point lies within the bounds of this ellipse.
     /// </summary>
-    protected override FormatMatch __nf8caacd8c8f246d11166a829(HitTestArgs p)
+    protected override FormatMatch ResolveItemCore(HitTestArgs p)
     {
         // This tests the bounding rectangle, not the curve, so points near its corners also count
         // as hits.

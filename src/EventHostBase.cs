@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using iSpindel_CalroVan;
 
 /// <summary>
 /// Holds each event's handler list in a private delegate field and exposes Add/Remove methods, so

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
+using iSpindel_CalroVan;
 
 abstract partial class EventRelay
 {
@@ -45,6 +47,22 @@ abstract partial class EventRelay
     {
         EventRelay source = this;
         return SelectSinkEntries(source, rect);
+    }
+
+    /// <summary>
+    /// Offers the hit test to the sinks from the last to the first, so an element drawn on top is
+    /// found first, and yields every hit.
+    /// </summary>
+    static IEnumerable<FormatMatch> SelectSinkEntries(EventRelay source, HitTestArgs rect)
+    {
+        foreach (FormatterBase sink in source.GetSinks().Reverse())
+        {
+            FormatMatch match = sink.ResolveItem(rect);
+            if (match != null)
+            {
+                yield return match;
+            }
+        }
     }
 
     /// <summary>
@@ -131,13 +149,13 @@ abstract partial class EventRelay
             layer = child;
             // The owner is set before the host is notified, so the host sees which entry it was
             // reached through.
-            e.Owner(layer);
+            e.Owner = layer;
 
-            layer.GetHost().OnStateChanged(e);
+            layer.Origin().OnStateChanged(e);
 
             if (e.IsActive())
             {
-                activeSink = layer.GetHost();
+                activeSink = layer.Origin();
                 return;
             }
         }
@@ -166,7 +184,7 @@ abstract partial class EventRelay
     {
         if (activeSink != null)
         {
-            activeSink.OnItemReleased(e);
+            activeSink.OnItemActivated(e);
             // The active sink is cleared after release, so a new hit test is needed to pick
             // another.
             activeSink = null;
@@ -205,11 +223,11 @@ abstract partial class EventRelay
 
         foreach (FormatMatch child in this.GetSinkEntries(shapeBounds))
         {
-            (layer = child).GetHost().OnValueChanged(e);
+            (layer = child).Origin().OnValueChanged(e);
 
             if (e.IsActive())
             {
-                activeErrorSink = layer.GetHost();
+                activeErrorSink = layer.Origin();
                 return;
             }
         }
@@ -223,7 +241,7 @@ abstract partial class EventRelay
     public virtual void DetachErrorSink(object sender, ChangeArgs e)
     {
         if (activeErrorSink != null)
-            activeErrorSink.OnValueReleased(e);
+            activeErrorSink.OnValueActivated(e);
 
         if (!e.IsActive())
         {

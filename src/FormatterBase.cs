@@ -57,7 +57,7 @@ internal abstract partial class FormatterBase : EventHostBase, IChartOwner
 
     public Document2 GetHost()
     {
-        return (Document2)GetOwner();
+        return (Document2)GetParent();
     }
 
     public object GetValue()
@@ -118,7 +118,7 @@ internal abstract partial class FormatterBase : EventHostBase, IChartOwner
     /// </summary>
     protected internal ArgbColor CreateStyle()
     {
-        return GetStyleProvider().ReplaceIfWhite(GetHost().GetDefaultColor());
+        return GetStyleProvider().ReplaceIfWhite(GetHost().GetTextColor());
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ internal sealed class FunctionSeries : global::ChartSeries2 {
     /// point despite rounding: 0 to 1 by 0.1 gives 11 points.
     /// </summary>
     public FunctionSeries(global::System.Func<double, double> function, double start, double end, double step, string title = null) {
-        this.SetTitle(title);
+        this.SetLabel(title);
         double num = start;
         while (num <= end + step * 0.5) {
             this.GetPoints().Add(new DoublePoint(num, function(num)));
@@ -16,7 +16,7 @@ internal sealed class FunctionSeries : global::ChartSeries2 {
     /// Parametric form: each parameter value is mapped through both functions to give one point.
     /// </summary>
     public FunctionSeries(global::System.Func<double, double> functionX, global::System.Func<double, double> functionY, double start, double end, double step, string title = null) {
-        this.SetTitle(title);
+        this.SetLabel(title);
         double num = start;
         while (num <= end + step * 0.5) {
             this.GetPoints().Add(new DoublePoint(functionX(num), functionY(num)));

@@ -73,8 +73,8 @@ internal abstract class GeometryElement : FormatterBase
 	/// </summary>
 	public void ResolveEndpoints()
 	{
-		SetStart((GetStartName() != null) ? GetHost().pyl(GetStartName()) : GetHost().pyg());
-		SetEnd((GetEndName() != null) ? GetHost().pyl(GetEndName()) : GetHost().pyr());
+		SetStart((GetStartName() != null) ? GetHost().GetAxis(GetStartName()) : GetHost().GetDefaultXAxis());
+		SetEnd((GetEndName() != null) ? GetHost().GetAxis(GetEndName()) : GetHost().GetDefaultYAxis());
 	}
 
 	public virtual void Render(RenderContext context)
@@ -83,20 +83,20 @@ internal abstract class GeometryElement : FormatterBase
 
 	public Point2D CreateBounds(double x, double y)
 	{
-		return GetStart().ToBitmapLocationFloat(x, y, GetEnd());
+		return GetStart().ToScreen(x, y, GetEnd());
 	}
 
 	public Point2D CreateBoundsFromRect(DoublePoint bitmapPoint)
 	{
-		return GetStart().ToBitmapLocationFloat(bitmapPoint.GetX(), bitmapPoint.GetY(), GetEnd());
+		return GetStart().ToScreen(bitmapPoint.GetX(), bitmapPoint.GetY(), GetEnd());
 	}
 
 	public DoublePoint CreateRectFromBounds(Point2D bitmapPoint)
 	{
-		return GetStart().ToNormalizedCoordinatesFloat(bitmapPoint.X(), bitmapPoint.Y(), GetEnd());
+		return GetStart().ToGeographic(bitmapPoint.X(), bitmapPoint.Y(), GetEnd());
 	}
 
-	protected override FormatMatch HitTest(HitTestArgs instanceAccessor)
+	protected override FormatMatch ResolveItemCore(HitTestArgs instanceAccessor)
 	{
 		return null;
 	}
@@ -108,10 +108,10 @@ internal abstract class GeometryElement : FormatterBase
 	/// </summary>
 	protected Bounds ComputeUnionRect()
 	{
-		double left = Math.Min(GetStart().rqg().X(), GetStart().rpx().X());
-		double top = Math.Min(GetEnd().rqg().Y(), GetEnd().rpx().Y());
-		double right = Math.Max(GetStart().rqg().X(), GetStart().rpx().X());
-		double bottom = Math.Max(GetEnd().rqg().Y(), GetEnd().rpx().Y());
+		double left = Math.Min(GetStart().GetScreenMin().X(), GetStart().GetScreenMax().X());
+		double top = Math.Min(GetEnd().GetScreenMin().Y(), GetEnd().GetScreenMax().Y());
+		double right = Math.Max(GetStart().GetScreenMin().X(), GetStart().GetScreenMax().X());
+		double bottom = Math.Max(GetEnd().GetScreenMin().Y(), GetEnd().GetScreenMax().Y());
 		Bounds resultRect = new Bounds(left, top, right - left, bottom - top);
 		return resultRect;
 	}

@@ -24,54 +24,54 @@ internal sealed class HeatMapSeries : ChartSeries
 		: base()
 	{
 		this.SetTitle(StringTable.Lookup(1353978576));
-		this.Filled(true);
-		this.LabelFormat(StringTable.Lookup(1353978494));
+		this.SetInterpolate(true);
+		this.SetLabelFormat(StringTable.Lookup(1353978494));
 		// Zero spacing means no labels are drawn until a positive value is set.
-		this.LabelSpacing(0.0);
+		this.SetLabelFontSize(0.0);
 	}
 
 	/// <summary>The x axis value of the first column of the values.</summary>
-	public double XMin() { var re = this; return re.xMin; }
+	public double GetX0() { var re = this; return re.xMin; }
 
-	public void XMin(double value)
+	public void SetX0(double value)
 	{
 		xMin = value;
 	}
 
 	/// <summary>The x axis value of the last column of the values.</summary>
-	public double XMax() { var re = this; return re.xMax; }
+	public double GetX1() { var re = this; return re.xMax; }
 
-	public void XMax(double value)
+	public void SetX1(double value)
 	{
 		xMax = value;
 	}
 
 	/// <summary>The y axis value of the first row of the values.</summary>
-	public double YMin() { var re = this; return re.yMin; }
+	public double GetY0() { var re = this; return re.yMin; }
 
-	public void YMin(double value)
+	public void SetY0(double value)
 	{
 		yMin = value;
 	}
 
 	/// <summary>The y axis value of the last row of the values.</summary>
-	public double YMax() { var re = this; return re.yMax; }
+	public double GetY1() { var re = this; return re.yMax; }
 
-	public void YMax(double value)
+	public void SetY1(double value)
 	{
 		yMax = value;
 	}
 
-	public double[,] Values() { var re = this; return re.values; }
+	public double[,] GetData() { var re = this; return re.values; }
 
-	public void Values(double[,] value)
+	public void SetData(double[,] value)
 	{
 		values = value;
 	}
 
-	public bool Filled() { var re = this; return re.filled; }
+	public bool GetInterpolate() { var re = this; return re.filled; }
 
-	public void Filled(bool value)
+	public void SetInterpolate(bool value)
 	{
 		filled = value;
 	}
@@ -97,9 +97,9 @@ internal sealed class HeatMapSeries : ChartSeries
 		palette = value;
 	}
 
-	public string PaletteName() { var re = this; return re.paletteName; }
+	public string GetColorAxisKey() { var re = this; return re.paletteName; }
 
-	public void PaletteName(string value)
+	public void SetColorAxisKey(string value)
 	{
 		paletteName = value;
 	}
@@ -108,28 +108,28 @@ internal sealed class HeatMapSeries : ChartSeries
 
 	public void ScaleType(ScaleType value) { scaleType = value; }
 
-	public RenderMethod FillMode() { var re = this; return re.fillMode; }
+	public RenderMethod GetRenderMethod() { var re = this; return re.fillMode; }
 
-	public void FillMode(RenderMethod value) { fillMode = value; }
+	public void SetRenderMethod(RenderMethod value) { fillMode = value; }
 
 	/// <returns>The format string used for the cell labels.</returns>
-	public string LabelFormat() { var re = this; return re.labelFormat; }
+	public string GetLabelFormat() { var re = this; return re.labelFormat; }
 
-	public void LabelFormat(string value)
+	public void SetLabelFormat(string value)
 	{
 		labelFormat = value;
 	}
 
 	/// <summary>Relative size of the cell labels; no labels are drawn if not positive.</summary>
-	public double LabelSpacing() { var re = this; return re.labelSpacing; }
+	public double GetLabelFontSize() { var re = this; return re.labelSpacing; }
 
-	public void LabelSpacing(double value)
+	public void SetLabelFontSize(double value)
 	{
 		labelSpacing = value;
 	}
 
 	/// <summary>
-	/// Needed after changing Values in place, because the reference-based hash in Paint cannot
+	/// Needed after changing Data in place, because the reference-based hash in Write cannot
 	/// detect that.
 	/// </summary>
 	public void InvalidateCache()
@@ -137,9 +137,9 @@ internal sealed class HeatMapSeries : ChartSeries
 		cachedImage = null;
 	}
 
-	public override void Paint(RenderContext rc)
+	public override void Write(RenderContext rc)
 	{
-		if (Values() == null) {
+		if (GetData() == null) {
 			// Dropping the image ensures a fresh one is built when values are set again.
 			cachedImage = null;
 			return;
@@ -149,23 +149,23 @@ internal sealed class HeatMapSeries : ChartSeries
 		}
 		int i,
 			j;
-		double left = XMin();
-		double right = XMax();
-		double bottom = YMin();
-		double top = YMax();
-		int xSize = Values().GetLength(0);
-		int ySize = Values().GetLength(1);
+		double left = GetX0();
+		double right = GetX1();
+		double bottom = GetY0();
+		double top = GetY1();
+		int xSize = GetData().GetLength(0);
+		int ySize = GetData().GetLength(1);
 		// Values are samples from XMin to XMax, so columns need at least two entries for a finite
 		// gap. For example, 0..10 with 11 columns gives a gap of 1.
-		double xGap = (XMax() - XMin()) / (xSize - 1);
-		double yGap = (YMax() - YMin()) / (ySize - 1);
+		double xGap = (GetX1() - GetX0()) / (xSize - 1);
+		double yGap = (GetY1() - GetY0()) / (ySize - 1);
 		// Center puts each sample in the middle of its cell, so the drawn area grows by half a gap
 		// on each side. For example, 0..10 with gap 1 becomes -0.5..10.5.
 		if (ScaleType() == global::ScaleType.Center) {
 			if (XAxis().IsLogarithmic()) {
 				// On a log axis the half gap is a ratio. For example, 1..100 with 3 columns gives
 				// logGap = ln 10, so the bounds become about 0.316..316.
-				double logGapX = Math.Log(XMax() / XMin()) / (xSize - 1);
+				double logGapX = Math.Log(GetX1() / GetX0()) / (xSize - 1);
 				left *= Math.Exp(logGapX / -2.0);
 				right *= Math.Exp(logGapX / 2.0);
 			} else {
@@ -173,7 +173,7 @@ internal sealed class HeatMapSeries : ChartSeries
 				right += xGap / 2.0;
 			}
 			if (YAxis().IsLogarithmic()) {
-				double logGapY = Math.Log(YMax() / YMin()) / (ySize - 1);
+				double logGapY = Math.Log(GetY1() / GetY0()) / (ySize - 1);
 				bottom *= Math.Exp(logGapY / -2.0);
 				top *= Math.Exp(logGapY / 2.0);
 			} else {
@@ -184,11 +184,11 @@ internal sealed class HeatMapSeries : ChartSeries
 		Point2D lowCorner = ToScreenPoint(left, bottom);
 		Point2D highCorner = ToScreenPoint(right, top);
 		Bounds rect = new Bounds(lowCorner, highCorner);
-		bool useImage = FillMode() == RenderMethod.Bitmap;
+		bool useImage = GetRenderMethod() == RenderMethod.Bitmap;
 		// Arrays keep the default object hash, so this tracks which array is set, not its
 		// contents. After editing the array in place, call InvalidateCache.
-		int valuesHash = Values().GetHashCode();
-		int paletteHash = Palette().GetChangeHash();
+		int valuesHash = GetData().GetHashCode();
+		int paletteHash = Palette().GetPropertyCount();
 		// Rebuild in bitmap mode when no image is cached, and in either mode when the values or
 		// palette hash changes. The hashes are stored in rectangle mode too, so switching to
 		// bitmap mode builds an image only if it has none.
@@ -202,7 +202,7 @@ internal sealed class HeatMapSeries : ChartSeries
 		Bounds clip = CreateSegment();
 		if (useImage) {
 			if (cachedImage != null) {
-				DrawingExtensions.DrawClippedTiles(rc, clip, cachedImage, rect.Left(), rect.Bottom(), rect.Width(), rect.Height(), 1.0, Filled());
+				DrawingExtensions.DrawClippedTiles(rc, clip, cachedImage, rect.Left(), rect.Bottom(), rect.Width(), rect.Height(), 1.0, GetInterpolate());
 			}
 		} else {
 			lowCorner = NormalizeOrientation(lowCorner);
@@ -213,7 +213,7 @@ internal sealed class HeatMapSeries : ChartSeries
 			double cellHeight = (highCorner.Y() - lowCorner.Y()) / ySize;
 			for (i = 0 ; i < xSize ; i++) {
 				for (j = 0 ; j < ySize ; j++) {
-					ArgbColor color = ColorMapper.Map(Palette(), Values()[i, j]);
+					ArgbColor color = ColorMapper.Map(Palette(), GetData()[i, j]);
 					Point2D cellLow = NormalizeOrientation(new Point2D(lowCorner.X() + i * cellWidth, lowCorner.Y() + j * cellHeight));
 					Point2D cellHigh = NormalizeOrientation(new Point2D(lowCorner.X() + (i + 1) * cellWidth, lowCorner.Y() + (j + 1) * cellHeight));
 					Bounds cell = new Bounds(cellLow, cellHigh);
@@ -221,21 +221,21 @@ internal sealed class HeatMapSeries : ChartSeries
 				}
 			}
 		}
-		if (LabelSpacing() > 0.0) {
+		if (GetLabelFontSize() > 0.0) {
 			DrawLabels(rc, rect);
 		}
 	}
 
-	public override HitResult GetHitInfo(Point2D point, bool interpolate)
+	public override HitResult FindCandidate(Point2D point, bool interpolate)
 	{
 		// Without fill, the tracker always snaps to the nearest sample.
-		if (!Filled()) {
+		if (!GetInterpolate()) {
 			interpolate = false;
 		}
 		HitResult result;
 		double i,
 			j;
-		DoublePoint dataPoint = ToScreenPoint(point);
+		DoublePoint dataPoint = InverseTransform(point);
 		if (!ContainsPoint(dataPoint)) {
 			return null;
 		}
@@ -244,18 +244,18 @@ internal sealed class HeatMapSeries : ChartSeries
 		// i and j are fractional sample indices. For example, XMin 0, XMax 10, 11 columns and
 		// pointer x 3.4 give i = 3.4.
 		if (XAxis().IsLogarithmic()) {
-			double logGapX = Math.Log(XMax() / XMin()) / (Values().GetLength(0) - 1);
-			i = Math.Log(dataPoint.GetX() / XMin()) / logGapX;
+			double logGapX = Math.Log(GetX1() / GetX0()) / (GetData().GetLength(0) - 1);
+			i = Math.Log(dataPoint.GetX() / GetX0()) / logGapX;
 		} else {
-			double xGap = (XMax() - XMin()) / (Values().GetLength(0) - 1);
-			i = (dataPoint.GetX() - XMin()) / xGap;
+			double xGap = (GetX1() - GetX0()) / (GetData().GetLength(0) - 1);
+			i = (dataPoint.GetX() - GetX0()) / xGap;
 		}
 		if (YAxis().IsLogarithmic()) {
-			double logGapY = Math.Log(YMax() / YMin()) / (Values().GetLength(1) - 1);
-			j = Math.Log(dataPoint.GetY() / YMin()) / logGapY;
+			double logGapY = Math.Log(GetY1() / GetY0()) / (GetData().GetLength(1) - 1);
+			j = Math.Log(dataPoint.GetY() / GetY0()) / logGapY;
 		} else {
-			double yGap = (YMax() - YMin()) / (Values().GetLength(1) - 1);
-			j = (dataPoint.GetY() - YMin()) / yGap;
+			double yGap = (GetY1() - GetY0()) / (GetData().GetLength(1) - 1);
+			j = (dataPoint.GetY() - GetY0()) / yGap;
 		}
 		// Snapping rounds to the nearest sample and moves both the data point and the screen point
 		// onto it. For example, i = 3.4 becomes 3, so x becomes 3.
@@ -263,23 +263,23 @@ internal sealed class HeatMapSeries : ChartSeries
 			i = Math.Round(i);
 			j = Math.Round(j);
 			if (XAxis().IsLogarithmic()) {
-				double logGapX = Math.Log(XMax() / XMin()) / (Values().GetLength(0) - 1);
-				x = XMin() * Math.Exp(i * logGapX);
+				double logGapX = Math.Log(GetX1() / GetX0()) / (GetData().GetLength(0) - 1);
+				x = GetX0() * Math.Exp(i * logGapX);
 			} else {
-				double xGap = (XMax() - XMin()) / (Values().GetLength(0) - 1);
-				x = i * xGap + XMin();
+				double xGap = (GetX1() - GetX0()) / (GetData().GetLength(0) - 1);
+				x = i * xGap + GetX0();
 			}
 			if (YAxis().IsLogarithmic()) {
-				double logGapY = Math.Log(YMax() / YMin()) / (Values().GetLength(1) - 1);
-				y = YMin() * Math.Exp(j * logGapY);
+				double logGapY = Math.Log(GetY1() / GetY0()) / (GetData().GetLength(1) - 1);
+				y = GetY0() * Math.Exp(j * logGapY);
 			} else {
-				double yGap = (YMax() - YMin()) / (Values().GetLength(1) - 1);
-				y = j * yGap + YMin();
+				double yGap = (GetY1() - GetY0()) / (GetData().GetLength(1) - 1);
+				y = j * yGap + GetY0();
 			}
 			dataPoint = new DoublePoint(x, y);
 			point = ToScreenPoint(dataPoint);
 		}
-		double value = Interpolate(Values(), i, j);
+		double value = Interpolate(GetData(), i, j);
 		Element3 colorAxis = Palette() as Element3;
 		string colorAxisTitle = colorAxis != null ? colorAxis.Title() : null;
 		if (colorAxisTitle == null) {
@@ -293,7 +293,7 @@ internal sealed class HeatMapSeries : ChartSeries
 		result.SetIndex(-1.0);
 		// GetTitle is the template. Its arguments in order are the label, x title, x value, y
 		// title, y value, colour axis title and cell value.
-		result.SetText(FormatHelpers.FormatTemplate(ActualCulture(), GetTitle(), null, new object[] {
+		result.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), null, new object[] {
 			GetLabel(),
 			XAxis().Title() ?? StringTable.Lookup(1354098691),
 			XAxis().FormatValue(dataPoint.GetX()),
@@ -311,21 +311,21 @@ internal sealed class HeatMapSeries : ChartSeries
 		HeatMapSeries recipient = this;
 		// The palette is looked up by name, or falls back to the model default when no name is
 		// set. Paint throws if it ends up null.
-		IRenderable palette = recipient.PaletteName() != null ? recipient.Model().FindPalette(recipient.PaletteName()) as IRenderable : recipient.Model().DefaultPalette();
+		IRenderable palette = recipient.GetColorAxisKey() != null ? recipient.GetHost().GetAxis(recipient.GetColorAxisKey()) as IRenderable : recipient.GetHost().GetDefaultColorAxis();
 		recipient.Palette(palette);
 	}
 
 	/// <summary>Sets the axis limit caches from the x and y ranges, widened by half a cell on each side when the values mark cell centers.</summary>
 	protected internal void PadBounds()
 	{
-		int xLength = Values().GetLength(0),
-			yLength = Values().GetLength(1);
+		int xLength = GetData().GetLength(0),
+			yLength = GetData().GetLength(1);
 		// MaxX receives the smaller x limit and MinX the larger; the same holds for y.
 		// ContainsPoint depends on this order.
-		MaxX(Math.Min(XMin(), XMax()));
-		MinX(Math.Max(XMin(), XMax()));
-		MaxY(Math.Min(YMin(), YMax()));
-		MinY(Math.Max(YMin(), YMax()));
+		MaxX(Math.Min(GetX0(), GetX1()));
+		MinX(Math.Max(GetX0(), GetX1()));
+		MaxY(Math.Min(GetY0(), GetY1()));
+		MinY(Math.Max(GetY0(), GetY1()));
 		if (ScaleType() == global::ScaleType.Center) {
 			double gapB;
 			if (XAxis().IsLogarithmic()) {
@@ -358,8 +358,8 @@ internal sealed class HeatMapSeries : ChartSeries
 		base.Close();
 		HeatMapSeries recipient = this;
 		recipient.PadBounds();
-		recipient.MinValue(MatrixExtensions.Minimum(recipient.Values(), true));
-		recipient.MaxValue(MatrixExtensions.Maximum(recipient.Values()));
+		recipient.MinValue(MatrixExtensions.Minimum(recipient.GetData(), true));
+		recipient.MaxValue(MatrixExtensions.Maximum(recipient.GetData()));
 	}
 
 	protected internal override void ReadData()
@@ -384,15 +384,15 @@ internal sealed class HeatMapSeries : ChartSeries
 			areaY;
 		double value;
 		Bounds clip = CreateSegment();
-		areaX = Values().GetLength(0);
-		areaY = Values().GetLength(1);
+		areaX = GetData().GetLength(0);
+		areaY = GetData().GetLength(1);
 		// The font size is one cell's screen height times LabelSpacing. For example, a height of
 		// 200 with 10 rows and a spacing of 0.5 gives 10.
-		double fontSize = rect.Height() / areaY * LabelSpacing();
-		double xLow = XMin();
-		double xHigh = XMax();
-		double yLow = YMin();
-		double yHigh = YMax();
+		double fontSize = rect.Height() / areaY * GetLabelFontSize();
+		double xLow = GetX0();
+		double xHigh = GetX1();
+		double yLow = GetY0();
+		double yHigh = GetY1();
 		Point2D lowCorner = NormalizeOrientation(ToScreenPoint(xLow, yLow));
 		Point2D highCorner = NormalizeOrientation(ToScreenPoint(xHigh, yHigh));
 		// Labels sit at sample positions spaced by count - 1, which are the cell centres under
@@ -402,14 +402,14 @@ internal sealed class HeatMapSeries : ChartSeries
 		for (row = 0 ; row < areaX ; ++row) {
 			for (cell = 0 ; cell < areaY ; ++cell) {
 				Point2D param = NormalizeOrientation(new Point2D(lowCorner.X() + row * cellGapX, lowCorner.Y() + cell * cellGapY));
-				value = Interpolate(Values(), row, cell);
+				value = Interpolate(GetData(), row, cell);
 				// Text is black on bright cells (HSV value above 0.6) and white otherwise, to keep
 				// it readable.
 				ArgbColor symbol = ColorExtensions.ToHsv(ColorMapper.Map(Palette(), value))[2] > 0.6
 					? NamedColors.Black
 					: NamedColors.White;
 				string text = FormatLabel(value, row, cell);
-				DrawingExtensions.DrawLabel(store, clip, param, text, symbol, ActualFont(), fontSize, 500.0, 0.0, HorizontalAlign.Center, VerticalAlign.Middle, null);
+				DrawingExtensions.DrawLabel(store, clip, param, text, symbol, ResolveFormat(), fontSize, 500.0, 0.0, HorizontalAlign.Center, VerticalAlign.Middle, null);
 			}
 		}
 	}
@@ -417,8 +417,8 @@ internal sealed class HeatMapSeries : ChartSeries
 	/// <summary>Formats the label of the cell at x index <em>row</em> and y index <em>column</em>, holding <em>value</em>.</summary>
 	protected string FormatLabel(double value, int row, int column)
 	{
-		string recipient = LabelFormat();
-		string re = value.ToString(recipient, ActualCulture());
+		string recipient = GetLabelFormat();
+		string re = value.ToString(recipient, GetCulture());
 		return re;
 	}
 
@@ -523,11 +523,11 @@ internal sealed class HeatMapSeries : ChartSeries
 			columnNumberY;
 		// When an axis runs backwards on screen, the pixel order is flipped so the bitmap matches
 		// the rendered direction.
-		bool xReversed = XAxis().Transform(XMin()) > XAxis().Transform(XMax());
-		bool yReversed = YAxis().Transform(YMin()) > YAxis().Transform(YMax());
+		bool xReversed = XAxis().Transform(GetX0()) > XAxis().Transform(GetX1());
+		bool yReversed = YAxis().Transform(GetY0()) > YAxis().Transform(GetY1());
 		swapped = IsSwapped();
-		xSize = Values().GetLength(0);
-		ySize = Values().GetLength(1);
+		xSize = GetData().GetLength(0);
+		ySize = GetData().GetLength(1);
 		// A swapped chart transposes the pixel grid so that x runs vertically.
 		pixels = swapped ? new ArgbColor[ySize, xSize] : new ArgbColor[xSize, ySize];
 		for (index = 0 ; index < xSize ; ++index) {
@@ -535,9 +535,9 @@ internal sealed class HeatMapSeries : ChartSeries
 			for (a = 0 ; a < ySize ; ++a) {
 				columnNumberY = yReversed ? ySize - 1 - a : a;
 				if (swapped) {
-					pixels[a, index] = ColorMapper.Map(Palette(), Values()[columnNumberX, columnNumberY]);
+					pixels[a, index] = ColorMapper.Map(Palette(), GetData()[columnNumberX, columnNumberY]);
 				} else {
-					pixels[index, a] = ColorMapper.Map(Palette(), Values()[columnNumberX, columnNumberY]);
+					pixels[index, a] = ColorMapper.Map(Palette(), GetData()[columnNumberX, columnNumberY]);
 				}
 			}
 		}

@@ -51,18 +51,18 @@ internal abstract class ImageCodecBase : FormatterBase
 	/// Prefers an exact candidate and falls back to a loose one; the loose search runs only when
 	/// the exact one gives null.
 	/// </summary>
-	protected override FormatMatch __nf8caacd8c8f246d11166a829(HitTestArgs args)
+	protected override FormatMatch ResolveItemCore(HitTestArgs args)
 	{
-		HitResult result = FindCandidate(args.lwb(), true) ?? FindCandidate(args.lwb(), false);
+		HitResult result = FindCandidate(args.Item(), true) ?? FindCandidate(args.Item(), false);
 		if (result != null)
 		{
 			// A candidate farther from the point than the allowed distance counts as no hit, even
 			// when one was found.
-			if (result.pkg().DistanceTo(args.lwb()) > args.ror())
+			if (result.GetPosition().DistanceTo(args.Item()) > args.Weight())
 			{
 				return null;
 			}
-			return new FormatMatch(this, result.pkg(), result.pkc(), result.pkd());
+			return new FormatMatch(this, result.GetPosition(), result.GetItem(), result.GetIndex());
 		}
 		return null;
 	}

@@ -57,7 +57,7 @@ internal abstract partial class ItemSourceBase : ImageCodecBase
 				// The position counter lives in the state object, so each call starts counting
 				// again from zero.
 				state.CurrentPosition = 0;
-				result = items.Cast<object>().FirstOrDefault(new Func<object, bool>(state.fgx));
+				result = items.Cast<object>().FirstOrDefault(new Func<object, bool>(state.IsTarget));
 			}
 		}
 		return result;
@@ -75,5 +75,11 @@ internal abstract partial class ItemSourceBase : ImageCodecBase
 	{
 		public int CurrentPosition;
 		public int TargetIndex;
+
+		/// <summary>True for the item at the target position; each call moves the position on.</summary>
+		public bool IsTarget(object item)
+		{
+			return CurrentPosition++ == TargetIndex;
+		}
 	}
 }

@@ -63,8 +63,8 @@ internal abstract class ObservableStoreBase : NotifyBase {
     }
 
     protected ArgbColor ResolveFallbackSource() {
-        if (bvb() != null) {
-            return bvb().GetOrigin().ReplaceIfWhite(EventRelay.DefaultOrigin);
+        if (GetParent() != null) {
+            return GetParent().GetOrigin().ReplaceIfWhite(EventRelay.DefaultOrigin);
         }
         return EventRelay.DefaultOrigin;
     }
@@ -94,7 +94,7 @@ internal abstract class ObservableStoreBase : NotifyBase {
         }
         // -1 asks whether the store holds exactly one item, not whether -1 itself is stored.
         if (item == -1) {
-            return store.IsSingleton();
+            return store.IsSingleton;
         }
         return store.HasFlag(item, null);
     }

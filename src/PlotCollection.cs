@@ -97,7 +97,7 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
         set
         {
             T t = value;
-            t.bvb(this.parent);
+            t.SetParent(this.parent);
             this.items[index] = value;
         }
     }
@@ -122,13 +122,13 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     {
         // An item may belong to only one parent at a time, so it must be removed from its old
         // collection, which clears its parent, before it is added here.
-        if (item.bvb() != null)
+        if (item.GetParent() != null)
         {
             throw new System.InvalidOperationException("Cannot add an item which is already the child of a different item.");
         }
         // The parent is set before the item enters the list, so listeners notified below already
         // see it attached.
-        item.bvb(this.parent);
+        item.SetParent(this.parent);
         this.items.Add(item);
         this.RaiseChanged(new T[] { item }, null);
     }
@@ -143,7 +143,7 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
         List<T> list = new List<T>();
         foreach (T t in this.items)
         {
-            t.bvb(null);
+            t.SetParent(null);
             list.Add(t);
         }
         this.items.Clear();
@@ -172,7 +172,7 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     /// </summary>
     public bool Remove(T item)
     {
-        item.bvb(null);
+        item.SetParent(null);
         bool result = this.items.Remove(item);
         // Only an actual removal is reported.
         if (result)
@@ -196,11 +196,11 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     /// </summary>
     public void Insert(int index, T item)
     {
-        if (item.bvb() != null)
+        if (item.GetParent() != null)
         {
             throw new System.InvalidOperationException("Cannot add an item which is already the child of a different item.");
         }
-        item.bvb(this.parent);
+        item.SetParent(this.parent);
         this.items.Insert(index, item);
         this.RaiseChanged(new T[] { item }, null);
     }
@@ -213,7 +213,7 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
         // Reading through the indexer makes an out-of-range index throw before any parent is
         // cleared.
         T val = this[index];
-        val.bvb(null);
+        val.SetParent(null);
         this.items.RemoveAt(index);
         this.RaiseChanged(null, new T[] { val });
     }

@@ -213,7 +213,7 @@ internal sealed class PlotSeries : ChartSeries
     {
         foreach (BoundingBox xyPoint in xyPoints)
         {
-            ArgbColor color = ColorAxisExtensions.GetColor(GetAxis(), xyPoint.GetDepth());
+            ArgbColor color = ColorMapper.Map(GetAxis(), xyPoint.GetDepth());
             Bounds rectangle = new Bounds(ToScreenPoint(xyPoint.GetMin().GetX(), xyPoint.GetMin().GetY()), ToScreenPoint(xyPoint.GetMax().GetX(), xyPoint.GetMax().GetY()));
             DrawingExtensions.DrawClippedRect(graph, drawingArea, rectangle, color, NamedColors.Transparent, 0.0);
             // Value labels are drawn only when the gap is above zero; zero or negative draws

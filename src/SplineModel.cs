@@ -98,9 +98,9 @@ internal class SplineModel : Axis
         return dotNo - 0.5 + GetOffsets()[dotNo];
     }
 
-    public override void Split(out IList<double> values, out IList<double> attributes, out IList<double> dif)
+    public override void GetTickValues(out IList<double> values, out IList<double> attributes, out IList<double> dif)
     {
-        base.Split(out values, out attributes, out dif);
+        base.GetTickValues(out values, out attributes, out dif);
         // Difference values are always dropped, so this axis never reports a second tick series.
         dif.Clear();
         if (!IsNormalized())
@@ -168,10 +168,10 @@ internal class SplineModel : Axis
     {
         // Bounds run half a step past each end so every label sits in the middle of its slot; with
         // no labels the range is -0.5..0.5.
-        SetBound(-.5);
+        Include(-.5);
         var list = GetActiveNames();
-        if (list.Count > 0) SetBound(list.Count - 1 + .5);
-        else SetBound(+.5);
+        if (list.Count > 0) Include(list.Count - 1 + .5);
+        else Include(+.5);
         base.ApplyBounds();
         SetActualMajorStep(1);
     }
@@ -197,14 +197,14 @@ internal class SplineModel : Axis
         var plots = bC
             .Where(p => p.TryReadChunk(this))
             .ToList()
-            .OfType<PlotSeries>()
+            .OfType<acu>()
             .ToList();
         var plotNames = plots
-            .OfType<VariantSeries>()
-            .Where(v => v.IsVisible())
+            .OfType<avn>()
+            .Where(v => v.AutoRange())
             .ToList();
         var selectedVariants = plotNames
-            .Select(v => v.GetName())
+            .Select(v => v.Format())
             .Distinct()
             .ToList();
 
@@ -214,7 +214,7 @@ internal class SplineModel : Axis
             // The extra zero keeps Max from throwing on an empty sequence and keeps the result at
             // least 0.
             var yMax = plotNames
-                .Where(v => v.GetName() == selectedVariants[i])
+                .Where(v => v.Format() == selectedVariants[i])
                 .Select(v => v.GetWeight())
                 .Concat(new double[1])
                 .Max();
@@ -224,7 +224,7 @@ internal class SplineModel : Axis
                 // variants, not per variant.
                 var position = 0;
                 if (plotNames
-                    .SelectMany(v => v.GetPieces())
+                    .SelectMany(v => v.GetItems())
                     .Any(piece => piece.ResolveIndex(position++) == dot))
                     GetWeights()[dot] += yMax;
             }
@@ -233,14 +233,14 @@ internal class SplineModel : Axis
         }
 
         var counterSpans = plots
-            .Where(p => p is CounterSeries)
+            .Where(p => !(p is avn stacked && stacked.AutoRange()))
             .ToList();
         foreach (var span in counterSpans)
         {
             for (var dot = 0; dot < dotNames.Count; ++dot)
             {
                 var position = 0;
-                // Each counter series adds its weight once for every item that resolves to this
+                // Each series that does not stack adds its weight once for every item that resolves to this
                 // category.
                 var tally = span.GetItems().Count(piece => piece.ResolveIndex(position++) == dot);
                 GetWeights()[dot] += span.GetWeight() * tally;
@@ -262,7 +262,7 @@ internal class SplineModel : Axis
         {
             var position = 0;
             if (!plotNames
-                .SelectMany(v => v.GetPieces())
+                .SelectMany(v => v.GetItems())
                 .All(piece => piece.ResolveIndex(position++) != dot))
             {
                 GetBoundaries()[row, dot] = GetOffsets()[dot];
@@ -313,7 +313,7 @@ internal class SplineModel : Axis
         }
     }
 
-    protected override string LabelAt(double value)
+    protected override string FormatDouble(double value)
     {
         // The cast truncates toward zero, so values between -1 and 0 map to the first label.
         var intValue = (int) value;
@@ -330,7 +330,7 @@ internal class SplineModel : Axis
         {
             sourceNames.Clear();
             sourceNames.AddRange(FormatHelpers.Join(GetSource(), GetLabel(),
-                GetFormatString(), GetCulture()));
+                GetStringFormat(), GetCulture()));
         }
         else if (GetNameList().Count == 0)
         {
@@ -338,7 +338,7 @@ internal class SplineModel : Axis
             {
                 if (!plot.TryReadChunk(this)) continue;
 
-                if (plot is PlotSeries variants)
+                if (plot is acu variants)
                 {
                     while (GetNameList().Count < variants.GetItems().Count)
                         GetNameList().Add((GetNameList().Count + 1).ToString(CultureInfo.InvariantCulture));
