@@ -281,41 +281,41 @@ abstract class ChartSeries3 : SettingsBase
         // the start axis, and IsMirrored does the same for the end axis.
         if (!IsSmooth())
         {
-            left = GetHost().pyu().Left();
+            left = GetHost().GetPlotArea().Left();
         }
         else
         {
-            left = GetStart().rqg().X();
+            left = GetStart().GetScreenMin().X();
         }
 
         double bottom;
         if (!IsMirrored())
         {
-            bottom = GetHost().pyu().Bottom();
+            bottom = GetHost().GetPlotArea().Bottom();
         }
         else
         {
-            bottom = GetEnd().rqg().Y();
+            bottom = GetEnd().GetScreenMin().Y();
         }
 
         double right;
         if (!IsSmooth())
         {
-            right = GetHost().pyu().Right();
+            right = GetHost().GetPlotArea().Right();
         }
         else
         {
-            right = GetStart().rpx().X();
+            right = GetStart().GetScreenMax().X();
         }
 
         double top;
         if (!IsMirrored())
         {
-            top = GetHost().pyu().Top();
+            top = GetHost().GetPlotArea().Top();
         }
         else
         {
-            top = GetEnd().rpx().Y();
+            top = GetEnd().GetScreenMax().Y();
         }
 
         Bounds rect = Bounds.FromCorners(left, bottom, right, top);
@@ -426,14 +426,14 @@ abstract class ChartSeries3 : SettingsBase
     /// Returns a match on the nearest cached point when the cursor lies strictly within the
     /// tolerance; null before the first Render.
     /// </summary>
-    protected override FormatMatch HitTest(HitTestArgs args)
+    protected override FormatMatch ResolveItemCore(HitTestArgs args)
     {
         if (_currvalue == null)
         {
             return null;
         }
-        Point2D nearest = Geometry.ktw(args.lwb(), _currvalue);
-        if ((args.lwb() - nearest).Magnitude() < args.ror())
+        Point2D nearest = Geometry.NearestPointOnPolyline(args.Item(), _currvalue);
+        if ((args.Item() - nearest).Magnitude() < args.Weight())
         {
             return new FormatMatch(this, nearest, null, 0.0);
         }
@@ -449,22 +449,22 @@ abstract class ChartSeries3 : SettingsBase
     /// </summary>
     protected virtual void UpdateBounds()
     {
-        LowerBound(Math.Max(MinimumX(), GetStart().mgk()));
-        DomainStart(Math.Min(StartOffset(), GetStart().mgj()));
-        UpperBound(Math.Max(MaximumX(), GetEnd().mgk()));
-        DomainEnd(Math.Min(EndOffset(), GetEnd().mgj()));
+        LowerBound(Math.Max(MinimumX(), GetStart().GetActualMinimum()));
+        DomainStart(Math.Min(StartOffset(), GetStart().GetActualMaximum()));
+        UpperBound(Math.Max(MaximumX(), GetEnd().GetActualMinimum()));
+        DomainEnd(Math.Min(EndOffset(), GetEnd().GetActualMaximum()));
 
         if (!IsSmooth())
         {
-            double right = GetStart().__na984c79cd65a31843215f33e(GetHost().pyu().Right());
-            double left = GetStart().__na984c79cd65a31843215f33e(GetHost().pyu().Left());
+            double right = GetStart().InverseTransform(GetHost().GetPlotArea().Right());
+            double left = GetStart().InverseTransform(GetHost().GetPlotArea().Left());
             DomainStart(Math.Max(left, right));
             LowerBound(Math.Min(left, right));
         }
         if (!IsMirrored())
         {
-            double top = GetEnd().__na984c79cd65a31843215f33e(GetHost().pyu().Top());
-            double bottom = GetEnd().__na984c79cd65a31843215f33e(GetHost().pyu().Bottom());
+            double top = GetEnd().InverseTransform(GetHost().GetPlotArea().Top());
+            double bottom = GetEnd().InverseTransform(GetHost().GetPlotArea().Bottom());
             DomainEnd(Math.Max(bottom, top));
             UpperBound(Math.Min(bottom, top));
         }

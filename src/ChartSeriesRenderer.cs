@@ -132,7 +132,7 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		threshold = value;
 	}
 
-	public override HitResult SelectNearest(Point2D point, bool interpolate)
+	public override HitResult FindCandidate(Point2D point, bool interpolate)
 	{
 		HitResult result;
 		if (interpolate && CanInterpolate())
@@ -146,53 +146,53 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		if (result != null)
 		{
 			DoublePoint dataPoint = result.GetDataPoint();
-			result.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTrackerFormatString(), result.GetItem(), new object[]
+			result.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), result.GetItem(), new object[]
 			{
 				GetTitle(),
-				GetXAxis().GetTitle() ?? StringTable.Lookup(1354098691),
-				GetXAxis().GetValueText(dataPoint.GetX()),
-				GetYAxis().GetTitle() ?? StringTable.Lookup(1354099195),
-				GetYAxis().GetValueText(dataPoint.GetY())
+				XAxis().Title() ?? StringTable.Lookup(1354098691),
+				XAxis().FormatValue(dataPoint.GetX()),
+				YAxis().Title() ?? StringTable.Lookup(1354099195),
+				YAxis().FormatValue(dataPoint.GetY())
 			}));
 		}
 		return result;
 	}
 
-	public override void Draw(RenderContext rc)
+	public override void Write(RenderContext rc)
 	{
-		double xMin = GetXAxis().GetClipMinimum();
-		double xMax = GetXAxis().GetClipMaximum();
+		double xMin = XAxis().GetActualMinimum();
+		double xMax = XAxis().GetActualMaximum();
 		// Each list keeps its own start index, because the inserted crossing points make the two
 		// lists differ in length. Each search resumes from the previous index.
 		SetWindowStartIndex(this.FindWindowStartIndex<DoublePoint>(abovePoints, new Func<DoublePoint, double>(GetValue), xMin, GetWindowStartIndex()));
 		SetSampleCount(this.FindWindowStartIndex<DoublePoint>(belowPoints, new Func<DoublePoint, double>(GetValue), xMin, GetSampleCount()));
-		double minDistSquared = GetMinimumSegmentLength() * GetMinimumSegmentLength();
-		Bounds clippingRect = GetClippingRect();
+		double minDistSquared = SmoothingTolerance() * SmoothingTolerance();
+		Bounds clippingRect = CreateSegment();
 		rc.CanDraw(clippingRect);
 		SeriesRenderState context = new SeriesRenderState();
-		context.SetPoints(abovePoints);
-		context.SetWindowStartIndex(GetWindowStartIndex());
-		context.SetXMax(xMax);
-		context.SetRenderContext(rc);
-		context.SetClippingRect(clippingRect);
-		context.SetMinDistSquared(minDistSquared);
-		context.SetReverse(false);
-		context.SetColor(GetActualColor());
+		context.SetItems(abovePoints);
+		context.SetStartIndex(GetWindowStartIndex());
+		context.SetStep(xMax);
+		context.SetTarget(rc);
+		context.SetBounds(clippingRect);
+		context.SetWidth(minDistSquared);
+		context.SetIsClosed(false);
+		context.SetOffset(ResolveLineStyle());
 		context.SetFill(ComputePairedOffset());
-		context.SetMarkerFill(GetMarkerFill());
-		context.SetMarkerStroke(GetMarkerStroke());
-		context.SetDashArray(GetActualDashArray());
+		context.SetMarkerFill(ResolveHighlightStyle());
+		context.SetMarkerStroke(ShadowStyle());
+		context.SetValues(ResolveDashPattern());
 		context.SetBaseline(Threshold());
 		// Both passes share one state; the second pass only overrides what differs, so the
 		// Threshold baseline carries over unless IsBuilt replaces it.
 		BuildSegments(context);
-		context.SetPoints(belowPoints);
-		context.SetReverse(GetEnabled());
-		context.SetColor(ComputeShiftedOffset());
+		context.SetItems(belowPoints);
+		context.SetIsClosed(GetEnabled());
+		context.SetOffset(ComputeShiftedOffset());
 		context.SetFill(DimmedLineBrush());
 		context.SetMarkerFill(HoverBrush());
 		context.SetMarkerStroke(SelectionBrush());
-		context.SetDashArray(ResolvedLevels());
+		context.SetValues(ResolvedLevels());
 		if (IsBuilt())
 		{
 			context.SetBaseline(GetScale());
@@ -200,7 +200,7 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		BuildSegments(context);
 		if (!IsBuilt())
 		{
-			double[] markerSizes = new double[] { GetMarkerSize() };
+			double[] markerSizes = new double[] { MarkerSize() };
 			double limit = Threshold();
 			List<DoublePoint> points = GetActualPoints();
 			List<Point2D> aboveMarkers = new List<Point2D>();
@@ -213,37 +213,37 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 			{
 				// Same >= rule as SplitPoints, so each marker takes the colour of its area.
 				DoublePoint point = points[i];
-				(point.GetY() >= limit ? aboveMarkers : belowMarkers).Add(Transform(point.GetX(), point.GetY()));
+				(point.GetY() >= limit ? aboveMarkers : belowMarkers).Add(ToScreenPoint(point.GetX(), point.GetY()));
 				clipCount += point.GetX() > xMax ? 1 : 0;
 				if (clipCount > 1)
 				{
 					break;
 				}
 			}
-			DrawingExtensions.DrawMarkers(rc, clippingRect, aboveMarkers, GetMarkerType(), null, markerSizes, GetMarkerFill(), GetMarkerStroke(), GetMarkerStrokeThickness(), 1, default(Point2D));
-			DrawingExtensions.DrawMarkers(rc, clippingRect, belowMarkers, GetMarkerType(), null, markerSizes, HoverBrush(), SelectionBrush(), GetMarkerStrokeThickness(), 1, default(Point2D));
+			DrawingExtensions.DrawMarkers(rc, clippingRect, aboveMarkers, ValueLabelMode(), null, markerSizes, ResolveHighlightStyle(), ShadowStyle(), ShadowOffset(), 1, default(Point2D));
+			DrawingExtensions.DrawMarkers(rc, clippingRect, belowMarkers, ValueLabelMode(), null, markerSizes, HoverBrush(), SelectionBrush(), ShadowOffset(), 1, default(Point2D));
 		}
 		rc.ResetClip();
 	}
 
-	protected internal override void ApplyDefaults()
+	protected internal override void Reset2()
 	{
-		base.ApplyDefaults();
+		base.Reset2();
 		// defaultColor is only taken from the plot model when the base colour is white;
 		// ComputeShiftedOffset falls back to it.
 		if (GetBaseOffset().IsWhite())
 		{
-			defaultColor = GetPlotModel().GetDefaultColor();
+			defaultColor = GetHost().GetDefaultColor();
 		}
 		if (Layout() == Alignment.Automatic)
 		{
-			Layout(GetPlotModel().GetDefaultLineStyle());
+			Layout(GetHost().GetDefaultLineStyle());
 		}
 	}
 
-	protected internal override void BuildItems()
+	protected internal override void Finish()
 	{
-		base.BuildItems();
+		base.Finish();
 		// Built data bypasses splitting; the lists come straight from the actual and active items.
 		if (IsBuilt())
 		{
@@ -262,11 +262,11 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		// It is fill only, with a transparent stroke.
 		List<Point2D> polygon = new List<Point2D>(CreateBaseline(result, state.GetBaseline()));
 		polygon.AddRange(result);
-		DrawingExtensions.DrawPolylineShape(context.GetRenderContext(), context.GetClippingRect(), polygon, context.GetMinDistSquared(), GetSelectableFillColor(state.GetFill(), -1), NamedColors.Transparent, 1d, Alignment.Solid, Alignment3.Miter, false);
+		DrawingExtensions.DrawPolylineShape(context.GetTarget(), context.GetBounds(), polygon, context.GetWidth(), ResolveChain(state.GetFill(), -1), NamedColors.Transparent, 1d, Alignment.Solid, Alignment3.Miter, false);
 		if (IsBuilt())
 		{
-			double[] markerSizes = new double[] { GetMarkerSize() };
-			DrawingExtensions.DrawMarkers(context.GetRenderContext(), context.GetClippingRect(), result, GetMarkerType(), null, markerSizes, state.GetMarkerFill(), state.GetMarkerStroke(), GetMarkerStrokeThickness(), 1, default(Point2D));
+			double[] markerSizes = new double[] { MarkerSize() };
+			DrawingExtensions.DrawMarkers(context.GetTarget(), context.GetBounds(), result, ValueLabelMode(), null, markerSizes, state.GetMarkerFill(), state.GetMarkerStroke(), ShadowOffset(), 1, default(Point2D));
 		}
 		return result;
 	}
@@ -315,10 +315,10 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		}
 		DoublePoint first = InverseTransform(points[0]);
 		first = new DoublePoint(first.GetX(), baseline);
-		result.Add(Transform(first));
+		result.Add(ToScreenPoint(first));
 		DoublePoint last = InverseTransform(points[points.Count - 1]);
 		last = new DoublePoint(last.GetX(), baseline);
-		result.Add(Transform(last));
+		result.Add(ToScreenPoint(last));
 		if (GetEnabled())
 		{
 			result.Reverse();

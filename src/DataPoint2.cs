@@ -45,12 +45,12 @@ internal abstract class DataPoint2 : IndexedBase, IColorText
 	{
 		if (GetColor().IsEmpty())
 		{
-			if (Index() != -1)
+			if (Index != -1)
 			{
 				return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354103973), new object[]
 				{
 					GetOpacity(),
-					Index()
+					Index
 				});
 			}
 			return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1354098406), new object[]
@@ -63,7 +63,7 @@ internal abstract class DataPoint2 : IndexedBase, IColorText
 			return StringFormatter.FormatCall(GetType(), StringTable.Lookup(1353979490), new object[]
 			{
 				GetOpacity(),
-				Index(),
+				Index,
 				ColorExtensions.GetDisplayName(GetColor())
 			});
 		}

@@ -23,15 +23,15 @@ internal sealed class DataSeries2 : ChartSeries3
     /// </summary>
     protected override IList<Point2D> CreatePoints()
     {
-        var convertedPoints = Points().Select(ToPoint).ToList();
+        var convertedPoints = Points().Select(CreateBoundsFromRect).ToList();
 
         if (Model() != null)
         {
-            var transformedPoints = Geometry.Transform(convertedPoints, SmoothingFactor());
+            var transformedPoints = Geometry.Simplify(convertedPoints, SmoothingFactor());
 
             return Model().BuildCurve(transformedPoints, false, 0.25);
         }
 
-        return Points().Select(ToPoint).ToList();
+        return Points().Select(CreateBoundsFromRect).ToList();
     }
 }

@@ -77,7 +77,7 @@ internal sealed partial class ErrorBarSeries : DataSeries<DataPoint>
 		base.Write(rc);
 		// Error bars are built as screen-space line pairs and drawn in one batched call; null
 		// points and empty lists draw nothing.
-		List<DataPoint> list = lys();
+		List<DataPoint> list = ActualPointsList;
 		if (list == null || list.Count == 0)
 		{
 			return;
@@ -92,17 +92,17 @@ internal sealed partial class ErrorBarSeries : DataSeries<DataPoint>
 			}
 			// The cap vectors go through axis inversion so caps stay perpendicular to the bar when
 			// an axis is reversed.
-			Vector2 verticalCap = ApplyAxisInversion(new Vector2(0.0, Offset()));
-			Vector2 horizontalCap = ApplyAxisInversion(new Vector2(Offset(), 0.0));
+			Vector2 verticalCap = Orientate(new Vector2(0.0, Offset()));
+			Vector2 horizontalCap = Orientate(new Vector2(Offset(), 0.0));
 			// A zero or negative horizontal error skips the horizontal bar; the width is centred
 			// on the point, so 2.0 spans x-1 to x+1.
-			if (item.iyo() > 0.0)
+			if (item.GetFirstParameter() > 0.0)
 			{
-				Point2D left = ToScreenPoint(item.kio() - item.iyo() * 0.5, item.kip());
-				Point2D right = ToScreenPoint(item.kio() + item.iyo() * 0.5, item.kip());
+				Point2D left = ToScreenPoint(item.GetFirst() - item.GetFirstParameter() * 0.5, item.GetSecond());
+				Point2D right = ToScreenPoint(item.GetFirst() + item.GetFirstParameter() * 0.5, item.GetSecond());
 				// Bars whose screen length is not above the scaled tolerance are dropped; with the
 				// default tolerance of 0 only zero-length bars are skipped.
-				if (right.DistanceTo(left) > lyf() * Tolerance())
+				if (right.DistanceTo(left) > CapSize() * Tolerance())
 				{
 					// Segments are consumed in pairs: the bar itself, then one cap at each end.
 					segments.Add(left);
@@ -113,11 +113,11 @@ internal sealed partial class ErrorBarSeries : DataSeries<DataPoint>
 					segments.Add(right + verticalCap);
 				}
 			}
-			if (item.iyp() > 0.0)
+			if (item.GetSecondParameter() > 0.0)
 			{
-				Point2D lower = ToScreenPoint(item.kio(), item.kip() - item.iyp() * 0.5);
-				Point2D upper = ToScreenPoint(item.kio(), item.kip() + item.iyp() * 0.5);
-				if (lower.DistanceTo(upper) > lyf() * Tolerance())
+				Point2D lower = ToScreenPoint(item.GetFirst(), item.GetSecond() - item.GetSecondParameter() * 0.5);
+				Point2D upper = ToScreenPoint(item.GetFirst(), item.GetSecond() + item.GetSecondParameter() * 0.5);
+				if (lower.DistanceTo(upper) > CapSize() * Tolerance())
 				{
 					segments.Add(lower);
 					segments.Add(upper);
@@ -137,23 +137,32 @@ internal sealed partial class ErrorBarSeries : DataSeries<DataPoint>
 	/// </summary>
 	public void RemoveWhere(Func<DataPoint, bool> func)
 	{
-		foreach (DataPoint item in lxd().Where(func))
+		foreach (DataPoint item in Points.Where(func))
 		{
-			InsertItem(lxd().IndexOf(item));
+			InsertItem(Points.IndexOf(item));
 		}
 	}
 
 	protected override void InitializeBindings()
 	{
 		DataBinder<DataPoint> binder = new DataBinder<DataPoint>();
-		binder.jid(lxq(), double.NaN);
-		binder.jid(lxs(), double.NaN);
-		binder.jid(Label(), double.NaN);
-		binder.jid(Caption(), double.NaN);
-		binder.jid(lxu(), double.NaN);
-		binder.jid(lxy(), double.NaN);
-		binder.jid<object>(lxw(), null);
-		binder.jie(lyt(), GetSourceItems(), CreateDataPoint);
+		binder.AddColumn(DataFieldX, double.NaN);
+		binder.AddColumn(DataFieldY, double.NaN);
+		binder.AddColumn(Label(), double.NaN);
+		binder.AddColumn(Caption(), double.NaN);
+		binder.AddColumn(DataFieldSize, double.NaN);
+		binder.AddColumn(DataFieldValue, double.NaN);
+		binder.AddColumn<object>(DataFieldTag, null);
+		binder.Fill(LocalPoints, GetSourceItems(), CreateDataPoint);
+	}
+
+	/// <summary>
+	/// A point from one record's field values, in the order the bindings were added: x, y, x
+	/// error, y error, size, value and tag.
+	/// </summary>
+	private static DataPoint CreateDataPoint(IList<object> values)
+	{
+		return new DataPoint(Convert.ToDouble(values[0]), Convert.ToDouble(values[1]), Convert.ToDouble(values[2]), Convert.ToDouble(values[3]), Convert.ToDouble(values[4]), Convert.ToDouble(values[5]), values[6]);
 	}
 
 	private string label;

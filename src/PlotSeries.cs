@@ -228,7 +228,7 @@ internal sealed class PlotSeries : ChartSeries
 
     public override HitResult FindCandidate(Point2D point, bool throwException)
     {
-        DoublePoint _point = ToScreenPoint(point);
+        DoublePoint _point = InverseTransform(point);
         // Points outside the overall extent of all items are rejected before checking each item.
         if (!IsInRange(_point))
         {
@@ -246,12 +246,12 @@ internal sealed class PlotSeries : ChartSeries
                     continue;
                 }
                 HitResult result = new HitResult();
-                result.Set(this);
-                result.Set(_point);
-                result.Set(point);
-                result.Set((object)null);
-                result.Set(-1.0);
-                result.Set(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), item, new object[] { GetLabel(), XAxis().GetTitleText() ?? StringTable.Lookup(1354098691), XAxis().FormatValue(_point.GetX()), YAxis().GetTitleText() ?? StringTable.Lookup(1354099195), YAxis().FormatValue(_point.GetY()), text, item.GetDepth() }));
+                result.SetSeries(this);
+                result.SetDataPoint(_point);
+                result.SetPosition(point);
+                result.SetItem((object)null);
+                result.SetIndex(-1.0);
+                result.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), item, new object[] { GetLabel(), XAxis().GetTitleText() ?? StringTable.Lookup(1354098691), XAxis().FormatValue(_point.GetX()), YAxis().GetTitleText() ?? StringTable.Lookup(1354099195), YAxis().FormatValue(_point.GetY()), text, item.GetDepth() }));
                 return result;
             }
         }
@@ -262,7 +262,7 @@ internal sealed class PlotSeries : ChartSeries
     {
         base.Reset2();
         // With no axis key the host's default axis is used; otherwise the axis found by that key.
-        SetAxis((GetTitle2() == null) ? GetHost().GetDefaultAxis() : (GetHost().FindAxis(GetTitle2()) as IRenderable));
+        SetAxis((GetTitle2() == null) ? GetHost().GetDefaultColorAxis() : (GetHost().GetAxis(GetTitle2()) as IRenderable));
     }
 
     protected internal void ComputeBounds()

@@ -7,7 +7,7 @@ internal sealed partial class PolylineDimension : ChartSeries2
     private Alignment labelStyle;
 
     /// <summary>
-    /// A NaN scale means "not set"; Draw then falls back to BaselineValue.
+    /// A NaN scale means "not set"; Write then falls back to BaselineValue.
     /// </summary>
     public PolylineDimension() : base()
     {
@@ -38,9 +38,9 @@ internal sealed partial class PolylineDimension : ChartSeries2
 
     // Determines whether the provided Point is within a certain distance of the Line.
     // Returns the closest line segment or null if no line segment is near enough.
-    public override HitResult SelectNearest(Point2D p, bool interpolate)
+    public override HitResult FindCandidate(Point2D p, bool interpolate)
     {
-        if (GetXAxis() == null || GetYAxis() == null)
+        if (XAxis() == null || YAxis() == null)
         {
             return null;
         }
@@ -65,10 +65,10 @@ internal sealed partial class PolylineDimension : ChartSeries2
                 new object[]
                 {
                     GetLabel(),
-                    GetXAxis().GetTitle() ?? StringTable.Lookup(1354098691),
-                    GetXAxis().FormatValue(dataPoint.GetX()),
-                    GetYAxis().GetTitle() ?? StringTable.Lookup(1354099195),
-                    GetYAxis().FormatValue(dataPoint.GetY())
+                    XAxis().Title() ?? StringTable.Lookup(1354098691),
+                    XAxis().FormatValue(dataPoint.GetX()),
+                    YAxis().Title() ?? StringTable.Lookup(1354099195),
+                    YAxis().FormatValue(dataPoint.GetY())
                 }));
 
             return result;
@@ -86,8 +86,8 @@ internal sealed partial class PolylineDimension : ChartSeries2
             DoublePoint nextPoint = GetPoints()[(i + 1 < count) ? (i + 1) : i];
 
             // The segment runs horizontally from the current point to the next x value.
-            Point2D pointOnLine = Transform(currentPoint.GetX(), currentPoint.GetY());
-            Point2D nextPointOnLine = Transform(nextPoint.GetX(), currentPoint.GetY());
+            Point2D pointOnLine = ToScreenPoint(currentPoint.GetX(), currentPoint.GetY());
+            Point2D nextPointOnLine = ToScreenPoint(nextPoint.GetX(), currentPoint.GetY());
 
             double xPointsDelta = nextPointOnLine.x - pointOnLine.x;
             double yPointsDelta = nextPointOnLine.y - pointOnLine.y;
@@ -129,10 +129,10 @@ internal sealed partial class PolylineDimension : ChartSeries2
                         // point's value. Example: going from x 2 to 4 at delta 0.5 gives x 3.
                         double itemX = currentPoint.GetX() + delta * (nextPoint.GetX() - currentPoint.GetX());
                         double itemY = currentPoint.GetY();
-                        object item = GetItemAt(i);
+                        object item = GetItem(i);
 
                         HitResult hit = new HitResult();
-                        hit.SetElement(this);
+                        hit.SetSeries(this);
                         hit.SetDataPoint(new DoublePoint(itemX, itemY));
                         hit.SetPosition(new Point2D(xIntersection, yIntersection));
                         hit.SetItem(item);
@@ -144,10 +144,10 @@ internal sealed partial class PolylineDimension : ChartSeries2
                             new object[]
                             {
                                 GetLabel(),
-                                GetXAxis().GetTitle() ?? StringTable.Lookup(1354098691),
-                                GetXAxis().FormatValue(itemX),
-                                GetYAxis().GetTitle() ?? StringTable.Lookup(1354099195),
-                                GetYAxis().FormatValue(itemY)
+                                XAxis().Title() ?? StringTable.Lookup(1354098691),
+                                XAxis().FormatValue(itemX),
+                                YAxis().Title() ?? StringTable.Lookup(1354099195),
+                                YAxis().FormatValue(itemY)
                             }));
 
                         result = hit;
@@ -162,7 +162,7 @@ internal sealed partial class PolylineDimension : ChartSeries2
         return result;
     }
 
-    public override void Draw(RenderContext dc)
+    public override void Write(RenderContext dc)
     {
         DrawContext context = new DrawContext();
         context.owner = this;
@@ -174,9 +174,9 @@ internal sealed partial class PolylineDimension : ChartSeries2
             return;
         }
 
-        VerifyAxes();
+        ValidateAxes();
 
-        context.line = GetClipBounds();
+        context.line = CreateSegment();
         context.dimensionOffsets = ResolveDashPattern();
         context.dimensionTicks = DashPatterns.GetDashArray(LabelStyle());
         context.labelStyle = ResolveDefaultFormat();
@@ -207,7 +207,7 @@ internal sealed partial class PolylineDimension : ChartSeries2
             }
             else
             {
-                point = Transform(coordinate);
+                point = ToScreenPoint(coordinate);
 
                 // Link this point with the previous value by a horizontal step.
                 if (!double.IsNaN(prevValue))
@@ -215,7 +215,7 @@ internal sealed partial class PolylineDimension : ChartSeries2
                     // An extra corner at the new x and the previous y turns the line into a step.
                     // Example: (1,5) followed by (3,8) adds (3,5) between them. loftedPoints keeps
                     // only the real points.
-                    allPoints.Add(Transform(new DoublePoint(coordinate.GetX(), prevValue)));
+                    allPoints.Add(ToScreenPoint(new DoublePoint(coordinate.GetX(), prevValue)));
                 }
 
                 allPoints.Add(point);
@@ -243,5 +243,38 @@ internal sealed partial class PolylineDimension : ChartSeries2
         public ArgbColor brush;
         public double[] dimensionOffsets;
         public double[] dimensionTicks;
+
+        /// <summary>
+        /// Draws one run of the stairs and its markers. When the risers differ from the treads in
+        /// thickness or line style, treads and risers are drawn as separate segment lists.
+        /// </summary>
+        public void DrawSegment(IList<Point2D> linePoints, IList<Point2D> markerPoints)
+        {
+            if (owner.BaselineValue() > 0d && labelStyle != Alignment.None)
+            {
+                if (!scale.Equals(owner.BaselineValue()) || owner.LabelStyle() != owner.FallbackFormat())
+                {
+                    List<Point2D> treads = new List<Point2D>();
+                    List<Point2D> risers = new List<Point2D>();
+                    for (int i = 0; i + 2 < linePoints.Count; i += 2)
+                    {
+                        treads.Add(linePoints[i]);
+                        treads.Add(linePoints[i + 1]);
+                        risers.Add(linePoints[i + 1]);
+                        risers.Add(linePoints[i + 2]);
+                    }
+                    DrawingExtensions.DrawFilteredSegments(target, line, treads, brush, owner.BaselineValue(), dimensionOffsets, owner.LabelAlignment(), false);
+                    DrawingExtensions.DrawFilteredSegments(target, line, risers, brush, scale, dimensionTicks, owner.LabelAlignment(), false);
+                }
+                else
+                {
+                    DrawingExtensions.DrawSimplifiedPolyline(target, line, linePoints, 0d, brush, owner.BaselineValue(), dimensionOffsets, owner.LabelAlignment(), false, null, null);
+                }
+            }
+            if (owner.ValueLabelMode() != LabelPosition2.None)
+            {
+                DrawingExtensions.DrawMarkers(target, line, markerPoints, owner.ValueLabelMode(), owner.ControlPoints(), new double[] { owner.MarkerSize() }, owner.ResolveHighlightStyle(), owner.ShadowStyle(), owner.ShadowOffset(), 0, default(Point2D));
+            }
+        }
     }
 }

@@ -122,7 +122,7 @@ internal sealed class RotatedRectangle : SettingsBase
     /// Tests against the corners from the last Render, so the result follows the most recent draw,
     /// not the current settings.
     /// </summary>
-    protected override FormatMatch HitTestOverride(HitTestArgs args)
+    protected override FormatMatch ResolveItemCore(HitTestArgs args)
     {
         // Nothing can be hit before the shape has been drawn.
         if (corners == null)

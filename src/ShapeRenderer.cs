@@ -223,11 +223,11 @@ internal sealed class ShapeRenderer : GeometryElement
 		}
 	}
 
-	protected override FormatMatch HitTest(HitTestArgs args)
+	protected override FormatMatch ResolveItemCore(HitTestArgs args)
 	{
-		if (bounds.Contains(args.GetPosition()))
+		if (bounds.Contains(args.Item()))
 		{
-			return new FormatMatch(this, args.GetPosition());
+			return new FormatMatch(this, args.Item());
 		}
 		return null;
 	}
@@ -238,7 +238,7 @@ internal sealed class ShapeRenderer : GeometryElement
 		// unit is ignored.
 		if (x.GetUnit() == DimensionUnit.Data || y.GetUnit() == DimensionUnit.Data)
 		{
-			return GetStart().TransformPoint(x.GetValue(), y.GetValue(), GetEnd());
+			return GetStart().ToScreen(x.GetValue(), y.GetValue(), GetEnd());
 		}
 		double left;
 		switch (x.GetUnit())

@@ -44,7 +44,7 @@ internal sealed partial class StringFormatter
         output = new StringBuilder();
         this.SetIndent(8);
         // A null document name falls back to a fixed table string.
-        var documentName = document.pzi() ?? StringTable.Lookup(1354101034);
+        var documentName = document.GetTitle() ?? StringTable.Lookup(1354101034);
         AppendLine(StringTable.Lookup(1354101017), ValueFormatter.Quote(documentName));
         var identifier = this.SanitizeName(documentName);
         AppendLine(StringTable.Lookup(1354100998), identifier);
@@ -53,9 +53,9 @@ internal sealed partial class StringFormatter
         // The root object is written first because the collection lines that follow refer to its
         // name.
         var rootName = this.WriteObject(document);
-        this.WriteCollection(rootName, StringTable.Lookup(1354104538), document.pxp());
-        this.WriteCollection(rootName, StringTable.Lookup(1354104525), document.pyb());
-        this.WriteCollection(rootName, StringTable.Lookup(1354104514), document.pxo());
+        this.WriteCollection(rootName, StringTable.Lookup(1354104538), document.GetAxes());
+        this.WriteCollection(rootName, StringTable.Lookup(1354104525), document.GetSeries());
+        this.WriteCollection(rootName, StringTable.Lookup(1354104514), document.GetGeometries());
         AppendLine(StringTable.Lookup(1354104492), rootName);
         this.SetIndent(this.GetIndent() - 4);
         AppendLine(StringTable.Lookup(1354101360));

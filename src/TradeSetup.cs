@@ -45,7 +45,7 @@ internal sealed class TradeSetup : SettingsBase
         stopPoint = CreateBoundsFromRect(Stop);
         // A non-zero Entry offset wins over Target: the tail is placed Entry back from the stop
         // point.
-        if (Entry.MagnitudeSquared > 0d)
+        if (Entry.MagnitudeSquared() > 0d)
         {
             targetPoint = stopPoint - Entry;
         }
@@ -58,7 +58,7 @@ internal sealed class TradeSetup : SettingsBase
         // If both ends coincide the direction has no length, so the head geometry is not
         // meaningful.
         direction.Normalize();
-        Vector2 normal = new Vector2(direction.Y, -direction.X);
+        Vector2 normal = new Vector2(direction.Y(), -direction.X());
         // Head sizes scale with line Width; with the defaults (Multiplier 10, Tolerance 3, Width
         // 2) the head is 20 long and 12 wide at its base.
         Point2D headBase = stopPoint - direction * Multiplier * Width;
@@ -83,8 +83,8 @@ internal sealed class TradeSetup : SettingsBase
             // Without a valid explicit mode the label is aligned away from the arrow's direction.
             if (!GetMode().IsValid())
             {
-                horizontal = direction.X < 0d ? HorizontalAlign.Left : HorizontalAlign.Right;
-                vertical = direction.Y < 0d ? VerticalAlign.Top : VerticalAlign.Bottom;
+                horizontal = direction.X() < 0d ? HorizontalAlign.Left : HorizontalAlign.Right;
+                vertical = direction.Y() < 0d ? VerticalAlign.Top : VerticalAlign.Bottom;
             }
 
             Point2D labelPoint = ResolveWith(new Func<Point2D>(GetTargetPoint));
@@ -96,23 +96,23 @@ internal sealed class TradeSetup : SettingsBase
     /// End points are tested before the segment so a click near an end grabs that end; the last
     /// argument tags 1 for tail, 2 for head, 0 for the shaft.
     /// </summary>
-    protected override FormatMatch HitTest(HitTestArgs args)
+    protected override FormatMatch ResolveItemCore(HitTestArgs args)
     {
-        Vector2 offset = args.GetPosition() - targetPoint;
-        if (offset.Magnitude < args.GetTolerance())
+        Vector2 offset = args.Item() - targetPoint;
+        if (offset.Magnitude() < args.Weight())
         {
             return new FormatMatch(this, targetPoint, null, 1d);
         }
 
-        offset = args.GetPosition() - stopPoint;
-        if (offset.Magnitude < args.GetTolerance())
+        offset = args.Item() - stopPoint;
+        if (offset.Magnitude() < args.Weight())
         {
             return new FormatMatch(this, stopPoint, null, 2d);
         }
 
-        Point2D nearest = Geometry.NearestPointOnSegment(args.GetPosition(), targetPoint, stopPoint);
-        offset = nearest - args.GetPosition();
-        if (offset.Magnitude < args.GetTolerance())
+        Point2D nearest = Geometry.ProjectOntoSegment(args.Item(), targetPoint, stopPoint);
+        offset = nearest - args.Item();
+        if (offset.Magnitude() < args.Weight())
         {
             return new FormatMatch(this, nearest, null, 0d);
         }
