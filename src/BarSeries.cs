@@ -243,7 +243,7 @@ internal sealed partial class BarSeries : ChartSeries
 		// Points must be added in non-decreasing Start order, because drawing and hit testing
 		// search the list assuming it is sorted. An equal Start is accepted; only a smaller one
 		// throws.
-		if (points.Count > 0 && points[points.Count - 1].Start() > item.Start())
+		if (points.Count > 0 && points[points.Count - 1].Start > item.Start)
 		{
 			throw new ArgumentException(StringTable.Lookup(1353978929));
 		}
@@ -290,7 +290,7 @@ internal sealed partial class BarSeries : ChartSeries
 
 		// This converts the candle width to screen units and subtracts the stroke width, so the
 		// outline stays inside the candle's slot.
-		double width = XAxis().Transform(items[0].Start() + candleWidth) - XAxis().Transform(items[0].Start()) - GetBarWidth();
+		double width = XAxis().Transform(items[0].Start + candleWidth) - XAxis().Transform(items[0].Start) - GetBarWidth();
 
 		ArgbColor risingFillColor = ResolveChain(GetRisingColor(), -1);
 		ArgbColor fallingFillColor = ResolveChain(GetFallingColor(), -1);
@@ -314,7 +314,7 @@ internal sealed partial class BarSeries : ChartSeries
 		{
 			Range2 item = items[i];
 
-			if (item.Start() > maximum)
+			if (item.Start > maximum)
 			{
 				break;
 			}
@@ -323,13 +323,13 @@ internal sealed partial class BarSeries : ChartSeries
 			{
 				// A point counts as rising when Mid is above Stop. This same test picks both the
 				// fill and the stroke.
-				ArgbColor fill = item.Mid() > item.Stop() ? risingFill : fallingFill;
-				ArgbColor stroke = item.Mid() > item.Stop() ? risingStroke : fallingStroke;
+				ArgbColor fill = item.Mid > item.Stop ? risingFill : fallingFill;
+				ArgbColor stroke = item.Mid > item.Stop ? risingStroke : fallingStroke;
 
-				Point2D bidPoint = ToScreenPoint(item.Start(), item.Bid());
-				Point2D askPoint = ToScreenPoint(item.Start(), item.Ask());
-				Point2D stopPoint = ToScreenPoint(item.Start(), item.Stop());
-				Point2D midPoint = ToScreenPoint(item.Start(), item.Mid());
+				Point2D bidPoint = ToScreenPoint(item.Start, item.Bid);
+				Point2D askPoint = ToScreenPoint(item.Start, item.Ask);
+				Point2D stopPoint = ToScreenPoint(item.Start, item.Stop);
+				Point2D midPoint = ToScreenPoint(item.Start, item.Mid);
 
 				// The body spans from Stop to Mid. The two wicks run from Bid to one body edge and
 				// from the other body edge to Ask.
@@ -376,11 +376,11 @@ internal sealed partial class BarSeries : ChartSeries
 							// Combined mode draws only the net of Spread minus Weight. For
 							// example, 30 and 10 give a bar of height 20 in the rising colours; 10
 							// and 30 give the same height in the falling colours.
-							double combined = GetCategoryAxis().Transform(Math.Abs(item.Spread() - item.Weight()));
+							double combined = GetCategoryAxis().Transform(Math.Abs(item.Spread - item.Weight));
 
-							ArgbColor volumeFill = item.Spread() > item.Weight() ? risingFill : fallingFill;
+							ArgbColor volumeFill = item.Spread > item.Weight ? risingFill : fallingFill;
 
-							ArgbColor volumeStroke = item.Spread() > item.Weight() ? risingStroke : fallingStroke;
+							ArgbColor volumeStroke = item.Spread > item.Weight ? risingStroke : fallingStroke;
 
 							Bounds combinedRect = new Bounds(origin.X(), combined, width, Math.Abs(combined - zero));
 
@@ -394,9 +394,9 @@ internal sealed partial class BarSeries : ChartSeries
 
 							// Spread is drawn above zero and Weight is mirrored below zero. Both
 							// always use the unhighlighted colours.
-							double positive = GetCategoryAxis().Transform(item.Spread());
+							double positive = GetCategoryAxis().Transform(item.Spread);
 
-							double negative = GetCategoryAxis().Transform(-item.Weight());
+							double negative = GetCategoryAxis().Transform(-item.Weight);
 
 							Bounds positiveRect = new Bounds(origin.X(), positive, width, Math.Abs(positive - zero));
 
@@ -419,11 +419,11 @@ internal sealed partial class BarSeries : ChartSeries
 
 					// In stacked mode the smaller value is drawn from zero first. The larger value
 					// sits on top of it, shifted by the first bar's screen height.
-					if (item.Spread() > item.Weight())
+					if (item.Spread > item.Weight)
 					{
-						double spreadY = GetCategoryAxis().Transform(item.Spread());
+						double spreadY = GetCategoryAxis().Transform(item.Spread);
 
-						double weightY = GetCategoryAxis().Transform(item.Weight());
+						double weightY = GetCategoryAxis().Transform(item.Weight);
 
 						double offset = weightY - zero;
 
@@ -438,9 +438,9 @@ internal sealed partial class BarSeries : ChartSeries
 
 					else
 					{
-						double spreadY = GetCategoryAxis().Transform(item.Spread());
+						double spreadY = GetCategoryAxis().Transform(item.Spread);
 
-						double weightY = GetCategoryAxis().Transform(item.Weight());
+						double weightY = GetCategoryAxis().Transform(item.Weight);
 
 						double offset = spreadY - zero;
 
@@ -496,7 +496,7 @@ internal sealed partial class BarSeries : ChartSeries
 
 		// This reads points[0], so a legend can only be drawn once the series has at least one
 		// point.
-		double width = Math.Min(legendBox.Width(), XAxis().Transform(points[0].Start() + candleWidth) - XAxis().Transform(points[0].Start()));
+		double width = Math.Min(legendBox.Width(), XAxis().Transform(points[0].Start + candleWidth) - XAxis().Transform(points[0].Start));
 
 		if (GetBarWidth() > 0)
 		{
@@ -518,17 +518,17 @@ internal sealed partial class BarSeries : ChartSeries
 
 		int count = points.Count;
 
-		state.ProbePoint = ToScreenPoint(point);
+		state.ProbePoint = InverseTransform(point);
 
 		double x = state.ProbePoint.GetX();
 
 		// A probe more than one minimum spacing beyond the first or last point returns no hit.
-		if (x > points[count - 1].Start() + minimumSpacing)
+		if (x > points[count - 1].Start + minimumSpacing)
 		{
 			return null;
 		}
 
-		if (x < points[0].Start() - minimumSpacing)
+		if (x < points[0].Start - minimumSpacing)
 		{
 			return null;
 		}
@@ -544,21 +544,21 @@ internal sealed partial class BarSeries : ChartSeries
 
 		Range2 item = points[nearest];
 
-		DoublePoint dataPoint = new DoublePoint(item.Start(), item.Mid());
+		DoublePoint dataPoint = new DoublePoint(item.Start, item.Mid);
 
 		HitResult result = new HitResult();
 
-		result.Set((ImageCodecBase)this);
+		result.SetSeries(this);
 
-		result.Set(dataPoint);
+		result.SetDataPoint(dataPoint);
 
-		result.Set(ToScreenPoint(dataPoint));
+		result.SetPosition(ToScreenPoint(dataPoint));
 
-		result.Set((object)item);
+		result.SetItem(item);
 
-		result.Set((double)nearest);
+		result.SetIndex(nearest);
 
-		result.Set(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), item, new object[] { XAxis().FormatValue(item.Start()), YAxis().FormatValue(item.Bid()), YAxis().FormatValue(item.Ask()), YAxis().FormatValue(item.Stop()), YAxis().FormatValue(item.Mid()), YAxis().FormatValue(item.Spread()), YAxis().FormatValue(item.Weight()) }));
+		result.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), item, new object[] { XAxis().FormatValue(item.Start), YAxis().FormatValue(item.Bid), YAxis().FormatValue(item.Ask), YAxis().FormatValue(item.Stop), YAxis().FormatValue(item.Mid), YAxis().FormatValue(item.Spread), YAxis().FormatValue(item.Weight) }));
 
 		return result;
 	}
@@ -579,7 +579,7 @@ internal sealed partial class BarSeries : ChartSeries
 
 		for (int i = 1; i < count; i++)
 		{
-			minimumSpacing = Math.Min(minimumSpacing, items[i].Start() - items[i - 1].Start());
+			minimumSpacing = Math.Min(minimumSpacing, items[i].Start - items[i - 1].Start);
 
 			if (minimumSpacing < 0)
 			{
@@ -594,15 +594,15 @@ internal sealed partial class BarSeries : ChartSeries
 		}
 	}
 
-	protected internal override void Reset2()
+	protected internal override void ReadHeader()
 	{
 		// The volume axis is the first host axis whose key equals the series name. If none
 		// matches, there is no volume drawing.
 		SetCategoryAxis((Axis)GetHost().GetAxes().FirstOrDefault(MatchesSeriesName));
 
-		YAxisLabelKey(GetLabelText());
+		SetYAxisKey(GetLabelText());
 
-		base.Reset2();
+		base.ReadHeader();
 	}
 
 	protected internal override void ReadData()
@@ -650,9 +650,9 @@ internal sealed partial class BarSeries : ChartSeries
 		}
 
 		// The computed range is then narrowed to the axis filter limits.
-		minimum = Math.Max(GetCategoryAxis().GetFilterMin(), minimum);
+		minimum = Math.Max(GetCategoryAxis().GetFilterMinValue(), minimum);
 
-		maximum = Math.Min(GetCategoryAxis().GetFilterMax(), maximum);
+		maximum = Math.Min(GetCategoryAxis().GetFilterMaxValue(), maximum);
 
 		GetCategoryAxis().Include(minimum);
 
@@ -680,37 +680,37 @@ internal sealed partial class BarSeries : ChartSeries
 			{
 				// Each strictly positive Spread or Weight counts once. The average height is the
 				// total of both divided by that count.
-				if (item.Weight() > 0)
+				if (item.Weight > 0)
 				{
 					count++;
 				}
 
-				if (item.Spread() > 0)
+				if (item.Spread > 0)
 				{
 					count++;
 				}
 
-				total += item.Spread();
-				total += item.Weight();
+				total += item.Spread;
+				total += item.Weight;
 
-				minStart = Math.Min(minStart, item.Start());
-				maxStart = Math.Max(maxStart, item.Start());
-				minAsk = Math.Min(minAsk, item.Ask());
-				maxBid = Math.Max(maxBid, item.Bid());
+				minStart = Math.Min(minStart, item.Start);
+				maxStart = Math.Max(maxStart, item.Start);
+				minAsk = Math.Min(minAsk, item.Ask);
+				maxBid = Math.Max(maxBid, item.Bid);
 				// Weight is negated here so the low end of the volume range reflects the
 				// below-zero side.
-				minVolume = Math.Min(minVolume, -item.Weight());
-				maxVolume = Math.Max(maxVolume, item.Spread());
+				minVolume = Math.Min(minVolume, -item.Weight);
+				maxVolume = Math.Max(maxVolume, item.Spread);
 			}
 		}
 
-		MaxX(Math.Max(XAxis().GetFilterMin(), minStart));
+		MaxX(Math.Max(XAxis().GetFilterMinValue(), minStart));
 
-		MinX(Math.Min(XAxis().GetFilterMax(), maxStart));
+		MinX(Math.Min(XAxis().GetFilterMaxValue(), maxStart));
 
-		MaxY(Math.Max(YAxis().GetFilterMin(), minAsk));
+		MaxY(Math.Max(YAxis().GetFilterMinValue(), minAsk));
 
-		MinY(Math.Min(YAxis().GetFilterMax(), maxBid));
+		MinY(Math.Min(YAxis().GetFilterMaxValue(), maxBid));
 
 		SetMinRange(minVolume);
 
@@ -780,5 +780,11 @@ internal sealed partial class BarSeries : ChartSeries
 	private sealed partial class HitTestState
 	{
 		public DoublePoint ProbePoint;
+
+		/// <summary>How far the item lies from the probe along x.</summary>
+		public double DistanceTo(Range2 item)
+		{
+			return Math.Abs(item.Start - ProbePoint.GetX());
+		}
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-internal sealed partial class ChartBarSeries : ChartElementBase<BarItem>
+internal sealed partial class ChartBarSeries : ChartElementBase<ScaledUnitValue>
 {
     private double scale;
 
@@ -24,14 +24,14 @@ internal sealed partial class ChartBarSeries : ChartElementBase<BarItem>
         scale = value;
     }
 
-    internal override double GetActualScale()
+    public override double GetWeight()
     {
         return Scale();
     }
 
     protected override double GetBarWidth()
     {
-        SplineModel model = ResolveModel();
+        SplineModel model = GetSplineModel();
         // Example: scale 1, smoothing 0.25 and max weight 2 give 1 / 1.25 / 2 = 0.4. A max weight
         // of zero gives an infinite or NaN width.
         return Scale() / (1d + model.GetSmoothing()) / model.GetMaxWeight();
@@ -40,36 +40,36 @@ internal sealed partial class ChartBarSeries : ChartElementBase<BarItem>
     protected override SplineModel GetSplineModel()
     {
         // Bars need a spline model owner; any other owner is refused with an exception here.
-        if (!(GetOwnerModel() is SplineModel))
+        if (!(YAxis() is SplineModel))
         {
             throw new Exception(StringTable.Lookup(1353979468));
         }
-        return GetOwnerModel() as SplineModel;
+        return YAxis() as SplineModel;
     }
 
     protected override Bounds CreateBounds(double x0, double y0, double x1, double y1)
     {
         // x0,x1 and y0,y1 are transformed as pairs, so each axis range is built from its own two
         // ends.
-        return new Bounds(Transform(x0, x1), Transform(y0, y1));
+        return new Bounds(ToScreenPoint(x0, x1), ToScreenPoint(y0, y1));
     }
 
-    protected override Element3 GetElement()
+    protected override Element3 CreateContext()
     {
-        return GetParentElement();
+        return XAxis();
     }
 
-    protected override void DrawLabel(RenderContext rc, Bounds clippingRect, Bounds rect, double value, int index)
+    protected override void DrawEntry(RenderContext rc, Bounds clippingRect, Bounds rect, double value, int index)
     {
-        string text = FormatHelpers.FormatTemplate(GetCulture(), GetLabelFormatString(), GetSourceItem(GetItems()[index]), new object[] { value });
+        string text = FormatHelpers.FormatTemplate(GetCulture(), Caption(), GetItem(GetIndexMap()[index]), new object[] { value });
         Point2D position;
         HorizontalAlign align;
-        switch (GetLabelPlacement())
+        switch (Layout())
         {
             // Inside places the text just left of the bar's right edge, aligned right so it stays
             // within the bar.
             case LabelPosition.Inside:
-                position = new Point2D(rect.Right() - GetLabelMargin(), (rect.Bottom() + rect.Top()) / 2d);
+                position = new Point2D(rect.Right() - Spacing(), (rect.Bottom() + rect.Top()) / 2d);
                 align = HorizontalAlign.Right;
                 break;
             case LabelPosition.Middle:
@@ -78,7 +78,7 @@ internal sealed partial class ChartBarSeries : ChartElementBase<BarItem>
                 break;
             // Base anchors the text next to the bar's left edge, aligned left.
             case LabelPosition.Base:
-                position = new Point2D(rect.Left() + GetLabelMargin(), (rect.Bottom() + rect.Top()) / 2d);
+                position = new Point2D(rect.Left() + Spacing(), (rect.Bottom() + rect.Top()) / 2d);
                 align = HorizontalAlign.Left;
                 break;
             // Outside by default: negative bars put the label to the left of their left edge and
@@ -87,29 +87,37 @@ internal sealed partial class ChartBarSeries : ChartElementBase<BarItem>
             default:
                 if (value < 0d)
                 {
-                    position = new Point2D(rect.Left() - GetLabelMargin(), (rect.Bottom() + rect.Top()) / 2d);
+                    position = new Point2D(rect.Left() - Spacing(), (rect.Bottom() + rect.Top()) / 2d);
                     align = HorizontalAlign.Right;
                 }
                 else
                 {
-                    position = new Point2D(rect.Right() + GetLabelMargin(), (rect.Bottom() + rect.Top()) / 2d);
+                    position = new Point2D(rect.Right() + Spacing(), (rect.Bottom() + rect.Top()) / 2d);
                     align = HorizontalAlign.Left;
                 }
                 break;
         }
 
-        DrawingExtensions.DrawLabel(rc, clippingRect, position, text, GetTextColor(), GetFontName(), GetFontSize(), GetFontWeight(), 0d, align, VerticalAlign.Middle, null);
+        DrawingExtensions.DrawLabel(rc, clippingRect, position, text, CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), 0d, align, VerticalAlign.Middle, null);
     }
 
     protected override void ConfigureCollection()
     {
-        DataBinder<BarItem> binder = new DataBinder<BarItem>();
+        DataBinder<ScaledUnitValue> binder = new DataBinder<ScaledUnitValue>();
         // Missing values become NaN and missing colours become near-transparent black rather than
         // failing the bind.
-        binder.Add<double>(GetValueField(), double.NaN);
-        binder.Add<ArgbColor>(GetColorField(), NamedColors.NearTransparentBlack);
-        List<BarItem> items = GetItemList();
-        IEnumerable source = this.GetItemsSource();
+        binder.AddColumn<double>(Suffix(), double.NaN);
+        binder.AddColumn<ArgbColor>(Title(), NamedColors.NearTransparentBlack);
+        List<ScaledUnitValue> items = GetItemList();
+        IEnumerable source = this.GetSourceItems();
         binder.Fill(items, source, CreateBarItem);
+    }
+
+    /// <summary>An item from a record's value and colour fields.</summary>
+    private static ScaledUnitValue CreateBarItem(IList<object> values)
+    {
+        ScaledUnitValue item = new ScaledUnitValue(Convert.ToDouble(values[0]));
+        item.SetColor((ArgbColor)values[1]);
+        return item;
     }
 }

@@ -206,7 +206,7 @@ internal sealed class ChartSeries8 : ChartSeries
     }
 
     if (this.points.Count > 0 &&
-        this.points[this.points.Count - 1].Start() > value.Start())
+        this.points[this.points.Count - 1].Start > value.Start)
     {
       throw new ArgumentException(
         StringTable.Lookup(1353978929));
@@ -268,14 +268,14 @@ internal sealed class ChartSeries8 : ChartSeries
     for (int i = this.lastIndex; i < count; i++)
     {
       Range2 item = items[i];
-      if (item.Start() > xmax)
+      if (item.Start > xmax)
       {
         break;
       }
 
       if (item.IsValid())
       {
-        Point2D lowerLeft = this.ToScreenPoint(item.Start() - halfWidth, 0d);
+        Point2D lowerLeft = this.ToScreenPoint(item.Start - halfWidth, 0d);
         switch (this.GetMode())
         {
           case LabelPosition3.None:
@@ -284,12 +284,12 @@ internal sealed class ChartSeries8 : ChartSeries
           // the negative colours.
           case LabelPosition3.Combined:
           {
-            Point2D upperRight = this.ToScreenPoint(item.Start() + halfWidth,
-              Math.Abs(item.Spread() - item.Weight()));
-            ArgbColor fill = item.Spread() > item.Weight()
+            Point2D upperRight = this.ToScreenPoint(item.Start + halfWidth,
+              Math.Abs(item.Spread - item.Weight));
+            ArgbColor fill = item.Spread > item.Weight
               ? positiveFill
               : negativeFill;
-            ArgbColor stroke = item.Spread() > item.Weight()
+            ArgbColor stroke = item.Spread > item.Weight
               ? positiveStroke
               : negativeStroke;
             DrawingExtensions.DrawIntersectedRect(rc, clip,
@@ -301,10 +301,10 @@ internal sealed class ChartSeries8 : ChartSeries
           // corner.
           case LabelPosition3.PositiveNegative:
           {
-            Point2D positiveCorner = this.ToScreenPoint(item.Start() + halfWidth,
-              item.Spread());
-            Point2D negativeCorner = this.ToScreenPoint(item.Start() + halfWidth,
-              -item.Weight());
+            Point2D positiveCorner = this.ToScreenPoint(item.Start + halfWidth,
+              item.Spread);
+            Point2D negativeCorner = this.ToScreenPoint(item.Start + halfWidth,
+              -item.Weight);
             DrawingExtensions.DrawIntersectedRect(rc, clip,
               new Bounds(lowerLeft, positiveCorner), positiveColor, positiveStroke,
               this.GetThickness());
@@ -317,15 +317,15 @@ internal sealed class ChartSeries8 : ChartSeries
           // which colour.
           case LabelPosition3.Stacked:
           {
-            Point2D spreadCorner = this.ToScreenPoint(item.Start() + halfWidth,
-              item.Spread());
-            Point2D weightCorner = this.ToScreenPoint(item.Start() + halfWidth,
-              item.Weight());
-            Point2D topCorner = this.ToScreenPoint(item.Start() - halfWidth,
-              item.Spread() + item.Weight());
+            Point2D spreadCorner = this.ToScreenPoint(item.Start + halfWidth,
+              item.Spread);
+            Point2D weightCorner = this.ToScreenPoint(item.Start + halfWidth,
+              item.Weight);
+            Point2D topCorner = this.ToScreenPoint(item.Start - halfWidth,
+              item.Spread + item.Weight);
             Bounds upperRect;
             Bounds lowerRect;
-            if (item.Spread() > item.Weight())
+            if (item.Spread > item.Weight)
             {
               upperRect = new Bounds(lowerLeft, weightCorner);
               lowerRect = new Bounds(weightCorner, topCorner);
@@ -353,8 +353,8 @@ internal sealed class ChartSeries8 : ChartSeries
     // Horizontal line at y = 0 across the full clip width, in the neutral colour and dash style.
     if (this.GetMarkerSize() > 0 && this.GetAlignment() != Alignment.None)
     {
-      DoublePoint left = this.ToScreenPoint(clip.TopLeft());
-      DoublePoint right = this.ToScreenPoint(clip.BottomRight());
+      DoublePoint left = this.InverseTransform(clip.TopLeft());
+      DoublePoint right = this.InverseTransform(clip.BottomRight());
       Point2D baseStart = this.ToScreenPoint(left.GetX(), 0d);
       Point2D baseEnd = this.ToScreenPoint(right.GetX(), 0d);
       DrawingExtensions.DrawSimplifiedPolyline(rc, clip,
@@ -411,16 +411,16 @@ internal sealed class ChartSeries8 : ChartSeries
     }
 
     int count = this.points.Count;
-    DoublePoint anchor = this.ToScreenPoint(point);
+    DoublePoint anchor = this.InverseTransform(point);
     double x = anchor.GetX();
     // Pointers more than one minSpacing outside the first or last Start get no hit.
-    if (x > this.points[count - 1].Start() +
+    if (x > this.points[count - 1].Start +
         this.minSpacing)
     {
       return null;
     }
 
-    if (x < this.points[0].Start() -
+    if (x < this.points[0].Start -
         this.minSpacing)
     {
       return null;
@@ -431,26 +431,26 @@ internal sealed class ChartSeries8 : ChartSeries
     // Compares this point with its right neighbour by vertical distance to Spread. A tie keeps the
     // left one.
     int nextIndex = index + 1 < this.points.Count ? index + 1 : index;
-    Func<Range2, double> distance = candidate => Math.Abs(candidate.Spread() - anchor.GetY());
+    Func<Range2, double> distance = candidate => Math.Abs(candidate.Spread - anchor.GetY());
     int nearestIndex = distance(this.points[index]) <= distance(this.points[nextIndex])
       ? index
       : nextIndex;
     Range2 nearest = this.points[nearestIndex];
-    var dataPoint = new DoublePoint(nearest.Start(),
-      nearest.Mid());
+    var dataPoint = new DoublePoint(nearest.Start,
+      nearest.Mid);
     var result = new HitResult();
-    result.Set(this);
-    result.Set(dataPoint);
-    result.Set(this.ToScreenPoint(dataPoint));
-    result.Set((object) nearest);
-    result.Set((double) nearestIndex);
-    result.Set(
+    result.SetSeries(this);
+    result.SetDataPoint(dataPoint);
+    result.SetPosition(this.ToScreenPoint(dataPoint));
+    result.SetItem(nearest);
+    result.SetIndex(nearestIndex);
+    result.SetText(
       FormatHelpers.FormatTemplate((IFormatProvider) this.GetCulture(), this.GetTitle(), nearest,
         new object[]
         {
-          this.XAxis().FormatValue(nearest.Start()),
-          this.YAxis().FormatValue(nearest.Spread()),
-          this.YAxis().FormatValue(nearest.Weight())
+          this.XAxis().FormatValue(nearest.Start),
+          this.YAxis().FormatValue(nearest.Spread),
+          this.YAxis().FormatValue(nearest.Weight)
         }));
     return result;
   }
@@ -469,7 +469,7 @@ internal sealed class ChartSeries8 : ChartSeries
     for (int i = 1; i < count; i++)
     {
       this.minSpacing = Math.Min(this.minSpacing,
-        items[i].Start() - items[i - 1].Start());
+        items[i].Start - items[i - 1].Start);
       if (this.minSpacing < 0)
       {
         throw new ArgumentException(
@@ -537,22 +537,22 @@ internal sealed class ChartSeries8 : ChartSeries
       if (item.IsValid())
       {
         // Positive Weight and positive Spread each count separately, so one point can add two.
-        if (item.Weight() > 0)
+        if (item.Weight > 0)
         {
           nonZeroCount++;
         }
 
-        if (item.Spread() > 0)
+        if (item.Spread > 0)
         {
           nonZeroCount++;
         }
 
-        total += item.Spread();
-        total += item.Weight();
-        xmin = Math.Min(xmin, item.Start());
-        xmax = Math.Max(xmax, item.Start());
-        ymin = Math.Min(ymin, -item.Weight());
-        ymax = Math.Max(ymax, item.Spread());
+        total += item.Spread;
+        total += item.Weight;
+        xmin = Math.Min(xmin, item.Start);
+        xmax = Math.Max(xmax, item.Start);
+        ymin = Math.Min(ymin, -item.Weight);
+        ymax = Math.Max(ymax, item.Spread);
       }
     }
 

@@ -26,6 +26,8 @@ internal abstract class Element3 : FormatterBase
     private ArgbColor majorGridlineColor;
     private ArgbColor minorGridlineColor;
     private ArgbColor ticklineColor;
+    private double filterMinValue;
+    private double filterMaxValue;
     private double minimum;
     private double maximum;
     private double viewMinimum;
@@ -57,6 +59,8 @@ internal abstract class Element3 : FormatterBase
         SetMajorGridlineColor(ArgbColor.FromArgb(0x40, 0, 0, 0));
         SetMinorGridlineColor(ArgbColor.FromArgb(0x20, 0, 0, 0));
         SetTicklineColor(NamedColors.Black);
+        SetFilterMinValue(double.MinValue);
+        SetFilterMaxValue(double.MaxValue);
         SetMinimum(double.NaN);
         SetMaximum(double.NaN);
         SetMinimumPadding(0.01);
@@ -144,6 +148,16 @@ internal abstract class Element3 : FormatterBase
 
     public void SetTicklineColor(ArgbColor value) => ticklineColor = value;
 
+    /// <summary>Values at or below this are not shown.</summary>
+    public double GetFilterMinValue() => filterMinValue;
+
+    public void SetFilterMinValue(double value) => filterMinValue = value;
+
+    /// <summary>Values at or above this are not shown.</summary>
+    public double GetFilterMaxValue() => filterMaxValue;
+
+    public void SetFilterMaxValue(double value) => filterMaxValue = value;
+
     /// <summary>A fixed lower end of the axis; NaN takes it from the data.</summary>
     public double GetMinimum() => minimum;
 
@@ -224,10 +238,10 @@ internal abstract class Element3 : FormatterBase
         return false;
     }
 
-    /// <summary>A value the axis can show: not NaN and not infinite.</summary>
+    /// <summary>A value the axis can show: not NaN, not infinite, and between the filter values.</summary>
     public virtual bool IsValidValue(double value)
     {
-        return !double.IsNaN(value) && !double.IsInfinity(value);
+        return !double.IsNaN(value) && !double.IsInfinity(value) && value > filterMinValue && value < filterMaxValue;
     }
 
     /// <summary>Widens the data range to hold the value; values the axis cannot show are ignored.</summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
+internal sealed partial class LineSeries : CategorySeriesBase, VariantSeries
 {
     private ArgbColor defaultBrush;
     private double barWidth;
@@ -131,6 +131,17 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
     {
         get { return string.Empty; }
     }
+
+    /// <summary>Interval bars always stack, in the group StackGroup names.</summary>
+    public bool AutoRange()
+    {
+        return true;
+    }
+
+    public string Format()
+    {
+        return StackGroup;
+    }
     public ArgbColor Background()
     {
         return background;
@@ -176,7 +187,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
         indexMap = value;
     }
 
-    public override HitResult HitTest(Point2D point, bool nearest)
+    public override HitResult FindCandidate(Point2D point, bool nearest)
     {
         // Shapes, DataPoints and IndexMap share indices: shape i was drawn from DataPoints[i], and
         // IndexMap[i] gives that point's row in Points.
@@ -190,19 +201,19 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
                 // gives a hit point at 5.
                 var center = (this.DataPoints()[i].GetMaximum() + this.DataPoints()[i].GetMinimum()) / 2;
                 var p = new DoublePoint(drawIndex, center);
-                var ma = this.GetValueAxis();
+                var ma = this.GetSplineModel();
                 var ha = this.RangeAxis();
                 var f = new HitResult();
-                f.Set((ImageCodecBase)this);
-                f.Set(p);
-                f.Set(point);
-                f.Set((object)newCategory);
-                f.Set((double)i);
-                f.Set(FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.GetTitle(), (object)newCategory, new object[] {
+                f.SetSeries(this);
+                f.SetDataPoint(p);
+                f.SetPosition(point);
+                f.SetItem(newCategory);
+                f.SetIndex(i);
+                f.SetText(FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.GetTitle(), (object)newCategory, new object[] {
                 this.GetLabel(),
-                ma.GetAxisTitle() ?? "",
-                ma.FormatLabel((double)drawIndex),
-                ha.GetAxisTitle() ?? "",
+                ma.Title() ?? "",
+                ma.Format((double)drawIndex),
+                ha.Title() ?? "",
                 ha.FormatValue(this.Points()[i].GetMaximum()),
                 ha.FormatValue(this.Points()[i].GetMinimum()),
                 this.Points()[i].GetLabel(),
@@ -222,7 +233,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
         else
             return true;
     }
-    public override void Draw(RenderContext context)
+    public override void Write(RenderContext context)
     {
         // Shapes are rebuilt on every draw, so hit-testing always matches the most recent frame.
         this.Shapes(new List<Bounds>());
@@ -230,9 +241,9 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
         {
             return;
         }
-        var ptr = this.GetClipBounds();
-        var ma = this.GetValueAxis();
-        var cellWidth = this.ComputeBarWidth();
+        var ptr = this.CreateSegment();
+        var ma = this.GetSplineModel();
+        var cellWidth = this.GetBarWidth();
         var groupPosition = ma.GetTermPosition(this.StackGroup);
         for (int i = 0; i < this.DataPoints().Count; i++)
         {
@@ -241,8 +252,8 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
             var position = ma.ComputeBoundary(drawIndex, groupPosition, cellWidth);
             // Each bar starts at the maximum on its cell's leading edge and ends at the minimum on
             // its trailing edge, so the rectangle spans one cell width.
-            var p1 = this.Transform(pc.GetMaximum(), position);
-            var p2 = this.Transform(pc.GetMinimum(), position + cellWidth);
+            var p1 = this.ToScreenPoint(pc.GetMaximum(), position);
+            var p2 = this.ToScreenPoint(pc.GetMinimum(), position + cellWidth);
             var rect1 = Bounds.FromCorners(p1.X(), p1.Y(), p2.X(), p2.Y());
             this.Shapes().Add(rect1);
             DrawingExtensions.DrawIntersectedRect(context, ptr, rect1, this.ResolveChain(pc.GetBrush().ReplaceIfWhite(this.ActualBrush()), -1), this.Background(), this.Offset());
@@ -260,7 +271,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
         }
     }
 
-    public override void DrawMarker(RenderContext context, Bounds bounds)
+    public override void WriteWith(RenderContext context, Bounds bounds)
     {
         var centerX = (bounds.Left() + bounds.Right()) / 2;
         var centerY = (bounds.Bottom() + bounds.Top()) / 2;
@@ -269,41 +280,41 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
         var height = width;
         DrawingExtensions.DrawRectangleOutline(context, new Bounds(centerX - 0.5 * width, centerY - 0.5 * height, width, height), this.ResolveChain(this.ActualBrush(), -1), this.Background(), this.Offset());
     }
-    internal override double GetSeriesWidth()
+    public override double GetWeight()
     {
         return BarWidth();
     }
-    protected internal override IList<IndexedBase> GetItems()
+    public override IList<IndexedBase> GetItems()
     {
         return this.Points().Cast<IndexedBase>().ToList();
     }
-    protected internal override bool BelongsTo(Element3 box)
+    protected internal override bool TryReadChunk(Element3 box)
     {
-        if (this.GetXAxis() == box)
+        if (this.XAxis() == box)
         {
             return true;
         }
         else
         {
-            return (object)this.GetYAxis() == box;
+            return (object)this.YAxis() == box;
         }
     }
-    protected internal override void LoadBrush()
+    protected internal override void Reset2()
     {
         if (this.Brush().IsWhite())
         {
-            this.defaultBrush = this.GetHost().NextColor();
+            this.defaultBrush = this.GetHost().GetDefaultColor();
         }
     }
-    protected internal override void BindAxes()
+    protected internal override void ReadData()
     {
         // The range runs along the X axis, since RangeAxis returns GetXAxis.
-        this.GetXAxis().Include(this.MinimumValue());
-        this.GetXAxis().Include(this.MaximumValue());
+        this.XAxis().Include(this.MinX());
+        this.XAxis().Include(this.MaxX());
     }
-    protected internal override void BuildData()
+    protected internal override void Finish()
     {
-        if (this.GetItemsSource() != null)
+        if (this.GetSourceItems() != null)
         {
             this.Points().Clear();
             var binder = new DataBinder<Measurement>();
@@ -317,12 +328,12 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
                 factory = FactoryHolder.Default.CreateMeasurement;
                 FactoryHolder.itemFactory = factory;
             }
-            binder.Populate(this.Points(), this.GetItemsSource(), factory);
+            binder.Fill(this.Points(), this.GetSourceItems(), factory);
         }
     }
-    protected internal override void UpdateRange()
+    protected internal override void Close()
     {
-        base.UpdateRange();
+        base.Close();
         if (this.DataPoints() == null || this.DataPoints().Count == 0)
         {
             return;
@@ -338,10 +349,10 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
             maxValue = Math.Max(maxValue, catArray.GetMaximum());
             maxValue = Math.Max(maxValue, catArray.GetMinimum());
         }
-        this.MinimumValue(minValue);
-        this.MaximumValue(maxValue);
+        this.MinX(minValue);
+        this.MaxX(maxValue);
     }
-    protected internal override void RebuildIndex()
+    protected internal override void Flush()
     {
         this.DataPoints(new List<Measurement>());
         this.IndexMap(new Dictionary<int, int>());
@@ -351,23 +362,23 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
             var catArray = this.Points()[i];
             // A row is kept only if both ends are valid on the range axis. IndexMap then maps each
             // kept position back to its original row.
-            if (box.IsValid(catArray.GetMaximum()) && box.IsValid(catArray.GetMinimum()))
+            if (box.IsValidValue(catArray.GetMaximum()) && box.IsValidValue(catArray.GetMinimum()))
             {
                 this.IndexMap().Add(this.DataPoints().Count, i);
                 this.DataPoints().Add(catArray);
             }
         }
     }
-    protected override double ComputeBarWidth()
+    protected override double GetBarWidth()
     {
-        var defaultArcSegments = this.GetValueAxis();
+        var defaultArcSegments = this.GetSplineModel();
         // The bar width is reduced by the smoothing factor and by the maximum weight. A width of 1
         // with smoothing 0.25 and weight 2 gives 0.4.
         return BarWidth() / (1 + defaultArcSegments.GetSmoothing()) / defaultArcSegments.GetMaxWeight();
     }
-    protected override SplineModel GetValueAxis()
+    protected override SplineModel GetSplineModel()
     {
-        var nMinOrConst = this.GetYAxis() as SplineModel;
+        var nMinOrConst = this.YAxis() as SplineModel;
         if (nMinOrConst == null)
         {
             throw new InvalidOperationException("The ParentLayer is not IFeatureLayerMethods. IFeatureLayerMethods can not be null.");
@@ -379,7 +390,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
     {
         // Rows are read straight from Points only when there is no items source and Points holds
         // data. In every other case the base lookup is used.
-        if (this.GetItemsSource() != null || this.Points() == null || this.Points().Count == 0)
+        if (this.GetSourceItems() != null || this.Points() == null || this.Points().Count == 0)
         {
             return base.GetItem(row);
         }
@@ -388,7 +399,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
     }
     private Element3 RangeAxis()
     {
-        return this.GetXAxis();
+        return this.XAxis();
     }
 
     [Serializable]
@@ -396,5 +407,11 @@ internal sealed partial class LineSeries : CategorySeriesBase, ILegendSeries
     {
         public static Func<IList<object>, Measurement> itemFactory;
         public static readonly FactoryHolder Default = new FactoryHolder();
+
+        /// <summary>An item from the two bound field values, in the order the columns were added.</summary>
+        public Measurement CreateMeasurement(IList<object> values)
+        {
+            return new Measurement(Convert.ToDouble(values[0]), Convert.ToDouble(values[1]));
+        }
     }
 }

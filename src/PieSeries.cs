@@ -62,7 +62,7 @@ internal sealed class PieSeries : ItemSourceBase
         this.LeaderLength(8);
         this.LabelInset(4);
         this.LabelBlend(0.5);
-        this.SetFontSize(12);
+        this.SetNumericValue(12);
         this.SetTitle(StringTable.Lookup(1353978024));
     }
 
@@ -437,7 +437,7 @@ internal sealed class PieSeries : ItemSourceBase
     /// </summary>
     /// <param name="point">要检测的点。</param>
     /// <param name="interpolate">是否插值。</param>
-    public override HitResult HitTest(Point2D point, bool interpolate)
+    public override HitResult FindCandidate(Point2D point, bool interpolate)
     {
         // Relies on slicePolygons and total from the last Render; before any render no slice is
         // hit and null is returned.
@@ -449,7 +449,7 @@ internal sealed class PieSeries : ItemSourceBase
                 int pointSeriesIndex = i;
                 object pointDataItem = this.GetItem(pointSeriesIndex);
                 HitResult result = new HitResult();
-                result.SetElement(this);
+                result.SetSeries(this);
                 result.SetPosition(point);
                 result.SetItem(pointDataItem);
                 double index = pointSeriesIndex;
@@ -476,7 +476,7 @@ internal sealed class PieSeries : ItemSourceBase
     /// 渲染饼图的扇区。
     /// </summary>
     /// <param name="context">表示渲染操作的 <see cref="RenderContext"/> 上下文。</param>
-    public override void Render(RenderContext context)
+    public override void Write(RenderContext context)
     {
         // Cleared first so that an empty or zero-total chart leaves nothing for HitTest to find.
         this.slicePolygons.Clear();
@@ -490,7 +490,7 @@ internal sealed class PieSeries : ItemSourceBase
         {
             return;
         }
-        Bounds plotArea = this.GetModel().GetPlotArea();
+        Bounds plotArea = this.GetHost().GetPlotArea();
         double radius = Math.Min(plotArea.Width(), plotArea.Height()) / 2d;
         // The explode distance is taken off the arc radius, so a slice pushed out by InnerRadius
         // still fits the plot area. For example, radius 100, OuterRadius 1 and InnerRadius 0.1
@@ -580,9 +580,9 @@ internal sealed class PieSeries : ItemSourceBase
                     leaderStart,
                     leaderElbow,
                     leaderEnd
-                }, this.GetTextColor(), 1.0, null, Alignment3.Bevel, false);
+                }, this.CreateStyle(), 1.0, null, Alignment3.Bevel, false);
                 var labelPoint = new Point2D(leaderEnd.X() + this.LabelInset() * sign, leaderEnd.Y());
-                context.DrawText(labelPoint, text, this.GetTextColor(), this.GetFont(), this.GetFontSize(), this.GetFontWeight(), 0.0, (sign > 0) ? HorizontalAlign.Left : HorizontalAlign.Right, VerticalAlign.Middle, default(LabelStyle?));
+                context.DrawText(labelPoint, text, this.CreateStyle(), this.ResolveFormat(), this.ResolveNumericValue(), this.GetWidth(), 0.0, (sign > 0) ? HorizontalAlign.Left : HorizontalAlign.Right, VerticalAlign.Middle, default(LabelStyle?));
             }
 
             if (this.ValueFormat() != null)
@@ -612,27 +612,27 @@ internal sealed class PieSeries : ItemSourceBase
 
                     labelColor = this.LabelStyle();
                     // A white LabelStyle stands for the series text colour.
-                    var textColor = labelColor.IsWhite() ? this.GetTextColor() : this.LabelStyle();
-                    context.DrawText(valuePoint, valueText, textColor, this.GetFont(), this.GetFontSize(), this.GetFontWeight(), rotation, HorizontalAlign.Center, VerticalAlign.Middle, default(LabelStyle?));
+                    var textColor = labelColor.IsWhite() ? this.CreateStyle() : this.LabelStyle();
+                    context.DrawText(valuePoint, valueText, textColor, this.ResolveFormat(), this.ResolveNumericValue(), this.GetWidth(), rotation, HorizontalAlign.Center, VerticalAlign.Middle, default(LabelStyle?));
                 }
             }
         }
     }
 
-    public override void RenderWithLayout(RenderContext context, Bounds bounds)
+    public override void WriteWith(RenderContext context, Bounds bounds)
     {
     }
 
-    protected internal override bool IsInteractive()
+    protected internal override bool CanRead()
     {
         return false;
     }
 
-    protected internal override void ResetState()
+    protected internal override void ReadHeader()
     {
     }
 
-    protected internal override bool CanSelect(Element3 element)
+    protected internal override bool TryReadChunk(Element3 element)
     {
         return false;
     }
@@ -640,7 +640,7 @@ internal sealed class PieSeries : ItemSourceBase
     /// <summary>
     /// 为需要默认颜色的扇区设置颜色。
     /// </summary>
-    protected internal override void ApplyStyles()
+    protected internal override void Reset2()
     {
         foreach (TextLabel item in this.slices)
         {
@@ -649,12 +649,12 @@ internal sealed class PieSeries : ItemSourceBase
             // instead.
             if (tint.IsWhite())
             {
-                item.Color(this.GetModel().GetDefaultColor());
+                item.Color(this.GetHost().GetDefaultColor());
             }
         }
     }
 
-    protected internal override void OnDataRefreshed()
+    protected internal override void ReadData()
     {
     }
 
@@ -662,7 +662,7 @@ internal sealed class PieSeries : ItemSourceBase
     /// 加载饼图数据。
     /// </summary>
     /// <remarks>从数据源绑定数据，为每个数据点初始化 <see cref="TextLabel"/> 对象。</remarks>
-    protected internal override void BindData()
+    protected internal override void Finish()
     {
         // With no source the existing slices are kept as they are.
         if (this.GetSourceItems() == null)
@@ -671,24 +671,22 @@ internal sealed class PieSeries : ItemSourceBase
         }
         this.slices.Clear();
         DataBinder<TextLabel> binder = new DataBinder<TextLabel>();
-        binder.Add<string>(this.LabelMember(), null);
-        binder.Add<double>(this.ValueMember(), double.NaN);
-        binder.Add<ArgbColor>(this.ColorMember(), NamedColors.NearTransparentBlack);
-        binder.Add<bool>(this.FlagMember(), false);
+        binder.AddColumn<string>(this.LabelMember(), null);
+        binder.AddColumn<double>(this.ValueMember(), double.NaN);
+        binder.AddColumn<ArgbColor>(this.ColorMember(), NamedColors.NearTransparentBlack);
+        binder.AddColumn<bool>(this.FlagMember(), false);
         // dataItems holds the values in the order of the Add calls above: text, weight, tint,
         // flag.
         binder.Fill(this.slices, this.GetSourceItems(), dataItems =>
         {
-            var slice = new TextLabel();
-            slice.Text((string)dataItems[0]);
-            slice.Weight((double)dataItems[1]);
+            var slice = new TextLabel((string)dataItems[0], (double)dataItems[1]);
             slice.Tint((ArgbColor)dataItems[2]);
             slice.IsVisible((bool)dataItems[3]);
             return slice;
         });
     }
 
-    protected internal override void OnUnload()
+    protected internal override void Close()
     {
     }
 

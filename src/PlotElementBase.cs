@@ -7,7 +7,7 @@ using System.Linq;
 /// CreateContext. The data points, the map from local index to source index, and the laid-out
 /// rectangles are all rebuilt on each pass.
 /// </summary>
-internal abstract class PlotElementBase : acu, avn
+internal abstract class PlotElementBase : CategorySeriesBase, VariantSeries
 {
     private ArgbColor autoBrush;
     private double margin;
@@ -204,7 +204,7 @@ internal abstract class PlotElementBase : acu, avn
     /// is also the index of its point. Returns null before the first render or when nothing
     /// contains the point.
     /// </summary>
-    public override HitResult CreateSegment(Point2D point, bool by)
+    public override HitResult FindCandidate(Point2D point, bool by)
     {
         if (this.GetRectangles() == null || this.GetPoints() == null)
         {
@@ -217,17 +217,17 @@ internal abstract class PlotElementBase : acu, avn
             {
                 DataPoint2 item = this.GetPoints()[index];
                 int position = item.ResolveIndex(index);
-                DoublePoint dataPoint = new DoublePoint(position, this.GetPoints()[index].pnx());
+                DoublePoint dataPoint = new DoublePoint(position, this.GetPoints()[index].GetOpacity());
                 // The index map turns the local point index back into the index of the item in the
                 // full source sequence.
-                object series = this.__nb17a319d62fb811543a2d071(this.GetIndexMap()[index]);
+                object series = this.GetItem(this.GetIndexMap()[index]);
                 HitResult result = new HitResult();
-                result.ckq((ImageCodecBase)this);
-                result.ckq(dataPoint);
-                result.ckq(point);
-                result.ckq(series);
-                result.ckq((double)index);
-                result.ckq(this.FormatLabel(item, series, position));
+                result.SetSeries(this);
+                result.SetDataPoint(dataPoint);
+                result.SetPosition(point);
+                result.SetItem(series);
+                result.SetIndex(index);
+                result.SetText(this.FormatLabel(item, series, position));
                 return result;
             }
             index++;
@@ -236,9 +236,9 @@ internal abstract class PlotElementBase : acu, avn
         return null;
     }
 
-    public override void Render(RenderContext context)
+    public override void Write(RenderContext context)
     {
-        if (this.qoy())
+        if (this.IsSwapped())
         {
             throw new Exception(StringTable.Lookup(1353979862));
         }
@@ -249,9 +249,9 @@ internal abstract class PlotElementBase : acu, avn
         {
             return;
         }
-        Bounds area = this.qox();
-        SplineModel model = this.__na05ab439d05fbef9e43ba8e0();
-        double width = this.__nf665ffac4b768ab4494e6642();
+        Bounds area = this.CreateSegment();
+        SplineModel model = this.GetSplineModel();
+        double width = this.GetBarWidth();
         // When stacking is on, the format string picks the group of bars to stack with. Otherwise
         // everything uses group 0.
         int group = this.AutoRange() ? model.GetTermPosition(this.Format()) : 0;
@@ -259,7 +259,7 @@ internal abstract class PlotElementBase : acu, avn
         {
             DataPoint2 item = this.GetPoints()[i];
             int position = this.GetPoints()[i].ResolveIndex(i);
-            double value = item.pnx();
+            double value = item.GetOpacity();
             double baseline = double.NaN;
             if (this.AutoRange())
             {
@@ -304,7 +304,7 @@ internal abstract class PlotElementBase : acu, avn
         }
     }
 
-    public override void RenderMarker(RenderContext context, Bounds bounds)
+    public override void WriteWith(RenderContext context, Bounds bounds)
     {
         double centerX = (bounds.Left() + bounds.Right()) / 2.0;
         double centerY = (bounds.Bottom() + bounds.Top()) / 2.0;
@@ -313,63 +313,63 @@ internal abstract class PlotElementBase : acu, avn
         DrawingExtensions.DrawRectangleOutline(context, new Bounds(centerX - 0.5 * width, centerY - 0.5 * height, width, height), this.ResolveOrDefault(this.ResolvedBrush(), -1), this.FallbackBrush(), this.Thickness());
     }
 
-    protected internal override bool MatchesTarget(Element3 axis)
+    protected internal override bool TryReadChunk(Element3 axis)
     {
-        if (ReferenceEquals(this.qop(), axis))
+        if (ReferenceEquals(this.XAxis(), axis))
         {
             return true;
         }
-        return ReferenceEquals(this.qov(), axis);
+        return ReferenceEquals(this.YAxis(), axis);
     }
 
-    protected internal override void Prepare()
+    protected internal override void Reset2()
     {
         if (this.Brush().IsWhite())
         {
-            this.autoBrush = this.GetHost().pzr();
+            this.autoBrush = this.GetHost().GetDefaultColor();
         }
     }
 
-    protected internal override void ApplyStyle()
+    protected internal override void ReadData()
     {
         Element3 axis = this.CreateContext();
-        if (axis.rrd())
+        if (axis.IsHorizontal())
         {
-            axis.__ndf0da12d30db584fad40d42d(this.hkn());
-            axis.__ndf0da12d30db584fad40d42d(this.hkl());
+            axis.Include(this.MinX());
+            axis.Include(this.MaxX());
         }
         else
         {
-            axis.__ndf0da12d30db584fad40d42d(this.hkm());
-            axis.__ndf0da12d30db584fad40d42d(this.hkk());
+            axis.Include(this.MinY());
+            axis.Include(this.MaxY());
         }
     }
 
     /// <summary>
     /// Sets the value-axis range. The extra 0.0 makes sure the range always includes zero.
     /// </summary>
-    protected internal override void ComputeRange()
+    protected internal override void Close()
     {
-        base.ComputeRange();
+        base.Close();
         if (this.GetPoints() == null || this.GetPoints().Count == 0)
         {
             return;
         }
         double min;
         double max;
-        SplineModel model = this.__na05ab439d05fbef9e43ba8e0();
+        SplineModel model = this.GetSplineModel();
         min = double.MaxValue;
         max = double.MinValue;
         if (this.AutoRange())
         {
-            List<string> names = this.__na05ab439d05fbef9e43ba8e0().GetActiveNames();
+            List<string> names = this.GetSplineModel().GetActiveNames();
             for (int index = 0; index < names.Count; index++)
             {
                 // The counter is captured and increased inside the Where predicate, so it gives
                 // each point its position in the sequence. It relies on Where evaluating the
                 // points in order, exactly once each.
                 int offset = 0;
-                List<double> values = this.GetPoints().Where(point => point.ResolveIndex(offset++) == index).Select(point => point.pnx()).Concat(new double[]
+                List<double> values = this.GetPoints().Where(point => point.ResolveIndex(offset++) == index).Select(point => point.GetOpacity()).Concat(new double[]
                 {
                     0.0
                 }).ToList();
@@ -398,7 +398,7 @@ internal abstract class PlotElementBase : acu, avn
         }
         else
         {
-            List<double> values = this.GetPoints().Select(point => point.pnx()).Concat(new double[]
+            List<double> values = this.GetPoints().Select(point => point.GetOpacity()).Concat(new double[]
             {
                 0.0
             }).ToList();
@@ -415,31 +415,31 @@ internal abstract class PlotElementBase : acu, avn
             }
         }
         // The context decides which pair of axis limits receives the range.
-        if (this.CreateContext().rrd())
+        if (this.CreateContext().IsHorizontal())
         {
-            this.hkn(min);
-            this.hkl(max);
+            this.MinX(min);
+            this.MaxX(max);
             return;
         }
-        this.hkm(min);
-        this.hkk(max);
+        this.MinY(min);
+        this.MaxY(max);
     }
 
     /// <summary>
     /// Keeps only data points whose resolved position is below the active name count and whose
     /// value the axis accepts. The map records each kept point's original index.
     /// </summary>
-    protected internal override void CollectItems()
+    protected internal override void Flush()
     {
         this.SetPoints(new List<DataPoint2>());
         this.SetIndexMap(new Dictionary<int, int>());
-        int count = this.__na05ab439d05fbef9e43ba8e0().GetActiveNames().Count;
+        int count = this.GetSplineModel().GetActiveNames().Count;
         Element3 axis = this.CreateContext();
         int index = 0;
-        foreach (IndexedBase item in this.__n59acfafd39f8e9ee04f0951b())
+        foreach (IndexedBase item in this.GetItems())
         {
             DataPoint2 point = item as DataPoint2;
-            if (point != null && item.ResolveIndex(index) < count && axis.rqb(point.pnx()))
+            if (point != null && item.ResolveIndex(index) < count && axis.IsValidValue(point.GetOpacity()))
             {
                 this.GetIndexMap().Add(this.GetPoints().Count, index);
                 this.GetPoints().Add(point);
@@ -450,13 +450,13 @@ internal abstract class PlotElementBase : acu, avn
 
     protected virtual string FormatLabel(DataPoint2 point, object series, int position)
     {
-        SplineModel model = this.__na05ab439d05fbef9e43ba8e0();
+        SplineModel model = this.GetSplineModel();
         Element3 axis = this.CreateContext();
         return FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.GetTitle(), series, new object[]
         {
             this.GetLabel(),
-            model.rqa((double)position),
-            axis.__n46e8f6299da650f0050937aa(point.pnx())
+            model.FormatValue((double)position),
+            axis.FormatValue(point.GetOpacity())
         });
     }
 
@@ -473,11 +473,11 @@ internal abstract class PlotElementBase : acu, avn
     {
         // A white point color falls back to the element brush. Negative values use the highlight
         // brush instead, unless that brush is empty.
-        ArgbColor color = point.cxe();
+        ArgbColor color = point.GetColor();
         if (color.IsWhite())
         {
             color = this.ResolvedBrush();
-            if (point.pnx() < 0.0)
+            if (point.GetOpacity() < 0.0)
             {
                 if (!this.HighlightBrush().IsEmpty())
                 {

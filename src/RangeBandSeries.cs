@@ -8,16 +8,16 @@ internal sealed class RangeBandSeries : ChartSeries7
     {
         ErrorWidth = 0.4;
         ErrorStrokeThickness = 1d;
-        SetFormatString(StringTable.Lookup(1353978533));
+        SetTitle(StringTable.Lookup(1353978533));
     }
 
     public double ErrorStrokeThickness { get; set; }
 
     public double ErrorWidth { get; set; }
 
-    protected internal override void CalculateRange()
+    protected internal override void Close()
     {
-        base.CalculateRange();
+        base.Close();
 
         if (GetPoints() == null || GetPoints().Count == 0)
         {
@@ -40,16 +40,16 @@ internal sealed class RangeBandSeries : ChartSeries7
                 // pointIndex is set back to zero for each category, and the lambda advances it
                 // once per point. ToList runs the filter once, so each point gets its own index in
                 // order.
-                List<DataPoint2> points = GetPoints().Where(point => GetCategoryIndex(point, pointIndex++) == i).ToList();
+                List<DataPoint2> points = GetPoints().Where(point => point.ResolveIndex(pointIndex++) == i).ToList();
                 // The appended 0 keeps the sums defined when no point falls in this category.
-                List<double> values = points.Select(point => point.GetValue()).Concat(new[] { 0d }).ToList();
+                List<double> values = points.Select(point => point.GetOpacity()).Concat(new[] { 0d }).ToList();
 
                 double positiveSum = values.Where(v => v > 0).Sum();
                 // A cast exception is thrown if the last point is not a Quantity, or if the
                 // category has no points.
                 double negativeSum = values.Where(v => v < 0).Sum() + ((Quantity)points.Last()).GetAmount();
 
-                int position = model.GetTermPosition(GetGroupName());
+                int position = model.GetTermPosition(Format());
                 double backward = model.GetBackward(position, i);
                 // NaN means no earlier series at this position has stored a total for this
                 // category, so nothing is added.
@@ -78,9 +78,9 @@ internal sealed class RangeBandSeries : ChartSeries7
         {
             // The appended 0 keeps zero inside the range. For example, points 5±2 and 8±1 give low
             // values {3, 7, 0} and high values {7, 9, 0}, so the range is 0 to 9.
-            List<double> lowValues = GetPoints().Select(point => point.GetValue() - ((Quantity)point).GetAmount())
+            List<double> lowValues = GetPoints().Select(point => point.GetOpacity() - ((Quantity)point).GetAmount())
                                                 .Concat(new[] { 0d }).ToList();
-            List<double> highValues = GetPoints().Select(point => point.GetValue() + ((Quantity)point).GetAmount())
+            List<double> highValues = GetPoints().Select(point => point.GetOpacity() + ((Quantity)point).GetAmount())
                                                  .Concat(new[] { 0d }).ToList();
 
             minValue = lowValues.Min();
@@ -98,20 +98,20 @@ internal sealed class RangeBandSeries : ChartSeries7
         }
 
         // In a horizontal layout, values run along X.
-        if (GetLayout().IsHorizontal())
+        if (CreateContext().IsHorizontal())
         {
-            SetMinimumX(minValue);
-            SetMaximumX(maxValue);
+            MinX(minValue);
+            MaxX(maxValue);
             return;
         }
 
-        SetMinimumY(minValue);
-        SetMaximumY(maxValue);
+        MinY(minValue);
+        MaxY(maxValue);
     }
 
-    protected override void DrawRangeBars(RenderContext rc, Bounds clippingRect, double value, double left, double width, DataPoint2 point, Bounds rect)
+    protected override void DrawConnector(RenderContext rc, Bounds clippingRect, double value, double left, double width, DataPoint2 point, Bounds rect)
     {
-        base.DrawRangeBars(rc, clippingRect, value, left, width, point, rect);
+        base.DrawConnector(rc, clippingRect, value, left, width, point, rect);
 
         // Points without an error amount get only the bar.
         Quantity errorPoint = point as Quantity;
@@ -132,19 +132,19 @@ internal sealed class RangeBandSeries : ChartSeries7
         double errorRight = left + rightOffset * width;
 
         // Draws main line
-        Point2D lowPoint = Transform(center, lowValue);
-        Point2D highPoint = Transform(center, highValue);
+        Point2D lowPoint = ToScreenPoint(center, lowValue);
+        Point2D highPoint = ToScreenPoint(center, highValue);
         DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new List<Point2D> { lowPoint, highPoint }, 0d, FallbackBrush(), ErrorStrokeThickness, null, Alignment3.None, true, null, null);
 
         // Draws the caps only if they have a width
         if (ErrorWidth > 0d)
         {
-            Point2D lowLeft = Transform(errorLeft, lowValue);
-            Point2D lowRight = Transform(errorRight, lowValue);
+            Point2D lowLeft = ToScreenPoint(errorLeft, lowValue);
+            Point2D lowRight = ToScreenPoint(errorRight, lowValue);
             DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new List<Point2D> { lowLeft, lowRight }, 0d, FallbackBrush(), ErrorStrokeThickness, null, Alignment3.None, true, null, null);
 
-            Point2D highLeft = Transform(errorLeft, highValue);
-            Point2D highRight = Transform(errorRight, highValue);
+            Point2D highLeft = ToScreenPoint(errorLeft, highValue);
+            Point2D highRight = ToScreenPoint(errorRight, highValue);
             DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new List<Point2D> { highLeft, highRight }, 0d, FallbackBrush(), ErrorStrokeThickness, null, Alignment3.None, true, null, null);
         }
     }

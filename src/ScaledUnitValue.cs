@@ -5,7 +5,7 @@ internal sealed class ScaledUnitValue : DataPoint2
     /// </summary>
     public ScaledUnitValue(double value, int unit = -1)
     {
-        SetValue(value);
-        SetUnit(unit);
+        SetOpacity(value);
+        Index = unit;
     }
 }

@@ -197,10 +197,10 @@ internal class SplineModel : Axis
         var plots = bC
             .Where(p => p.TryReadChunk(this))
             .ToList()
-            .OfType<acu>()
+            .OfType<CategorySeriesBase>()
             .ToList();
         var plotNames = plots
-            .OfType<avn>()
+            .OfType<VariantSeries>()
             .Where(v => v.AutoRange())
             .ToList();
         var selectedVariants = plotNames
@@ -233,7 +233,7 @@ internal class SplineModel : Axis
         }
 
         var counterSpans = plots
-            .Where(p => !(p is avn stacked && stacked.AutoRange()))
+            .Where(p => !(p is VariantSeries stacked && stacked.AutoRange()))
             .ToList();
         foreach (var span in counterSpans)
         {
@@ -338,7 +338,7 @@ internal class SplineModel : Axis
             {
                 if (!plot.TryReadChunk(this)) continue;
 
-                if (plot is acu variants)
+                if (plot is CategorySeriesBase variants)
                 {
                     while (GetNameList().Count < variants.GetItems().Count)
                         GetNameList().Add((GetNameList().Count + 1).ToString(CultureInfo.InvariantCulture));

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A categorized series that can stack its bars on those of other series of the same group.
 /// </summary>
-internal interface avn
+internal interface VariantSeries
 {
     /// <summary>Whether the bars are stacked.</summary>
     bool AutoRange();
