@@ -101,7 +101,7 @@ internal sealed class BarSeries3 : ChartSeries
     {
         // Both axes are needed to map between data and screen space; without them nothing can be
         // hit.
-        if (this.XAxis == null || this.YAxis == null)
+        if (this.XAxis() == null || this.YAxis() == null)
         {
             return null;
         }
@@ -111,30 +111,28 @@ internal sealed class BarSeries3 : ChartSeries
 
         foreach (var item in this.ResolveItems())
         {
-            foreach (var outlier in item.Extras)
+            foreach (var outlier in item.Extras())
             {
-                Point2D outlierPoint = this.ToScreenPoint(item.Timestamp, outlier);
-                double distance = (outlierPoint - point).MagnitudeSquared;
+                Point2D outlierPoint = this.ToScreenPoint(item.Timestamp(), outlier);
+                double distance = (outlierPoint - point).MagnitudeSquared();
                 if (distance < minimumDistance)
                 {
-                    result = new HitResult
-                    {
-                        Series = this,
-                        DataPoint = new DoublePoint(item.Timestamp, outlier),
-                        Position = outlierPoint,
-                        Item = item,
-                        Text = FormatHelpers.FormatTemplate(
+                    result = new HitResult();
+                    result.SetSeries(this);
+                    result.SetDataPoint(new DoublePoint(item.Timestamp(), outlier));
+                    result.SetPosition(outlierPoint);
+                    result.SetItem(item);
+                    result.SetText(FormatHelpers.FormatTemplate(
                             this.GetCulture(),
                             this.TooltipFormat2,
                             item,
                             new object[]
                             {
                                 this.GetLabel(),
-                                this.XAxis.Title ?? StringTable.Lookup(1354098691),
-                                this.XAxis.FormatValue(item.Timestamp),
+                                this.XAxis().Title() ?? StringTable.Lookup(1354098691),
+                                this.XAxis().FormatValue(item.Timestamp()),
                                 outlier
-                            })
-                    };
+                            }));
                     minimumDistance = distance;
                 }
             }
@@ -144,8 +142,8 @@ internal sealed class BarSeries3 : ChartSeries
             // inside the box
             if (this.GetBoxRect(item).Contains(point))
             {
-                DoublePoint dataPoint = this.ToScreenPoint(point);
-                hitPoint = new DoublePoint(item.Timestamp, dataPoint.GetY());
+                DoublePoint dataPoint = this.InverseTransform(point);
+                hitPoint = new DoublePoint(item.Timestamp(), dataPoint.GetY());
                 // Setting the distance to zero means the whisker test below can never override a
                 // box hit, and later items only win by being outliers or boxes at the same zero
                 // distance.
@@ -153,13 +151,13 @@ internal sealed class BarSeries3 : ChartSeries
             }
 
             // on the whisker line
-            Point2D lowerWhisker = this.ToScreenPoint(item.Timestamp, item.Volume);
-            Point2D upperWhisker = this.ToScreenPoint(item.Timestamp, item.Low);
-            Point2D nearestPoint = Geometry.FindPointOnLine(point, lowerWhisker, upperWhisker);
-            double whiskerDistance = (nearestPoint - point).MagnitudeSquared;
+            Point2D lowerWhisker = this.ToScreenPoint(item.Timestamp(), item.Volume());
+            Point2D upperWhisker = this.ToScreenPoint(item.Timestamp(), item.Low());
+            Point2D nearestPoint = Geometry.ProjectOntoSegment(point, lowerWhisker, upperWhisker);
+            double whiskerDistance = (nearestPoint - point).MagnitudeSquared();
             if (whiskerDistance < minimumDistance)
             {
-                hitPoint = this.ToScreenPoint(nearestPoint);
+                hitPoint = this.InverseTransform(nearestPoint);
                 minimumDistance = whiskerDistance;
             }
 
@@ -167,29 +165,27 @@ internal sealed class BarSeries3 : ChartSeries
             // earlier item that was closer.
             if (hitPoint.IsValid())
             {
-                result = new HitResult
-                {
-                    Series = this,
-                    DataPoint = hitPoint,
-                    Position = this.ToScreenPoint(hitPoint),
-                    Item = item,
-                    Text = FormatHelpers.FormatTemplate(
+                result = new HitResult();
+                result.SetSeries(this);
+                result.SetDataPoint(hitPoint);
+                result.SetPosition(this.ToScreenPoint(hitPoint));
+                result.SetItem(item);
+                result.SetText(FormatHelpers.FormatTemplate(
                         this.GetCulture(),
                         this.GetTitle(),
                         item,
                         new object[]
                         {
                             this.GetLabel(),
-                            this.XAxis.Title ?? StringTable.Lookup(1354098691),
-                            this.XAxis.FormatValue(item.Timestamp),
-                            this.YAxis.FormatValue(item.Volume),
-                            this.YAxis.FormatValue(item.High),
-                            this.YAxis.FormatValue(item.Close),
-                            this.YAxis.FormatValue(item.Open),
-                            this.YAxis.FormatValue(item.Low),
-                            this.YAxis.FormatValue(item.Midpoint)
-                        })
-                };
+                            this.XAxis().Title() ?? StringTable.Lookup(1354098691),
+                            this.XAxis().FormatValue(item.Timestamp()),
+                            this.YAxis().FormatValue(item.Volume()),
+                            this.YAxis().FormatValue(item.High()),
+                            this.YAxis().FormatValue(item.Close()),
+                            this.YAxis().FormatValue(item.Open()),
+                            this.YAxis().FormatValue(item.Low()),
+                            this.YAxis().FormatValue(item.Midpoint())
+                        }));
             }
         }
 
@@ -205,11 +201,11 @@ internal sealed class BarSeries3 : ChartSeries
 
     public bool IsValidPoint(Candle item, Element3 xAxis, Element3 yAxis)
     {
-        return !double.IsNaN(item.Timestamp)
-            && !double.IsInfinity(item.Timestamp)
+        return !double.IsNaN(item.Timestamp())
+            && !double.IsInfinity(item.Timestamp())
             && !item.ToValues().Any(double.IsNaN)
             && !item.ToValues().Any(double.IsInfinity)
-            && xAxis != null && xAxis.IsValidValue(item.Timestamp)
+            && xAxis != null && xAxis.IsValidValue(item.Timestamp())
             && yAxis != null && item.ToValues().All(yAxis.IsValidValue);
     }
 
@@ -232,12 +228,12 @@ internal sealed class BarSeries3 : ChartSeries
 
         foreach (var item in this.ResolveItems())
         {
-            outlierScreenPoints.AddRange(item.Extras.Select(outlier => this.ToScreenPoint(item.Timestamp, outlier)));
+            outlierScreenPoints.AddRange(item.Extras().Select(outlier => this.ToScreenPoint(item.Timestamp(), outlier)));
 
-            var lowerWhisker = this.ToScreenPoint(item.Timestamp, item.Volume);
-            var boxBottom = this.ToScreenPoint(item.Timestamp, item.High);
-            var boxTop = this.ToScreenPoint(item.Timestamp, item.Open);
-            var upperWhisker = this.ToScreenPoint(item.Timestamp, item.Low);
+            var lowerWhisker = this.ToScreenPoint(item.Timestamp(), item.Volume());
+            var boxBottom = this.ToScreenPoint(item.Timestamp(), item.High());
+            var boxTop = this.ToScreenPoint(item.Timestamp(), item.Open());
+            var upperWhisker = this.ToScreenPoint(item.Timestamp(), item.Low());
 
             // The whisker lines are skipped when the stroke width is zero or the style is Hidden;
             // caps and box outlines do not check this.
@@ -250,12 +246,12 @@ internal sealed class BarSeries3 : ChartSeries
             if (this.JitterFactor2 > 0)
             {
                 // bottom whisker
-                var lowerLeft = this.ToScreenPoint(item.Timestamp - halfWhiskerWidth, item.Volume);
-                var lowerRight = this.ToScreenPoint(item.Timestamp + halfWhiskerWidth, item.Volume);
+                var lowerLeft = this.ToScreenPoint(item.Timestamp() - halfWhiskerWidth, item.Volume());
+                var lowerRight = this.ToScreenPoint(item.Timestamp() + halfWhiskerWidth, item.Volume());
 
                 // top whisker
-                var upperLeft = this.ToScreenPoint(item.Timestamp - halfWhiskerWidth, item.Low);
-                var upperRight = this.ToScreenPoint(item.Timestamp + halfWhiskerWidth, item.Low);
+                var upperLeft = this.ToScreenPoint(item.Timestamp() - halfWhiskerWidth, item.Low());
+                var upperRight = this.ToScreenPoint(item.Timestamp() + halfWhiskerWidth, item.Low());
 
                 DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new[] { lowerLeft, lowerRight }, 0, strokeColor, this.StrokeWidth2, null, Alignment3.Miter, true, null, null);
                 DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new[] { upperLeft, upperRight }, 0, strokeColor, this.StrokeWidth2, null, Alignment3.Miter, true, null, null);
@@ -271,36 +267,36 @@ internal sealed class BarSeries3 : ChartSeries
             // ErrorWidth2; true draws a dot of radius MarkerSize2 instead.
             if (!this.UseRectangleMarkers2)
             {
-                var medianLeft = this.ToScreenPoint(item.Timestamp - halfBoxWidth, item.Close);
-                var medianRight = this.ToScreenPoint(item.Timestamp + halfBoxWidth, item.Close);
+                var medianLeft = this.ToScreenPoint(item.Timestamp() - halfBoxWidth, item.Close());
+                var medianRight = this.ToScreenPoint(item.Timestamp() + halfBoxWidth, item.Close());
                 DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new[] { medianLeft, medianRight }, 0, strokeColor, this.StrokeWidth2 * this.ErrorWidth2, null, Alignment3.Miter, true, null, null);
             }
             else
             {
-                var median = this.ToScreenPoint(item.Timestamp, item.Close);
+                var median = this.ToScreenPoint(item.Timestamp(), item.Close());
                 // The dot is only drawn when its centre is inside the clip area; it is not clipped
                 // partly.
                 if (clippingRect.Contains(median))
                 {
-                    var ellipseRect = new Bounds(median.X - this.MarkerSize2, median.Y - this.MarkerSize2, this.MarkerSize2 * 2, this.MarkerSize2 * 2);
+                    var ellipseRect = new Bounds(median.X() - this.MarkerSize2, median.Y() - this.MarkerSize2, this.MarkerSize2 * 2, this.MarkerSize2 * 2);
                     rc.DrawShape(ellipseRect, fillColor, NamedColors.Transparent, 0);
                 }
             }
 
             // A NaN Midpoint means there is no mean, so neither the dashed line nor the dot is
             // drawn.
-            if (!this.HideErrorBars2 && !double.IsNaN(item.Midpoint))
+            if (!this.HideErrorBars2 && !double.IsNaN(item.Midpoint()))
             {
-                var meanLeft = this.ToScreenPoint(item.Timestamp - halfBoxWidth, item.Midpoint);
-                var meanRight = this.ToScreenPoint(item.Timestamp + halfBoxWidth, item.Midpoint);
+                var meanLeft = this.ToScreenPoint(item.Timestamp() - halfBoxWidth, item.Midpoint());
+                var meanRight = this.ToScreenPoint(item.Timestamp() + halfBoxWidth, item.Midpoint());
                 DrawingExtensions.DrawSimplifiedPolyline(rc, clippingRect, new[] { meanLeft, meanRight }, 0, strokeColor, this.StrokeWidth2 * this.WhiskerLength2, DashPatterns.GetDashArray(Alignment.Dash), Alignment3.Miter, true, null, null);
             }
-            else if (!double.IsNaN(item.Midpoint))
+            else if (!double.IsNaN(item.Midpoint()))
             {
-                var mean = this.ToScreenPoint(item.Timestamp, item.Midpoint);
+                var mean = this.ToScreenPoint(item.Timestamp(), item.Midpoint());
                 if (clippingRect.Contains(mean))
                 {
-                    var ellipseRect = new Bounds(mean.X - this.CapSize2, mean.Y - this.CapSize2, this.CapSize2 * 2, this.CapSize2 * 2);
+                    var ellipseRect = new Bounds(mean.X() - this.CapSize2, mean.Y() - this.CapSize2, this.CapSize2 * 2, this.CapSize2 * 2);
                     rc.DrawShape(ellipseRect, fillColor, NamedColors.Transparent, 0);
                 }
             }
@@ -322,24 +318,24 @@ internal sealed class BarSeries3 : ChartSeries
     /// </summary>
     public override void WriteWith(RenderContext rc, Bounds legendBox)
     {
-        double xmid = (legendBox.Left + legendBox.Right) / 2;
-        double yopen = legendBox.Bottom + ((legendBox.Top - legendBox.Bottom) * 0.7);
-        double yclose = legendBox.Bottom + ((legendBox.Top - legendBox.Bottom) * 0.3);
+        double xmid = (legendBox.Left() + legendBox.Right()) / 2;
+        double yopen = legendBox.Bottom() + ((legendBox.Top() - legendBox.Bottom()) * 0.7);
+        double yclose = legendBox.Bottom() + ((legendBox.Top() - legendBox.Bottom()) * 0.3);
         // The median sits halfway up the box; with a box from 30% to 70% height it lands at 50%.
         double ymid = (yopen + yclose) * 0.5;
-        double halfBoxWidth = legendBox.Width * 0.24;
+        double halfBoxWidth = legendBox.Width() * 0.24;
         double halfWhiskerWidth = halfBoxWidth * this.JitterFactor2;
         var strokeColor = this.ResolveOrDefault(this.YAxis2, -1);
         var fillColor = this.ResolveChain(this.XAxis2, -1);
 
-        rc.DrawPoints(new[] { new Point2D(xmid, legendBox.Bottom), new Point2D(xmid, yclose) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
-        rc.DrawPoints(new[] { new Point2D(xmid, yopen), new Point2D(xmid, legendBox.Top) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+        rc.DrawPoints(new[] { new Point2D(xmid, legendBox.Bottom()), new Point2D(xmid, yclose) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+        rc.DrawPoints(new[] { new Point2D(xmid, yopen), new Point2D(xmid, legendBox.Top()) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
 
         if (this.JitterFactor2 > 0)
         {
             // The cap starts one pixel further left than it ends on the right.
-            rc.DrawPoints(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Top), new Point2D(xmid + halfWhiskerWidth, legendBox.Top) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
-            rc.DrawPoints(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Bottom), new Point2D(xmid + halfWhiskerWidth, legendBox.Bottom) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+            rc.DrawPoints(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Top()), new Point2D(xmid + halfWhiskerWidth, legendBox.Top()) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
+            rc.DrawPoints(new[] { new Point2D(xmid - halfWhiskerWidth - 1, legendBox.Bottom()), new Point2D(xmid + halfWhiskerWidth, legendBox.Bottom()) }, strokeColor, 1, DashPatterns.GetDashArray(Alignment.Solid), Alignment3.Miter, true);
         }
 
         if (this.ShowMarkers2)
@@ -399,21 +395,21 @@ internal sealed class BarSeries3 : ChartSeries
 
         // Seeds start from the current values, so an earlier range can only widen here; a NaN seed
         // is replaced by the first valid value.
-        var min = this.MaxX;
-        var miny = this.MaxY;
-        var max = this.MinX;
-        var maxy = this.MinY;
+        var min = this.MaxX();
+        var miny = this.MaxY();
+        var max = this.MinX();
+        var maxy = this.MinY();
 
         foreach (var pt in points)
         {
             // Points with NaN or infinite values, or values the axes reject, are left out of the
             // range entirely.
-            if (!this.IsValidPoint(pt, this.XAxis, this.YAxis))
+            if (!this.IsValidPoint(pt, this.XAxis(), this.YAxis()))
             {
                 continue;
             }
 
-            var x = pt.Timestamp;
+            var x = pt.Timestamp();
             if (x < min || double.IsNaN(min))
             {
                 min = x;
@@ -441,10 +437,10 @@ internal sealed class BarSeries3 : ChartSeries
         // The Max properties receive the computed minimums and the Min properties the maximums;
         // the loop seeds from them in the same crossed way, so both sides must stay swapped
         // together.
-        this.MaxX = min;
-        this.MaxY = miny;
-        this.MinX = max;
-        this.MinY = maxy;
+        this.MaxX(min);
+        this.MaxY(miny);
+        this.MinX(max);
+        this.MinY(maxy);
     }
 
     protected override object GetItem(int i)
@@ -465,8 +461,8 @@ internal sealed class BarSeries3 : ChartSeries
     private Bounds GetBoxRect(Candle item)
     {
         double halfBoxWidth = this.BarWidth2 * 0.5;
-        var boxBottomLeft = this.ToScreenPoint(item.Timestamp - halfBoxWidth, item.High);
-        var boxTopRight = this.ToScreenPoint(item.Timestamp + halfBoxWidth, item.Open);
+        var boxBottomLeft = this.ToScreenPoint(item.Timestamp() - halfBoxWidth, item.High());
+        var boxTopRight = this.ToScreenPoint(item.Timestamp() + halfBoxWidth, item.Open());
         return new Bounds(boxBottomLeft, boxTopRight);
     }
 

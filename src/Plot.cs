@@ -7,11 +7,11 @@ internal class Plot : Axis
     public Plot()
     {
         // A polar axis has no edge position and cannot be panned or zoomed.
-        Position(AxisPosition.None);
-        IsPanEnabled(false);
-        IsZoomEnabled(false);
-        MajorGridlineStyle(Alignment.Solid);
-        MinorGridlineStyle(Alignment.Solid);
+        SetPosition(AxisPosition.None);
+        SetIsPanEnabled(false);
+        SetIsZoomEnabled(false);
+        SetMajorGridlineStyle(Alignment.Solid);
+        SetMinorGridlineStyle(Alignment.Solid);
     }
 
     internal Point2D Center()
@@ -38,19 +38,19 @@ internal class Plot : Axis
         // radians, in (-π, π].
         y *= -1d;
         double theta = Math.Atan2(y, x);
-        x = Math.Sqrt(x * x + y * y) / Scale() + Offset();
-        y = theta / angleAxis.Scale() + angleAxis.Offset() * Math.PI / 180d;
+        x = Math.Sqrt(x * x + y * y) / GetScale() + GetOffset();
+        y = theta / angleAxis.GetScale() + angleAxis.GetOffset() * Math.PI / 180d;
         return new DoublePoint(x, y);
     }
 
-    public override bool SupportsZoom()
+    public override bool SupportsNumbers()
     {
         return false;
     }
 
-    public override void RenderLayer(RenderContext context, int pass)
+    public override void Render(RenderContext context, int pass)
     {
-        AngularPlotter plotter = new AngularPlotter(context, PlotModel());
+        AngularPlotter plotter = new AngularPlotter(context, GetHost());
         plotter.DrawPass(this, pass);
     }
 
@@ -64,8 +64,8 @@ internal class Plot : Axis
 
         // The angle axis value maps to degrees, which are converted to radians. For example, with
         // center (100,100), radius 50 and angle 90°, the point is (100, 50).
-        double radius = (x - Offset()) * Scale();
-        double angle = (y - angleAxis.Offset()) * angleAxis.Scale();
+        double radius = (x - GetOffset()) * GetScale();
+        double angle = (y - angleAxis.GetOffset()) * angleAxis.GetScale();
         return new Point2D(
             Center().x + radius * Math.Cos(angle / 180d * Math.PI),
             Center().y - radius * Math.Sin(angle / 180d * Math.PI));
@@ -79,13 +79,13 @@ internal class Plot : Axis
         double bottom = bounds.Bottom();
 
         // ScreenMin takes the bottom edge because screen y is inverted.
-        ScreenMin(new Point2D(left, bottom));
-        ScreenMax(new Point2D(right, top));
+        SetScreenMin(new Point2D(left, bottom));
+        SetScreenMax(new Point2D(right, top));
         Center(new Point2D((left + right) / 2d, (top + bottom) / 2d));
 
         double size = Math.Min(Math.Abs(right - left), Math.Abs(bottom - top));
         // The value range spans half of the smaller side. For example, a 400×300 bounds with range
         // 0..10 gives 0.5·300/10 = 15 pixels per unit.
-        SetTransform(0.5 * size / (ActualMaximum() - ActualMinimum()), ActualMinimum());
+        SetTransform(0.5 * size / (GetActualMaximum() - GetActualMinimum()), GetActualMinimum());
     }
 }
