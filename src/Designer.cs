@@ -543,7 +543,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
 
         public DateAxis()
         {
-            this.Position = AxisPosition.Bottom;
+            this.SetPosition(AxisPosition.Bottom);
             this.SetMajorUnit(DateUnit.Auto);
             // Monday as first day together with FirstFourDayWeek gives ISO 8601 style week
             // numbers.
@@ -648,9 +648,9 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         public override void GetTickValues(out IList<double> majorLabelValues, out IList<double> majorTickValues, out IList<double> minorTickValues)
         {
             minorTickValues = this.CreateDateTimeTickValues(
-                this.ActualMinimum, this.ActualMaximum, this.ActualMinorStep, this.actualMinorUnit);
+                this.GetActualMinimum(), this.GetActualMaximum(), this.GetActualMinorStep(), this.actualMinorUnit);
             majorTickValues = this.CreateDateTimeTickValues(
-                this.ActualMinimum, this.ActualMaximum, this.ActualMajorStep, this.actualMajorUnit);
+                this.GetActualMinimum(), this.GetActualMaximum(), this.GetActualMajorStep(), this.actualMajorUnit);
 
             // The label values are the same list instance as the major ticks, not a copy.
             majorLabelValues = majorTickValues;
@@ -677,76 +677,76 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             switch (this.actualMajorUnit)
             {
                 case DateUnit.Years:
-                    this.ActualMinorStep = 31;
+                    this.SetActualMinorStep(31);
                     this.actualMinorUnit = DateUnit.Years;
-                    if (this.StringFormat == null)
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101720);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101720));
                     }
 
                     break;
 
                 case DateUnit.Months:
                     this.actualMinorUnit = DateUnit.Months;
-                    if (this.StringFormat == null)
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101715);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101715));
                     }
 
                     break;
 
                 case DateUnit.Weeks:
                     this.actualMinorUnit = DateUnit.Days;
-                    this.ActualMajorStep = 7;
-                    this.ActualMinorStep = 1;
-                    if (this.StringFormat == null)
+                    this.SetActualMajorStep(7);
+                    this.SetActualMinorStep(1);
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101692);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101692));
                     }
 
                     break;
 
                 case DateUnit.Days:
-                    this.ActualMinorStep = this.ActualMajorStep;
-                    if (this.StringFormat == null)
+                    this.SetActualMinorStep(this.GetActualMajorStep());
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101715);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101715));
                     }
 
                     break;
 
                 case DateUnit.Hours:
-                    this.ActualMinorStep = this.ActualMajorStep;
-                    if (this.StringFormat == null)
+                    this.SetActualMinorStep(this.GetActualMajorStep());
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101682);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101682));
                     }
 
                     break;
 
                 case DateUnit.Minutes:
-                    this.ActualMinorStep = this.ActualMajorStep;
-                    if (this.StringFormat == null)
+                    this.SetActualMinorStep(this.GetActualMajorStep());
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101682);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101682));
                     }
 
                     break;
 
                 case DateUnit.Seconds:
-                    this.ActualMinorStep = this.ActualMajorStep;
-                    if (this.StringFormat == null)
+                    this.SetActualMinorStep(this.GetActualMajorStep());
+                    if (this.GetStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101670);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101670));
                     }
 
                     break;
 
                 case DateUnit.Milliseconds:
-                    this.ActualMinorStep = this.ActualMajorStep;
-                    if (this.ActualStringFormat == null)
+                    this.SetActualMinorStep(this.GetActualMajorStep());
+                    if (this.GetActualStringFormat() == null)
                     {
-                        this.ActualStringFormat = StringTable.Lookup(1354101653);
+                        this.SetActualStringFormat(StringTable.Lookup(1354101653));
                     }
 
                     break;
@@ -758,7 +758,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             return null;
         }
 
-        protected override string FormatLabel(double x)
+        protected override string FormatDouble(double x)
         {
             var d = DateAxis.ToDateTime(x);
             if (this.GetTimeZone() != null)
@@ -766,7 +766,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
                 d = TimeZoneInfo.ConvertTime(d, this.GetTimeZone());
             }
 
-            var actualStringFormat = this.ActualStringFormat;
+            var actualStringFormat = this.GetActualStringFormat();
             if (actualStringFormat == null)
             {
                 // With no format at all, the current culture's short date pattern is used rather
@@ -781,7 +781,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             actualStringFormat = actualStringFormat.Replace(StringTable.Lookup(1354101632), weekOfYear.ToString(StringTable.Lookup(1354101625)));
             actualStringFormat = actualStringFormat.Replace(StringTable.Lookup(1354101618), weekOfYear.ToString(CultureInfo.InvariantCulture));
             actualStringFormat = StringTable.Lookup(1354101393) + actualStringFormat + StringTable.Lookup(1354101360);
-            return string.Format(this.ActualCulture, actualStringFormat, new object[] { d });
+            return string.Format(this.GetCulture(), actualStringFormat, new object[] { d });
         }
 
         private IList<double> CreateDateTickValues(double min, double max, double step, DateUnit unit)
@@ -880,7 +880,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         {
             // Week numbers follow ActualCulture's calendar, but the rule and first day come from
             // this axis, not from the culture.
-            var weekOfYear = this.ActualCulture.Calendar.GetWeekOfYear(
+            var weekOfYear = this.GetCulture().Calendar.GetWeekOfYear(
                 dateTime, this.GetWeekRule(), this.GetFirstDayOfWeek());
             return weekOfYear;
         }

@@ -639,18 +639,17 @@ internal abstract class Element3 : FormatterBase
         if (!string.IsNullOrEmpty(titleText))
         {
             double across = edge + outward * (labelDistance + extent + LabelGap);
-            VerticalAlign titleAlign = outward < 0 ? VerticalAlign.Bottom : VerticalAlign.Top;
             if (IsVertical())
             {
                 // The title of a vertical axis reads bottom to top on the left and top to bottom
-                // on the right, its top side facing the plot area.
+                // on the right; either way its bottom side faces away from the plot area.
                 double middle = (GetScreenMin().Y() + GetScreenMax().Y()) / 2d;
-                context.DrawLabel(new Point2D(across, middle), titleText, color, font, fontSize, fontWeight, outward < 0 ? -90d : 90d, HorizontalAlign.Center, titleAlign, null);
+                context.DrawLabel(new Point2D(across, middle), titleText, color, font, fontSize, fontWeight, outward < 0 ? -90d : 90d, HorizontalAlign.Center, VerticalAlign.Bottom, null);
             }
             else
             {
                 double middle = (GetScreenMin().X() + GetScreenMax().X()) / 2d;
-                context.DrawLabel(new Point2D(middle, across), titleText, color, font, fontSize, fontWeight, 0d, HorizontalAlign.Center, titleAlign, null);
+                context.DrawLabel(new Point2D(middle, across), titleText, color, font, fontSize, fontWeight, 0d, HorizontalAlign.Center, outward < 0 ? VerticalAlign.Bottom : VerticalAlign.Top, null);
             }
         }
     }

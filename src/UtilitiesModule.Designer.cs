@@ -197,7 +197,7 @@ internal sealed partial class ResultFilter
 }
 
 internal sealed class AxisScale
-  : ShapeAnnotation
+  : ViewElement
 {
     private Bounds rect;
     private double minX;
@@ -213,7 +213,7 @@ internal sealed class AxisScale
         SetMaxX(double.MaxValue);
         SetMinY(double.MinValue);
         SetMaxY(double.MaxValue);
-        SetTextRotation(0.0);
+        SetWeight(0.0);
         SetAutoScaleX(true);
         SetAutoScaleY(true);
     }
@@ -270,90 +270,90 @@ internal sealed class AxisScale
         if (!double.IsNaN(GetMinX()) && !GetMinX().Equals(double.MinValue))
             left = GetMinX();
         else if (!GetAutoScaleX())
-            left = GetXAxis().InverseTransform(GetPlotModel().GetPlotArea().Left());
+            left = GetStart().InverseTransform(GetHost().GetPlotArea().Left());
         else
-            left = GetXAxis().GetActualMinimum();
+            left = GetStart().GetActualMinimum();
 
         double right;
 
         if (!double.IsNaN(GetMaxX()) && !GetMaxX().Equals(double.MaxValue))
             right = GetMaxX();
         else if (!GetAutoScaleX())
-            right = GetXAxis().InverseTransform(GetPlotModel().GetPlotArea().Right());
+            right = GetStart().InverseTransform(GetHost().GetPlotArea().Right());
         else
-            right = GetXAxis().GetActualMaximum();
+            right = GetStart().GetActualMaximum();
 
         double bottom;
 
         if (!double.IsNaN(GetMinY()) && !GetMinY().Equals(double.MinValue))
             bottom = GetMinY();
         else if (!GetAutoScaleY())
-            bottom = GetYAxis().InverseTransform(GetPlotModel().GetPlotArea().Top());
+            bottom = GetEnd().InverseTransform(GetHost().GetPlotArea().Top());
         else
-            bottom = GetYAxis().GetActualMinimum();
+            bottom = GetEnd().GetActualMinimum();
 
         double top;
 
         if (!double.IsNaN(GetMaxY()) && !GetMaxY().Equals(double.MaxValue))
             top = GetMaxY();
         else if (!GetAutoScaleY())
-            top = GetYAxis().InverseTransform(GetPlotModel().GetPlotArea().Bottom());
+            top = GetEnd().InverseTransform(GetHost().GetPlotArea().Bottom());
         else
-            top = GetYAxis().GetActualMaximum();
+            top = GetEnd().GetActualMaximum();
 
-        rect = new Bounds(Transform(left, bottom), Transform(right, top));
+        rect = new Bounds(CreateBounds(left, bottom), CreateBounds(right, top));
         double clipLeft;
 
         if (!GetAutoScaleX()) {
-            clipLeft = GetPlotModel().GetPlotArea().Left();
+            clipLeft = GetHost().GetPlotArea().Left();
         }
         else {
-            corner = GetXAxis().GetScreenMin();
+            corner = GetStart().GetScreenMin();
             clipLeft = corner.X();
         }
 
         double clipBottom;
 
         if (!GetAutoScaleY()) {
-            clipBottom = GetPlotModel().GetPlotArea().Bottom();
+            clipBottom = GetHost().GetPlotArea().Bottom();
         }
         else {
-            corner = GetYAxis().GetScreenMin();
+            corner = GetEnd().GetScreenMin();
             clipBottom = corner.Y();
         }
 
         double clipRight;
 
         if (!GetAutoScaleX()) {
-            clipRight = GetPlotModel().GetPlotArea().Right();
+            clipRight = GetHost().GetPlotArea().Right();
         }
         else {
-            corner = GetXAxis().GetScreenMax();
+            corner = GetStart().GetScreenMax();
             clipRight = corner.X();
         }
 
         double clipTop;
 
         if (!GetAutoScaleY()) {
-            clipTop = GetPlotModel().GetPlotArea().Top();
+            clipTop = GetHost().GetPlotArea().Top();
         }
         else {
-            corner = GetYAxis().GetScreenMax();
+            corner = GetEnd().GetScreenMax();
             clipTop = corner.Y();
         }
 
         Bounds clipping = Bounds.FromCorners(clipLeft, clipBottom, clipRight, clipTop);
-        DrawingExtensions.DrawClippedRect(rc, clipping, rect, GetSelectableFillColor(GetFill(), -1), GetSelectableColor(GetStroke(), -1), GetStrokeThickness());
+        DrawingExtensions.DrawClippedRect(rc, clipping, rect, ResolveChain(GetFill(), -1), ResolveOrDefault(GetStroke(), -1), GetStrokeThickness());
 
-        if (!string.IsNullOrEmpty(GetText())) {
-            Point2D textPosition = GetActualTextPosition(GetCenter);
-            DrawingExtensions.DrawLabel(rc, clipping, textPosition, GetText(), GetActualTextColor(), GetFont(), GetFontSize(), GetFontWeight(), GetTextRotation(), HorizontalAlign.Center, VerticalAlign.Middle, default);
+        if (!string.IsNullOrEmpty(GetTitle())) {
+            Point2D textPosition = ResolveWith(GetCenter);
+            DrawingExtensions.DrawLabel(rc, clipping, textPosition, GetTitle(), CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), GetWeight(), HorizontalAlign.Center, VerticalAlign.Middle, default);
         }
     }
 
-    protected override FormatMatch HitTest(HitTestArgs args)
+    protected override FormatMatch ResolveItemCore(HitTestArgs args)
     {
-        return rect.Contains(args.GetPosition()) ? new FormatMatch(this, args.GetPosition(), null, 0.0) : null;
+        return rect.Contains(args.Item()) ? new FormatMatch(this, args.Item(), null, 0.0) : null;
     }
 
     private Point2D GetCenter() => rect.Center();
@@ -583,10 +583,10 @@ internal class ArcMetrics
     {
         SetPosition(AxisPosition.None);
         SetCapStyle(CapStyle.Round);
-        SetPanEnabled(false);
-        SetZoomEnabled(false);
-        SetMajorGridStyle(Alignment.Default);
-        SetMinorGridStyle(Alignment.Default);
+        SetIsPanEnabled(false);
+        SetIsZoomEnabled(false);
+        SetMajorGridlineStyle(Alignment.Default);
+        SetMinorGridlineStyle(Alignment.Default);
         SetStartAngle(0.0);
         SetEndAngle(360.0);
     }
@@ -605,29 +605,29 @@ internal class ArcMetrics
         endAngle = value;
     }
 
-    public override void GetSamples(out System.Collections.Generic.IList<double> majorLabelValues, out System.Collections.Generic.IList<double> majorTickValues, out System.Collections.Generic.IList<double> minorTickValues)
+    public override void GetTickValues(out System.Collections.Generic.IList<double> majorLabelValues, out System.Collections.Generic.IList<double> majorTickValues, out System.Collections.Generic.IList<double> minorTickValues)
     {
         double minimum = GetStartAngle() / GetScale();
         double maximum = GetEndAngle() / GetScale();
         minorTickValues = CreateTickValues(minimum, maximum, GetActualMinorStep(), 1000);
         majorTickValues = CreateTickValues(minimum, maximum, GetActualMajorStep(), 1000);
-        majorLabelValues = CreateTickValues(GetMinimumValue(), GetMaximumValue(), GetActualMajorStep(), 1000);
+        majorLabelValues = CreateTickValues(GetActualMinimum(), GetActualMaximum(), GetActualMajorStep(), 1000);
     }
 
-    public override DoublePoint CreateSample(double x, double y, Element3 other) => throw new System.InvalidOperationException(StringTable.Lookup(1354101764));
+    public override DoublePoint ToGeographic(double x, double y, Element3 other) => throw new System.InvalidOperationException(StringTable.Lookup(1354101764));
 
-    public override bool IsEmpty() => false;
+    public override bool SupportsNumbers() => false;
 
-    public override void Draw(RenderContext rc, int pass)
+    public override void Render(RenderContext rc, int pass)
     {
         RenderContext context = rc;
         ArcMetrics axis = this;
-        new CircleLayerRenderer(context, GetPlotModel()).Render(axis, pass);
+        new CircleLayerRenderer(context, GetHost()).Render(axis, pass);
     }
 
-    public override Point2D Transform(double x, double y, Element3 other) => throw new System.InvalidOperationException(StringTable.Lookup(1354101764));
+    public override Point2D ToScreen(double x, double y, Element3 other) => throw new System.InvalidOperationException(StringTable.Lookup(1354101764));
 
-    internal override void ApplyViewport(Bounds bounds)
+    internal override void FitToBounds(Bounds bounds)
     {
         double scale;
         double left = bounds.Left();
