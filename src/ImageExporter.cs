@@ -106,8 +106,8 @@ internal sealed class ImageExporter : ExporterBase
 			using (GraphicsRenderer renderer = new GraphicsRenderer(graph))
 			{
 				renderer.SetActive(false);
-				element.__n08518a9c9c0fea96a60596cd(true);
-				element.__n08518a9c9c0fea96a60596cd((RenderContext)renderer, this.GetWidth(), this.GetHeight());
+				element.Update(true);
+				element.Render((RenderContext)renderer, this.GetWidth(), this.GetHeight());
 			}
 			// Only the DPI metadata changes. The pixel size stays width x height, so 700x400 at
 			// 192 dpi is still 700x400 pixels.

@@ -49,9 +49,9 @@ internal class SplineModel : Axis
 
     public void SetNormalized(bool value) => normalized = value;
 
-    public IEnumerable GetSource() => source;
+    public IEnumerable GetItemsSource() => source;
 
-    public void SetSource(IEnumerable value) => source = value;
+    public void SetItemsSource(IEnumerable value) => source = value;
 
     public string GetLabel() => label;
 
@@ -64,7 +64,7 @@ internal class SplineModel : Axis
     /// </summary>
     public List<string> GetActiveNames()
     {
-        if (GetSource() != null) return sourceNames;
+        if (GetItemsSource() != null) return sourceNames;
         return names;
     }
 
@@ -326,10 +326,10 @@ internal class SplineModel : Axis
 
     private void UpdateNames(IEnumerable<ImageCodecBase> bC)
     {
-        if (GetSource() != null)
+        if (GetItemsSource() != null)
         {
             sourceNames.Clear();
-            sourceNames.AddRange(FormatHelpers.Join(GetSource(), GetLabel(),
+            sourceNames.AddRange(FormatHelpers.Join(GetItemsSource(), GetLabel(),
                 GetStringFormat(), GetCulture()));
         }
         else if (GetNameList().Count == 0)
