@@ -56,7 +56,7 @@ sealed class ActionBinder : bi
             }
             else if (bzi().__n3301d5af7447fbe0696b7b0a(target))
             {
-                if (target.__nbe0432c247f460e288d62cce().__nc0d80abbbabc70c5ee350d22())
+                if (target.__nbe0432c247f460e288d62cce().GetIsReadOnly())
                 {
                     // A null tag writes an empty string; otherwise the tag goes through the
                     // converter registered for its type.
@@ -97,11 +97,11 @@ sealed class ActionBinder : bi
                     // this runs once per build and changes shared state.
                     TypeHandler[] options = new TypeHandler[3];
                     TypeHandler defaultOptions = new TypeHandler();
-                    defaultOptions.lds(bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5());
+                    defaultOptions.Culture(bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5());
                     options[0] = defaultOptions;
-                    options[1] = bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5().rby(ReflectionHelper2.jdy(map.GetMember()));
+                    options[1] = bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5().rby(ReflectionHelper2.GetMemberType(map.GetMember()));
                     options[2] = map.GetOptions();
-                    map.SetOptions(TypeHandler.lds(options));
+                    map.SetOptions(TypeHandler.Merge(options));
 
                     MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("__n7c63e75336e51cf9e6cd47b6", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                     valueExpression = Expression.Convert(valueExpression, typeof(object));

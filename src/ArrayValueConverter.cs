@@ -7,14 +7,14 @@ using System.Linq;
 /// </summary>
 internal sealed class ArrayValueConverter : ValueConverter
 {
-	public override object ReadArray(string propertyName, Context context, MemberMap memberMap)
+	public override object __n7c63e75336e51cf9e6cd47b6(string propertyName, Context context, MemberMap memberMap)
 	{
 		Type elementType = ReflectionHelper2.GetMemberType(memberMap.GetMember()).GetElementType();
 		Array array;
 		// Required members, or mapped members in files with a header, are read by name at
 		// increasing index until no field with that name remains; zero matches give an empty
 		// array.
-		if (memberMap.GetIsRequired() || (context.GetReader().HasHeaderRecord() && !memberMap.GetIsIgnored()))
+		if (memberMap.GetIsRequired() || (context.GetConfiguration().HasHeaderRecord() && !memberMap.GetIsIgnored()))
 		{
 			List<object> list = new List<object>();
 			int index = 0;
@@ -34,7 +34,7 @@ internal sealed class ArrayValueConverter : ValueConverter
 			// Otherwise columns are read by position. A rank below the start index means "to the
 			// end of the record", for example start 2 in a 6-field record reads fields 2 to 5,
 			// four elements.
-			int lastIndex = ((memberMap.GetRank() < memberMap.GetIndex()) ? (context.GetReader().Record.Length - 1) : memberMap.GetRank());
+			int lastIndex = ((memberMap.GetRank() < memberMap.GetIndex()) ? (context.GetContext().currentRecord.Length - 1) : memberMap.GetRank());
 			int count = lastIndex - memberMap.GetIndex() + 1;
 			array = (Array)ArrayFactory.CreateInstance(ReflectionHelper2.GetMemberType(memberMap.GetMember()), count);
 			int position = 0;

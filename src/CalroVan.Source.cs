@@ -38,7 +38,7 @@ internal sealed class EnumStringConverter : BaseConverter
         this._enumType = enumType;
     }
 
-    public override object TryParseValue(string text, Context context, MemberMap map)
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
     {
         var result = default(object);
         try
@@ -51,7 +51,7 @@ internal sealed class EnumStringConverter : BaseConverter
         }
         catch
         {
-            var baseFallback = base.TryParseValue(text, context, map);
+            var baseFallback = base.__n7c63e75336e51cf9e6cd47b6(text, context, map);
             result = baseFallback;
         }
         return result;

@@ -62,40 +62,40 @@ internal sealed class ComponentRegistry {
         foreach (BindingTarget memberMap in map.MemberMaps()) {
             // Members with no bound member are skipped, since both the converter and the default
             // name come from it.
-            if (memberMap.Data().Member() == null) {
+            if (memberMap.__nbe0432c247f460e288d62cce().GetMember() == null) {
                 continue;
             }
-            if (memberMap.Data().TypeConverter() == null) {
-                memberMap.Data().SetTypeConverter(configuration.ConverterCache().GetConverter(ReflectionHelper2.GetMemberType(memberMap.Data().Member())));
+            if (memberMap.__nbe0432c247f460e288d62cce().GetHandler() == null) {
+                memberMap.__nbe0432c247f460e288d62cce().SetHandler(configuration.ConverterCache().ResolveHandler(ReflectionHelper2.GetMemberType(memberMap.__nbe0432c247f460e288d62cce().GetMember())));
             }
             // A member with no header names gets its member name as the single header.
-            if (memberMap.Data().Names().Count() == 0) {
-                memberMap.Data().Names().Add(memberMap.Data().Member().Name);
+            if (memberMap.__nbe0432c247f460e288d62cce().GetRegistry().Count() == 0) {
+                memberMap.__nbe0432c247f460e288d62cce().GetRegistry().Add(memberMap.__nbe0432c247f460e288d62cce().GetMember().Name);
             }
         }
         // Constructor and reference parameter maps get defaults recursively; only plain parameters
         // get a converter and name directly.
         foreach (ServiceHost parameterMap in map.ParameterMaps()) {
-            if (parameterMap.ConstructorTypeMap() != null) {
-                this.ApplyDefaults(parameterMap.ConstructorTypeMap());
+            if (parameterMap.GetSecondaryService() != null) {
+                this.ApplyDefaults(parameterMap.GetSecondaryService());
                 continue;
             }
-            if (parameterMap.ReferenceMap() != null) {
-                this.ApplyDefaults(parameterMap.ReferenceMap().Data().Mapping());
+            if (parameterMap.GetFallbackProvider() != null) {
+                this.ApplyDefaults(parameterMap.GetFallbackProvider().Builder().Owner());
             } else {
-                if (parameterMap.GetPrimaryService().TypeConverter() == null) {
-                    parameterMap.GetPrimaryService().SetTypeConverter(configuration.ConverterCache().GetConverter(parameterMap.GetPrimaryService().Parameter().ParameterType));
+                if (parameterMap.GetPrimaryService().GetBinding() == null) {
+                    parameterMap.GetPrimaryService().SetBinding(configuration.ConverterCache().ResolveHandler(parameterMap.GetPrimaryService().GetParameterInfo().ParameterType));
                 }
-                if (parameterMap.GetPrimaryService().Name() == null) {
-                    parameterMap.GetPrimaryService().SetName(parameterMap.GetPrimaryService().Parameter().Name);
+                if (parameterMap.GetPrimaryService().GetDisplayName() == null) {
+                    parameterMap.GetPrimaryService().SetDisplayName(parameterMap.GetPrimaryService().GetParameterInfo().Name);
                 }
             }
         }
         // Referenced maps are filled first, then given a prefix from the member type and name.
         foreach (MemberBinder referenceMap in map.ReferenceMaps()) {
-            this.ApplyDefaults(referenceMap.GetBinding().Mapping());
-            if (configuration.ConverterCache() != null) {
-                referenceMap.GetBinding().SetPrefix(configuration.ConverterCache().Invoke(ReflectionHelper2.GetMemberType(referenceMap.GetBinding().Member()), referenceMap.GetBinding().Member().Name));
+            this.ApplyDefaults(referenceMap.GetBinding().GetOwner());
+            if (configuration.GetReferenceHeaderPrefix() != null) {
+                referenceMap.GetBinding().SetName(configuration.GetReferenceHeaderPrefix().Invoke(ReflectionHelper2.GetMemberType(referenceMap.GetBinding().GetMember()), referenceMap.GetBinding().GetMember().Name));
             }
         }
     }

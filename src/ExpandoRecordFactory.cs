@@ -4,6 +4,10 @@ using System.Dynamic;
 
 internal sealed class ExpandoRecordFactory : ExpressionBuilderBase
 {
+	public ExpandoRecordFactory(BindingEvaluator reader) : base(reader)
+	{
+	}
+
 	protected override Delegate CreateDelegate(Type type)
 	{
 		// The requested type is ignored, and the factory always builds an ExpandoObject.
@@ -17,12 +21,12 @@ internal sealed class ExpandoRecordFactory : ExpressionBuilderBase
 		IDictionary<string, object> fields = record;
 		// With a header row, field names come from the header through the name formatter. Without
 		// one, a fixed prefix is joined to a 1-based index, so column 0 gets suffix 1.
-		if (this.GetReader().GetContext().HeaderRecord != null)
+		if (this.GetReader().GetContext().headerRecord != null)
 		{
-			for (int index = 0; index < this.GetReader().GetContext().HeaderRecord.Length; index++)
+			for (int index = 0; index < this.GetReader().GetContext().headerRecord.Length; index++)
 			{
-				string name = this.GetReader().GetContext().HeaderRecord[index];
-				name = this.GetReader().GetContext().GetPropertyNameFormatter().Invoke(name, index);
+				string name = this.GetReader().GetContext().headerRecord[index];
+				name = this.GetReader().GetConfiguration().GetPropertyNameFormatter().Invoke(name, index);
 				string field;
 				this.GetReader().TryGetField<string>(index, out field);
 				// Add throws on a duplicate key, so two headers that format to the same name stop
@@ -32,7 +36,7 @@ internal sealed class ExpandoRecordFactory : ExpressionBuilderBase
 		}
 		else
 		{
-			for (int index = 0; index < this.GetReader().GetContext().Record.Length; index++)
+			for (int index = 0; index < this.GetReader().GetContext().currentRecord.Length; index++)
 			{
 				string name = string.Concat(StringTable.Lookup(1354042870), (index + 1).ToString());
 				string field = this.GetReader().GetField(index);

@@ -123,7 +123,7 @@ internal sealed class HandlerRegistry
 		{
 			return attribute.cfr();
 		}
-		return this.ResolveHandler(ReflectionHelper2.jdy(member));
+		return this.ResolveHandler(ReflectionHelper2.GetMemberType(member));
 	}
 
 	public ParameterBinder GetHandler<T>()
@@ -136,18 +136,18 @@ internal sealed class HandlerRegistry
 		this.Register(typeof(System.Numerics.BigInteger), new BigIntegerConverter());
 		this.Register(typeof(bool), new ajn());
 		this.Register(typeof(byte), new ev());
-		this.Register(typeof(byte[]), new bda(bmb.Hexadecimal | bmb.HexInclude0x));
+		this.Register(typeof(byte[]), new BinaryStringConverter(BinaryEncoding.Hexadecimal | BinaryEncoding.HexInclude0x));
 		this.Register(typeof(char), new qu());
 		this.Register(typeof(DateTime), new DateTimeParser());
 		this.Register(typeof(DateTimeOffset), new akh());
 		this.Register(typeof(decimal), new bee());
 		this.Register(typeof(double), new bmr());
 		this.Register(typeof(float), new ama());
-		this.Register(typeof(Guid), new abu());
+		this.Register(typeof(Guid), new GuidConverter());
 		this.Register(typeof(short), new Int16Parser());
 		this.Register(typeof(int), new Int32Handler());
-		this.Register(typeof(long), new sh());
-		this.Register(typeof(sbyte), new SByteStringConverter());
+		this.Register(typeof(long), new LongStringConverter());
+		this.Register(typeof(sbyte), new iSpindel_CalroVan.SByteStringConverter());
 		this.Register(typeof(string), new StringHandler());
 		this.Register(typeof(TimeSpan), new TimeSpanParser());
 		this.Register(typeof(Type), new he());
@@ -159,7 +159,7 @@ internal sealed class HandlerRegistry
 		this.Register(typeof(System.Collections.IList), new ValueConverter());
 		this.Register(typeof(System.Collections.ICollection), new ValueConverter());
 		this.Register(typeof(System.Collections.IEnumerable), new ValueConverter());
-		this.Register(typeof(System.Collections.IDictionary), new auj());
+		this.Register(typeof(System.Collections.IDictionary), new DictionaryConverter());
 	}
 
 	private readonly Dictionary<Type, ParameterBinder> handlers = new Dictionary<Type, ParameterBinder>();

@@ -357,7 +357,7 @@ internal sealed class CsvReader : IDisposable
 
     public StringBuilder fieldBuilder = new StringBuilder();
 
-    public StringArrayBuilder state = new StringArrayBuilder();
+    public StringArrayBuilder state = new StringArrayBuilder(16);
 
     public Dictionary<string, List<int>> headerIndexes = new Dictionary<string, List<int>>();
 

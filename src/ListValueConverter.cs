@@ -8,13 +8,13 @@ using System.Linq;
 /// </summary>
 internal sealed class ListValueConverter : ValueConverter
 {
-    public override object DeserializeList(string text, Context context, MemberMap map)
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
     {
         Type itemType = ReflectionHelper2.GetMemberType(map.GetMember()).GetGenericArguments()[0];
         IList list = (IList)ArrayFactory.CreateInstance(typeof(List<>).MakeGenericType(new Type[] { itemType }), Array.Empty<object>());
         // With a header or a required member, fields are read by name and index until TryGetField
         // fails, so the list ends at the first missing field.
-        if (map.GetIsRequired() || context.Reader().HasHeaderRecord() && !map.GetIsIgnored())
+        if (map.GetIsRequired() || context.GetConfiguration().HasHeaderRecord() && !map.GetIsIgnored())
         {
             int index = 0;
             object value;
@@ -28,7 +28,7 @@ internal sealed class ListValueConverter : ValueConverter
         {
             // A rank below the start index means the list runs to the last field of the record,
             // and otherwise it stops at that rank inclusive.
-            int lastIndex = map.GetRank() < map.GetIndex() ? context.Reader().Record.Length - 1 : map.GetRank();
+            int lastIndex = map.GetRank() < map.GetIndex() ? context.GetContext().currentRecord.Length - 1 : map.GetRank();
             for (int index = map.GetIndex(); index <= lastIndex; index++)
             {
                 object value = context.GetField(itemType, index);

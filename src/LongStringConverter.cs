@@ -2,18 +2,18 @@ using System.Globalization;
 
 internal sealed class LongStringConverter : BaseConverter
 {
-    public override object ParseValue(string text, Context context, MemberMap memberMap)
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {
-        NumberStyles? configuredStyles = memberMap.GetOptions().GetNumberStyles();
+        NumberStyles? configuredStyles = memberMap.GetOptions().NumberStyles();
         // With no configured styles, plain integer syntax is used: optional sign and surrounding
         // white space.
         NumberStyles styles = configuredStyles ?? NumberStyles.Integer;
         long value;
-        if (long.TryParse(text, styles, memberMap.GetOptions().GetCultureInfo(), out value))
+        if (long.TryParse(text, styles, memberMap.GetOptions().Culture(), out value))
         {
             return value;
         }
         // On a parse failure the base converter decides the result.
-        return base.ParseValue(text, context, memberMap);
+        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
     }
 }

@@ -36,6 +36,6 @@ internal sealed class MemberBinder
 
     internal int GetMemberId()
     {
-        return binding.GetOwner().GetId();
+        return binding.GetOwner().GetPosition();
     }
 }

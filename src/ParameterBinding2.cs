@@ -27,8 +27,8 @@ internal sealed class ParameterBinding2
     public void Name(string value)
     {
         this.name = value;
-        foreach (BindingTarget target in this.Owner().Targets()){
-            target.Member().Mapping().SetName(value);
+        foreach (BindingTarget target in this.Owner().MemberMaps()){
+            target.__nbe0432c247f460e288d62cce().GetRegistry().ldb(value);
         }
     }
 

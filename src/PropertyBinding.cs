@@ -20,7 +20,7 @@ internal sealed class PropertyBinding
     public void SetName(string value)
     {
         this.name = value;
-        BindingTarget[] obj = this.GetOwner().__n96a0ac09553e92e6407569d2();
+        BindingTarget[] obj = System.Linq.Enumerable.ToArray(this.GetOwner().MemberMaps());
         for (int i = 0; i < obj.Length; i++)
         {
             BindingTarget target = obj[i];

@@ -37,11 +37,11 @@ internal sealed class PropertyInjector
     {
         // The cache is keyed by the static type argument, so a base-type call and a derived-type
         // call get separate setters.
-        if (!evaluator.GetContext().SetterCache.TryGetValue(typeof(T), out Delegate value))
+        if (!evaluator.GetContext().writerCache.TryGetValue(typeof(T), out Delegate value))
         {
             Action<T> setter = BuildSetter<T>();
             value = setter;
-            evaluator.GetContext().SetterCache[typeof(T)] = setter;
+            evaluator.GetContext().writerCache[typeof(T)] = setter;
         }
         return (Action<T>)value;
     }
@@ -50,37 +50,37 @@ internal sealed class PropertyInjector
     {
         Type typeFromHandle = typeof(T);
         // The type gets a map created and registered the first time, before it is read back.
-        if (evaluator.GetContext().GetMapper().GetMaps()[typeFromHandle] == null)
+        if (evaluator.GetConfiguration().GetMaps()[typeFromHandle] == null)
         {
-            evaluator.GetContext().GetMapper().GetMaps().Add(evaluator.GetContext().GetMapper().CreateMap(typeFromHandle));
+            evaluator.GetConfiguration().GetMaps().Register(evaluator.GetConfiguration().CreateMap(typeFromHandle));
         }
-        ClassMapBase map = evaluator.GetContext().GetMapper().GetMaps()[typeFromHandle];
+        ClassMapBase map = evaluator.GetConfiguration().GetMaps()[typeFromHandle];
         ParameterExpression parameterExpression = Expression.Parameter(typeFromHandle, StringTable.Lookup(1354042858));
         List<Expression> list = new List<Expression>();
         // Targets whose expression comes back null are left out of the setter.
-        foreach (BindingTarget target in map.GetTargets())
+        foreach (BindingTarget target in map.MemberMaps())
         {
             Expression right = builder.BuildExpression(target);
             if (right != null)
             {
-                Expression.Parameter(ReflectionHelper2.GetMemberType(target.GetMapping().GetMember()), StringTable.Lookup(1354042665));
-                BinaryExpression item = Expression.Assign(Expression.MakeMemberAccess(parameterExpression, target.GetMapping().GetMember()), right);
+                Expression.Parameter(ReflectionHelper2.GetMemberType(target.__nbe0432c247f460e288d62cce().GetMember()), StringTable.Lookup(1354042665));
+                BinaryExpression item = Expression.Assign(Expression.MakeMemberAccess(parameterExpression, target.__nbe0432c247f460e288d62cce().GetMember()), right);
                 list.Add(item);
             }
         }
         // Each applicable binder assigns a freshly built value to its member, after all plain
         // targets.
-        foreach (MemberBinder binder in map.GetBinders())
+        foreach (MemberBinder binder in map.ReferenceMaps())
         {
             if (!evaluator.ShouldApply(binder))
             {
                 continue;
             }
             List<MemberAssignment> initializers = new List<MemberAssignment>();
-            builder.BuildExpression(binder.GetBinding().GetConfiguration(), initializers);
-            BlockExpression expression = builder.BuildExpression(ReflectionHelper2.GetMemberType(binder.GetBinding().GetTargetMember()), initializers);
-            Expression.Parameter(ReflectionHelper2.GetMemberType(binder.GetBinding().GetTargetMember()), StringTable.Lookup(1354042654));
-            BinaryExpression item4 = Expression.Assign(Expression.MakeMemberAccess(parameterExpression, binder.GetBinding().GetTargetMember()), expression);
+            builder.BuildExpression(binder.GetBinding().GetOwner(), initializers);
+            BlockExpression expression = builder.BuildExpression(ReflectionHelper2.GetMemberType(binder.GetBinding().GetMember()), initializers);
+            Expression.Parameter(ReflectionHelper2.GetMemberType(binder.GetBinding().GetMember()), StringTable.Lookup(1354042654));
+            BinaryExpression item4 = Expression.Assign(Expression.MakeMemberAccess(parameterExpression, binder.GetBinding().GetMember()), expression);
             list.Add(item4);
         }
         // Assignments run in list order: all targets first, then binders.

@@ -34,8 +34,8 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> SetRange(int current, int pageSize)
   {
-    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93(current);
-    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93(true);
+    this.__nbe0432c247f460e288d62cce().SetIndex(current);
+    this.__nbe0432c247f460e288d62cce().SetIsIgnored(true);
     this.__nbe0432c247f460e288d62cce().SetRank(pageSize);
     return this;
   }
@@ -78,8 +78,8 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> SetConstant(TValue value)
   {
-    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93((object) value);
-    this.__nbe0432c247f460e288d62cce().__nc0d80abbbabc70c5ee350d22(true);
+    this.__nbe0432c247f460e288d62cce().SetTag((object) value);
+    this.__nbe0432c247f460e288d62cce().SetIsReadOnly(true);
     return this;
   }
 
@@ -118,7 +118,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddNameSelector(Func<TSource, string> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (TSource), StringTable.Lookup(1354040769));
-    this.__nbe0432c247f460e288d62cce().__n55b087b0ea7c31631bdeca93((Expression) Expression.Lambda<Func<TSource, string>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.NameSelectorHolder()
+    this.__nbe0432c247f460e288d62cce().SetGetterExpression((Expression) Expression.Lambda<Func<TSource, string>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.NameSelectorHolder()
     {
       NameSelector = rule
     }, typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder)), typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder).GetField("NameSelector")), new Expression[1]{ expression }), new ParameterExpression[1]

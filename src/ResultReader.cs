@@ -21,7 +21,7 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
     {
         this.reader = reader;
         reader.Read();
-        if (reader.GetContext().HasHeaderRecord())
+        if (reader.GetConfiguration().HasHeaderRecord())
         {
             reader.ReadHeader();
             return;
@@ -82,7 +82,7 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
     {
         get
         {
-            return reader.GetContext().Record.Length;
+            return reader.GetContext().currentRecord.Length;
         }
     }
 
@@ -201,11 +201,11 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
     /// </summary>
     public string GetName(int i)
     {
-        if (!reader.GetContext().HasHeaderRecord())
+        if (!reader.GetConfiguration().HasHeaderRecord())
         {
             return string.Empty;
         }
-        return reader.GetContext().HeaderRecord[i];
+        return reader.GetContext().headerRecord[i];
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
     /// </summary>
     public int GetOrdinal(string name)
     {
-        return Array.IndexOf<string>(reader.GetContext().HeaderRecord, name);
+        return Array.IndexOf<string>(reader.GetContext().headerRecord, name);
     }
 
     /// <summary>
@@ -248,21 +248,21 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
         table.Columns.Add(StringTable.Lookup(1354040266), typeof(short));
         table.Columns.Add(StringTable.Lookup(1354040241), typeof(short));
         table.Columns.Add(StringTable.Lookup(1354040220), typeof(int));
-        if (reader.GetContext().HasHeaderRecord())
+        if (reader.GetConfiguration().HasHeaderRecord())
         {
-            for (int i = 0; i < reader.GetContext().HeaderRecord.Length; i++)
+            for (int i = 0; i < reader.GetContext().headerRecord.Length; i++)
             {
                 DataRow row = table.NewRow();
                 row[StringTable.Lookup(1354040690)] = true;
                 row[StringTable.Lookup(1354040668)] = DBNull.Value;
                 row[StringTable.Lookup(1354040644)] = DBNull.Value;
                 row[StringTable.Lookup(1354040620)] = null;
-                row[StringTable.Lookup(1354040602)] = reader.GetContext().HeaderRecord[i];
+                row[StringTable.Lookup(1354040602)] = reader.GetContext().headerRecord[i];
                 row[StringTable.Lookup(1354040583)] = null;
                 row[StringTable.Lookup(1354040041)] = null;
                 row[StringTable.Lookup(1354040022)] = null;
                 row[StringTable.Lookup(1354040002)] = null;
-                row[StringTable.Lookup(1354039979)] = reader.GetContext().HeaderRecord[i];
+                row[StringTable.Lookup(1354039979)] = reader.GetContext().headerRecord[i];
                 row[StringTable.Lookup(1354039956)] = MappingType.Element;
                 // Ordinal matches the header position, so the rows line up with GetName and
                 // GetOrdinal.
@@ -309,7 +309,7 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
     /// </summary>
     public int GetValues(object[] values)
     {
-        for (int i = 0; i < reader.GetContext().Record.Length; i++)
+        for (int i = 0; i < reader.GetContext().currentRecord.Length; i++)
         {
             object value;
             if (!IsDBNull(i))
@@ -322,7 +322,7 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
             }
             values[i] = value;
         }
-        return reader.GetContext().Record.Length;
+        return reader.GetContext().currentRecord.Length;
     }
 
     /// <summary>
@@ -332,7 +332,7 @@ internal sealed class ResultReader : IDataReader, IDisposable, IDataRecord
     public bool IsDBNull(int i)
     {
         string field = reader.GetField(i);
-        return reader.GetContext().GetTypeConverterOptionsCache().GetOptions<string>().GetNullValues().Contains(field);
+        return reader.GetConfiguration().GetTypeConverterOptionsCache().Resolve<string>().Markers().Contains(field);
     }
 
     public bool NextResult()

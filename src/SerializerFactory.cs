@@ -18,7 +18,7 @@ internal sealed class SerializerFactory
 	{
 		if (type == typeof(object))
 		{
-			return new ObjectExpressionFactory(evaluator);
+			return new ExpandoRecordFactory(evaluator);
 		}
 		if (type.GetTypeInfo().IsPrimitive)
 		{

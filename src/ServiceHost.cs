@@ -44,6 +44,6 @@ internal sealed class ServiceHost
 
         // Without a fallback provider the primary service must be set, or this throws a
         // NullReferenceException.
-        return GetPrimaryService().__neff341e766705a5b179eea1b();
+        return GetPrimaryService().GetBindingIndex();
     }
 }

@@ -216,10 +216,10 @@ internal sealed partial class SortedItemList : IList<BindingTarget>
     {
         // Walks referenced maps recursively with no visited set, so maps that refer back to each
         // other never end and overflow the stack. Each call sorts again through AddRange.
-        AddRange(map.GetMembers());
-        foreach (MemberBinder binder in map.GetReferences())
+        AddRange(map.MemberMaps());
+        foreach (MemberBinder binder in map.ReferenceMaps())
         {
-            AddFrom(binder.GetBinding().GetMapping());
+            AddFrom(binder.GetBinding().GetOwner());
         }
     }
 
@@ -231,5 +231,10 @@ internal sealed partial class SortedItemList : IList<BindingTarget>
     private sealed partial class MemberMatcher
     {
         public MemberInfo Member;
+
+        public bool Matches(BindingTarget item)
+        {
+            return item.__nbe0432c247f460e288d62cce().GetMember() == Member;
+        }
     }
 }

@@ -6,27 +6,27 @@ using System.Globalization;
 /// </summary>
 internal sealed class TimeSpanParser : BaseConverter
 {
-    public override object ParseValue(string text, Context context, MemberMap memberMap)
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {
-        IFormatProvider formatProvider = memberMap.GetOptions().GetFormatProvider();
-        TimeSpanStyles styles = memberMap.GetOptions().GetTimeSpanStyles().GetValueOrDefault();
+        IFormatProvider formatProvider = memberMap.GetOptions().Culture();
+        TimeSpanStyles styles = memberMap.GetOptions().TimeSpanStyles().GetValueOrDefault();
         TimeSpan result;
 
         // When formats are set, only exact parsing is tried; if it fails, free-form parsing is
         // skipped and the base converter decides.
-        if (memberMap.GetOptions().GetFormats() != null
-            && TimeSpan.TryParseExact(text, memberMap.GetOptions().GetFormats(), formatProvider, styles, out result))
+        if (memberMap.GetOptions().Aliases() != null
+            && TimeSpan.TryParseExact(text, memberMap.GetOptions().Aliases(), formatProvider, styles, out result))
         {
             return result;
         }
 
         // Without formats the styles are not used, because TimeSpan.TryParse takes no styles
         // argument.
-        if (memberMap.GetOptions().GetFormats() == null && TimeSpan.TryParse(text, formatProvider, out result))
+        if (memberMap.GetOptions().Aliases() == null && TimeSpan.TryParse(text, formatProvider, out result))
         {
             return result;
         }
 
-        return base.ParseValue(text, context, memberMap);
+        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
     }
 }

@@ -79,9 +79,9 @@ internal sealed class TransferState : BaseComponent
     }
 
     /// <summary>
-    /// Overrides the base default mode with 3 for this component.
+    /// Reports kind 3 for this component.
     /// </summary>
-    public override byte GetDefaultMode()
+    public override byte Kind()
     {
         return 3;
     }

@@ -1,17 +1,17 @@
 using System.Globalization;
 internal sealed class UnsignedIntParser : BaseConverter
 {
-    public override object ParseValue(string text, Context context, MemberMap memberMap)
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {
         // Without a configured style the text is parsed as NumberStyles.Integer, which allows a
         // leading sign, but negative values still fail for uint.
-        NumberStyles value = memberMap.GetOptions().rkm() ?? NumberStyles.Integer;
+        NumberStyles value = memberMap.GetOptions().NumberStyles() ?? NumberStyles.Integer;
         uint num;
-        if (uint.TryParse(text, value, memberMap.GetOptions().lds(), out num))
+        if (uint.TryParse(text, value, memberMap.GetOptions().Culture(), out num))
         {
             return num;
         }
         // On parse failure the base converter decides the result.
-        return base.ParseValue(text, context, memberMap);
+        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
     }
 }

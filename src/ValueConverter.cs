@@ -3,22 +3,22 @@ using System.Collections.Generic;
 using System.Linq;
 
 internal class ValueConverter : BaseConverter {
-    public override string Convert(object value, Target target, MemberMap member) {
+    public override string __n7c63e75336e51cf9e6cd47b6(object value, Target target, MemberMap member) {
         // An enumerable value is written as one field per item and returns null.
         if (value is IEnumerable enumerable) {
             foreach (var item in enumerable) target.WriteField(item.ToString());
             return null;
         }
 
-        return base.Convert(value, target, member);
+        return base.__n7c63e75336e51cf9e6cd47b6(value, target, member);
     }
 
-    public override object ExpandRange(string text, Context context, MemberMap member) {
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap member) {
         var list = new List<string>();
         // Required members, and non-ignored members when there is a header, collect every repeated
         // field under the first registered name by occurrence index. Collection stops at the first
         // lookup that fails.
-        if (member.GetIsRequired() || context.GetState().GetHasHeaderRecord() && !member.GetIsIgnored()) {
+        if (member.GetIsRequired() || context.GetConfiguration().HasHeaderRecord() && !member.GetIsIgnored()) {
             var nameIndex = 0;
             while (true) {
                 if (!context.TryGetField<string>(member.GetRegistry().FirstOrDefault(), nameIndex, out var field))
@@ -32,7 +32,7 @@ internal class ValueConverter : BaseConverter {
             // A rank below the start index means the range runs to the last field of the record.
             // For example, index 2 in a 5-field record reads fields 2 to 4.
             var indexEnd = member.GetRank() < member.GetIndex()
-                ? context.GetState().Record.Length - 1
+                ? context.GetContext().currentRecord.Length - 1
                 : member.GetRank();
             for (var i = member.GetIndex(); i <= indexEnd; i++) {
                 if (context.TryGetField<string>(i, out var field))

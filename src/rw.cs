@@ -132,40 +132,40 @@ internal sealed class BigIntegerConverter : BaseConverter
     /// everything else goes to the base converter.
     /// </summary>
     public override string
-        FormatBigInteger(object value, Target formatProvider, MemberMap numberFormatInfo)
+        __n7c63e75336e51cf9e6cd47b6(object value, Target formatProvider, MemberMap numberFormatInfo)
     {
         if (value is BigInteger bigInt)
         {
-            var formats = numberFormatInfo.GetOptions().GetFormats();
+            var formats = numberFormatInfo.GetOptions().Aliases();
             var format = formats == null ? null : CollectionHelpers.FirstOrDefaultElement(formats);
             if (format == null)
             {
                 return bigInt.ToString(StringTable.Lookup(1354042309),
-                    numberFormatInfo.GetOptions().GetFormatProvider());
+                    numberFormatInfo.GetOptions().Culture());
             }
         }
 
-        return base.FormatBigInteger(value, formatProvider, numberFormatInfo);
+        return base.__n7c63e75336e51cf9e6cd47b6(value, formatProvider, numberFormatInfo);
     }
 
-    public override object ParseBigInteger(string text, Context formatProvider,
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context formatProvider,
         MemberMap numberFormatInfo)
     {
         var provider1 = numberFormatInfo;
         // Defaults to NumberStyles.Integer, which allows surrounding whitespace and a leading
         // sign.
-        var formatInfo = provider1.GetOptions().GetNumberStyles() ??
+        var formatInfo = provider1.GetOptions().NumberStyles() ??
                          NumberStyles.Integer;
         if (BigInteger.TryParse(text,
             formatInfo,
-            provider1.GetOptions().GetFormatProvider(), out var result))
+            provider1.GetOptions().Culture(), out var result))
         {
             return result;
         }
 
         // Text that BigInteger cannot parse is handed to the base converter instead of failing
         // here.
-        return base.ParseBigInteger(text, formatProvider, numberFormatInfo);
+        return base.__n7c63e75336e51cf9e6cd47b6(text, formatProvider, numberFormatInfo);
     }
 }
 

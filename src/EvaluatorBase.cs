@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the CSV reader, BindingEvaluator.
+/// </summary>
+internal abstract class EvaluatorBase
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of the CSV parser's buffered reader, BufferedCharReader.
+/// </summary>
+internal abstract class ReaderBase
+{
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// Reads a string as it stands; a missing field reads as empty, and a field equal to one of the
+/// member's null texts reads as null.
+/// </summary>
+internal sealed class StringHandler : BaseConverter
+{
+    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    {
+        if (text == null)
+        {
+            return string.Empty;
+        }
+        if (memberMap.GetOptions().Markers().Contains(text))
+        {
+            return null;
+        }
+        return text;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+
+/// <summary>
+/// Names the converter of one member, which HandlerRegistry.GetMemberHandler then uses instead of
+/// the converter of the member's type.
+/// </summary>
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+internal sealed class dj : Attribute
+{
+    private readonly ParameterBinder converter;
+
+    public dj(Type converterType)
+    {
+        converter = (ParameterBinder)ArrayFactory.CreateInstance(converterType);
+    }
+
+    public ParameterBinder cfr()
+    {
+        return converter;
+    }
+}
