@@ -183,6 +183,10 @@ internal abstract class AttributeBase : Attribute
 		}
 	}
 
+	protected AttributeBase()
+	{
+	}
+
 	/// <summary>
 	/// Title is the only constructor argument. The rest are set through named properties in the
 	/// attribute usage.
