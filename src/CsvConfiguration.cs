@@ -18,11 +18,11 @@ internal sealed class CsvConfiguration : IReaderConfiguration, IWriterConfigurat
 
     private CultureInfo culture = CultureInfo.CurrentCulture;
 
-    private Func<string, int, string> propertyNameFormatter = (header, index) => header;
+    private readonly Func<string, int, string> propertyNameFormatter = (header, index) => header;
 
     private Func<LookupException, bool> errorHandler;
 
-    private Func<Type, string, string> referenceHeaderPrefix;
+    private readonly Func<Type, string, string> referenceHeaderPrefix = null;
 
     public CsvConfiguration()
     {
@@ -94,11 +94,6 @@ internal sealed class CsvConfiguration : IReaderConfiguration, IWriterConfigurat
         return propertyNameFormatter;
     }
 
-    public void SetPropertyNameFormatter(Func<string, int, string> value)
-    {
-        propertyNameFormatter = value;
-    }
-
     /// <summary>
     /// Called with an error raised while a record is created: true throws it, false skips the
     /// record. With none set, every error is thrown.
@@ -120,10 +115,5 @@ internal sealed class CsvConfiguration : IReaderConfiguration, IWriterConfigurat
     public Func<Type, string, string> GetReferenceHeaderPrefix()
     {
         return referenceHeaderPrefix;
-    }
-
-    public void SetReferenceHeaderPrefix(Func<Type, string, string> value)
-    {
-        referenceHeaderPrefix = value;
     }
 }
