@@ -1,10 +1,29 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
-/// The CSV copy's writing options: the smallest form ExpandoObjectWriter needs (the order of a
-/// dynamic record's keys, or null for the record's own); the CSV copy's step completes it.
+/// How the CSV copy turns records into values and back: header row, culture, converters and their
+/// options, class maps, header-name matching, what an error while creating a record does, and the
+/// order of a dynamic record's keys (null for the record's own).
 /// </summary>
 internal interface IWriterConfiguration
 {
+    bool HasHeaderRecord();
+
+    CultureInfo GetCulture();
+
+    HandlerRegistry ConverterCache();
+
+    TypeRegistry GetTypeConverterOptionsCache();
+
+    ComponentRegistry GetMaps();
+
+    ClassMapBase CreateMap(Type type);
+
+    Func<string, int, string> GetPropertyNameFormatter();
+
+    Func<LookupException, bool> GetErrorHandler();
+
     IComparer<string> KeyComparer();
 }

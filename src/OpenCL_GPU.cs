@@ -440,7 +440,7 @@ internal sealed class ExpandoObjectWriter : ObjectWriter
 
             foreach (var entryValue in entries.Select(x => x.Value))
             {
-                Serializer().Write<object>(entryValue);
+                Serializer().WriteField<object>(entryValue);
             }
         }
 

@@ -1,10 +1,14 @@
 /// <summary>
-/// The CSV copy's writer row: the smallest form ExpandoObjectWriter needs (its options and
-/// writing one field); the CSV copy's step completes it.
+/// The record a CSV writer is writing, as its converters and record writers see it: a converter
+/// that writes several fields adds them here.
 /// </summary>
 internal interface Target
 {
+    HostProvider GetContext();
+
     IWriterConfiguration Options();
 
-    void Write<T>(T field);
+    void WriteField(string field);
+
+    void WriteField<T>(T field);
 }
