@@ -223,6 +223,11 @@ public class CsvTests
             return null;
         }
 
+        public IWriterConfiguration Options()
+        {
+            return null;
+        }
+
         public void WriteField(string field)
         {
             Fields.Add(field);
