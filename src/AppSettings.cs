@@ -81,7 +81,7 @@ internal static class AppSettings
     }
 
     /// <summary>
-    /// The colours the windows take.
+    /// The colours the windows take: those of the docking theme's selected tool-window tab.
     /// </summary>
     public sealed class Theme
     {
@@ -89,10 +89,20 @@ internal static class AppSettings
 
         private readonly ThemeColors palette = new ThemeColors();
 
+        private readonly DockTheme docking = new DockTheme();
+
         private Theme()
         {
-            palette.SetBackColor(SystemColors.Control);
-            palette.SetForeColor(SystemColors.ControlText);
+            palette.SetBackColor(docking.ColorPalette.ToolWindowTabSelectedActive.Background);
+            palette.SetForeColor(docking.ColorPalette.ToolWindowTabSelectedActive.Text);
+        }
+
+        /// <summary>
+        /// The docking theme of the main window's dock area.
+        /// </summary>
+        public DockTheme GetDocking()
+        {
+            return docking;
         }
 
         public static Theme GetCurrent()

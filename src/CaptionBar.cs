@@ -1,6 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+using iSpindel_CalroVan;
 
 /// <summary>
 /// Designer toolbox hides this control; it is only built by code that passes a ChartPanel.
@@ -50,7 +52,7 @@ internal sealed class CaptionBar : ShapeResult
     {
         if (closeButton == null)
         {
-            closeButton = new ImageButton(this, naf().riq().pqg().gxa().__nb46d6491067c35d9fd90bfe9(), naf().riq().pqg().gxa().__nfdf43c81efec5722287956a0(), naf().riq().pqg().gxa().__nd98d797cdbce82c9226569d5(), naf().riq().pqg().gxa().__nb2baf178cb6fbde78c5be240(), naf().riq().pqg().gxa().__nda400371162961e4b7c0d6ab(), null, null, null);
+            closeButton = new ImageButton(this, DockPane.DockPanel.Theme.ImageService.DockPaneHover_Close, DockPane.DockPanel.Theme.ImageService.DockPane_Close, DockPane.DockPanel.Theme.ImageService.DockPanePress_Close, DockPane.DockPanel.Theme.ImageService.DockPaneActiveHover_Close, DockPane.DockPanel.Theme.ImageService.DockPaneActive_Close, null, null, null);
             toolTip.SetToolTip(this.closeButton, GetCloseToolTip());
             closeButton.Click += new EventHandler(OnCloseButtonClick);
             base.Controls.Add(this.closeButton);
@@ -65,7 +67,7 @@ internal sealed class CaptionBar : ShapeResult
     {
         if (this.autoHideButton == null)
         {
-            autoHideButton = new ImageButton(this, naf().riq().pqg().gxa().__n6e4baa5e889fc805e73d4fed(), naf().riq().pqg().gxa().__n23169ccbf75c253442340793(), naf().riq().pqg().gxa().__n77fb21d1f736278ee0a14ce7(), naf().riq().pqg().gxa().__n1a0e48aa40648159fdeb1c2d(), naf().riq().pqg().gxa().__nf3af36b636826901ad4e933f(), naf().riq().pqg().gxa().__n0912ad956515d3bca4849f66(), naf().riq().pqg().gxa().__n13b6da5b29c9e2641dba0283(), naf().riq().pqg().gxa().__n32425a309eb93082418e0052());
+            autoHideButton = new ImageButton(this, DockPane.DockPanel.Theme.ImageService.DockPaneHover_Dock, DockPane.DockPanel.Theme.ImageService.DockPane_Dock, DockPane.DockPanel.Theme.ImageService.DockPanePress_Dock, DockPane.DockPanel.Theme.ImageService.DockPaneActiveHover_Dock, DockPane.DockPanel.Theme.ImageService.DockPaneActive_Dock, DockPane.DockPanel.Theme.ImageService.DockPaneActiveHover_AutoHide, DockPane.DockPanel.Theme.ImageService.DockPaneActive_AutoHide, DockPane.DockPanel.Theme.ImageService.DockPanePress_AutoHide);
             toolTip.SetToolTip(this.autoHideButton, GetAutoHideToolTip());
             autoHideButton.Click += new EventHandler(OnAutoHideButtonClick);
             base.Controls.Add(this.autoHideButton);
@@ -77,7 +79,7 @@ internal sealed class CaptionBar : ShapeResult
     {
         if (this.optionsButton == null)
         {
-            optionsButton = new ImageButton(this, naf().riq().pqg().gxa().__ne90015389c77641f41482bf1(), naf().riq().pqg().gxa().__nf1299d809a5f667565ce786e(), naf().riq().pqg().gxa().__n7bc0e7480051229c9a09d48e(), naf().riq().pqg().gxa().__nf46e3df212c8455ab8ccf2f5(), naf().riq().pqg().gxa().__nc7a442f37dd40eb1d33be37e(), null, null, null);
+            optionsButton = new ImageButton(this, DockPane.DockPanel.Theme.ImageService.DockPaneHover_Option, DockPane.DockPanel.Theme.ImageService.DockPane_Option, DockPane.DockPanel.Theme.ImageService.DockPanePress_Option, DockPane.DockPanel.Theme.ImageService.DockPaneActiveHover_Option, DockPane.DockPanel.Theme.ImageService.DockPaneActive_Option, null, null, null);
             toolTip.SetToolTip(this.optionsButton, GetOptionsToolTip());
             optionsButton.Click += new EventHandler(OnOptionsButtonClick);
             base.Controls.Add(this.optionsButton);
@@ -101,7 +103,7 @@ internal sealed class CaptionBar : ShapeResult
 
     public System.Drawing.Font GetTextFont()
     {
-        return naf().riq().pqg().gwx().qic().rbx();
+        return DockPane.DockPanel.Theme.Skin.DockPaneStripSkin.TextFont;
     }
 
     /// <summary>
@@ -137,11 +139,11 @@ internal sealed class CaptionBar : ShapeResult
 
     private System.Drawing.Color GetCaptionTextColor()
     {
-        if (naf().kyc())
+        if (DockPane.IsActivated)
         {
-            return naf().riq().pqg().gwz().rvx().GetAccentColor();
+            return DockPane.DockPanel.Theme.ColorPalette.ToolWindowCaptionActive.Text;
         }
-        return naf().riq().pqg().gwz().rwr().GetAccentColor();
+        return DockPane.DockPanel.Theme.ColorPalette.ToolWindowCaptionInactive.Text;
     }
 
     /// <summary>
@@ -161,13 +163,13 @@ internal sealed class CaptionBar : ShapeResult
     /// Height is the larger of text needs and button needs. Example: font height 13 gives 18, a
     /// 16-pixel image gives 23, so 23 wins.
     /// </summary>
-    protected internal override int ComputePreferredHeight()
+    protected override int MeasureHeight()
     {
         int val = GetTextFont().Height + 3 + 2;
         // The 4 matches the top offset used in LayoutButtons, keeping the button inside the bar.
-        if (val < GetCloseButton().GetBaseImage().Height + 4 + 3)
+        if (val < GetCloseButton().Image.Height + 4 + 3)
         {
-            val = GetCloseButton().GetBaseImage().Height + 4 + 3;
+            val = GetCloseButton().Image.Height + 4 + 3;
         }
         return val;
     }
@@ -187,23 +189,23 @@ internal sealed class CaptionBar : ShapeResult
             return;
         }
         System.Drawing.Rectangle clientRectangle = base.ClientRectangle;
-        System.Drawing.Color borderColor = naf().riq().pqg().gwz().rwa();
-        ThemeColors val;
-        if (naf().kyc())
+        System.Drawing.Color borderColor = DockPane.DockPanel.Theme.ColorPalette.ToolWindowBorder;
+        ToolWindowCaptionPalette val;
+        if (DockPane.IsActivated)
         {
-            val = naf().riq().pqg().gwz().rvx();
+            val = DockPane.DockPanel.Theme.ColorPalette.ToolWindowCaptionActive;
         }
         else
         {
-            val = naf().riq().pqg().gwz().rwr();
+            val = DockPane.DockPanel.Theme.ColorPalette.ToolWindowCaptionInactive;
         }
-        System.Drawing.SolidBrush solidBrush = naf().riq().pqg().gxb().__n49aa915b29778ea0fc772859(val.GetBackColor());
+        System.Drawing.SolidBrush solidBrush = DockPane.DockPanel.Theme.PaintingService.GetBrush(val.Background);
         A_0.FillRectangle(solidBrush, clientRectangle);
         // Border on left, top and right only; the bottom edge is left open.
-        A_0.DrawLine(naf().riq().pqg().gxb().__n49aa915b29778ea0fc772859(borderColor, 1), clientRectangle.Left, clientRectangle.Top, clientRectangle.Left, clientRectangle.Bottom);
-        A_0.DrawLine(naf().riq().pqg().gxb().__n49aa915b29778ea0fc772859(borderColor, 1), clientRectangle.Left, clientRectangle.Top, clientRectangle.Right, clientRectangle.Top);
+        A_0.DrawLine(DockPane.DockPanel.Theme.PaintingService.GetPen(borderColor, 1), clientRectangle.Left, clientRectangle.Top, clientRectangle.Left, clientRectangle.Bottom);
+        A_0.DrawLine(DockPane.DockPanel.Theme.PaintingService.GetPen(borderColor, 1), clientRectangle.Left, clientRectangle.Top, clientRectangle.Right, clientRectangle.Top);
         // Right minus one because Right is one past the last visible pixel column.
-        A_0.DrawLine(naf().riq().pqg().gxb().__n49aa915b29778ea0fc772859(borderColor, 1), clientRectangle.Right - 1, clientRectangle.Top, clientRectangle.Right - 1, clientRectangle.Bottom);
+        A_0.DrawLine(DockPane.DockPanel.Theme.PaintingService.GetPen(borderColor, 1), clientRectangle.Right - 1, clientRectangle.Top, clientRectangle.Right - 1, clientRectangle.Bottom);
         System.Drawing.Rectangle rectangle = clientRectangle;
         rectangle.X += 2;
         rectangle.Width -= 5;
@@ -214,7 +216,7 @@ internal sealed class CaptionBar : ShapeResult
         {
             rectangle.Width -= GetAutoHideButton().Width + 1;
         }
-        if (rvj())
+        if (HasTabPageContextMenu)
         {
             rectangle.Width -= GetOptionsButton().Width + 1;
         }
@@ -222,9 +224,9 @@ internal sealed class CaptionBar : ShapeResult
         rectangle.Height -= 5;
         // The text rectangle is mirrored for right-to-left, but the separator bounds below are
         // not.
-        TextRenderer.DrawText(A_0, naf().__nefddcc465aaefde952d06e50(), GetTextFont(), DrawingHelpers.MirrorRectangle(this, rectangle), val.GetAccentColor(), GetTextFormat());
+        TextRenderer.DrawText(A_0, DockPane.CaptionText, GetTextFont(), DrawingHelpers.RtlTransform(this, rectangle), val.Text, GetTextFormat());
         System.Drawing.Rectangle bounds = rectangle;
-        System.Drawing.SizeF sizeF = A_0.MeasureString(naf().__nefddcc465aaefde952d06e50(), GetTextFont());
+        System.Drawing.SizeF sizeF = A_0.MeasureString(DockPane.CaptionText, GetTextFont());
         // The separator starts two pixels past the measured text. MeasureString uses GDI+ while
         // drawing uses GDI, so the widths can differ slightly.
         int num = (int)sizeF.Width + 2;
@@ -232,7 +234,7 @@ internal sealed class CaptionBar : ShapeResult
         bounds.Width -= num;
         // Full client height, so the separator midline is the bar's centre.
         bounds.Height = base.ClientRectangle.Height;
-        DrawDashedSeparator(A_0, bounds, val.GetBorderColor());
+        DrawDashedSeparator(A_0, bounds, val.Grip);
     }
 
     protected void DrawDashedSeparator(System.Drawing.Graphics A_0, System.Drawing.Rectangle A_1, System.Drawing.Color A_2)
@@ -242,7 +244,7 @@ internal sealed class CaptionBar : ShapeResult
         {
             return;
         }
-        System.Drawing.Pen pen = naf().riq().pqg().gxb().__n49aa915b29778ea0fc772859(A_2, 1);
+        System.Drawing.Pen pen = DockPane.DockPanel.Theme.PaintingService.GetPen(A_2, 1);
         pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Custom;
         // One pixel on, three off, giving a dotted look.
         pen.DashPattern = new float[2]
@@ -270,7 +272,7 @@ internal sealed class CaptionBar : ShapeResult
     /// On state change, button visibility and enablement are refreshed and the bar repainted, since
     /// the reserved text width depends on which buttons show.
     /// </summary>
-    protected override void OnStateChanged()
+    protected override void OnRefreshChanges()
     {
         RefreshButtons();
         Invalidate();
@@ -278,25 +280,25 @@ internal sealed class CaptionBar : ShapeResult
 
     private bool CanClose()
     {
-        if (naf().__nd01b43fce90c9c2c28ad6f94() == null)
+        if (DockPane.ActiveContent == null)
         {
             return false;
         }
-        return naf().__nd01b43fce90c9c2c28ad6f94().__nc7324dc7167ecfeee688d2ea().pnh();
+        return DockPane.ActiveContent.DockHandler.CloseButton;
     }
 
     private bool ShouldShowCloseButton()
     {
-        if (naf().__nd01b43fce90c9c2c28ad6f94() == null)
+        if (DockPane.ActiveContent == null)
         {
             return false;
         }
-        return naf().__nd01b43fce90c9c2c28ad6f94().__nc7324dc7167ecfeee688d2ea().ctv();
+        return DockPane.ActiveContent.DockHandler.CloseButtonVisible;
     }
 
     private bool ShouldShowAutoHideButton()
     {
-        return !naf().rjs();
+        return !DockPane.IsFloat;
     }
 
     private void RefreshButtons()
@@ -304,10 +306,10 @@ internal sealed class CaptionBar : ShapeResult
         GetCloseButton().Enabled = CanClose();
         GetCloseButton().Visible = ShouldShowCloseButton();
         GetAutoHideButton().Visible = ShouldShowAutoHideButton();
-        GetOptionsButton().Visible = rvj();
-        GetCloseButton().RefreshHover();
-        GetAutoHideButton().RefreshHover();
-        GetOptionsButton().RefreshHover();
+        GetOptionsButton().Visible = HasTabPageContextMenu;
+        GetCloseButton().RefreshChanges();
+        GetAutoHideButton().RefreshChanges();
+        GetOptionsButton().RefreshChanges();
         // Visibility changes shift the following buttons, so layout must run after them.
         LayoutButtons();
     }
@@ -315,32 +317,32 @@ internal sealed class CaptionBar : ShapeResult
     private void LayoutButtons()
     {
         System.Drawing.Rectangle clientRectangle = base.ClientRectangle;
-        int width = GetCloseButton().GetBaseImage().Width;
-        int height = GetCloseButton().GetBaseImage().Height;
+        int width = GetCloseButton().Image.Width;
+        int height = GetCloseButton().Image.Height;
         System.Drawing.Size size = new System.Drawing.Size(width, height);
         // Uses the closeButton field directly; this is safe only because GetCloseButton above has
         // already created it.
         int x = clientRectangle.X + clientRectangle.Width - 5 - closeButton.Width;
         int num = clientRectangle.Y + 4;
         System.Drawing.Point location = new System.Drawing.Point(x, num);
-        GetCloseButton().Bounds = DrawingHelpers.MirrorRectangle(this, new System.Drawing.Rectangle(location, size));
+        GetCloseButton().Bounds = DrawingHelpers.RtlTransform(this, new System.Drawing.Rectangle(location, size));
         // Each button steps left by one image width plus one pixel only when the one to its right
         // is visible, so hidden buttons leave no gap.
         if (ShouldShowCloseButton())
         {
             location.Offset(-(width + 1), 0);
         }
-        GetAutoHideButton().Bounds = DrawingHelpers.MirrorRectangle(this, new System.Drawing.Rectangle(location, size));
+        GetAutoHideButton().Bounds = DrawingHelpers.RtlTransform(this, new System.Drawing.Rectangle(location, size));
         if (ShouldShowAutoHideButton())
         {
             location.Offset(-(width + 1), 0);
         }
-        GetOptionsButton().Bounds = DrawingHelpers.MirrorRectangle(this, new System.Drawing.Rectangle(location, size));
+        GetOptionsButton().Bounds = DrawingHelpers.RtlTransform(this, new System.Drawing.Rectangle(location, size));
     }
 
     private void OnCloseButtonClick(object A_0, EventArgs A_1)
     {
-        naf().rji();
+        DockPane.CloseActiveContent();
     }
 
     /// <summary>
@@ -349,19 +351,19 @@ internal sealed class CaptionBar : ShapeResult
     /// </summary>
     private void OnAutoHideButtonClick(object A_0, EventArgs A_1)
     {
-        ChartPanel panel = naf();
-        panel.rjn(NavigationHelper.qfy(naf().riw()));
-        if (NavigationHelper.fhh(naf().riw()))
+        ChartPanel panel = DockPane;
+        panel.DockState = NavigationHelper.ToggleAutoHide(DockPane.DockState);
+        if (NavigationHelper.IsAutoHide(DockPane.DockState))
         {
-            naf().riq().dcx((ActiveDocument)null);
-            naf().riu().qly().kku(naf());
+            DockPane.DockPanel.ActiveAutoHideContent = null;
+            DockPane.NestedDockingStatus.NestedPanes.SwitchPaneWithFirstChild(DockPane);
         }
     }
 
     private void OnOptionsButtonClick(object A_0, EventArgs A_1)
     {
         // The menu opens at the cursor position in this control's coordinates.
-        naf(PointToClient(Control.MousePosition));
+        ShowTabPageContextMenu(PointToClient(Control.MousePosition));
     }
 
     protected override void OnRightToLeftChanged(EventArgs e)
@@ -370,7 +372,7 @@ internal sealed class CaptionBar : ShapeResult
         PerformLayout();
     }
 
-    protected override bool IsInteractive
+    protected override bool CanDragAutoHide
     {
         get
         {

@@ -25,147 +25,147 @@ internal sealed class ColorPalette : HostContext
     /// Each setter receives a colour looked up by name; a name absent from the scheme yields
     /// Color.Transparent instead of failing, so a partial scheme still applies.
     /// </summary>
-    public void ApplyScheme(ThemePalette palette)
+    public void Initialize(ThemePalette palette)
     {
-        // The first and second elements take the same three setters with different colour names,
-        // so their call order within each group decides which name lands in which slot.
-        palette.GetFirstElement().ciy(this.GetColor("button_faceoff", false));
-        palette.GetFirstElement().ciz(this.GetColor("button_leaderboard", false));
-        palette.GetFirstElement().cja(this.GetColor("button_options", false));
-        palette.GetSecondElement().ciy(this.GetColor(StringTable.Lookup(1353998173), false));
-        palette.GetSecondElement().ciz(this.GetColor(StringTable.Lookup(1353998135), false));
-        palette.GetSecondElement().cja(this.GetColor(StringTable.Lookup(1353998096), false));
-        palette.GetDataBinder().kpz(this.GetColor("dynamic_buttons_background_highlight", false));
-        palette.GetDataBinder().kqa(this.GetColor("dynamic_buttons_background", false));
-        palette.GetPainter().ohm(this.GetColor("numeric_slider_cursor", false));
-        palette.GetPainter().ohn(this.GetColor("numeric_slider_cursor_background", false));
-        palette.GetPainter().oho(this.GetColor("numeric_slider_line", false));
-        palette.GetPainter().ohp(this.GetColor("numeric_slider_number", false));
-        palette.GetPainter().ohq(this.GetColor("numeric_slider_number_disabled", false));
-        palette.GetPainter().ohr(this.GetColor("numeric_slider_value_background", false));
-        palette.GetPainter().ohs(this.GetColor("text_field_highlight", false));
-        palette.GetPainter().oht(this.GetColor("text_field_selection", false));
-        palette.GetRenderer().jgr(this.GetColor("scrollpane_scrollbar_button", false));
-        palette.GetRenderer().jgs(this.GetColor("scrollpane_scrollbar_button_background", false));
-        palette.GetRenderer().jgt(this.GetColor("scrollpane_scrollbar_slider", false));
-        palette.GetRefreshTimer().mpv(this.GetColor("spectator_chat_background", false));
-        palette.GetRefreshTimer().mpw(this.GetColor("spectator_chat_banner", false));
-        palette.GetRefreshTimer().mpx(this.GetColor("spectator_chat_button", false));
-        palette.GetRefreshTimer().mpy(this.GetColor("spectator_chat_outline", false));
+        // The default and hovered auto-hide strips take the same three colours with different
+        // colour names, so their call order within each group decides which name lands in which slot.
+        palette.AutoHideStripDefault.Background = this.GetColor("button_faceoff", false);
+        palette.AutoHideStripDefault.Border = this.GetColor("button_leaderboard", false);
+        palette.AutoHideStripDefault.Text = this.GetColor("button_options", false);
+        palette.AutoHideStripHovered.Background = this.GetColor(StringTable.Lookup(1353998173), false);
+        palette.AutoHideStripHovered.Border = this.GetColor(StringTable.Lookup(1353998135), false);
+        palette.AutoHideStripHovered.Text = this.GetColor(StringTable.Lookup(1353998096), false);
+        palette.CommandBarMenuDefault.Background = this.GetColor("dynamic_buttons_background_highlight", false);
+        palette.CommandBarMenuDefault.Text = this.GetColor("dynamic_buttons_background", false);
+        palette.CommandBarMenuPopupDefault.Arrow = this.GetColor("numeric_slider_cursor", false);
+        palette.CommandBarMenuPopupDefault.BackgroundBottom = this.GetColor("numeric_slider_cursor_background", false);
+        palette.CommandBarMenuPopupDefault.BackgroundTop = this.GetColor("numeric_slider_line", false);
+        palette.CommandBarMenuPopupDefault.Border = this.GetColor("numeric_slider_number", false);
+        palette.CommandBarMenuPopupDefault.Checkmark = this.GetColor("numeric_slider_number_disabled", false);
+        palette.CommandBarMenuPopupDefault.CheckmarkBackground = this.GetColor("numeric_slider_value_background", false);
+        palette.CommandBarMenuPopupDefault.IconBackground = this.GetColor("text_field_highlight", false);
+        palette.CommandBarMenuPopupDefault.Separator = this.GetColor("text_field_selection", false);
+        palette.CommandBarMenuPopupDisabled.Checkmark = this.GetColor("scrollpane_scrollbar_button", false);
+        palette.CommandBarMenuPopupDisabled.CheckmarkBackground = this.GetColor("scrollpane_scrollbar_button_background", false);
+        palette.CommandBarMenuPopupDisabled.Text = this.GetColor("scrollpane_scrollbar_slider", false);
+        palette.CommandBarMenuPopupHovered.Arrow = this.GetColor("spectator_chat_background", false);
+        palette.CommandBarMenuPopupHovered.Checkmark = this.GetColor("spectator_chat_banner", false);
+        palette.CommandBarMenuPopupHovered.CheckmarkBackground = this.GetColor("spectator_chat_button", false);
+        palette.CommandBarMenuPopupHovered.ItemBackground = this.GetColor("spectator_chat_outline", false);
         // The same name is read twice: false takes the face colour and true the highlight child of
         // the same Color element.
-        palette.GetRefreshTimer().mpz(this.GetColor("spectator_chat_outline", true));
-        palette.GetResultCache().ckx(this.GetColor("tabbed_pane_tab_background", false));
-        palette.GetResultCache().cky(this.GetColor("tabbed_pane_tab_background_highlight", false));
-        palette.GetResultCache().ckz(this.GetColor("tabbed_pane_tab_background_selected", false));
-        palette.GetEventHandler().cpv(this.GetColor("table_button", false));
-        palette.GetEventHandler().cpw(this.GetColor("table_column_1", false));
-        palette.GetEventHandler().cpx(this.GetColor("table_column_2", false));
-        // table_column_4 is passed to cpy and table_column_3 to cqc further down, so names and
-        // setters do not follow numeric order here.
-        palette.GetEventHandler().cpy(this.GetColor("table_column_4", false));
-        palette.GetEventHandler().cpz(this.GetColor("table_header_button", false));
-        palette.GetEventHandler().cqa(this.GetColor("table_header_column", false));
-        palette.GetEventHandler().cqb(this.GetColor("table_header_column_cursor", false));
-        palette.GetEventHandler().cqc(this.GetColor("table_column_3", false));
-        palette.GetFactory().hdm(this.GetColor("vertical_scroll_border", false));
-        palette.GetFactory().hdn(this.GetColor("vertical_scroll_dot", false));
-        palette.GetFactory().hdo(this.GetColor("vertical_scroll_dot_active", false));
-        palette.GetServiceProvider().fcb(this.GetColor("map_vote_panel_background_highlight", false));
-        palette.GetServiceProvider().fcc(this.GetColor("map_vote_panel_background", false));
-        palette.GetController().jiu(this.GetColor("document_background", false));
-        palette.GetMonitor().ksk(this.GetColor("lobby_menu_right_panel_background", false));
-        palette.GetMonitor().ksl(this.GetColor("lobby_menu_title", false));
-        palette.GetScheduler().mtg(this.GetColor("member_list_mate_panel", false));
-        palette.GetScheduler().mth(this.GetColor("member_list_player_panel", false));
-        palette.GetScheduler().mti(this.GetColor("member_list_scroll_panel", false));
-        palette.GetFirstMapper().oji(this.GetColor("text_field_background", false));
-        palette.GetFirstMapper().ojj(this.GetColor("text_field_outline", false));
-        palette.GetSecondMapper().oji(this.GetColor("text_field_display_panel", false));
-        palette.GetSecondMapper().ojj(this.GetColor("text_field_panel_outline", false));
-        palette.GetCollection().gzt(this.GetColor("panel_background", false));
-        palette.GetFirstBrush().gml(this.GetColor("checkboxradiobutton_text", false));
-        palette.GetFirstBrush().gmm(this.GetColor("checkboxradiobutton_text_highlight", false));
-        palette.GetFirstBrush().gmn(this.GetColor("checkboxradiobutton_text_selected", false));
-        palette.GetSecondBrush().gml(this.GetColor("list_item_text", false));
-        palette.GetSecondBrush().gmm(this.GetColor("list_item_text_highlight", false));
-        palette.GetSecondBrush().gmn(this.GetColor("list_item_text_selected", false));
-        palette.GetFirstPen().elk(this.GetColor("menu_normal", false));
-        palette.GetFirstPen().ell(this.GetColor("menu_highlight", false));
-        palette.GetFirstPen().elm(this.GetColor("menu_select", false));
-        palette.GetSecondPen().elk(this.GetColor("menu_item_disabled", false));
-        palette.GetSecondPen().ell(this.GetColor("menu_item_highlight", false));
-        palette.GetSecondPen().elm(this.GetColor("menu_item_selected", false));
-        // ofu receives the no-outline headline before oft receives the outlined one; the pairing
-        // is by name, not by position.
-        palette.GetLayout().ofu(this.GetColor("pane_headline_no_outline", false));
-        palette.GetLayout().oft(this.GetColor("pane_headline", false));
-        palette.GetThirdPen().elk(this.GetColor("table_column_text_normal", false));
-        palette.GetThirdPen().ell(this.GetColor("table_column_text_highlight", false));
-        palette.GetThirdPen().elm(this.GetColor("table_column_text_selected", false));
-        palette.GetThirdBrush().gml(this.GetColor("tabbed_pane_tab_text", false));
-        palette.GetThirdBrush().gmm(this.GetColor("tabbed_pane_tab_text_highlight", false));
-        palette.GetThirdBrush().gmn(this.GetColor("tabbed_pane_tab_text_selected", false));
-        palette.GetFourthBrush().gml(this.GetColor(StringTable.Lookup(1353991278), false));
-        palette.GetFourthBrush().gmm(this.GetColor(StringTable.Lookup(1353991236), false));
-        palette.GetFourthBrush().gmn(this.GetColor(StringTable.Lookup(1353991192), false));
-        palette.GetFifthBrush().gml(this.GetColor("table_header_text", false));
-        palette.GetFifthBrush().gmm(this.GetColor("table_header_text_highlight", false));
-        palette.GetFifthBrush().gmn(this.GetColor("table_header_text_selected", false));
-        palette.GetSixthBrush().gml(this.GetColor("table_text", false));
-        palette.GetSixthBrush().gmm(this.GetColor("table_text_highlight", false));
-        palette.GetSixthBrush().gmn(this.GetColor("table_text_selected", false));
-        palette.GetSeventhBrush().gml(this.GetColor(StringTable.Lookup(1353990884), false));
-        palette.GetSeventhBrush().gmm(this.GetColor(StringTable.Lookup(1353990853), false));
-        palette.GetSeventhBrush().gmn(this.GetColor(StringTable.Lookup(1353990812), false));
-        palette.GetEighthBrush().gml(this.GetColor(StringTable.Lookup(1353990778), false));
-        palette.GetEighthBrush().gmm(this.GetColor(StringTable.Lookup(1353990746), false));
-        palette.GetEighthBrush().gmn(this.GetColor(StringTable.Lookup(1353990704), false));
-        palette.GetGradient().iyv(this.GetColor("vertical_chat", false));
-        palette.GetBorder().lzx(this.GetColor("vertical_chat_background", false));
-        palette.GetBorder().lzy(this.GetColor("mate_chat_background", false));
+        palette.CommandBarMenuPopupHovered.Text = this.GetColor("spectator_chat_outline", true);
+        palette.CommandBarMenuTopLevelHeaderHovered.Background = this.GetColor("tabbed_pane_tab_background", false);
+        palette.CommandBarMenuTopLevelHeaderHovered.Border = this.GetColor("tabbed_pane_tab_background_highlight", false);
+        palette.CommandBarMenuTopLevelHeaderHovered.Text = this.GetColor("tabbed_pane_tab_background_selected", false);
+        palette.CommandBarToolbarDefault.Background = this.GetColor("table_button", false);
+        palette.CommandBarToolbarDefault.Border = this.GetColor("table_column_1", false);
+        palette.CommandBarToolbarDefault.Grip = this.GetColor("table_column_2", false);
+        // table_column_4 is passed to OverflowButtonBackground and table_column_3 to Tray further
+        // down, so names and setters do not follow numeric order here.
+        palette.CommandBarToolbarDefault.OverflowButtonBackground = this.GetColor("table_column_4", false);
+        palette.CommandBarToolbarDefault.OverflowButtonGlyph = this.GetColor("table_header_button", false);
+        palette.CommandBarToolbarDefault.Separator = this.GetColor("table_header_column", false);
+        palette.CommandBarToolbarDefault.SeparatorAccent = this.GetColor("table_header_column_cursor", false);
+        palette.CommandBarToolbarDefault.Tray = this.GetColor("table_column_3", false);
+        palette.CommandBarToolbarButtonChecked.Background = this.GetColor("vertical_scroll_border", false);
+        palette.CommandBarToolbarButtonChecked.Border = this.GetColor("vertical_scroll_dot", false);
+        palette.CommandBarToolbarButtonChecked.Text = this.GetColor("vertical_scroll_dot_active", false);
+        palette.CommandBarToolbarButtonCheckedHovered.Border = this.GetColor("map_vote_panel_background_highlight", false);
+        palette.CommandBarToolbarButtonCheckedHovered.Text = this.GetColor("map_vote_panel_background", false);
+        palette.CommandBarToolbarButtonDefault.Arrow = this.GetColor("document_background", false);
+        palette.CommandBarToolbarButtonHovered.Arrow = this.GetColor("lobby_menu_right_panel_background", false);
+        palette.CommandBarToolbarButtonHovered.Separator = this.GetColor("lobby_menu_title", false);
+        palette.CommandBarToolbarButtonPressed.Arrow = this.GetColor("member_list_mate_panel", false);
+        palette.CommandBarToolbarButtonPressed.Background = this.GetColor("member_list_player_panel", false);
+        palette.CommandBarToolbarButtonPressed.Text = this.GetColor("member_list_scroll_panel", false);
+        palette.CommandBarToolbarOverflowHovered.Background = this.GetColor("text_field_background", false);
+        palette.CommandBarToolbarOverflowHovered.Glyph = this.GetColor("text_field_outline", false);
+        palette.CommandBarToolbarOverflowPressed.Background = this.GetColor("text_field_display_panel", false);
+        palette.CommandBarToolbarOverflowPressed.Glyph = this.GetColor("text_field_panel_outline", false);
+        palette.OverflowButtonDefault.Glyph = this.GetColor("panel_background", false);
+        palette.OverflowButtonHovered.Background = this.GetColor("checkboxradiobutton_text", false);
+        palette.OverflowButtonHovered.Border = this.GetColor("checkboxradiobutton_text_highlight", false);
+        palette.OverflowButtonHovered.Glyph = this.GetColor("checkboxradiobutton_text_selected", false);
+        palette.OverflowButtonPressed.Background = this.GetColor("list_item_text", false);
+        palette.OverflowButtonPressed.Border = this.GetColor("list_item_text_highlight", false);
+        palette.OverflowButtonPressed.Glyph = this.GetColor("list_item_text_selected", false);
+        palette.TabSelectedActive.Background = this.GetColor("menu_normal", false);
+        palette.TabSelectedActive.Button = this.GetColor("menu_highlight", false);
+        palette.TabSelectedActive.Text = this.GetColor("menu_select", false);
+        palette.TabSelectedInactive.Background = this.GetColor("menu_item_disabled", false);
+        palette.TabSelectedInactive.Button = this.GetColor("menu_item_highlight", false);
+        palette.TabSelectedInactive.Text = this.GetColor("menu_item_selected", false);
+        // Text receives the no-outline headline before Background receives the outlined one; the
+        // pairing is by name, not by position.
+        palette.TabUnselected.Text = this.GetColor("pane_headline_no_outline", false);
+        palette.TabUnselected.Background = this.GetColor("pane_headline", false);
+        palette.TabUnselectedHovered.Background = this.GetColor("table_column_text_normal", false);
+        palette.TabUnselectedHovered.Button = this.GetColor("table_column_text_highlight", false);
+        palette.TabUnselectedHovered.Text = this.GetColor("table_column_text_selected", false);
+        palette.TabButtonSelectedActiveHovered.Background = this.GetColor("tabbed_pane_tab_text", false);
+        palette.TabButtonSelectedActiveHovered.Border = this.GetColor("tabbed_pane_tab_text_highlight", false);
+        palette.TabButtonSelectedActiveHovered.Glyph = this.GetColor("tabbed_pane_tab_text_selected", false);
+        palette.TabButtonSelectedActivePressed.Background = this.GetColor(StringTable.Lookup(1353991278), false);
+        palette.TabButtonSelectedActivePressed.Border = this.GetColor(StringTable.Lookup(1353991236), false);
+        palette.TabButtonSelectedActivePressed.Glyph = this.GetColor(StringTable.Lookup(1353991192), false);
+        palette.TabButtonSelectedInactiveHovered.Background = this.GetColor("table_header_text", false);
+        palette.TabButtonSelectedInactiveHovered.Border = this.GetColor("table_header_text_highlight", false);
+        palette.TabButtonSelectedInactiveHovered.Glyph = this.GetColor("table_header_text_selected", false);
+        palette.TabButtonUnselectedTabHoveredButtonPressed.Background = this.GetColor("table_text", false);
+        palette.TabButtonUnselectedTabHoveredButtonPressed.Border = this.GetColor("table_text_highlight", false);
+        palette.TabButtonUnselectedTabHoveredButtonPressed.Glyph = this.GetColor("table_text_selected", false);
+        palette.TabButtonUnselectedTabHoveredButtonHovered.Background = this.GetColor(StringTable.Lookup(1353990884), false);
+        palette.TabButtonUnselectedTabHoveredButtonHovered.Border = this.GetColor(StringTable.Lookup(1353990853), false);
+        palette.TabButtonUnselectedTabHoveredButtonHovered.Glyph = this.GetColor(StringTable.Lookup(1353990812), false);
+        palette.TabButtonSelectedInactivePressed.Background = this.GetColor(StringTable.Lookup(1353990778), false);
+        palette.TabButtonSelectedInactivePressed.Border = this.GetColor(StringTable.Lookup(1353990746), false);
+        palette.TabButtonSelectedInactivePressed.Glyph = this.GetColor(StringTable.Lookup(1353990704), false);
+        palette.MainWindowActive.Background = this.GetColor("vertical_chat", false);
+        palette.MainWindowStatusBarDefault.Background = this.GetColor("vertical_chat_background", false);
+        palette.MainWindowStatusBarDefault.Highlight = this.GetColor("mate_chat_background", false);
         // As with the chat outline, the highlight child of mate_chat_background fills a separate
         // setter.
-        palette.GetBorder().lzz(this.GetColor("mate_chat_background", true));
-        palette.GetBorder().maa(this.GetColor("vertical_chat_message_background", false));
-        palette.GetBorder().mab(this.GetColor("vertical_chat_name_background", false));
-        palette.GetBorder().mac(this.GetColor("vertical_chat_name_tab_background", false));
-        palette.GetFirstStyle().kmm(this.GetColor("button_text", false));
-        palette.GetFirstStyle().kmn(this.GetColor("button_text_disabled", false));
-        palette.GetFirstStyle().kmo(this.GetColor("button_text_highlight", false));
-        palette.GetFirstStyle().kmp(this.GetColor("button_text_pressed", false));
-        palette.GetSecondStyle().kmm(this.GetColor("radio_text", false));
-        palette.GetSecondStyle().kmn(this.GetColor("radio_text_disabled", false));
-        palette.GetSecondStyle().kmo(this.GetColor("radio_text_highlight", false));
-        palette.GetSecondStyle().kmp(this.GetColor("radio_text_selected", false));
-        palette.GetNinthBrush().gml(this.GetColor("vertical_chat_message_text", false));
-        palette.GetNinthBrush().gmm(this.GetColor("vertical_chat_message_text_highlight", false));
-        palette.GetNinthBrush().gmn(this.GetColor("vertical_chat_message_text_selected", false));
-        palette.GetTenthBrush().gml(this.GetColor("vertical_chat_name_text", false));
-        palette.GetTenthBrush().gmm(this.GetColor("vertical_chat_name_text_highlight", false));
-        palette.GetTenthBrush().gmn(this.GetColor("vertical_chat_name_text_selected", false));
-        palette.GetEleventhBrush().gml(this.GetColor("vertical_chat_name_tab_text", false));
-        palette.GetEleventhBrush().gmm(this.GetColor("vertical_chat_name_tab_text_highlight", false));
-        palette.GetEleventhBrush().gmn(this.GetColor("vertical_chat_name_tab_text_selected", false));
-        palette.GetFirstPanel().jeh(this.GetColor("text_field_text", false));
-        palette.GetFirstPanel().jei(this.GetColor("text_field_text_disabled", false));
-        // This copies the value just set on the first panel, so it must stay after the jeh call
-        // above; moving it earlier would copy whatever the first panel held before.
-        palette.GetSecondPanel().jeh(palette.GetFirstPanel().jeh());
-        palette.GetSecondPanel().jei(this.GetColor("lobby_menu_players_online_panel_text", false));
-        palette.GetToolbar().mol(this.GetColor("paragraph_text", false));
-        palette.GetToolbar().mok(this.GetColor("label_text", false));
-        palette.GetThirdPanel().jeh(this.GetColor("text_field_label_text", false));
-        palette.GetThirdPanel().jei(this.GetColor("text_field_label_text_disabled", false));
-        palette.SetSecondaryColor(this.GetColor(StringTable.Lookup(1353993804), false));
-        palette.SetPrimaryColor(this.GetColor(StringTable.Lookup(1353993777), false));
-        palette.GetAnimator().llm(this.GetColor("toast_error_background", false));
-        palette.GetAnimator().lln(this.GetColor("toast_error_warning_background", false));
-        palette.GetAnimator().llo(this.GetColor("toast_error_border", false));
-        palette.GetAnimator().llp(this.GetColor("toast_info_background", false));
-        palette.GetAnimator().llq(this.GetColor("toast_info_border", false));
-        palette.GetAnimator().llr(this.GetColor("toast_warning_background", false));
-        palette.GetAnimator().lls(this.GetColor("toast_warning_border", false));
+        palette.MainWindowStatusBarDefault.HighlightText = this.GetColor("mate_chat_background", true);
+        palette.MainWindowStatusBarDefault.ResizeGrip = this.GetColor("vertical_chat_message_background", false);
+        palette.MainWindowStatusBarDefault.ResizeGripAccent = this.GetColor("vertical_chat_name_background", false);
+        palette.MainWindowStatusBarDefault.Text = this.GetColor("vertical_chat_name_tab_background", false);
+        palette.ToolWindowCaptionActive.Background = this.GetColor("button_text", false);
+        palette.ToolWindowCaptionActive.Button = this.GetColor("button_text_disabled", false);
+        palette.ToolWindowCaptionActive.Grip = this.GetColor("button_text_highlight", false);
+        palette.ToolWindowCaptionActive.Text = this.GetColor("button_text_pressed", false);
+        palette.ToolWindowCaptionInactive.Background = this.GetColor("radio_text", false);
+        palette.ToolWindowCaptionInactive.Button = this.GetColor("radio_text_disabled", false);
+        palette.ToolWindowCaptionInactive.Grip = this.GetColor("radio_text_highlight", false);
+        palette.ToolWindowCaptionInactive.Text = this.GetColor("radio_text_selected", false);
+        palette.ToolWindowCaptionButtonActiveHovered.Background = this.GetColor("vertical_chat_message_text", false);
+        palette.ToolWindowCaptionButtonActiveHovered.Border = this.GetColor("vertical_chat_message_text_highlight", false);
+        palette.ToolWindowCaptionButtonActiveHovered.Glyph = this.GetColor("vertical_chat_message_text_selected", false);
+        palette.ToolWindowCaptionButtonPressed.Background = this.GetColor("vertical_chat_name_text", false);
+        palette.ToolWindowCaptionButtonPressed.Border = this.GetColor("vertical_chat_name_text_highlight", false);
+        palette.ToolWindowCaptionButtonPressed.Glyph = this.GetColor("vertical_chat_name_text_selected", false);
+        palette.ToolWindowCaptionButtonInactiveHovered.Background = this.GetColor("vertical_chat_name_tab_text", false);
+        palette.ToolWindowCaptionButtonInactiveHovered.Border = this.GetColor("vertical_chat_name_tab_text_highlight", false);
+        palette.ToolWindowCaptionButtonInactiveHovered.Glyph = this.GetColor("vertical_chat_name_tab_text_selected", false);
+        palette.ToolWindowTabSelectedActive.Background = this.GetColor("text_field_text", false);
+        palette.ToolWindowTabSelectedActive.Text = this.GetColor("text_field_text_disabled", false);
+        // This copies the value just set on the active tab, so it must stay after that line above;
+        // moving it earlier would copy whatever the active tab held before.
+        palette.ToolWindowTabSelectedInactive.Background = palette.ToolWindowTabSelectedActive.Background;
+        palette.ToolWindowTabSelectedInactive.Text = this.GetColor("lobby_menu_players_online_panel_text", false);
+        palette.ToolWindowTabUnselected.Text = this.GetColor("paragraph_text", false);
+        palette.ToolWindowTabUnselected.Background = this.GetColor("label_text", false);
+        palette.ToolWindowTabUnselectedHovered.Background = this.GetColor("text_field_label_text", false);
+        palette.ToolWindowTabUnselectedHovered.Text = this.GetColor("text_field_label_text_disabled", false);
+        palette.ToolWindowBorder = this.GetColor(StringTable.Lookup(1353993804), false);
+        palette.ToolWindowSeparator = this.GetColor(StringTable.Lookup(1353993777), false);
+        palette.DockTarget.Background = this.GetColor("toast_error_background", false);
+        palette.DockTarget.Border = this.GetColor("toast_error_warning_background", false);
+        palette.DockTarget.ButtonBackground = this.GetColor("toast_error_border", false);
+        palette.DockTarget.ButtonBorder = this.GetColor("toast_info_background", false);
+        palette.DockTarget.GlyphArrow = this.GetColor("toast_info_border", false);
+        palette.DockTarget.GlyphBackground = this.GetColor("toast_warning_background", false);
+        palette.DockTarget.GlyphBorder = this.GetColor("toast_warning_border", false);
     }
 
     /// <summary>

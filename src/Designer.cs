@@ -11,7 +11,7 @@ using System.Xml;
 using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
 
     [global::System.ComponentModel.ToolboxItemAttribute(false)]
-    internal sealed partial class AutoHideStrip : AutoHidePanel {
+    internal sealed partial class AutoHideStrip : WeifenLuo.WinFormsUI.Docking.AutoHideStripBase {
 
         private static StringFormat _stringFormatTabHorizontal;
 
@@ -27,7 +27,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             // Double-buffered full user painting, with a repaint on every resize, because tab
             // positions depend on the strip size.
             SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            BackColor = DockPanel.Theme.ColorPalette.AutoHideStrip.Background;
+            BackColor = DockPanel.Theme.ColorPalette.AutoHideStripDefault.Background;
         }
         public Font GetTextFont()
         {
@@ -157,9 +157,9 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
                 g.Transform = matrixRotated;
             }
 
-            foreach (AutoHideItem pane in GetPanes(dockState))
+            foreach (Pane pane in GetPanes(dockState))
             {
-                foreach (AutoHideTabItem tab in pane.Tabs)
+                foreach (AutoHideTabItem tab in pane.AutoHideTabs)
                     DrawTab(g, tab);
             }
             // The caller's transform is put back so the other strips, drawn afterwards on the same
@@ -178,9 +178,9 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         private void CalculateTabs(DockState dockState)
         {
             int x = GetStripSize(dockState).X;
-            foreach (AutoHideItem pane in GetPanes(dockState))
+            foreach (Pane pane in GetPanes(dockState))
             {
-                foreach (AutoHideTabItem tab in pane.Tabs)
+                foreach (AutoHideTabItem tab in pane.AutoHideTabs)
                 {
                     // TabX is an offset along the strip, and tabs are separated by a 12 px gap.
                     // For example, widths 40 and 50 give TabX 0 and 52, and the next tab starts at
@@ -196,11 +196,11 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         private Rectangle GetTransformedRectangle(DockState dockState, Rectangle rect)
         {
             // Left and right rectangles are returned unchanged. Top and bottom rectangles pass
-            // through DrawingHelpers.MirrorRectangle.
+            // through DrawingHelpers.RtlTransform.
             if (dockState == DockState.DockLeftAutoHide || dockState == DockState.DockRightAutoHide)
                 return rect;
             else
-                return DrawingHelpers.MirrorRectangle(this, rect);
+                return DrawingHelpers.RtlTransform(this, rect);
         }
 
         private GraphicsPath GetTabOutline(AutoHideTabItem tab, bool transformed)
@@ -382,20 +382,20 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
 
         protected override ActiveDocument HitTest(Point ptMouse)
         {
-            PaneItem tab = HitTestTab(ptMouse);
+            Tab tab = HitTestTab(ptMouse);
             if (tab != null)
                 return tab.Content;
             else
                 return null;
         }
 
-        protected override Rectangle GetTabBounds(PaneItem tab)
+        protected override Rectangle GetTabBounds(Tab tab)
         {
             RectangleF rectangle = GetTabOutline((AutoHideTabItem)tab, true).GetBounds();
             return new Rectangle((int)rectangle.Left, (int)rectangle.Top, (int)rectangle.Width, (int)rectangle.Height);
         }
 
-        protected PaneItem HitTestTab(Point ptMouse)
+        protected Tab HitTestTab(Point ptMouse)
         {
             // Sides are tried in DockStates order: left, right, top, bottom. Only strips
             // containing the point are searched, and the first tab whose outline contains it wins.
@@ -403,9 +403,9 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             {
                 if (GetTabStripRectangle(state).Contains(ptMouse))
                 {
-                    foreach (AutoHideItem pane in GetPanes(state))
+                    foreach (Pane pane in GetPanes(state))
                     {
-                        foreach (AutoHideTabItem tab in pane.Tabs)
+                        foreach (AutoHideTabItem tab in pane.AutoHideTabs)
                         {
                             if (GetTabOutline(tab, true).IsVisible(ptMouse))
                                 return tab;
@@ -454,7 +454,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         /// <summary>
         /// The height is a fixed 31 px whatever the theme font is.
         /// </summary>
-        protected internal override int MeasureHeight()
+        protected override int MeasureHeight()
         {
             return 31;
         }
@@ -465,15 +465,37 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             Invalidate();
         }
 
-        protected override PaneItem CreateTab(ActiveDocument content)
+        protected override Tab CreateTab(ActiveDocument content)
         {
             return new AutoHideTabItem(content);
         }
-        private sealed partial class AutoHideTabItem : PaneItem
+        private sealed partial class AutoHideTabItem : Tab
         {
             private int _tabX;
             private int _tabWidth;
             private bool _isMouseOver;
+
+            public AutoHideTabItem(ActiveDocument content) : base(content)
+            {
+            }
+
+            public int TabX
+            {
+                get { return _tabX; }
+                set { _tabX = value; }
+            }
+
+            public int TabWidth
+            {
+                get { return _tabWidth; }
+                set { _tabWidth = value; }
+            }
+
+            public bool IsMouseOver
+            {
+                get { return _isMouseOver; }
+                set { _isMouseOver = value; }
+            }
         }
     }
 

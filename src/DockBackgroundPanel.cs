@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
 [ToolboxItem(false)]
-internal sealed class DockBackgroundPanel : CaptionBar2
+internal sealed class DockBackgroundPanel : SplitterBase
 {
   private SolidBrush m_brushBack;
   private readonly ThemeHost m_host;
@@ -21,14 +21,14 @@ internal sealed class DockBackgroundPanel : CaptionBar2
     get
     {
       if (this.m_host.IsDockWindow)
-        return this.m_host.DockArea.Theme.Measures.DockSplitterSize;
-      return this.m_host.DockArea.Theme.Measures.AutoHideSplitterSize;
+        return this.m_host.DockPanel.Theme.Measures.SplitterSize;
+      return this.m_host.DockPanel.Theme.Measures.AutoHideSplitterSize;
     }
   }
 
-  protected override void OnDragStarted()
+  protected override void StartDrag()
   {
-    this.m_host.DockArea.BeginDrag(this.m_host, this.m_host.DragControl.RectangleToScreen(this.Bounds));
+    this.m_host.DockPanel.BeginDrag(this.m_host, this.m_host.DragControl.RectangleToScreen(this.Bounds));
   }
 
   protected override void OnPaint(PaintEventArgs e)
@@ -39,7 +39,7 @@ internal sealed class DockBackgroundPanel : CaptionBar2
       return;
     // The brush comes from the theme on every paint and is not disposed here. Fill and None docks,
     // and states other than the four auto-hide ones, get no fill.
-    this.m_brushBack = this.m_host.DockArea.Theme.PaintingService.GetBrush(this.m_host.DockArea.Theme.ColorPalette.MainWindowActive.Background);
+    this.m_brushBack = this.m_host.DockPanel.Theme.PaintingService.GetBrush(this.m_host.DockPanel.Theme.ColorPalette.MainWindowActive.Background);
     if (this.m_host.IsDockWindow)
     {
       switch (this.Dock)

@@ -1,36 +1,44 @@
 using System.ComponentModel;
 using System.Drawing;
+using WeifenLuo.WinFormsUI.Docking;
 
 [ToolboxItem(false)]
-internal sealed class DockContentPanel : FloatWindow
+internal sealed class DockContentPanel : DockWindow
 {
+    public DockContentPanel(DockArea dockPanel, DockState dockState) : base(dockPanel, dockState)
+    {
+    }
+
     /// <summary>
     /// Trims the splitter width from the edge that faces away from the docked side. For example,
     /// DockRight with width 200 and splitter 4 gives X 4 and width 196. Other dock states return
     /// the full rectangle.
     /// </summary>
-    public override Rectangle GetClientArea()
+    public override Rectangle DisplayingRectangle
     {
-        var r = ClientRectangle;
-        if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockLeft)
+        get
         {
-            r.Width -= GetPane().GetDockPanel().GetMeasures().SplitterSize;
-        }
-        else if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockRight)
-        {
-            r.X += GetPane().GetDockPanel().GetMeasures().SplitterSize;
-            r.Width -= GetPane().GetDockPanel().GetMeasures().SplitterSize;
-        }
-        else if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockTop)
-        {
-            r.Height -= GetPane().GetDockPanel().GetMeasures().SplitterSize;
-        }
-        else if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockBottom)
-        {
-            r.Y += GetPane().GetDockPanel().GetMeasures().SplitterSize;
-            r.Height -= GetPane().GetDockPanel().GetMeasures().SplitterSize;
-        }
+            var r = ClientRectangle;
+            if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockLeft)
+            {
+                r.Width -= DockPanel.Theme.Measures.SplitterSize;
+            }
+            else if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockRight)
+            {
+                r.X += DockPanel.Theme.Measures.SplitterSize;
+                r.Width -= DockPanel.Theme.Measures.SplitterSize;
+            }
+            else if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockTop)
+            {
+                r.Height -= DockPanel.Theme.Measures.SplitterSize;
+            }
+            else if (this.DockState == WeifenLuo.WinFormsUI.Docking.DockState.DockBottom)
+            {
+                r.Y += DockPanel.Theme.Measures.SplitterSize;
+                r.Height -= DockPanel.Theme.Measures.SplitterSize;
+            }
 
-        return r;
+            return r;
+        }
     }
 }

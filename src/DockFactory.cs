@@ -1,17 +1,18 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-internal sealed partial class DockFactory : DockingComponents.IDropTargetFactory
+using WeifenLuo.WinFormsUI.Docking;
+internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFactory
 {
     /// <summary>
     /// Each drop target is a new picture box for one dock side, drawn from the component's metrics.
     /// </summary>
-    public DockArea.DropTarget __n94becc93af9394b52419b047(DockStyle dockStyle, ThemedToolStripComponent component)
+    public DockArea.IPanelIndicator CreatePanelIndicator(DockStyle dockStyle, ThemeBase component)
     {
         return new DockFactory.DockIconPictureBox(dockStyle, component);
     }
     [ToolboxItem(false)]
-    private sealed partial class DockIconPictureBox : PictureBox, DockArea.DropTarget, DockArea.IHoverable
+    private sealed partial class DockIconPictureBox : PictureBox, DockArea.IPanelIndicator
     {
         /// <summary>
         /// The alt images are read from the same metric getters as the primary ones, so both sets
@@ -30,18 +31,18 @@ internal sealed partial class DockFactory : DockingComponents.IDropTargetFactory
         private DockStyle dockStyle;
         private DockStyle activeDockStyle;
         private bool active;
-        public DockIconPictureBox(DockStyle dockStyle, ThemedToolStripComponent component)
+        public DockIconPictureBox(DockStyle dockStyle, ThemeBase component)
         {
-            this.image1 = component.GetMetrics().__n8899c0b89f5b67549197490a();
-            this.image2 = component.GetMetrics().__nea789f914b93ff5093fd184f();
-            this.image3 = component.GetMetrics().__nfdf43c81efec5722287956a0();
-            this.image4 = component.GetMetrics().__n54fa248cdc17895ab56d32ba();
-            this.image5 = component.GetMetrics().__nd60c4d94884a2f37597414da();
-            this.altImage1 = component.GetMetrics().__n8899c0b89f5b67549197490a();
-            this.altImage2 = component.GetMetrics().__nea789f914b93ff5093fd184f();
-            this.altImage3 = component.GetMetrics().__nfdf43c81efec5722287956a0();
-            this.altImage4 = component.GetMetrics().__n54fa248cdc17895ab56d32ba();
-            this.altImage5 = component.GetMetrics().__nd60c4d94884a2f37597414da();
+            this.image1 = component.ImageService.DockIndicator_PanelLeft;
+            this.image2 = component.ImageService.DockIndicator_PanelRight;
+            this.image3 = component.ImageService.DockIndicator_PanelTop;
+            this.image4 = component.ImageService.DockIndicator_PanelBottom;
+            this.image5 = component.ImageService.DockIndicator_PanelFill;
+            this.altImage1 = component.ImageService.DockIndicator_PanelLeft;
+            this.altImage2 = component.ImageService.DockIndicator_PanelRight;
+            this.altImage3 = component.ImageService.DockIndicator_PanelTop;
+            this.altImage4 = component.ImageService.DockIndicator_PanelBottom;
+            this.altImage5 = component.ImageService.DockIndicator_PanelFill;
             this.dockStyle = dockStyle;
             // AutoSize makes the box take the size of its image, so Width and Height below follow
             // the current image.
@@ -54,7 +55,7 @@ internal sealed partial class DockFactory : DockingComponents.IDropTargetFactory
         /// The DropTarget members are implemented explicitly and pass straight through to the
         /// control's own properties.
         /// </summary>
-        Point DockArea.DropTarget.Location
+        Point DockArea.IPanelIndicator.Location
         {
             get
             {
@@ -65,7 +66,7 @@ internal sealed partial class DockFactory : DockingComponents.IDropTargetFactory
                 base.Location = value;
             }
         }
-        bool DockArea.DropTarget.Visible
+        bool DockArea.IPanelIndicator.Visible
         {
             get
             {
@@ -76,18 +77,74 @@ internal sealed partial class DockFactory : DockingComponents.IDropTargetFactory
                 base.Visible = value;
             }
         }
-        int DockArea.DropTarget.Width
+        int DockArea.IPanelIndicator.Width
         {
             get
             {
                 return base.Width;
             }
         }
-        int DockArea.DropTarget.Height
+        int DockArea.IPanelIndicator.Height
         {
             get
             {
                 return base.Height;
+            }
+        }
+        Rectangle DockArea.IPanelIndicator.Bounds
+        {
+            get
+            {
+                return base.Bounds;
+            }
+        }
+        /// <summary>
+        /// The side under the point while the box shows, else None.
+        /// </summary>
+        public DockStyle HitTest(Point pt)
+        {
+            return base.Visible && base.ClientRectangle.Contains(base.PointToClient(pt)) ? this.dockStyle : DockStyle.None;
+        }
+        /// <summary>
+        /// None or the box's own side; the active images show while it is the box's side.
+        /// </summary>
+        public DockStyle Status
+        {
+            get
+            {
+                return this.activeDockStyle;
+            }
+            set
+            {
+                if (value != this.dockStyle && value != DockStyle.None)
+                {
+                    throw new InvalidEnumArgumentException();
+                }
+                this.activeDockStyle = value;
+                this.active = value != DockStyle.None;
+                base.Image = this.active ? this.sdg(this.altImage1, this.altImage2, this.altImage3, this.altImage4, this.altImage5) : this.sdg();
+            }
+        }
+        private Image sdg()
+        {
+            return this.sdg(this.image1, this.image2, this.image3, this.image4, this.image5);
+        }
+        private Image sdg(Image left, Image right, Image top, Image bottom, Image fill)
+        {
+            switch (this.dockStyle)
+            {
+                case DockStyle.Left:
+                    return left;
+                case DockStyle.Right:
+                    return right;
+                case DockStyle.Top:
+                    return top;
+                case DockStyle.Bottom:
+                    return bottom;
+                case DockStyle.Fill:
+                    return fill;
+                default:
+                    return null;
             }
         }
     }

@@ -41,7 +41,7 @@ internal sealed class GraphicsCache : IStrategy
     /// Returned pens and brushes are owned by the cache. After this call any old reference is
     /// disposed, and new objects are made on the next request.
     /// </summary>
-    public void DisposeAll()
+    public void CleanUp()
     {
         foreach (KeyValuePair<KeyValuePair<int, int>, Pen> entry in pens)
         {

@@ -38,7 +38,7 @@ internal sealed class ImageButton : ImageButton2
 		this.baseHoverCheckedImage = (baseHoverCheckedImage ?? baseHoverImage);
 		this.pressedCheckedImage = (pressedCheckedImage ?? pressedImage);
 		// Runs last, after every image field is assigned.
-		this.RefreshHover();
+		this.RefreshChanges();
 	}
 
 	private ShapeResult GetState()
@@ -48,50 +48,59 @@ internal sealed class ImageButton : ImageButton2
 
 	public bool IsChecked()
 	{
-		return this.GetState().naf().kyd();
+		return this.GetState().DockPane.IsAutoHide;
 	}
 
 	public bool IsHovered2()
 	{
-		return this.GetState().naf().kyc();
+		return this.GetState().DockPane.IsActivated;
 	}
 
-	public override Bitmap GetBaseImage()
+	public override Bitmap Image
 	{
-		if (!this.IsHovered2())
+		get
 		{
-			return this.baseImage;
+			if (!this.IsHovered2())
+			{
+				return this.baseImage;
+			}
+			if (this.IsChecked())
+			{
+				return this.baseHoverCheckedImage;
+			}
+			return this.baseHoverImage;
 		}
-		if (this.IsChecked())
-		{
-			return this.baseHoverCheckedImage;
-		}
-		return this.baseHoverImage;
 	}
 
-	public override Bitmap GetNormalImage()
+	public override Bitmap HoverImage
 	{
-		if (!this.IsHovered2())
+		get
 		{
-			return this.normalImage;
+			if (!this.IsHovered2())
+			{
+				return this.normalImage;
+			}
+			if (this.IsChecked())
+			{
+				return this.normalHoverCheckedImage;
+			}
+			return this.normalHoverImage;
 		}
-		if (this.IsChecked())
-		{
-			return this.normalHoverCheckedImage;
-		}
-		return this.normalHoverImage;
 	}
 
 	/// <summary>
 	/// Hover is not consulted here, so a pressed button shows the same image whether hovered or
 	/// not.
 	/// </summary>
-	public override Bitmap GetPressedImage()
+	public override Bitmap PressImage
 	{
-		if (this.IsChecked())
+		get
 		{
-			return this.pressedCheckedImage;
+			if (this.IsChecked())
+			{
+				return this.pressedCheckedImage;
+			}
+			return this.pressedImage;
 		}
-		return this.pressedImage;
 	}
 }

@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
 
 /// <summary>
-/// The main window. Its menu opens the program's windows; the log window is made at start so that
+/// The main window. Its dock area, in the program's docking theme, holds the device list and the
+/// windows the menu and the list open; the log window is made at start so that
 /// FormRegistry has a sink from the first line on. The device list shows what
 /// ServerSelection.DiscoverAll finds, every second and whenever Windows reports a device coming or
 /// going; opening an entry opens the device.
@@ -15,6 +17,8 @@ public sealed class MainForm : Form
     private readonly LogForm logForm = new LogForm();
 
     private readonly ListView deviceList = new ListView();
+
+    private readonly DockArea dockPanel = new DockArea();
 
     private readonly Timer refreshTimer = new Timer();
 
@@ -40,10 +44,16 @@ public sealed class MainForm : Form
         deviceList.Columns.Add("Manufacturer", 90);
         deviceList.Columns.Add("Address", 200);
         deviceList.ItemActivate += (sender, e) => OpenDevice((ServerSelection)deviceList.SelectedItems[0].Tag);
-        Controls.Add(deviceList);
+        dockPanel.Dock = DockStyle.Fill;
+        dockPanel.DocumentStyle = DocumentStyle.DockingWindow;
+        dockPanel.Theme = AppSettings.Theme.GetCurrent().GetDocking();
+        Controls.Add(dockPanel);
         Controls.Add(menu);
+        DockContent devices = new DockContent { Text = "Devices", CloseButton = false, CloseButtonVisible = false };
+        devices.Controls.Add(deviceList);
+        devices.Show(dockPanel, DockState.Document);
         Text = Application.ProductName;
-        ClientSize = new Size(640, 400);
+        ClientSize = new Size(800, 560);
         // The log window only hides when the user closes it, so that it stays the sink.
         logForm.FormClosing += (sender, e) =>
         {
@@ -108,8 +118,17 @@ public sealed class MainForm : Form
         MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
     }
 
+    /// <summary>
+    /// The program's own windows dock: the log along the bottom, the others as tabs beside the
+    /// device list.
+    /// </summary>
     private void ShowWindow(Form window)
     {
+        if (window is BaseForm content)
+        {
+            content.Show(dockPanel, window == logForm ? DockState.DockBottom : DockState.Document);
+            return;
+        }
         if (!window.Visible)
         {
             window.Show(this);

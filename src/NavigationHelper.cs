@@ -122,13 +122,13 @@ internal static class NavigationHelper
             {
                 // At each level an ActiveDocument is checked before a ChartPanel.
                 ActiveDocument document = control as ActiveDocument;
-                if (document != null && document.GetPanelHost().GetDockArea() == dockArea)
+                if (document != null && document.DockHandler.DockPanel == dockArea)
                 {
-                    return document.GetPanelHost().GetPanel();
+                    return document.DockHandler.Pane;
                 }
 
                 ChartPanel panel = control as ChartPanel;
-                if (panel != null && panel.GetDockArea() == dockArea)
+                if (panel != null && panel.DockPanel == dockArea)
                 {
                     return panel;
                 }
@@ -147,7 +147,7 @@ internal static class NavigationHelper
             for (Control control = NativeHelper.ControlFromPoint(point); control != null; control = control.Parent)
             {
                 ContentPane pane = control as ContentPane;
-                if (pane != null && pane.GetDockArea() == dockArea)
+                if (pane != null && pane.DockPanel == dockArea)
                 {
                     return pane;
                 }

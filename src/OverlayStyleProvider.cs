@@ -1,10 +1,11 @@
 using System.Drawing;
 using System.Linq;
-using DockingComponents;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
 
-internal sealed partial class OverlayStyleProvider : IThemeProvider
+internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutlineFactory
 {
-	public LayoutTracker CreateTheme()
+	public LayoutTracker CreateDockOutline()
 	{
 		return new OverlayStyleProvider.OverlayStyle();
 	}
@@ -27,5 +28,87 @@ internal sealed partial class OverlayStyleProvider : IThemeProvider
 		}
 
 		private OverlayForm overlay;
+
+		private OverlayForm fke()
+		{
+			return this.overlay;
+		}
+
+		/// <summary>
+		/// Moves the overlay onto the screen rectangle; an empty one hides it under an empty region.
+		/// </summary>
+		private void fkf(Rectangle bounds)
+		{
+			this.fke().Bounds = bounds;
+			this.fke().Region = bounds == Rectangle.Empty ? new Region(Rectangle.Empty) : null;
+		}
+
+		/// <summary>
+		/// Covers where the dragged content would land: the float bounds, a side of the dock area,
+		/// or a half of the target pane (all of it when it joins the pane as a tab).
+		/// </summary>
+		protected override void OnShow()
+		{
+			if (this.SameAsOldValue)
+			{
+				return;
+			}
+			if (!this.FloatWindowBounds.IsEmpty)
+			{
+				this.fkf(this.FloatWindowBounds);
+			}
+			else if (this.DockTo is DockArea area)
+			{
+				Rectangle rect = area.RectangleToScreen(area.ClientRectangle);
+				if (this.Dock == DockStyle.Left || this.Dock == DockStyle.Right)
+				{
+					rect.Width /= 4;
+				}
+				else if (this.Dock == DockStyle.Top || this.Dock == DockStyle.Bottom)
+				{
+					rect.Height /= 4;
+				}
+				if (this.Dock == DockStyle.Right)
+				{
+					rect.X = area.RectangleToScreen(area.ClientRectangle).Right - rect.Width;
+				}
+				else if (this.Dock == DockStyle.Bottom)
+				{
+					rect.Y = area.RectangleToScreen(area.ClientRectangle).Bottom - rect.Height;
+				}
+				this.fkf(rect);
+			}
+			else if (this.DockTo is ChartPanel pane)
+			{
+				Rectangle rect = pane.DisplayingRectangle;
+				if (this.Dock == DockStyle.Right)
+				{
+					rect.X += rect.Width / 2;
+				}
+				if (this.Dock == DockStyle.Bottom)
+				{
+					rect.Y += rect.Height / 2;
+				}
+				if (this.Dock == DockStyle.Left || this.Dock == DockStyle.Right)
+				{
+					rect.Width -= rect.Width / 2;
+				}
+				if (this.Dock == DockStyle.Top || this.Dock == DockStyle.Bottom)
+				{
+					rect.Height -= rect.Height / 2;
+				}
+				rect.Location = pane.PointToScreen(rect.Location);
+				this.fkf(rect);
+			}
+			else
+			{
+				this.fkf(Rectangle.Empty);
+			}
+		}
+
+		protected override void OnClose()
+		{
+			this.fke().Close();
+		}
 	}
 }

@@ -3,9 +3,9 @@ using WeifenLuo.WinFormsUI.Docking;
 /// <summary>
 /// Gives the docking layer a DockContentPanel whenever it asks for a floating window.
 /// </summary>
-internal sealed class PaneFactory : DockingComponents.IFloatingFactory
+internal sealed class PaneFactory : DockPanelExtender.IDockWindowFactory
 {
-    public FloatWindow __n1b08d302d460fcea6c26c226(DockArea area, DockState dockState)
+    public DockWindow CreateDockWindow(DockArea area, DockState dockState)
     {
         return new DockContentPanel(area, dockState);
     }

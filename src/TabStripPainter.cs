@@ -6,33 +6,56 @@ using WeifenLuo.WinFormsUI.Docking;
 [ToolboxItem(false)]
 internal sealed class TabStripPainter : ChartPanel
 {
+    public TabStripPainter(ActiveDocument content, DockState visibleState, bool show)
+        : base(content, visibleState, show)
+    {
+    }
+
+    public TabStripPainter(ActiveDocument content, ContentPane floatWindow, bool show)
+        : base(content, floatWindow, show)
+    {
+    }
+
+    public TabStripPainter(ActiveDocument content, ChartPanel previousPane, DockAlignment alignment, double proportion, bool show)
+        : base(content, previousPane, alignment, proportion, show)
+    {
+    }
+
+    public TabStripPainter(ActiveDocument content, Rectangle floatWindowBounds, bool show)
+        : base(content, floatWindowBounds, show)
+    {
+    }
+
     protected override void OnPaint(PaintEventArgs e)
     {
         base.OnPaint(e);
 
-        var color = riq().pqg().gwz().rwa();
+        var color = DockPanel.Theme.ColorPalette.ToolWindowBorder;
         // The fill is painted after the base paint, so it covers whatever the base drew within the
         // clip area.
-        e.Graphics.FillRectangle(riq().pqg().gxb().__n49aa915b29778ea0fc772859(color), e.ClipRectangle);
+        e.Graphics.FillRectangle(DockPanel.Theme.PaintingService.GetBrush(color), e.ClipRectangle);
     }
 
-    protected internal override Rectangle __nb33a8216856ecadd51bcdddb()
+    protected override Rectangle ContentRectangle
     {
-        var rectangle = base.__nb33a8216856ecadd51bcdddb();
-        // Document panes and the state where rgk returns 1 give up one pixel of height.
-        if (riw() == DockState.Document || rip().rgk() == 1)
+        get
         {
-            var height = rectangle.Height;
-            rectangle.Height = height - 1;
+            var rectangle = base.ContentRectangle;
+            // Document panes and panes that hold a single content give up one pixel of height.
+            if (DockState == DockState.Document || Contents.Count == 1)
+            {
+                var height = rectangle.Height;
+                rectangle.Height = height - 1;
+            }
+
+            // Removing two pixels of width and shifting right by one leaves a one-pixel margin on each
+            // side.
+            rectangle.Width -= 2;
+
+            var x = rectangle.X;
+            rectangle.X = x + 1;
+
+            return rectangle;
         }
-
-        // Removing two pixels of width and shifting right by one leaves a one-pixel margin on each
-        // side.
-        rectangle.Width -= 2;
-
-        var x = rectangle.X;
-        rectangle.X = x + 1;
-
-        return rectangle;
     }
 }

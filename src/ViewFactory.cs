@@ -1,7 +1,7 @@
 /// <summary>
 /// Creates a fresh view adapter for each panel that asks for one.
 /// </summary>
-internal sealed class ViewFactory : DockingComponents.IRegionFactory
+internal sealed class ViewFactory : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockPaneSplitterControlFactory
 {
-    public ChartPanel.IViewHandle GetRegion(ChartPanel panel) => new ViewAdapter(panel);
+    public ChartPanel.SplitterControlBase CreateSplitterControl(ChartPanel panel) => new ViewAdapter(panel);
 }

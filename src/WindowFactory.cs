@@ -1,9 +1,9 @@
 /// <summary>
 /// Default window factory: each call wraps the given panel in a new frame.
 /// </summary>
-internal sealed class WindowFactory : DockingComponents.IWindowFactory
+internal sealed class WindowFactory : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockPaneStripFactory
 {
-  public WindowFrame CreateWindow(ChartPanel panel)
+  public WindowFrame CreateDockPaneStrip(ChartPanel panel)
   {
     return new WindowFrameImpl(panel);
   }

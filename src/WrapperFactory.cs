@@ -1,9 +1,9 @@
 /// <summary>
 /// Wraps a dock area into a hit result
 /// </summary>
-internal sealed class WrapperFactory : DockingComponents.IHitTester
+internal sealed class WrapperFactory : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IAutoHideWindowFactory
 {
-    public DockArea.HitResult HitTest(DockArea area)
+    public DockArea.AutoHideWindowControl CreateAutoHideWindow(DockArea area)
     {
         // Each hit test returns a new wrapper around the given area.
         return new SourceWrapper2(area);

@@ -1,9 +1,9 @@
 /// <summary>
 /// Each call builds a new CaptionBar from the given panel settings.
 /// </summary>
-internal sealed class WrapperFactory2 : DockingComponents.IShapeFactory
+internal sealed class WrapperFactory2 : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockPaneCaptionFactory
 {
-    public ShapeResult CreateShape(ChartPanel settings)
+    public ShapeResult CreateDockPaneCaption(ChartPanel settings)
     {
         return new CaptionBar(settings);
     }

@@ -710,24 +710,24 @@ public class OverlayForm : Form
   }
 }
 
-internal sealed class DockContentFactory : DockingComponents.IPaneFactory
+internal sealed class DockContentFactory : DockPanelExtender.IDockPaneFactory
 {
-  public ChartPanel CreatePane( ActiveDocument document, DockState state, bool show )
+  public ChartPanel CreateDockPane( ActiveDocument document, DockState state, bool show )
   {
     return new TabStripPainter( document, state, show );
   }
 
-  public ChartPanel CreatePane( ActiveDocument document, ContentPane pane, bool show )
+  public ChartPanel CreateDockPane( ActiveDocument document, ContentPane pane, bool show )
   {
     return new TabStripPainter( document, pane, show );
   }
 
-  public ChartPanel CreatePane( ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show )
+  public ChartPanel CreateDockPane( ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show )
   {
     return new TabStripPainter( document, previous, alignment, proportion, show );
   }
 
-  public ChartPanel CreatePane( ActiveDocument document, Rectangle floatWindowBounds, bool show )
+  public ChartPanel CreateDockPane( ActiveDocument document, Rectangle floatWindowBounds, bool show )
   {
     return new TabStripPainter( document, floatWindowBounds, show );
   }

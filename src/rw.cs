@@ -169,46 +169,46 @@ internal sealed class BigIntegerConverter : BaseConverter
     }
 }
 
-public abstract class ToolbarHost : ThemedToolStripComponent
+public abstract class ToolbarHost : WeifenLuo.WinFormsUI.Docking.ThemeBase
 {
     public ToolbarHost(byte[] plugin)
     {
         // The palette is built from the plugin bytes, and the renderer below reads it through
-        // GetTheme, so the theme must be set first.
-        SetTheme(new ThemePalette(new ColorPalette(plugin)));
-        SetPalette(new SettingsHolder());
-        SetStrategy(new DefaultStrategy());
-        SetMetrics(new ToolbarMetrics(this));
+        // ColorPalette, so the palette must be set first.
+        ColorPalette = new ThemePalette(new ColorPalette(plugin));
+        Skin = new SettingsHolder();
+        PaintingService = new GraphicsCache();
+        ImageService = new TileSetBuilder(this);
 #pragma warning disable CA2000
-        var tsr = new ThemedRenderer(GetTheme());
+        var tsr = new ThemedRenderer(ColorPalette);
 #pragma warning restore CA2000
-        tsr.SetRounded(false);
-        SetCustomRenderer(tsr);
-        GetDefaults().TopMargin = 6;
-        GetDefaults().BottomMargin = 3;
-        GetDefaults().SetItemSpacing(6);
-        // The host starts disabled.
-        SetEnabled(false);
+        tsr.UseGlassOnMenuStrip = false;
+        ToolStripRenderer = tsr;
+        Measures.SplitterSize = 6;
+        Measures.AutoHideSplitterSize = 3;
+        Measures.DockPadding = 6;
+        // Auto-hidden windows start out only on a click, not on hover.
+        ShowAutoHideContentOnHover = false;
 
-        GetHost().SetTabFactory(new TabFactory());
-        GetHost().SetHitTester(new WrapperFactory());
-        GetHost().SetPaneFactory(new DockContentFactory());
-        GetHost().SetShapeFactory(new ShapeFactory());
-        GetHost().SetWindowFactory(new WindowFactory());
-        GetHost().SetRegionFactory(new ViewFactory());
-        GetHost().SetCaptionFactory(new ResultWrapper());
-        GetHost().SetFloatingFactory(new FloatingFactory());
-        GetHost().SetDockPlacer(new DockPlacer());
-        GetHost().SetDropTargetFactory(new DockFactory());
-        GetHost().SetThemeProvider(new OverlayStyleProvider());
-        GetHost().SetNodeResolver(new NodeResolver());
+        Extender.AutoHideStripFactory = new TabFactory();
+        Extender.AutoHideWindowFactory = new WrapperFactory();
+        Extender.DockPaneFactory = new DockContentFactory();
+        Extender.DockPaneCaptionFactory = new WrapperFactory2();
+        Extender.DockPaneStripFactory = new WindowFactory();
+        Extender.DockPaneSplitterControlFactory = new ViewFactory();
+        Extender.WindowSplitterControlFactory = new ResultWrapper();
+        Extender.DockWindowFactory = new PaneFactory();
+        Extender.PaneIndicatorFactory = new DockPlacer();
+        Extender.PanelIndicatorFactory = new DockFactory();
+        Extender.DockOutlineFactory = new OverlayStyleProvider();
+        Extender.DockIndicatorFactory = new NodeResolver();
     }
 
-    public override void Restore(DockArea td)
+    public override void CleanUp(DockArea td)
     {
-        // Menu items are updated before the base class restores the dock area.
-        GetStrategy().UpdateMenuItems();
-        base.Restore(td);
+        // The cached pens and brushes are released before the base class restores the dock area.
+        PaintingService.CleanUp();
+        base.CleanUp(td);
     }
 }
 

@@ -68,7 +68,7 @@ public class PulseChartTests
             {
                 Application.DoEvents();
                 Assert.True(window.Visible);
-                Assert.Same(main, window.Owner);
+                Assert.Same(main, window.DockPanel.FindForm());
                 var chart = window.Controls.OfType<PulseChart>().Single();
                 chart.SetTrainPulse(ElectricCurrent.FromAmperes(500), Duration.FromSeconds(10),
                     ElectricCurrent.FromAmperes(400), Duration.FromMicroseconds(20), Duration.FromMicroseconds(10),

@@ -1,0 +1,12 @@
+using WeifenLuo.WinFormsUI.Docking;
+
+/// <summary>
+/// Gives every dock window and auto-hide window the theme's splitter.
+/// </summary>
+internal sealed class ResultWrapper : DockPanelExtender.IWindowSplitterControlFactory
+{
+    public SplitterBase CreateSplitterControl(ThemeHost host)
+    {
+        return new DockBackgroundPanel(host);
+    }
+}

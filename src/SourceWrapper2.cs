@@ -1,0 +1,38 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+
+/// <summary>
+/// The window an auto-hidden content slides out in. Its splitter, made by the theme, sits on the
+/// edge that faces the rest of the dock area.
+/// </summary>
+[ToolboxItem(false)]
+internal sealed class SourceWrapper2 : DockArea.AutoHideWindowControl
+{
+    public SourceWrapper2(DockArea dockPanel) : base(dockPanel)
+    {
+    }
+
+    protected override void OnLayout(LayoutEventArgs levent)
+    {
+        DockPadding.All = 0;
+        if (DockState == DockState.DockLeftAutoHide)
+        {
+            m_splitter.Dock = DockStyle.Right;
+        }
+        else if (DockState == DockState.DockRightAutoHide)
+        {
+            m_splitter.Dock = DockStyle.Left;
+        }
+        else if (DockState == DockState.DockTopAutoHide)
+        {
+            m_splitter.Dock = DockStyle.Bottom;
+        }
+        else if (DockState == DockState.DockBottomAutoHide)
+        {
+            m_splitter.Dock = DockStyle.Top;
+        }
+
+        base.OnLayout(levent);
+    }
+}

@@ -1,0 +1,12 @@
+using WeifenLuo.WinFormsUI.Docking;
+
+/// <summary>
+/// Gives the dock area the theme's auto-hide strip.
+/// </summary>
+internal sealed class TabFactory : DockPanelExtender.IAutoHideStripFactory
+{
+    public AutoHideStripBase CreateAutoHideStrip(DockArea panel)
+    {
+        return new AutoHideStrip(panel);
+    }
+}
