@@ -131,6 +131,18 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             base.OnLayout(levent);
         }
 
+        /// <summary>
+        /// The strip spans the whole dock area and relies on its region to show only along the
+        /// edges. Mono ignores a child control's region, so there the strip goes behind the dock
+        /// windows, which cover all of it but the edges.
+        /// </summary>
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (Parent != null && NativeHelper.IsAvailable())
+                SendToBack();
+        }
+
         private void DrawTabStrip(Graphics g)
         {
             DrawTabStrip(g, DockState.DockTopAutoHide);
