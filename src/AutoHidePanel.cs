@@ -51,13 +51,63 @@ public abstract partial class AutoHidePanel : Control
             }
         }
 
+        private AutoHideSlotArray GetSlots()
+        {
+            return slots;
+        }
+
+        /// <summary>
+        /// The visible panes of the dock area whose state is a selected slot's.
+        /// </summary>
+        private int GetCount()
+        {
+            int count = 0;
+            foreach (ChartPanel pane in dockArea.Panes)
+            {
+                if (GetSlots().Contains(pane))
+                {
+                    count++;
+                }
+            }
+            return count;
+        }
+
+        private AutoHideItem GetItem(int index)
+        {
+            int i = 0;
+            foreach (ChartPanel pane in dockArea.Panes)
+            {
+                if (GetSlots().Contains(pane) && i++ == index)
+                {
+                    return new AutoHideItem(pane);
+                }
+            }
+            throw new System.ArgumentOutOfRangeException(nameof(index));
+        }
+
         internal sealed partial class AutoHideSlot
         {
             private readonly DockState dockState;
+            private bool selected;
 
             public AutoHideSlot(DockState dockState)
             {
                 this.dockState = dockState;
+            }
+
+            public DockState GetDockState()
+            {
+                return dockState;
+            }
+
+            public bool IsSelected()
+            {
+                return selected;
+            }
+
+            public void SetSelected(bool value)
+            {
+                selected = value;
             }
         }
 
@@ -76,6 +126,28 @@ public abstract partial class AutoHidePanel : Control
                     new AutoHideSlot(DockState.DockLeftAutoHide),
                     new AutoHideSlot(DockState.DockRightAutoHide)
                 };
+            }
+
+            public AutoHideSlot GetSlot(DockState dockState)
+            {
+                foreach (AutoHideSlot slot in slots)
+                {
+                    if (slot.GetDockState() == dockState)
+                    {
+                        return slot;
+                    }
+                }
+                return null;
+            }
+
+            /// <summary>
+            /// A hidden pane is in no slot; a shown one is in the slot of its state when that slot
+            /// is selected.
+            /// </summary>
+            public bool Contains(ChartPanel pane)
+            {
+                AutoHideSlot slot = pane.IsHidden ? null : GetSlot(pane.DockState);
+                return slot != null && slot.IsSelected();
             }
         }
     }
@@ -106,6 +178,52 @@ public abstract partial class AutoHidePanel : Control
             {
                 yield return GetItem(i);
             }
+        }
+
+        private int GetCount()
+        {
+            return panel.DisplayingContents.Count;
+        }
+
+        private PaneItem GetItem(int index)
+        {
+            return new PaneItem(panel.DisplayingContents[index]);
+        }
+    }
+
+    /// <summary>
+    /// An auto-hidden pane as the strip lists it.
+    /// </summary>
+    protected sealed class AutoHideItem
+    {
+        private readonly ChartPanel pane;
+
+        public AutoHideItem(ChartPanel pane)
+        {
+            this.pane = pane;
+        }
+
+        public ChartPanel GetPanel()
+        {
+            return pane;
+        }
+    }
+
+    /// <summary>
+    /// One window's tab on the strip.
+    /// </summary>
+    protected sealed class PaneItem
+    {
+        private readonly ActiveDocument content;
+
+        public PaneItem(ActiveDocument content)
+        {
+            this.content = content;
+        }
+
+        public ActiveDocument GetContent()
+        {
+            return content;
         }
     }
 }

@@ -103,5 +103,40 @@ internal sealed partial class DockAreasEditor : UITypeEditor
 			this.BackColor = SystemColors.Control;
 			this.ResumeLayout();
 		}
+
+		/// <summary>
+		/// Checks the box of each area in the value; the value is kept for when no box is left checked.
+		/// </summary>
+		public void hgu(DockAreas value)
+		{
+			this.dockAreas = value;
+			this.floatCheckBox.Checked = (value & DockAreas.Float) != 0;
+			this.leftCheckBox.Checked = (value & DockAreas.DockLeft) != 0;
+			this.rightCheckBox.Checked = (value & DockAreas.DockRight) != 0;
+			this.topCheckBox.Checked = (value & DockAreas.DockTop) != 0;
+			this.bottomCheckBox.Checked = (value & DockAreas.DockBottom) != 0;
+			this.documentCheckBox.Checked = (value & DockAreas.Document) != 0;
+		}
+
+		/// <summary>
+		/// The areas whose boxes are checked; with none checked, the value given last.
+		/// </summary>
+		public DockAreas hgu()
+		{
+			DockAreas value = 0;
+			if (this.floatCheckBox.Checked)
+				value |= DockAreas.Float;
+			if (this.leftCheckBox.Checked)
+				value |= DockAreas.DockLeft;
+			if (this.rightCheckBox.Checked)
+				value |= DockAreas.DockRight;
+			if (this.topCheckBox.Checked)
+				value |= DockAreas.DockTop;
+			if (this.bottomCheckBox.Checked)
+				value |= DockAreas.DockBottom;
+			if (this.documentCheckBox.Checked)
+				value |= DockAreas.Document;
+			return value == 0 ? this.dockAreas : value;
+		}
 	}
 }

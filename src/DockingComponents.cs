@@ -207,12 +207,12 @@ public sealed partial class DockingComponents
 
     public interface IHitTester
     {
-        DockArea.HitResult HitTest(DockArea area);
+        DockArea.AutoHideWindowControl HitTest(DockArea area);
     }
 
     public interface INodeResolver
     {
-        DockArea.DockNode.NodeInfo ResolveNode(DockArea.DockNode node);
+        DockArea.DockDragHandler.DockIndicator ResolveNode(DockArea.DockDragHandler node);
     }
 
     public interface IThemeProvider
@@ -227,7 +227,7 @@ public sealed partial class DockingComponents
 
     public interface IRegionFactory
     {
-        ChartPanel.IViewHandle GetRegion(ChartPanel panel);
+        ChartPanel.SplitterControlBase GetRegion(ChartPanel panel);
     }
 
     public interface IFloatingFactory
@@ -242,16 +242,62 @@ public sealed partial class DockingComponents
 
     public interface IDockPlacer
     {
-        DockArea.DockPlacement PlaceDock(ThemedToolStripComponent component);
+        DockArea.IPaneIndicator PlaceDock(ThemedToolStripComponent component);
     }
 
     public interface IDropTargetFactory
     {
-        DockArea.DropTarget CreateDropTarget(DockStyle style, ThemedToolStripComponent component);
+        DockArea.IPanelIndicator CreateDropTarget(DockStyle style, ThemedToolStripComponent component);
     }
 
     public interface ICaptionFactory
     {
         CaptionBar2 CreateCaption(ThemeHost host);
+    }
+
+    /// <summary>
+    /// The panes the package itself makes when no pane factory is set.
+    /// </summary>
+    private sealed class DefaultPaneFactory : IPaneFactory
+    {
+        private readonly DockPanelExtender.IDockPaneFactory panes = new DockPanelExtender().DockPaneFactory;
+
+        public ChartPanel CreatePane(ActiveDocument document, DockState state, bool show)
+        {
+            return panes.CreateDockPane(document, state, show);
+        }
+
+        public ChartPanel CreatePane(ActiveDocument document, ContentPane pane, bool show)
+        {
+            return panes.CreateDockPane(document, pane, show);
+        }
+
+        public ChartPanel CreatePane(ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show)
+        {
+            return panes.CreateDockPane(document, previous, alignment, proportion, show);
+        }
+
+        public ChartPanel CreatePane(ActiveDocument document, Rectangle bounds, bool show)
+        {
+            return panes.CreateDockPane(document, bounds, show);
+        }
+    }
+
+    /// <summary>
+    /// The floating windows the package itself makes when no layout factory is set.
+    /// </summary>
+    private sealed class DefaultLayoutFactory : ILayoutFactory
+    {
+        private readonly DockPanelExtender.IFloatWindowFactory windows = new DockPanelExtender().FloatWindowFactory;
+
+        public ContentPane BuildLayout(DockArea area, ChartPanel panel)
+        {
+            return windows.CreateFloatWindow(area, panel);
+        }
+
+        public ContentPane BuildLayout(DockArea area, ChartPanel panel, Rectangle bounds)
+        {
+            return windows.CreateFloatWindow(area, panel, bounds);
+        }
     }
 }

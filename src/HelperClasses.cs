@@ -186,44 +186,44 @@ public abstract class ThemedToolStripComponent : Component
         }
 
         // Layout can only start on an area whose three collections are all still empty.
-        if (area.pps().Count > 0)
+        if (area.Panes.Count > 0)
         {
             throw new InvalidOperationException(LocalizedStrings.LocalizedText080());
         }
 
-        if (area.ppy().Count > 0)
+        if (area.FloatWindows.Count > 0)
         {
             throw new InvalidOperationException(LocalizedStrings.LocalizedText077());
         }
 
-        if (area.ppl().rgk() > 0)
+        if (area.Contents.Count > 0)
         {
             throw new InvalidOperationException(LocalizedStrings.LocalizedText076());
         }
 
         if (this.GetTheme() == null)
         {
-            area.ddc();
+            area.ResetDummy();
         }
         else
         {
             // The back color is saved only when a theme is set. Restore checks the same condition
             // before putting it back.
-            this.savedBackColor = area.ppi();
-            area.dcx(this.GetTheme().GetGradient().iyv());
-            area.ddd();
+            this.savedBackColor = area.DockBackColor;
+            area.DockBackColor = this.GetTheme().MainWindowActive.Background;
+            area.SetDummy();
         }
 
         // The previous flag is read before it is overwritten with the enabled state.
-        this.savedLayoutFlag = area.pqz();
-        area.ddd(this.IsEnabled());
+        this.savedLayoutFlag = area.ShowAutoHideContentOnHover;
+        area.ShowAutoHideContentOnHover = this.IsEnabled();
     }
 
     internal void PrepareLayout(DockArea area)
     {
-        area.dde();
-        area.ddp();
-        area.ddn();
+        area.ResetAutoHideStripControl();
+        area.ResetAutoHideStripWindow();
+        area.ResetDockWindows();
     }
 
     /// <summary>
@@ -235,10 +235,10 @@ public abstract class ThemedToolStripComponent : Component
         {
             if (this.GetTheme() != null)
             {
-                area.dcx(this.savedBackColor);
+                area.DockBackColor = this.savedBackColor;
             }
 
-            area.ddd(this.savedLayoutFlag);
+            area.ShowAutoHideContentOnHover = this.savedLayoutFlag;
         }
 
         foreach (var pair in this.toolStrips)

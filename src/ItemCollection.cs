@@ -105,9 +105,9 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
     private int CountVisibleItems()
     {
         int count = 0;
-        foreach (ActiveDocument document in GetPanel().rip())
+        foreach (ActiveDocument document in GetPanel().Contents)
         {
-            if (document.__nc7324dc7167ecfeee688d2ea().pni() == GetPanel().riw())
+            if (document.DockHandler.DockState == GetPanel().DockState)
             {
                 count++;
             }
@@ -118,10 +118,10 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
     {
         ActiveDocument document = default;
         int visibleIndex = -1;
-        foreach (ActiveDocument candidate in GetPanel().rip())
+        foreach (ActiveDocument candidate in GetPanel().Contents)
         {
             document = candidate;
-            if (document.__nc7324dc7167ecfeee688d2ea().pni() == GetPanel().riw())
+            if (document.DockHandler.DockState == GetPanel().DockState)
             {
                 visibleIndex++;
             }
@@ -141,10 +141,10 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
             return -1;
         }
         int visibleIndex = -1;
-        foreach (ActiveDocument candidate in GetPanel().rip())
+        foreach (ActiveDocument candidate in GetPanel().Contents)
         {
             document = candidate;
-            if (document.__nc7324dc7167ecfeee688d2ea().pni() != GetPanel().riw())
+            if (document.DockHandler.DockState != GetPanel().DockState)
             {
                 continue;
             }

@@ -59,24 +59,24 @@ public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
     /// </summary>
     internal void DisposeAll()
     {
-        if (FlagProvider.IsReadingProperties() == true)
+        if (NativeHelper.IsAvailable() == true)
         {
-            // Copies the items first so that Clear on an item can change this collection without
-            // breaking the loop.
+            // On Mono the items are copied first so that disposing one can change this collection
+            // without breaking the loop.
             List<ChartPanel> tmp = new List<ChartPanel>(Items);
             foreach (ChartPanel item in tmp)
             {
-                item.Clear();
+                item.Dispose();
             }
             tmp.Clear();
         }
         else
         {
-            // Walks backwards so the indexes still to be visited stay valid if clearing an item
+            // Walks backwards so the indexes still to be visited stay valid if disposing an item
             // removes it from this collection.
             for (int i = Count - 1; i >= 0; i--)
             {
-                this[i].Clear();
+                this[i].Dispose();
             }
         }
     }
