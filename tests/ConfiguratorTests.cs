@@ -31,13 +31,13 @@ public class ConfiguratorTests
     private static PageLoaderForm OpenStatusWindow(MainForm main)
     {
         main.Show();
-        var list = main.Controls.OfType<ListView>().Single();
+        var list = (ListView)typeof(MainForm).GetField("deviceList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
         string path = SimulatedDevice.GetAttached().Single(d => d.ProductId == 35 && d is SimulatedConfigurator).Path;
         Assert.True(PumpUntil(() => list.Items.ContainsKey(path)));
         list.Items[path].Selected = true;
         typeof(ListView).GetMethod("OnItemActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
         var window = Application.OpenForms.OfType<PageLoaderForm>().Single();
-        Assert.Same(main, window.Owner);
+        Assert.Same(main, window.DockPanel.FindForm());
         return window;
     }
 

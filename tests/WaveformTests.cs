@@ -36,13 +36,13 @@ public class WaveformTests
     private static DeviceSettingsForm OpenDriverWindow(MainForm main, int productId)
     {
         main.Show();
-        var list = main.Controls.OfType<ListView>().Single();
+        var list = (ListView)typeof(MainForm).GetField("deviceList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(main);
         string path = SimulatedDevice.GetAttached().Single(d => d.ProductId == productId && d is SimulatedWaveformDevice).Path;
         Assert.True(PumpUntil(() => list.Items.ContainsKey(path)));
         list.Items[path].Selected = true;
         typeof(ListView).GetMethod("OnItemActivate", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
-        var window = main.OwnedForms.OfType<DeviceSettingsForm>().Single();
-        Assert.Same(main, window.Owner);
+        var window = Application.OpenForms.OfType<DeviceSettingsForm>().Single();
+        Assert.Same(main, window.DockPanel.FindForm());
         return window;
     }
 
