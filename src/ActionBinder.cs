@@ -5,25 +5,29 @@ using System.Text;
 using System.Reflection;
 using System.Linq.Expressions;
 
-sealed class ActionBinder : bi
+sealed class ActionBinder : ObjectWriter
 {
+    public ActionBinder(TableTextWriter writer) : base(writer)
+    {
+    }
+
     /// <summary>
     /// Compiles one Action&lt;T&gt; per bound member of the runtime type of value, each handing one
-    /// member's value to the same bzi() call, then combines them; with no actions, a no-op delegate
+    /// member's value to the same writer method, then combines them; with no actions, a no-op delegate
     /// is returned.
     /// </summary>
-    protected override Action<T> BuildActions<T>(T value)
+    protected override Action<T> CreateHandler<T>(T value)
     {
         Expression valueExpression;
         Expression callExpression;
-        Type type = bzi().__n3301d5af7447fbe0696b7b0a<T>(value);
+        Type type = Serializer().GetValueType<T>(value);
 
         // Registers the runtime type on first use, since the member list below is read from that
         // registry.
-        if (bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5()[type] == null)
+        if (Serializer().Options().GetMaps()[type] == null)
         {
-            bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5().__nb6857bf4426eba792648b9c5(
-                bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n68f7fcbe9991af0d8e074eb1(type));
+            Serializer().Options().GetMaps().Register(
+                Serializer().Options().CreateMap(type));
 
         }
 
@@ -34,10 +38,10 @@ sealed class ActionBinder : bi
 
 
         SortedItemList members = new SortedItemList();
-        members.AddFrom(bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5()[type]);
+        members.AddFrom(Serializer().Options().GetMaps()[type]);
         // A type with no bound members is an error rather than an empty action.
         if (members.Count == 0)
-            throw new tp(bzi().__n0988b77d90ccb72dad16911f(), StringTable.Lookup(1354042733) + type.FullName + StringTable.Lookup(1354040338));
+            throw new tp(Serializer().GetContext(), StringTable.Lookup(1354042733) + type.FullName + StringTable.Lookup(1354040338));
 
         List<Action<T>> actions = new List<Action<T>>();
 
@@ -50,11 +54,11 @@ sealed class ActionBinder : bi
 
                 InvocationExpression invoke = Expression.Invoke(target.__nbe0432c247f460e288d62cce().GetGetterExpression(), converted);
                 callExpression = invoke;
-                MethodCallExpression call = Expression.Call((Expression)Expression.Constant(bzi()), StringTable.Lookup(1354042695), null, callExpression);
+                MethodCallExpression call = Expression.Call((Expression)Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, callExpression);
                 callExpression = call;
                 actions.Add(Expression.Lambda<Action<T>>(callExpression, parameter).Compile());
             }
-            else if (bzi().__n3301d5af7447fbe0696b7b0a(target))
+            else if (Serializer().__n3301d5af7447fbe0696b7b0a(target))
             {
                 if (target.__nbe0432c247f460e288d62cce().GetIsReadOnly())
                 {
@@ -68,12 +72,12 @@ sealed class ActionBinder : bi
                     {
                         valueExpression = Expression.Constant(target.__nbe0432c247f460e288d62cce().GetTag());
 
-                        ConstantExpression converter = Expression.Constant(bzi().__n0988b77d90ccb72dad16911f().__n864c640a3874d16058840ec5().qga(target.__nbe0432c247f460e288d62cce().GetTag().GetType()));
+                        ConstantExpression converter = Expression.Constant(Serializer().Options().ConverterCache().ResolveHandler(target.__nbe0432c247f460e288d62cce().GetTag().GetType()));
 
                         MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("__n7c63e75336e51cf9e6cd47b6", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                         valueExpression = Expression.Convert(valueExpression, typeof(object));
                         valueExpression = Expression.Call((Expression)converter, bindMethod, valueExpression,
-                                (Expression)Expression.Constant(bzi()),
+                                (Expression)Expression.Constant(Serializer()),
                                 (Expression)Expression.Constant(target.__nbe0432c247f460e288d62cce()));
                     }
                 }
@@ -86,7 +90,7 @@ sealed class ActionBinder : bi
                     }
 
                     valueExpression = pie().__nab6edbe6477cfadf9fcf9064(converted,
-                        bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5()[type], target);
+                        Serializer().Options().GetMaps()[type], target);
 
 
                     ConstantExpression handler = Expression.Constant(target.__nbe0432c247f460e288d62cce().GetHandler());
@@ -97,16 +101,16 @@ sealed class ActionBinder : bi
                     // this runs once per build and changes shared state.
                     TypeHandler[] options = new TypeHandler[3];
                     TypeHandler defaultOptions = new TypeHandler();
-                    defaultOptions.Culture(bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5());
+                    defaultOptions.Culture(Serializer().Options().GetCulture());
                     options[0] = defaultOptions;
-                    options[1] = bzi().__n0988b77d90ccb72dad16911f().__n2263e98fcf98d701d5b835e0().__n864c640a3874d16058840ec5().rby(ReflectionHelper2.GetMemberType(map.GetMember()));
+                    options[1] = Serializer().Options().GetTypeConverterOptionsCache().Resolve(ReflectionHelper2.GetMemberType(map.GetMember()));
                     options[2] = map.GetOptions();
                     map.SetOptions(TypeHandler.Merge(options));
 
                     MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("__n7c63e75336e51cf9e6cd47b6", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                     valueExpression = Expression.Convert(valueExpression, typeof(object));
                     valueExpression = Expression.Call((Expression)handler, bindMethod, valueExpression,
-                            (Expression)Expression.Constant(bzi()),
+                            (Expression)Expression.Constant(Serializer()),
                             (Expression)Expression.Constant(target.__nbe0432c247f460e288d62cce()));
 
 
@@ -123,7 +127,7 @@ sealed class ActionBinder : bi
 
                 }
 
-                MethodCallExpression call = Expression.Call((Expression)Expression.Constant(bzi()), StringTable.Lookup(1354042695), null, valueExpression);
+                MethodCallExpression call = Expression.Call((Expression)Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, valueExpression);
 
                 actions.Add(Expression.Lambda<Action<T>>(call, parameter).Compile());
 

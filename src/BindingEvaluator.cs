@@ -8,7 +8,7 @@ using System.Reflection;
 /// The CSV reader: reads records through its parser and gives their fields as text or converted
 /// by the configuration's converters, and creates records of a type through the type's class map.
 /// </summary>
-internal sealed partial class BindingEvaluator : EvaluatorBase, Context, IDisposable
+internal sealed partial class BindingEvaluator : EvaluatorBase, axo
 {
     public IEnumerable<object> EvaluateAll(object input)
     {

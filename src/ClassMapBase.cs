@@ -10,7 +10,7 @@ using System.Reflection;
 /// </summary>
 internal abstract class ClassMapBase
 {
-    private readonly SortedItemList memberMaps = new SortedItemList(Comparer<BindingTarget>.Create((x, y) => x.__nbe0432c247f460e288d62cce().GetIndex().CompareTo(y.__nbe0432c247f460e288d62cce().GetIndex())));
+    private readonly SortedItemList memberMaps = new SortedItemList();
 
     private readonly List<ServiceHost> parameterMaps = new List<ServiceHost>();
 

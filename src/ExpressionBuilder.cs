@@ -6,7 +6,8 @@ using System.Reflection;
 
 /// <summary>
 /// Builds the expressions that read a class map's members from the reader's current record: the
-/// value of one member, the assignments of a whole map, and a new instance with them applied.
+/// value of one member, the assignments of a whole map, and a new instance with them applied; and
+/// for the record writers, the value of a member of a record.
 /// </summary>
 internal sealed class ExpressionBuilder
 {
@@ -93,6 +94,34 @@ internal sealed class ExpressionBuilder
             BuildExpression(binder.GetBinding().GetOwner(), referenceAssignments);
             assignments.Add(Expression.Bind(binder.GetBinding().GetMember(), BuildExpression(ReflectionHelper2.GetMemberType(binder.GetBinding().GetMember()), referenceAssignments)));
         }
+    }
+
+    /// <summary>
+    /// The value of target's member read from record, an instance of map's type; a member of a
+    /// referenced map is read through the member that references it, and is null where that is
+    /// null. Null when neither map nor its references hold target.
+    /// </summary>
+    public Expression __nab6edbe6477cfadf9fcf9064(Expression record, ClassMapBase map, BindingTarget target)
+    {
+        if (map.MemberMaps().Contains(target))
+        {
+            return Expression.MakeMemberAccess(record, target.__nbe0432c247f460e288d62cce().GetMember());
+        }
+        foreach (MemberBinder binder in map.ReferenceMaps())
+        {
+            Expression reference = Expression.MakeMemberAccess(record, binder.GetBinding().GetMember());
+            Expression value = __nab6edbe6477cfadf9fcf9064(reference, binder.GetBinding().GetOwner(), target);
+            if (value == null)
+            {
+                continue;
+            }
+            if (reference.Type.IsValueType)
+            {
+                return value;
+            }
+            return Expression.Condition(Expression.Equal(reference, Expression.Constant(null)), Expression.Constant(null), Expression.Convert(value, typeof(object)));
+        }
+        return null;
     }
 
     /// <summary>

@@ -425,6 +425,10 @@ internal sealed class SpatialIndex<T>
 
 internal sealed class ExpandoObjectWriter : ObjectWriter
 {
+    public ExpandoObjectWriter(TableTextWriter writer) : base(writer)
+    {
+    }
+
     protected override Action<T> CreateHandler<T>(T value)
     {
         // Writes every value of the dictionary, ordered by key when a comparer is set.

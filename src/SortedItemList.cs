@@ -21,6 +21,13 @@ internal sealed partial class SortedItemList : IList<BindingTarget>
     readonly List<BindingTarget> items = new List<BindingTarget>();
 
     /// <summary>
+    /// A list sorted by the members' field indexes.
+    /// </summary>
+    public SortedItemList() : this(Comparer<BindingTarget>.Create((x, y) => x.__nbe0432c247f460e288d62cce().GetIndex().CompareTo(y.__nbe0432c247f460e288d62cce().GetIndex())))
+    {
+    }
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="SortedItemList"/> class.
     /// </summary>
     /// <param name="comparer">The comparer.</param>

@@ -15,7 +15,7 @@ internal sealed class ValueWrapperFactory
     /// The order of checks matters. ExpandoObject also implements IDynamicMetaObjectProvider, so it
     /// must be tested first.
     /// </summary>
-    public DelegateInvoker CreateValueWrapper<T>(T value)
+    public ObjectWriter CreateValueWrapper<T>(T value)
     {
         Type type = writer.GetValueType<T>(value);
         if (value is ExpandoObject)

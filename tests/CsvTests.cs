@@ -161,6 +161,100 @@ public class CsvTests
         Assert.Equal("a", skipping.EvaluateAll(typeof(Row)).Cast<Row>().Single().Label);
     }
 
+    [Fact]
+    public void WriterAndReaderRoundTripThroughTheClassMap()
+    {
+        // The writer quotes with the configuration's quote and delimiter, as the parser reads them.
+        var config = new CsvConfiguration { Delimiter = ";", Quote = '\'' };
+        config.SetCulture(CultureInfo.InvariantCulture);
+        config.GetMaps().Register(new RowMap());
+        var guid = new Guid("0f8fad5b-d9cb-469f-a165-70867728950e");
+        var text = new StringWriter();
+        using (var writer = new TableTextWriter(text, config))
+        {
+            foreach (string name in new[] { "id", "label", "count", "day", "extra" })
+            {
+                writer.WriteField(name);
+            }
+            writer.NextRecord();
+            writer.WriteField(guid);
+            writer.WriteField("it's; two\r\nlines");
+            writer.WriteField(12);
+            writer.WriteField(DayOfWeek.Friday);
+            writer.WriteField("x, \"y\"");
+            writer.NextRecord();
+        }
+        Assert.Equal("id;label;count;day;extra\r\n" + guid + ";'it''s; two\r\nlines';12;Friday;x, \"y\"\r\n", text.ToString());
+
+        Row row = new BindingEvaluator(new StringReader(text.ToString()), config).EvaluateAll(typeof(Row)).Cast<Row>().Single();
+        Assert.Equal(guid, row.Id);
+        Assert.Equal("it's; two\r\nlines", row.Label);
+        Assert.Equal(12, row.Count);
+        Assert.Equal(DayOfWeek.Friday, row.Day);
+        Assert.Equal("x, \"y\"", row.Inner.Extra);
+    }
+
+    [Fact]
+    public void ExportCallPatternWritesQuotedCsvText()
+    {
+        var table = new System.Data.DataTable();
+        table.Columns.Add("Name");
+        table.Columns.Add("Count", typeof(int));
+        table.Columns.Add("Note");
+        table.Rows.Add("a,b", 1, "say \"hi\"");
+        table.Rows.Add("two\nlines", DBNull.Value, "plain");
+        var bytes = new MemoryStream();
+        // The forms' own sequence: a header of column names, then the rows' values as objects.
+        using (var stream = new StreamWriter(bytes))
+        using (var writer = new TableTextWriter(stream))
+        {
+            foreach (System.Data.DataColumn column in table.Columns) writer.WriteField(column.ColumnName);
+            writer.NextRecord();
+            foreach (System.Data.DataRow row in table.Rows)
+            {
+                for (int i = 0; i < table.Columns.Count; i++) writer.WriteField<object>(row[i]);
+                writer.NextRecord();
+            }
+        }
+        Assert.Equal("Name,Count,Note\r\n\"a,b\",1,\"say \"\"hi\"\"\"\r\n\"two\nlines\",,plain\r\n", System.Text.Encoding.UTF8.GetString(bytes.ToArray()));
+    }
+
+    [Fact]
+    public void RecordsOfEachKindAreWrittenByTheirRecordWriter()
+    {
+        var config = new CsvConfiguration();
+        config.SetCulture(CultureInfo.InvariantCulture);
+        var text = new StringWriter();
+        var writer = new TableTextWriter(text, config);
+        writer.WriteField("name");
+        writer.WriteField("size");
+        writer.NextRecord();
+        dynamic expando = new System.Dynamic.ExpandoObject();
+        expando.name = "box";
+        expando.size = 4;
+        writer.WriteRecord<object>(expando);
+        writer.NextRecord();
+        writer.WriteRecord<object>(new Members("tin", 2.5));
+        writer.NextRecord();
+        writer.WriteRecord<object>(7);
+        writer.WriteRecord(8L);
+        writer.NextRecord();
+        Assert.Equal("name,size\r\nbox,4\r\ntin,2.5\r\n7,8\r\n", text.ToString());
+
+        var records = new BindingEvaluator(new StringReader(text.ToString()), config).EvaluateAll(typeof(object)).Cast<IDictionary<string, object>>().ToList();
+        Assert.Equal(new[] { "box", "tin", "7" }, records.Select(record => record["name"]));
+        Assert.Equal(new[] { "4", "2.5", "8" }, records.Select(record => record["size"]));
+    }
+
+    [Fact]
+    public void ObjectRecordWithoutMappedMembersIsRefused()
+    {
+        var config = new CsvConfiguration();
+        var writer = new TableTextWriter(new StringWriter(), config);
+        Assert.Throws<tp>(() => writer.WriteRecord(new Empty()));
+        Assert.NotNull(config.GetMaps()[typeof(Empty)]);
+    }
+
     private static MemberMap Map(string property)
     {
         var map = new MemberMap(typeof(Row).GetProperty(property));
@@ -199,6 +293,32 @@ public class CsvTests
     {
         public List<int> Values { get; set; }
         public Dictionary<string, int> ByName { get; set; }
+    }
+
+    public class Empty
+    {
+    }
+
+    // A dynamic record that isn't an ExpandoObject: its members are named by the record itself.
+    private sealed class Members : System.Dynamic.DynamicObject
+    {
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public Members(string name, double size)
+        {
+            values["name"] = name;
+            values["size"] = size;
+        }
+
+        public override IEnumerable<string> GetDynamicMemberNames()
+        {
+            return values.Keys;
+        }
+
+        public override bool TryGetMember(System.Dynamic.GetMemberBinder binder, out object result)
+        {
+            return values.TryGetValue(binder.Name, out result);
+        }
     }
 
     private sealed class RowMap : MemberMapper<Row>

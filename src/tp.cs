@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// An error while records are written, with the writing state: a record type with no mapped
+/// members (ActionBinder).
+/// </summary>
+[Serializable]
+internal class tp : LookupException
+{
+    public tp(HostProvider provider, string message) : base(provider, message)
+    {
+    }
+}
