@@ -79,7 +79,7 @@ public void WriteTable(GridLayout table)
         foreach (var row in table.Rows())
         {
             var cell = row.GetItems()[i];
-            var cellText = cell.GetText();
+            var cellText = cell.Text();
             var cellLength = cellText != null ? cellText.Length : 0;
             widths[i] = Math.Max(widths[i], cellLength);
         }
@@ -89,7 +89,7 @@ public void WriteTable(GridLayout table)
         for (var column = 0; column < columnCount; ++column)
         {
             var cell = row.GetItems()[column];
-            var cellText = cell.GetText();
+            var cellText = cell.Text();
             this.Write(DocumentWriter.AddCellBorders(column, columnCount, DocumentWriter.AlignCell(cellText, table.Columns()[column].GetAlignment(), widths[column])));
         }
         this.WriteLine();

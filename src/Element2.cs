@@ -6,4 +6,6 @@ internal interface Element2
     void Update(bool updateData);
 
     void Render(RenderContext context, double width, double height);
+
+    ArgbColor GetBackground();
 }

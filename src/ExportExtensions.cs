@@ -11,23 +11,23 @@ internal static class ExportExtensions
 		Node root = new Node();
 		root.SetCulture(CultureInfo.InvariantCulture);
 		Node node = root;
-		node.Element(1, "Log");
-		node.Element(2, "Level");
-		node.Element("Environment", document);
-		node.Element(2, "Exception");
-		foreach (Element3 element in document.GetElements())
+		node.AddCounter(1, "Log");
+		node.AddCounter(2, "Level");
+		node.AddValue("Environment", document);
+		node.AddCounter(2, "Exception");
+		foreach (Element3 element in document.GetAxes())
 		{
-			node.Element(element.GetType().Name, element);
+			node.AddValue(element.GetType().Name, element);
 		}
-		node.Element(2, "Tags");
+		node.AddCounter(2, "Tags");
 		foreach (GeometryElement geometry in document.GetGeometries())
 		{
-			node.Element(geometry.GetType().Name, geometry);
+			node.AddValue(geometry.GetType().Name, geometry);
 		}
-		node.Element(2, "Breadcrumbs");
-		foreach (ImageCodecBase image in document.GetImages())
+		node.AddCounter(2, "Breadcrumbs");
+		foreach (ImageCodecBase image in document.GetSeries())
 		{
-			node.Element(image.GetType().Name, image);
+			node.AddValue(image.GetType().Name, image);
 			if (image is Grid grid)
 			{
 				List<Column2> attr = new List<Column2>
@@ -35,11 +35,11 @@ internal static class ExportExtensions
 					new Column2("logger", "logger", null, Alignment2.Center),
 					new Column2("level", "level", null, Alignment2.Center)
 				};
-				node.Element("Data", grid.GetData(), attr);
+				node.AddGrid("Data", grid.GetPoints(), attr);
 			}
 		}
 		AssemblyName clientAssemblyName = new AssemblyName(typeof(Document2).GetTypeInfo().Assembly.FullName);
-		node.Element(string.Format("Client assembly v{0}", clientAssemblyName.Version.ToString(3)));
+		node.AddTitle(string.Format("Client assembly v{0}", clientAssemblyName.Version.ToString(3)));
 		return node;
 	}
 

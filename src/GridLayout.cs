@@ -96,6 +96,7 @@ internal class GridLayout : SceneNode
 
     public override void ProcessSelf(Context3 context)
     {
+        context.WriteTable(this);
     }
 
     /// <summary>
@@ -119,21 +120,21 @@ internal class GridLayout : SceneNode
         double fixedWidth = 0d;
         foreach (ColumnHeader2 column in this.Columns())
         {
-            if (double.IsNaN(column.jiq()))
+            if (double.IsNaN(column.GetWidth()))
             {
-                column.jip(40d);
-                fixedWidth += column.jip();
+                column.SetActualWidth(40d);
+                fixedWidth += column.GetActualWidth();
             }
 
-            if (column.jiq() < 0d)
+            if (column.GetWidth() < 0d)
             {
-                totalStars += -column.jiq();
+                totalStars += -column.GetWidth();
             }
 
-            if (column.jiq() >= 0d)
+            if (column.GetWidth() >= 0d)
             {
-                fixedWidth += column.jiq();
-                column.jip(column.jiq());
+                fixedWidth += column.GetWidth();
+                column.SetActualWidth(column.GetWidth());
             }
         }
 
@@ -150,10 +151,10 @@ internal class GridLayout : SceneNode
         foreach (ColumnHeader2 column in this.Columns())
         {
             // With no star weight at all, this pass changes nothing and avoids dividing by zero.
-            if (column.jiq() < 0d && !totalStars.Equals(0d))
+            if (column.GetWidth() < 0d && !totalStars.Equals(0d))
             {
-                double stars = -column.jiq();
-                column.jip(remaining * (stars / totalStars));
+                double stars = -column.GetWidth();
+                column.SetActualWidth(remaining * (stars / totalStars));
             }
         }
     }

@@ -30,6 +30,6 @@ internal sealed class LabelPair : SceneNode
     public override void ProcessSelf(Context3 context)
     {
         // Hands this node to the context so the context decides how to process it.
-        context.__n71cc39a3df0b7b130ff40e50(this);
+        context.WriteLabelPair(this);
     }
 }

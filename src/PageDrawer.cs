@@ -17,7 +17,7 @@ internal sealed partial class PageDrawer : ShapeRendererBase
         document = new PdfDocument();
         document.AddPage(width, height);
         this.SetActive(false);
-        if (background.IsVisible)
+        if (background.IsVisible())
         {
             ColorExtensions2.ApplyStrokeColor(document, background);
             document.AppendRoundedRectangle(0d, 0d, width, height);
@@ -35,8 +35,8 @@ internal sealed partial class PageDrawer : ShapeRendererBase
     /// </summary>
     public override void DrawShape(Bounds rect, ArgbColor fill, ArgbColor stroke, double thickness)
     {
-        bool isStroked = stroke.IsVisible && thickness > 0d;
-        bool isFilled = fill.IsVisible;
+        bool isStroked = stroke.IsVisible() && thickness > 0d;
+        bool isFilled = fill.IsVisible();
         if (!isStroked && !isFilled)
         {
             return;
@@ -44,7 +44,7 @@ internal sealed partial class PageDrawer : ShapeRendererBase
 
         // The page origin is at the bottom, so y is flipped: y = PageHeight - Top. For a page 800
         // high and Top = 100, y = 700.
-        double y = document.PageHeight - rect.Top;
+        double y = document.PageHeight() - rect.Top();
         if (isStroked)
         {
             SetThickness(thickness);
@@ -52,16 +52,16 @@ internal sealed partial class PageDrawer : ShapeRendererBase
             if (isFilled)
             {
                 ColorExtensions2.ApplyStrokeColor(document, fill);
-                document.FillRoundedRectangle(rect.Left, y, rect.Width, rect.Height, true);
+                document.FillRoundedRectangle(rect.Left(), y, rect.Width(), rect.Height(), true);
                 return;
             }
 
-            document.FillRoundedRectangle(rect.Left, y, rect.Width, rect.Height, false);
+            document.FillRoundedRectangle(rect.Left(), y, rect.Width(), rect.Height(), false);
             return;
         }
 
         ColorExtensions2.ApplyStrokeColor(document, fill);
-        document.FillEllipse(rect.Left, y, rect.Width, rect.Height);
+        document.FillEllipse(rect.Left(), y, rect.Width(), rect.Height());
     }
 
     /// <summary>
@@ -78,11 +78,11 @@ internal sealed partial class PageDrawer : ShapeRendererBase
         }
 
         document.SetLineJoin(ConvertJoin(lineJoin));
-        double pageHeight = document.PageHeight;
-        document.MoveTo(points[0].X, pageHeight - points[0].Y);
+        double pageHeight = document.PageHeight();
+        document.MoveTo(points[0].X(), pageHeight - points[0].Y());
         for (int i = 1; i < points.Count; i++)
         {
-            document.LineTo(points[i].X, pageHeight - points[i].Y);
+            document.LineTo(points[i].X(), pageHeight - points[i].Y());
         }
 
         document.SetClipRule(false);
@@ -98,18 +98,18 @@ internal sealed partial class PageDrawer : ShapeRendererBase
     /// </summary>
     public override void DrawPointGroups(IList<Point2D> points, ArgbColor fill, ArgbColor stroke, double thickness, double[] dashArray, Alignment3 lineJoin, bool aliased)
     {
-        bool isStroked = stroke.IsVisible && thickness > 0d;
-        bool isFilled = fill.IsVisible;
+        bool isStroked = stroke.IsVisible() && thickness > 0d;
+        bool isFilled = fill.IsVisible();
         if (!isStroked && !isFilled)
         {
             return;
         }
 
-        double pageHeight = document.PageHeight;
-        document.MoveTo(points[0].X, pageHeight - points[0].Y);
+        double pageHeight = document.PageHeight();
+        document.MoveTo(points[0].X(), pageHeight - points[0].Y());
         for (int i = 1; i < points.Count; i++)
         {
-            document.LineTo(points[i].X, pageHeight - points[i].Y);
+            document.LineTo(points[i].X(), pageHeight - points[i].Y());
         }
 
         if (isStroked)
@@ -147,14 +147,14 @@ internal sealed partial class PageDrawer : ShapeRendererBase
 
     public override void DrawRectangle(Bounds rect, ArgbColor fill, ArgbColor stroke, double thickness)
     {
-        bool isStroked = stroke.IsVisible && thickness > 0d;
-        bool isFilled = fill.IsVisible;
+        bool isStroked = stroke.IsVisible() && thickness > 0d;
+        bool isFilled = fill.IsVisible();
         if (!isStroked && !isFilled)
         {
             return;
         }
 
-        double y = document.PageHeight - rect.Top;
+        double y = document.PageHeight() - rect.Top();
         if (isStroked)
         {
             SetThickness(thickness);
@@ -162,16 +162,16 @@ internal sealed partial class PageDrawer : ShapeRendererBase
             if (isFilled)
             {
                 ColorExtensions2.ApplyStrokeColor(document, fill);
-                document.DrawRectangle(rect.Left, y, rect.Width, rect.Height, true);
+                document.DrawRectangle(rect.Left(), y, rect.Width(), rect.Height(), true);
                 return;
             }
 
-            document.DrawRectangle(rect.Left, y, rect.Width, rect.Height, false);
+            document.DrawRectangle(rect.Left(), y, rect.Width(), rect.Height(), false);
             return;
         }
 
         ColorExtensions2.ApplyStrokeColor(document, fill);
-        document.AppendRoundedRectangle(rect.Left, y, rect.Width, rect.Height);
+        document.AppendRoundedRectangle(rect.Left(), y, rect.Width(), rect.Height());
     }
 
     /// <summary>
@@ -190,14 +190,14 @@ internal sealed partial class PageDrawer : ShapeRendererBase
         // negative width or height.
         if (maxSize.HasValue)
         {
-            if (width > maxSize.Value.Width)
+            if (width > maxSize.Value.Width())
             {
-                width = Math.Max(maxSize.Value.Width, 0d);
+                width = Math.Max(maxSize.Value.Width(), 0d);
             }
 
-            if (height > maxSize.Value.Height)
+            if (height > maxSize.Value.Height())
             {
-                height = Math.Max(maxSize.Value.Height, 0d);
+                height = Math.Max(maxSize.Value.Height(), 0d);
             }
         }
 
@@ -228,8 +228,8 @@ internal sealed partial class PageDrawer : ShapeRendererBase
         // Translates to the anchor point, rotates, and only then applies the alignment offset, so
         // the offset follows the rotated axes. The rotation is negated because the y axis is
         // flipped. Angles with a magnitude of 1e-6 or less skip the rotate call.
-        double y = document.PageHeight - position.Y;
-        document.Translate(position.X, y);
+        double y = document.PageHeight() - position.Y();
+        document.Translate(position.X(), y);
         if (Math.Abs(rotation) > 1e-06)
         {
             document.Rotate(-rotation);
@@ -257,7 +257,7 @@ internal sealed partial class PageDrawer : ShapeRendererBase
     public override bool CanDraw(Bounds rect)
     {
         document.ClosePath();
-        document.DrawRectangleFlag(rect.Left, rect.Top, rect.Width, rect.Height, false);
+        document.DrawRectangleFlag(rect.Left(), rect.Top(), rect.Width(), rect.Height(), false);
         return true;
     }
 
@@ -275,7 +275,7 @@ internal sealed partial class PageDrawer : ShapeRendererBase
         FontMetrics metrics;
         if (!imageCache.TryGetValue(image, out metrics))
         {
-            metrics = FontLoader.Load(image, interpolate);
+            metrics = FontLoader.ToPdfImage(image, interpolate);
             if (metrics == null)
             {
                 return;
@@ -289,12 +289,12 @@ internal sealed partial class PageDrawer : ShapeRendererBase
         // For example, with srcX 10, srcWidth 20, destWidth 40 and destX 100, x = 100 - 10/20*40 =
         // 80.
         double x = destX - srcX / srcWidth * destWidth;
-        double width = metrics.Width / srcWidth * destWidth;
+        double width = metrics.GetWidth() / srcWidth * destWidth;
         double y = destY - srcY / srcHeight * destHeight;
-        double height = metrics.Height / srcHeight * destHeight;
+        double height = metrics.GetHeight() / srcHeight * destHeight;
         // Limits drawing to the destination area before the image is placed.
-        document.DrawRectangleFlag(destX, document.PageHeight - (destY - destHeight), destWidth, destHeight, false);
-        document.Translate(x, document.PageHeight - (y + height));
+        document.DrawRectangleFlag(destX, document.PageHeight() - (destY - destHeight), destWidth, destHeight, false);
+        document.Translate(x, document.PageHeight() - (y + height));
         document.Scale(width, height);
         document.DrawImage(metrics);
         document.Stroke();
@@ -330,5 +330,10 @@ internal sealed partial class PageDrawer : ShapeRendererBase
     private void SetDashes(double[] dashArray, double phase)
     {
         document.SetDashPattern(dashArray.Select(ScaleDashLength).ToArray(), phase / 96d * 72d);
+    }
+
+    private static double ScaleDashLength(double length)
+    {
+        return length / 96d * 72d;
     }
 }

@@ -59,7 +59,7 @@ internal sealed partial class PdfDocument
         resources.Set(StringTable.Lookup(1354098124), xObjects);
         resources.Set(StringTable.Lookup(1354098115), extGStates);
 
-        currentFont = ColorPalettes.GetPrimaryPalette().GetFont(false, false);
+        currentFont = ColorPalettes.GetPrimaryPalette().Select(false, false);
         currentFontSize = 12d;
     }
 
@@ -574,21 +574,21 @@ internal sealed partial class PdfDocument
         {
             if (name == StringTable.Lookup(1354100382) || name == StringTable.Lookup(1354100370))
             {
-                return ColorPalettes.GetPrimaryPalette().GetFont(bold, italic);
+                return ColorPalettes.GetPrimaryPalette().Select(bold, italic);
             }
 
             if (name == StringTable.Lookup(1354100354) || name == StringTable.Lookup(1354100342))
             {
-                return ColorPalettes.GetSecondaryPalette().GetFont(bold, italic);
+                return ColorPalettes.GetSecondaryPalette().Select(bold, italic);
             }
 
             if (name == StringTable.Lookup(1354100316) || name == StringTable.Lookup(1354100306))
             {
-                return ColorPalettes.GetTertiaryPalette().GetFont(bold, italic);
+                return ColorPalettes.GetTertiaryPalette().Select(bold, italic);
             }
         }
 
-        return ColorPalettes.GetPrimaryPalette().GetFont(bold, italic);
+        return ColorPalettes.GetPrimaryPalette().Select(bold, italic);
     }
 
     private static TValue GetOrAdd<TKey, TValue>(TKey key, Dictionary<TKey, TValue> cache, Func<TValue> create)
@@ -739,29 +739,107 @@ internal sealed partial class PdfDocument
             content = new StringBuilder();
             entries = new Dictionary<string, object>();
         }
+
+        public int GetObjectNumber()
+        {
+            return id;
+        }
+
+        public void Set(string key, object value)
+        {
+            entries[key] = value;
+        }
+
+        public void Append(string format, params object[] args)
+        {
+            content.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, format, args);
+        }
+
+        public void AppendLine(string format, params object[] args)
+        {
+            Append(format, args);
+            content.Append('\n');
+        }
+
+        /// <summary>
+        /// Writes the object: its dictionary, then its content as a stream when it has any, with
+        /// the stream's length set in the dictionary under the same key RegisterImage uses.
+        /// </summary>
+        public void WriteTo(PdfWriter writer)
+        {
+            writer.WriteLine("{0} 0 obj", id);
+            if (content.Length > 0)
+            {
+                entries[StringTable.Lookup(1354097780)] = content.Length;
+            }
+            writer.WriteDictionary(entries);
+            writer.WriteNewLine();
+            if (content.Length > 0)
+            {
+                writer.WriteLine("stream");
+                writer.Write(content.ToString());
+                writer.WriteNewLine();
+                writer.WriteLine("endstream");
+            }
+            writer.WriteLine("endobj");
+        }
     }
 
+    // The fill opacity, a graphics state of its own for each value.
     private sealed partial class NumberClosure
     {
         public PdfDocument owner;
         public double value;
+
+        public string CreateName()
+        {
+            return owner.CreateExtGState("/ca", value);
+        }
     }
 
+    // The stroke opacity, a graphics state of its own for each value.
     private sealed partial class NumberClosureB
     {
         public PdfDocument owner;
         public double value;
+
+        public string CreateName()
+        {
+            return owner.CreateExtGState("/CA", value);
+        }
     }
 
     private sealed partial class ImageClosure
     {
         public PdfDocument owner;
         public FontMetrics image;
+
+        public string CreateName()
+        {
+            return owner.RegisterImage(image);
+        }
     }
 
     private sealed partial class Ascii85Encoder
     {
         public byte[] buffer;
         public StringBuilder output;
+
+        /// <summary>
+        /// Writes the first count of the five base-85 digits of a group, most significant first;
+        /// a last group of n bytes writes n + 1 digits.
+        /// </summary>
+        public void WriteGroup(int count, uint tuple)
+        {
+            for (int i = buffer.Length - 1; i >= 0; i--)
+            {
+                buffer[i] = (byte)(tuple % 85u + '!');
+                tuple /= 85u;
+            }
+            for (int i = 0; i < count; i++)
+            {
+                output.Append((char)buffer[i]);
+            }
+        }
     }
 }

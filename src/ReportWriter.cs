@@ -15,6 +15,21 @@ internal sealed class ReportWriter : XmlWriterBase, Context3
 		this.SetOutputMode(global::OutputMode.Svg);
 	}
 
+	// The report nodes call the writer by the names of Context3.
+	void Context3.WriteLabelPair(LabelPair pair) => this.WriteComment(pair);
+
+	void Context3.WriteLineItem(LabelItem item) => this.WriteException(item);
+
+	void Context3.WriteTitledItem(TitledItem item) => this.WriteRequest(item);
+
+	void Context3.WriteWrappedParagraph(TextInfo text) => this.WriteText(text);
+
+	void Context3.WriteScoredItem(ScoredItem item) => this.WriteItem(item);
+
+	void Context3.WriteNode(Node node, StyleSheet styles) => this.Begin(node, styles);
+
+	void Context3.WriteTable(GridLayout table) => this.WriteReportBody(table);
+
 	public OutputMode OutputMode()
 	{
 		return this.outputMode;

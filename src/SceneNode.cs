@@ -55,7 +55,7 @@ internal abstract partial class SceneNode
     public void AddText(string text, string label)
     {
         Section fragment = new Section();
-        fragment.SetText(text);
+        fragment.SetContent(text);
         fragment.SetLabel(label);
         AddChild(fragment);
     }
@@ -187,8 +187,7 @@ internal abstract partial class SceneNode
             {
                 int tableIndex = state.TableIndex();
                 state.TableIndex(tableIndex + 1);
-                // The table number is stored through Width on the grid.
-                grid.Width(tableIndex);
+                grid.SetIndex(tableIndex);
             }
         }
 
@@ -218,6 +217,26 @@ internal abstract partial class SceneNode
         {
             LabelIndex(1);
             TableIndex(1);
+        }
+
+        public int LabelIndex()
+        {
+            return labelIndex;
+        }
+
+        public void LabelIndex(int value)
+        {
+            labelIndex = value;
+        }
+
+        public int TableIndex()
+        {
+            return tableIndex;
+        }
+
+        public void TableIndex(int value)
+        {
+            tableIndex = value;
         }
     }
     #endregion

@@ -42,6 +42,6 @@ internal sealed class ScoredItem : LabeledItem
     public override void ProcessSelf(Context3 bC)
     {
         // Double dispatch: the context picks its handling from this item's exact type.
-        bC.Visit(this);
+        bC.WriteScoredItem(this);
     }
 }

@@ -17,6 +17,21 @@ sealed class TableWriter : StreamWriter, Context3
 
     public int GetLineWidth() => lineWidth;
 
+    // The report nodes call the writer by the names of Context3.
+    void Context3.WriteSection(Section section) => VisitSpacer(section);
+
+    void Context3.WriteLabelPair(LabelPair pair) => VisitSeparator(pair);
+
+    void Context3.WriteLineItem(LabelItem item) => VisitIndentedText(item);
+
+    void Context3.WriteTitledItem(TitledItem item) => VisitBlank(item);
+
+    void Context3.WriteWrappedParagraph(TextInfo text) => VisitWrappedText(text);
+
+    void Context3.WriteScoredItem(ScoredItem item) => VisitScoredItem(item);
+
+    void Context3.WriteNode(Node node, StyleSheet styles) => VisitNode(node, styles);
+
     public void SetLineWidth(int value) => lineWidth = value;
 
     public void VisitSpacer(Section sequenceDiagram)
@@ -86,7 +101,7 @@ sealed class TableWriter : StreamWriter, Context3
             maxColumnWidths[i] = 0;
             foreach (ItemList row in ruleIndexes.Rows())
             {
-                string cell = row.GetItems()[i].GetCellText();
+                string cell = row.GetItems()[i].Text();
                 maxColumnWidths[i] = System.Math.Max(maxColumnWidths[i], (cell == null) ? 0 : cell.Length);
             }
         }
@@ -96,10 +111,10 @@ sealed class TableWriter : StreamWriter, Context3
         {
             for (int j = 0; j < columnCount; j++)
             {
-                string cell = row.GetItems()[j].GetCellText();
+                string cell = row.GetItems()[j].Text();
                 // A dirty row draws every cell with the large line style; otherwise only wide
                 // columns do.
-                bool useLargeLines = row.IsDirty() || ruleIndexes.Columns()[j].IsWide();
+                bool useLargeLines = row.IsDirty() || ruleIndexes.Columns()[j].IsHeader();
                 this.Write(DecorateCell(j, columnCount,
                                       AlignCell(cell, ruleIndexes.Columns()[j].GetAlignment(), maxColumnWidths[j]), useLargeLines));
             }

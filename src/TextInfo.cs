@@ -14,6 +14,6 @@ internal sealed class TextInfo : SceneNode
     /// </summary>
     public override void ProcessSelf(Context3 context)
     {
-        context.Visit(this);
+        context.WriteWrappedParagraph(this);
     }
 }

@@ -16,7 +16,7 @@ static class TextRenderer2
 
             try
             {
-                str = TextLayout.Format(phrase, x, y, nonbreaking, renderer, false);
+                str = TextLayout.ToSvg(phrase, x, y, nonbreaking, renderer, false);
             }
             finally
             {

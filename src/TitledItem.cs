@@ -14,6 +14,6 @@ internal sealed class TitledItem : LabeledItem
 
 	public override void ProcessSelf(Context3 context)
 	{
-		context.Visit(this);
+		context.WriteTitledItem(this);
 	}
 }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Alignment of a report table column.
+/// </summary>
+internal enum Alignment2
+{
+    Left,
+    Center,
+    Right
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Colour space of a PDF image.
+/// </summary>
+internal enum ColorSpace
+{
+    DeviceRGB
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Character encoding of a PDF font.
+/// </summary>
+internal enum FontEncoding
+{
+    WinAnsiEncoding
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Orientation of a PDF page.
+/// </summary>
+internal enum PageOrientation
+{
+    Portrait,
+    Landscape
+}
