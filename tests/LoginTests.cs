@@ -196,7 +196,8 @@ public class LoginTests : IDisposable
         using (var about = new AboutForm())
         {
             about.Show();
-            Assert.True(Until(() => Get<Panel>(about, "infoPanel").Visible));
+            // The panel shows before its labels are filled, within the same status call.
+            Assert.True(Until(() => Get<Panel>(about, "infoPanel").Visible && Get<Label>(about, "countValueLabel").Text.StartsWith("1")));
             Assert.StartsWith("Test server", Get<Label>(about, "nameValueLabel").Text);
             // One account is logged in: ann.
             Assert.StartsWith("1", Get<Label>(about, "countValueLabel").Text);

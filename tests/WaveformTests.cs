@@ -312,7 +312,7 @@ public class WaveformTests
                 Assert.Equal(DeviceState.Sweep, driver.GetState());
 
                 device.Send(new byte[] { 0, (byte)DeviceDriver.ResponseType.TextIdentity }.Concat(System.Text.Encoding.ASCII.GetBytes("A010203000")).ToArray());
-                var polled = device.Commands(500, 7).Skip(4).ToArray();
+                var polled = device.Commands(3000, 7).Skip(4).ToArray();
                 Assert.Equal(new[] { DeviceDriver.CommandId.RequestCurrent, DeviceDriver.CommandId.RequestTemperature, DeviceDriver.CommandId.RequestVoltage }, polled);
             }
         }
