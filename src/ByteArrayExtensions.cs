@@ -10,6 +10,25 @@ internal static partial class ByteArrayExtensions
     private static readonly char[][] lowerHexPairs;
     private static readonly char[][] upperHexPairs;
 
+    static ByteArrayExtensions()
+    {
+        // Each byte's two hex digits in both cases, and each hex digit's value by its char code
+        // (up to 'f'; any other char below it reads as 0).
+        lowerHexPairs = new char[256][];
+        upperHexPairs = new char[256][];
+        for (int value = 0; value < 256; value++)
+        {
+            lowerHexPairs[value] = value.ToString("x2").ToCharArray();
+            upperHexPairs[value] = value.ToString("X2").ToCharArray();
+        }
+        hexDigitValues = new byte['f' + 1];
+        for (int digit = 0; digit < 16; digit++)
+        {
+            hexDigitValues[lowerHexPairs[digit][1]] = (byte)digit;
+            hexDigitValues[upperHexPairs[digit][1]] = (byte)digit;
+        }
+    }
+
     /// <summary>
     /// Converts elements of an array from one type to another.
     /// </summary>
@@ -372,5 +391,10 @@ internal static partial class ByteArrayExtensions
     {
         public static Func<byte[], int> lengthSelector;
         public static readonly LengthSelectorHolder Instance = new LengthSelectorHolder();
+
+        public int GetLength(byte[] array)
+        {
+            return array.Length;
+        }
     }
 }

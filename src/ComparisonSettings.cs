@@ -1,4 +1,6 @@
 using System;
+using OperatingMode = Newtonsoft.Json.Linq.MergeArrayHandling;
+using DataFormat = Newtonsoft.Json.Linq.MergeNullValueHandling;
 
 /// <summary>
 /// Comparison defaults to Ordinal; mode and kind start at their zero values.

@@ -7,17 +7,17 @@ using System.ComponentModel;
 [TypeConverter(typeof (avt))]
 public class ComponentSettings
 {
-  private f options = new f();
+  private GradientSettings options = new GradientSettings();
   private SettingValue header = new SettingValue();
   private SettingValue summary = new SettingValue();
   private SettingValue footer = new SettingValue();
 
-  public f Options()
+  public GradientSettings Options()
   {
     return this.options;
   }
 
-  public void Options(f value)
+  public void Options(GradientSettings value)
   {
     this.options = value;
   }

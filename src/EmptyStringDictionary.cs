@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// and positional lookups return empty text or false rather than throwing.
 /// </summary>
 internal sealed class EmptyStringDictionary :
-    vr,
+    SpecItem,
     IReadOnlyList<string>,
     IReadOnlyCollection<string>,
     IEnumerable<string>,

@@ -45,7 +45,7 @@ internal sealed class FormatConverter
             // changes.
             if (property == null || this.types[index] != type)
             {
-                property = this.properties[index] = PropertyLookup.GetProperty(type, this.parts[index]);
+                property = this.properties[index] = type.GetProperty(this.parts[index]);
                 this.types[index] = type;
             }
 

@@ -25,7 +25,7 @@ internal static partial class FormatHelpers
             FormatConverter converter = new FormatConverter(converterSpec);
             foreach (object value in values)
             {
-                yield return string.Format(provider, template, converter.Convert(value));
+                yield return string.Format(provider, template, converter.Resolve(value));
             }
         }
     }

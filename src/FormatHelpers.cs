@@ -126,8 +126,8 @@ internal static partial class FormatHelpers
     }
 
     /// <summary>
-    /// The sequence Join returns: each item's member named mlq (the item itself when none is
-    /// named), formatted with Label(mlo) in the culture mlu.
+    /// The sequence Join returns: FormatValues over mls, each item's property path mlq (the item
+    /// itself when none is named) formatted with Label(mlo) in the culture mlu.
     /// </summary>
     private sealed class FormatEnumerator : IEnumerable<string>
     {
@@ -145,11 +145,7 @@ internal static partial class FormatHelpers
 
         public IEnumerator<string> GetEnumerator()
         {
-            string template = Label(mlo);
-            foreach (object item in mls)
-            {
-                yield return string.Format(mlu, template, ReadMember(item, mlq));
-            }
+            return FormatValues(mls, mlo, mlq, mlu).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

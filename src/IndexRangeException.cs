@@ -3,6 +3,10 @@ using System;
 [Serializable]
 internal sealed partial class IndexRangeException : Exception
 {
+    public IndexRangeException(string message) : base(message)
+    {
+    }
+
     /// <summary>
     /// Formats the message from the offending index and the element count, in that order.
     /// </summary>

@@ -35,6 +35,25 @@ internal struct Iso8601Parser
     private static readonly int ZoneHourOffset;
     private static readonly int ZoneHourLength;
 
+    static Iso8601Parser()
+    {
+        // Positions within yyyy-MM-ddThh:mm:ss and +hh, and the scale of a fraction of 1 to 6 digits.
+        Power10 = new[] { 1, 10, 100, 1000, 10000, 100000, 1000000 };
+        YearLength = 4;
+        MonthOffset = 5;
+        SecondDashOffset = 7;
+        DayOffset = 8;
+        DateLength = 10;
+        TimeOffset = 11;
+        HourLength = 2;
+        MinuteOffset = 3;
+        SecondColonOffset = 5;
+        SecondOffset = 6;
+        TimeLength = 8;
+        ZoneHourOffset = 1;
+        ZoneHourLength = 3;
+    }
+
     public bool Matches(char[] text, int startIndex, int length)
     {
         _text = text;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 /// <summary>
 /// A read-only list of strings that also exposes the read-only dictionary interfaces, for easier handling of string arrays.
 /// </summary>
-internal sealed partial class LineList : vr, IReadOnlyList<string>, IReadOnlyDictionary<string, string>
+internal sealed partial class LineList : SpecItem, IReadOnlyList<string>, IReadOnlyDictionary<string, string>
 {
     /// <summary>
     /// The underlying string list of Command Line Arguments.
@@ -129,12 +129,12 @@ internal sealed partial class LineList : vr, IReadOnlyList<string>, IReadOnlyDic
     /// <summary>
     /// <i>(Not implemented.)</i>
     /// </summary>
-    public IEnumerable<string> Keys => new aow(-2);
+    public IEnumerable<string> Keys { get { yield return string.Empty; } }
 
     /// <summary>
     /// <i>(Not implemented.)</i>
     /// </summary>
-    public IEnumerable<string> Values => new aox(-2);
+    public IEnumerable<string> Values { get { yield return string.Empty; } }
 
     /// <summary>
     /// <i>(Not implemented.)</i>

@@ -9,6 +9,6 @@ internal sealed class LocalizedCategoryAttribute : CategoryAttribute
 {
     protected override string GetLocalizedString(string value)
     {
-        return ResourceText.GetString(value);
+        return LocalizedStrings.GetResourceManager().GetString(value, LocalizedStrings.GetCulture());
     }
 }

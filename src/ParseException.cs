@@ -33,7 +33,7 @@ internal sealed class ParseException : ProxyException
     {
         // A runner that is not an ITokenReader yields a null reader, which gives position 0,0.
         var reader = runner as ITokenReader;
-        var path = runner.__n2c41090e1f6f2476654a39a0();
+        var path = runner.Path;
         return ParseException.Create(reader, path, message, innerException);
     }
 
@@ -46,10 +46,10 @@ internal sealed class ParseException : ProxyException
         int column;
         // Position is read only when a reader exists and this check passes; otherwise both values
         // are 0.
-        if (reader != null && reader.__ne79728860c5d3a2c33efd210())
+        if (reader != null && reader.HasLineInfo())
         {
-            line = reader.__ne79728860c5d3a2c33efd210();
-            column = reader.__nff8bfd64a43d56d7db4ea364();
+            line = reader.LineNumber;
+            column = reader.LinePosition;
         }
         else
         {

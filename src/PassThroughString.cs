@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class PassThroughString : StringTransform
 {
-    protected override string Transform(string value)
+    protected override string Format(string value)
     {
         // Returns the input itself, null included.
         return value;

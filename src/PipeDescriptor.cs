@@ -11,24 +11,24 @@ internal sealed class PipeDescriptor
 	private readonly TransferOptions transferOptions;
 
 	/// <summary>
-	/// Only Control, Bulk and Isochronous endpoints are accepted, with direction In or Out. Any
-	/// other value throws ArgumentException.
+	/// Only the three outlier modes are accepted, with direction Left or Right. Any other value
+	/// throws ArgumentException.
 	/// </summary>
 	public PipeDescriptor(EndpointType endpointType, EndpointDirection direction, TransferOptions transferOptions)
 	{
 		switch (endpointType)
 		{
-		case EndpointType.Control:
-		case EndpointType.Bulk:
+		case EndpointType.Throw:
+		case EndpointType.Ignore:
 			break;
 		default:
-			if (endpointType != EndpointType.Isochronous)
+			if (endpointType != EndpointType.CountInTotal)
 			{
 				throw new ArgumentException(StringTable.Lookup(1354100960), StringTable.Lookup(1354100946));
 			}
 			break;
 		}
-		if (direction != EndpointDirection.In && direction != EndpointDirection.Out)
+		if (direction != EndpointDirection.Left && direction != EndpointDirection.Right)
 		{
 			throw new ArgumentException(StringTable.Lookup(1354100960), StringTable.Lookup(1354100905));
 		}

@@ -12,6 +12,9 @@ internal sealed class Range : IColorText {
     private int slots;
     private ArgbColor anchor;
 
+    public Range(double start, double end, double amount, int slots) : this(start, end, amount, slots, NamedColors.NearTransparentBlack) {
+    }
+
     public Range(double start, double end, double amount, int slots, ArgbColor anchor) {
         SetStart(start);
         SetEnd(end);

@@ -3,22 +3,22 @@ using System;
 /// <summary>
 /// Draws a marker with an optional text label and hit-tests against the marker point.
 /// </summary>
-internal sealed class SteeringModel : apw
+internal sealed class SteeringModel : ViewElement
 {
-    abo bubbleTopLeft;
+    Point2D bubbleTopLeft;
     double width;
     double height;
     double threshold;
     double margin;
     LabelPosition2 alignment;
-    abo[] anchors;
+    Point2D[] anchors;
 
     public SteeringModel()
     {
         Threshold(4d);
         Margin(2d);
         Alignment(LabelPosition2.Circle);
-        dtd(VerticalAlign.Top);
+        SetSource(VerticalAlign.Top);
     }
 
     #region Properties
@@ -62,22 +62,22 @@ internal sealed class SteeringModel : apw
     {
         alignment = value;
     }
-    public abo[] Anchors()
+    public Point2D[] Anchors()
     {
         return anchors;
     }
-    public void Anchors(abo[] value)
+    public void Anchors(Point2D[] value)
     {
         anchors = value;
     }
     #endregion
-    public override void __n8caab143a53f73ceafdcefd8(RenderContext rc)
+    public override void Render(RenderContext rc)
     {
-        base.__n8caab143a53f73ceafdcefd8(rc);
+        base.Render(rc);
         // The point is recomputed on every render. Hit testing uses the point from the most recent
         // render.
-        bubbleTopLeft = lnp(Width(), Height());
-        anm bounds = rms();
+        bubbleTopLeft = CreateBounds(Width(), Height());
+        Bounds bounds = ComputeUnionRect();
 
         DrawingExtensions.DrawMarker(
             rc,
@@ -86,37 +86,37 @@ internal sealed class SteeringModel : apw
             Alignment(),
             Anchors(),
             Threshold(),
-            kfr(),
-            kfs(),
-            rdb());
-        if (!String.IsNullOrEmpty(dtd()))
+            GetFill(),
+            GetStroke(),
+            GetStrokeThickness());
+        if (!String.IsNullOrEmpty(GetTitle()))
         {
-            // The label is moved against the sign of pxh and pxi by Threshold plus Margin. With
-            // the defaults 4 and 2 and pxh as 1, the X offset is minus 6; as 0 it is 0; as minus 1
-            // it is plus 6.
-            double textOffsetX = -(int)pxh() * (Threshold() + Margin());
-            double textOffsetY = -(int)pxi() * (Threshold() + Margin());
+            // The label is moved against the sign of the text alignments (GetOwner, GetSource) by
+            // Threshold plus Margin. With the defaults 4 and 2 and Right (1), the X offset is minus
+            // 6; Center (0) gives 0; Left (minus 1) gives plus 6.
+            double textOffsetX = -(int)GetOwner() * (Threshold() + Margin());
+            double textOffsetY = -(int)GetSource() * (Threshold() + Margin());
 
-            abo textTopLeft = bubbleTopLeft + new akv(textOffsetX, textOffsetY);
+            Point2D textTopLeft = bubbleTopLeft + new Vector2(textOffsetX, textOffsetY);
             DrawingExtensions.DrawLabel(
                 rc,
                 bounds,
                 textTopLeft,
-                dtd(),
-                qsp(),
-                ioc(),
-                qsq(),
-                iod(),
-                pxj(),
-                pxh(),
-                pxi(),
+                GetTitle(),
+                CreateStyle(),
+                ResolveFormat(),
+                ResolveNumericValue(),
+                GetWidth(),
+                GetWeight(),
+                GetOwner(),
+                GetSource(),
                 null);
         }
     }
 
-    protected override FormatMatch __nf8caacd8c8f246d11166a829(HitTestArgs args)
+    protected override FormatMatch ResolveItemCore(HitTestArgs args)
     {
-        double distance = bubbleTopLeft.DistanceTo(args.lwb());
+        double distance = bubbleTopLeft.DistanceTo(args.Item());
         // The comparison is strict, so a point exactly at Threshold does not hit.
         if (distance < Threshold())
         {

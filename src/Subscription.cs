@@ -4,13 +4,13 @@ internal sealed class Subscription
 {
     public string Label;
 
-    private Action<wu, bhn> handler;
+    private Action<CommandSender, SpecList> handler;
 
-    public yl Filter;
+    public AccessLevel Filter;
 
     public string Tag;
 
-    public Subscription(string text, yl filter, Action<wu, bhn> handler, string tag)
+    public Subscription(string text, AccessLevel filter, Action<CommandSender, SpecList> handler, string tag)
     {
         Label = text;
         this.handler = handler;
@@ -18,18 +18,18 @@ internal sealed class Subscription
         Tag = tag;
     }
 
-    public void Dispatch(wu ws, string arguments)
+    public void Dispatch(CommandSender ws, string arguments)
     {
         // The access check runs before anything else; a caller that fails it gets a reply and the
         // handler never runs, even when one is set.
-        if (!ws.CanAccess(Filter))
+        if (!ws.HasLevel(Filter))
         {
             ws.Reply(StringTable.Lookup(1354053407));
         }
         else if (handler != null)
         {
             // Arguments are parsed fresh for each call, so handlers never share a parsed instance.
-            bhn parsedArguments = new bhn();
+            SpecList parsedArguments = new SpecList();
             parsedArguments.Parse(arguments);
             handler(ws, parsedArguments);
         }

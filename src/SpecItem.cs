@@ -1,0 +1,8 @@
+/// <summary>
+/// One argument that SpecList parses: a word (EmptyStringDictionary), a [a,b] list (LineList) or a
+/// [k:v] map (ConfigMap).
+/// </summary>
+internal interface SpecItem
+{
+    jx Kind { get; }
+}

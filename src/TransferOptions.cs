@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether Binning.Histogram counts values lying on the outermost steps.
+/// </summary>
+internal enum TransferOptions
+{
+    ExcludeOuterSteps,
+    IncludeOuterSteps
+}

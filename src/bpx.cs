@@ -1,0 +1,8 @@
+/// <summary>
+/// The ChannelConfig level; its setter accepts None through Backwards.
+/// </summary>
+internal enum bpx
+{
+    None,
+    Backwards
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The kind of a SpecItem.
+/// </summary>
+internal enum jx
+{
+    Text,
+    List,
+    Map
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A ChannelConfig switch; its setter accepts 0 through Yes.
+/// </summary>
+internal enum op
+{
+    No,
+    Yes
+}
