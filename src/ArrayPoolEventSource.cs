@@ -9,6 +9,13 @@ internal sealed partial class ArrayPoolEventSource : EventSource {
     internal static readonly ArrayPoolEventSource Log = new ArrayPoolEventSource();
 
     /// <summary>
+    /// Why BufferAllocated gave out a new buffer.
+    /// </summary>
+    internal enum Payload
+    {
+    }
+
+    /// <summary>
     /// Event ids and argument order must match the attributes. Each descriptor points at a
     /// parameter in this stack frame, so it is valid only during WriteEventCore.
     /// </summary>

@@ -275,5 +275,15 @@ internal sealed partial class BlockCache
         {
             Update(buffer, offset, count, isPartial);
         }
+
+        /// <summary>
+        /// Keeps its own copy of the count bytes from offset on.
+        /// </summary>
+        public void Update(byte[] buffer, int offset, int count, bool isPartial)
+        {
+            data = new byte[count];
+            Buffer.BlockCopy(buffer, offset, data, 0, count);
+            partial = isPartial;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Security.Cryptography;
+using CipherAlgorithm = System.Security.Cryptography.AesManaged;
 
 internal abstract class CascadeCipher
 {

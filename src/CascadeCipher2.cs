@@ -172,5 +172,78 @@ internal sealed partial class CascadeCipher2 : SymmetricAlgorithm
             }
             return inputCount;
         }
+
+        /// <summary>
+        /// Sets up each member's raw block function once, on its own slice of the key: the members
+        /// in order, each taking KeySize / 8 bytes.
+        /// </summary>
+        private void ouy()
+        {
+            if (this.transforms != null)
+            {
+                return;
+            }
+            ICryptoTransform[] created = new ICryptoTransform[this.algorithms.Length];
+            int keyOffset = 0;
+            for (int num = 0; num < this.algorithms.Length; num++)
+            {
+                SymmetricAlgorithm cipher = this.algorithms[num];
+                byte[] part = new byte[cipher.KeySize / 8];
+                Buffer.BlockCopy(this.key, keyOffset, part, 0, part.Length);
+                keyOffset += part.Length;
+                created[num] = cipher.CreateEncryptor(part, new byte[cipher.BlockSize / 8]);
+            }
+            this.transforms = created;
+        }
+
+        /// <summary>
+        /// Encrypts in place: each member in turn runs cipher feedback over the data, starting from
+        /// the IV (zero-extended to its block), so any length comes out as long as it went in.
+        /// </summary>
+        private void ouy(byte[] buffer, int offset, int count)
+        {
+            for (int num = 0; num < this.transforms.Length; num++)
+            {
+                this.Feedback(this.transforms[num], buffer, offset, count, true);
+            }
+        }
+
+        /// <summary>
+        /// Decrypts in place: the members in reverse order, each undoing its cipher feedback.
+        /// </summary>
+        private void ouz(byte[] buffer, int offset, int count)
+        {
+            for (int num = this.transforms.Length - 1; num >= 0; num--)
+            {
+                this.Feedback(this.transforms[num], buffer, offset, count, false);
+            }
+        }
+
+        private void Feedback(ICryptoTransform block, byte[] buffer, int offset, int count, bool encrypt)
+        {
+            int size = block.InputBlockSize;
+            byte[] register = new byte[size];
+            byte[] stream = new byte[size];
+            Buffer.BlockCopy(this.iv, 0, register, 0, Math.Min(this.iv.Length, size));
+            for (int position = 0; position < count; position += size)
+            {
+                block.TransformBlock(register, 0, size, stream, 0);
+                int length = Math.Min(size, count - position);
+                // The next register is the ciphertext: the output when encrypting, the input when
+                // decrypting.
+                if (!encrypt)
+                {
+                    Buffer.BlockCopy(buffer, offset + position, register, 0, length);
+                }
+                for (int i = 0; i < length; i++)
+                {
+                    buffer[offset + position + i] ^= stream[i];
+                }
+                if (encrypt)
+                {
+                    Buffer.BlockCopy(buffer, offset + position, register, 0, length);
+                }
+            }
+        }
     }
 }

@@ -7,7 +7,7 @@ internal sealed class Connection : SocketConnection
 	internal Connection()
 	{
 		// The counter is static, so each connection gets its own id.
-		this.id = Connection.counter.Increment();
+		this.id = (int)Connection.counter.Increment();
 		base.AddDisconnected(new EventHandler<TextEventArgs>(this.OnDisconnected));
 	}
 
@@ -96,7 +96,7 @@ internal sealed class Connection : SocketConnection
 
 	internal int id;
 
-	private static readonly AtomicCounter counter = new AtomicCounter(0);
+	private static readonly Counter counter = new Counter(0);
 
 	private static readonly Codec codec = new Codec();
 

@@ -66,6 +66,27 @@ internal sealed partial class IteratedDeriveBytes : DeriveBytes
     }
 
     /// <summary>
+    /// One block of PBKDF2: the keyed hash of the salt and the block counter, then iterations - 1
+    /// times the hash of the previous hash, all of them XORed into the output.
+    /// </summary>
+    private void ComputeBlock(byte[] salt, int iterations, byte[] counter, byte[] output, int offset)
+    {
+        signer.Update(salt, 0, salt.Length);
+        signer.Update(counter, 0, counter.Length);
+        signer.ComputeHash(block, 0);
+        Buffer.BlockCopy(block, 0, output, offset, block.Length);
+        for (int i = 1; i < iterations; i++)
+        {
+            signer.Update(block, 0, block.Length);
+            signer.ComputeHash(block, 0);
+            for (int j = 0; j < block.Length; j++)
+            {
+                output[offset + j] ^= block[j];
+            }
+        }
+    }
+
+    /// <summary>
     /// The derivation cannot be restarted, so reset is refused.
     /// </summary>
     public override void Reset()

@@ -166,6 +166,21 @@ internal sealed partial class NativeHash : global::ICipher, IDisposable {
     }
 
     /// <summary>
+    /// Copies the header's bytes, as the system lays the structure out, into blob at offset.
+    /// </summary>
+    private static void WriteHeader(NCryptNative.KeyBlobHeader header, byte[] blob, int offset) {
+        int size = global::System.Runtime.InteropServices.Marshal.SizeOf(typeof(NCryptNative.KeyBlobHeader));
+        global::System.IntPtr memory = global::System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+        try {
+            global::System.Runtime.InteropServices.Marshal.StructureToPtr(header, memory, false);
+            global::System.Runtime.InteropServices.Marshal.Copy(memory, blob, offset, size);
+        }
+        finally {
+            global::System.Runtime.InteropServices.Marshal.FreeHGlobal(memory);
+        }
+    }
+
+    /// <summary>
     /// Handles are set to null, so calling Dispose again does nothing.
     /// </summary>
     public void Dispose() {

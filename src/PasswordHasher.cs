@@ -325,6 +325,37 @@ internal sealed partial class PasswordHasher
     }
 
     /// <summary>
+    /// scrypt: p blocks of 128r bytes drawn from the password and salt by PBKDF2, each mixed by SMix
+    /// with N entries, then 32 bytes drawn by PBKDF2 from the password with the mixed blocks as salt.
+    /// </summary>
+    private static unsafe byte[] ComputeScrypt(byte[] password, byte[] salt, long N, int r, int p)
+    {
+        var blocks = new byte[128 * r * p];
+        var xy = new uint[64 * r + 16];
+        var v = new uint[32 * r * N];
+        var hash = new byte[32];
+
+        using (var hmac = new HMACSHA256(password))
+        {
+            Pbkdf2(hmac, password, salt, salt.Length, 1, blocks, blocks.Length);
+
+            fixed (byte* B = blocks)
+            fixed (uint* V = v)
+            fixed (uint* XY = xy)
+            {
+                for (var i = 0; i < p; i++)
+                {
+                    SMix(&B[i * 128 * r], r, N, V, XY);
+                }
+            }
+
+            Pbkdf2(hmac, password, blocks, blocks.Length, 1, hash, hash.Length);
+        }
+
+        return hash;
+    }
+
+    /// <summary>
     /// Writes bt bytes of PBKDF2-HMAC-SHA256 over the salt into hashedBytesSalt. The key is
     /// whatever hmac was created with.
     /// </summary>

@@ -3,6 +3,10 @@ using System.IO;
 
 internal sealed class PrefixedBlockReader : CascadeCipher
 {
+    public PrefixedBlockReader(byte[] password, byte[] salt) : base(password, salt)
+    {
+    }
+
     public byte[] ReadPrefixedBlock(StreamBase stream, ChunkSource source)
     {
         byte[] header = new byte[4];

@@ -38,8 +38,8 @@ static class ProviderFactory
 
 
     /// <summary>
-    /// Round-trips three bytes through the buffer. Clear is taken to return the count it held, so
-    /// after a clear it must report zero.
+    /// Round-trips three bytes through the buffer: it must then hold three, give them back, and
+    /// hold none after a clear.
     /// </summary>
     static bool Verify(ColorBuffer provider)
     {
@@ -50,7 +50,7 @@ static class ProviderFactory
             provider.WriteByteAt(i, ref value);
         }
 
-        if (provider.Clear() != bytes.Length)
+        if (provider.Length != bytes.Length)
         {
             return false;
         }
@@ -63,8 +63,7 @@ static class ProviderFactory
             }
         }
 
-        // The first Clear here empties the buffer, and the second must then find nothing left.
         provider.Clear();
-        return provider.Clear() == 0;
+        return provider.Length == 0;
     }
 }

@@ -11,7 +11,7 @@ internal static class SignatureVerifier
     /// <summary>
     /// 65537 is the usual RSA public exponent.
     /// </summary>
-    private static readonly BigNumber exponent = BigNumber.lcw(65537ul);
+    private static readonly BigNumber exponent = BigNumber.ValueOf(65537ul);
 
     private static readonly byte[] modulusBytes = LoadModulus();
 

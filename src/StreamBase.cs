@@ -10,6 +10,14 @@ internal abstract partial class StreamBase : IDisposable
 
     public abstract void SetPosition(long position);
 
+    public abstract long GetPosition();
+
+    public abstract bool CanRead();
+
+    public abstract int Read(byte[] buffer, int offset, int count);
+
+    public abstract void Write(byte[] buffer, int offset, int count);
+
     public virtual void Close()
     {
         // Dispose routes through Close, so an override of Close covers both paths.

@@ -106,7 +106,7 @@ internal sealed class BinaryStreamReader2 : IDisposable
         long position = this.stream.GetPosition();
         int num2 = this.ReadCharCode();
         // Rewinding here means the next read returns the same char again.
-        this.stream.Seek(position);
+        this.stream.SetPosition(position);
         return num2;
     }
 
@@ -352,7 +352,7 @@ internal sealed class BinaryStreamReader2 : IDisposable
                 // caller sees the position unchanged.
                 if (this.stream.CanSeek())
                 {
-                    this.stream.Seek(position - this.stream.GetPosition(), SeekOrigin.Current);
+                    this.stream.Seek(position - this.stream.GetPosition(), (int)SeekOrigin.Current);
                 }
                 throw;
             }

@@ -484,17 +484,17 @@ internal class SeriesChart : ChartSeries
 
 internal sealed class HmacSigner
 {
-  private readonly DigestEngine digest = new DigestEngine();
+  private readonly Sha1Hasher digest = new Sha1Hasher();
   private readonly int digestSize;
   private readonly int blockSize;
-  private DigestEngine innerState;
-  private DigestEngine outerState;
+  private Sha1Hasher innerState;
+  private Sha1Hasher outerState;
   private readonly byte[] inputPad;
   private readonly byte[] outputBuffer;
 
   public HmacSigner()
   {
-    this.digestSize = this.digest.GetDigestSize();
+    this.digestSize = this.digest.GetHashSize();
     this.blockSize = this.digest.GetBlockSize();
     this.inputPad = new byte[this.blockSize];
     this.outputBuffer = new byte[this.blockSize + this.digestSize];
@@ -511,8 +511,8 @@ internal sealed class HmacSigner
     int keyLength = key.Length;
     if( keyLength > this.blockSize )
     {
-      this.digest.BlockUpdate( key, 0, keyLength );
-      this.digest.DoFinal( this.inputPad, 0 );
+      this.digest.Update( key, 0, keyLength );
+      this.digest.FinalizeInto( this.inputPad, 0 );
       keyLength = this.digestSize;
     }
     else
@@ -529,10 +529,10 @@ internal sealed class HmacSigner
     XorWith( this.outputBuffer, this.blockSize, 92 );
     // The outer state is copied out before the inner pad is fed in, because the digest itself goes
     // on to carry the inner chain.
-    this.outerState = this.digest.Copy();
-    this.outerState.BlockUpdate( this.outputBuffer, 0, this.blockSize );
-    this.digest.BlockUpdate( this.inputPad, 0, this.inputPad.Length );
-    this.innerState = this.digest.Copy();
+    this.outerState = this.digest.Clone();
+    this.outerState.Update( this.outputBuffer, 0, this.blockSize );
+    this.digest.Update( this.inputPad, 0, this.inputPad.Length );
+    this.innerState = this.digest.Clone();
   }
 
   public int HashSize()
@@ -542,25 +542,25 @@ internal sealed class HmacSigner
 
   public void Update( byte[] input, int offset, int length )
   {
-    this.digest.BlockUpdate( input, offset, length );
+    this.digest.Update( input, offset, length );
   }
 
   public int ComputeHash( byte[] output, int offset )
   {
     // The inner hash is finalized into the tail of outputBuffer, just after the block-sized outer
     // pad that SetKey left in its head.
-    this.digest.DoFinal( this.outputBuffer, this.blockSize );
+    this.digest.FinalizeInto( this.outputBuffer, this.blockSize );
     // Switches to the saved state that has already absorbed the outer pad, so only the inner
     // digest still needs feeding.
-    this.digest.Restore( this.outerState );
-    this.digest.BlockUpdate( this.outputBuffer, this.blockSize, this.digest.GetDigestSize() );
-    int length = this.digest.DoFinal( output, offset );
+    this.digest.CopyFrom( this.outerState );
+    this.digest.Update( this.outputBuffer, this.blockSize, this.digest.GetHashSize() );
+    int length = this.digest.FinalizeInto( output, offset );
     // Clears the inner digest from the buffer; the outer pad in the first blockSize bytes is kept
     // for the next signature.
     Array.Clear( this.outputBuffer, this.blockSize, this.digestSize );
     // Resets to the keyed inner state, so the next Update calls start a fresh message under the
     // same key without calling SetKey again.
-    this.digest.Restore( this.innerState );
+    this.digest.CopyFrom( this.innerState );
     return length;
   }
 

@@ -31,6 +31,50 @@ internal sealed partial class BufferedReader : ICipher, IDisposable
 		outputBlockSize = ComputeOutputBlockSize();
 	}
 
+	private int ComputeInputBlockSize()
+	{
+		return scope.KeySize();
+	}
+
+	private int ComputeOutputBlockSize()
+	{
+		return scope.IvSize();
+	}
+
+	/// <summary>
+	/// The bytes of one input block.
+	/// </summary>
+	public int GetBlockSize()
+	{
+		return inputBlockSize;
+	}
+
+	public int KeySize()
+	{
+		return inputBlockSize;
+	}
+
+	public int IvSize()
+	{
+		return outputBlockSize;
+	}
+
+	/// <summary>
+	/// Runs the input through the engine one input block at a time (the last may be shorter) and
+	/// returns the count of bytes written, an output block for each.
+	/// </summary>
+	public int Encrypt(byte[] input, int inputOffset, int length, byte[] output, int outputOffset)
+	{
+		int written = 0;
+		for (int done = 0; done < length; done += inputBlockSize)
+		{
+			int count = Math.Min(inputBlockSize, length - done);
+			Buffer.BlockCopy(input, inputOffset + done, buffer, 0, count);
+			written += scope.Encrypt(buffer, 0, count, output, outputOffset + written);
+		}
+		return written;
+	}
+
 	public void Dispose()
 	{
 		if (scope != null)

@@ -1,0 +1,6 @@
+/// <summary>
+/// The command code a FrameFactory puts into the frame headers it builds.
+/// </summary>
+internal enum Cipher
+{
+}
