@@ -1,4 +1,5 @@
 using System;
+using iSpindel_CalroVan;
 
 static partial class ActionRegistry {
 	static ValueHolder<ProviderHolder> bfeBindingOne;
@@ -351,7 +352,7 @@ static partial class ActionRegistry {
 		ZoomEffect effect = new ZoomEffect(chart);
 		effect.SetScale(scale);
 		effect.SetBoosted(info.HasFirstFlag());
-		effect.Apply(info);
+		effect.OnAttach(info);
 	}
 
 	/// <summary>
@@ -362,7 +363,7 @@ static partial class ActionRegistry {
 		ZoomEffect effect = new ZoomEffect(chart);
 		effect.SetScale(holder.GetIndex() * 0.001 * scale);
 		effect.SetBoosted(holder.HasFirstFlag());
-		effect.Apply(holder);
+		effect.OnAttach(holder);
 	}
 
 	static void ZoomDocument(Chart chart, ChartEventArgs args, double factor) {
@@ -379,8 +380,8 @@ static partial class ActionRegistry {
 	/// </summary>
 	static void ResizeDocument(Chart chart, ChartEventArgs args, double widthFactor, double heightFactor) {
 		args.IsActive(true);
-		double width = widthFactor * chart.Document().GetBounds().Width();
-		double height = heightFactor * chart.Document().GetBounds().Height();
+		double width = widthFactor * chart.Document().GetPlotArea().Width();
+		double height = heightFactor * chart.Document().GetPlotArea().Height();
 		chart.Document().Resize(width, height);
 		chart.Document(false);
 	}

@@ -45,18 +45,18 @@ internal class ChangeHandler : ElementBase<ChangeArgs>
 		scaleEnabled = value;
 	}
 
-	public override void Complete(ChangeArgs args)
+	public override void OnDetach(ChangeArgs args)
 	{
-		base.Complete(args);
+		base.OnDetach(args);
 		if (GetActive())
 		{
-			args.SetHandled(args.GetHandled() | (GetMoveEnabled() || GetScaleEnabled()));
+			args.IsActive(args.IsActive() | (GetMoveEnabled() || GetScaleEnabled()));
 		}
 	}
 
-	public override void Commit(ChangeArgs args)
+	public override void OnUpdate(ChangeArgs args)
 	{
-		base.Commit(args);
+		base.OnUpdate(args);
 		if (!GetMoveEnabled() && !GetScaleEnabled())
 		{
 			return;
@@ -74,25 +74,25 @@ internal class ChangeHandler : ElementBase<ChangeArgs>
 		DoublePoint point = HitTest(current.X(), current.Y());
 		if (PrimaryChild() != null)
 		{
-			PrimaryChild().ScaleAt(args.GetScale().GetX(), point.GetX());
+			PrimaryChild().ScaleAt(args.GetScale().X(), point.GetX());
 		}
 		if (SecondaryChild() != null)
 		{
-			SecondaryChild().ScaleAt(args.GetScale().GetY(), point.GetY());
+			SecondaryChild().ScaleAt(args.GetScale().Y(), point.GetY());
 		}
-		Context().Refresh(false);
-		args.SetHandled(true);
+		Context().Document(false);
+		args.IsActive(true);
 	}
 
-	public override void Begin(ChangeArgs args)
+	public override void OnAttach(ChangeArgs args)
 	{
 		UpdateChildren(args.GetPosition());
-		base.Begin(args);
+		base.OnAttach(args);
 		if (GetActive())
 		{
-			SetMoveEnabled(PrimaryChild() != null && PrimaryChild().CanMove() || (SecondaryChild() != null && SecondaryChild().CanMove()));
-			SetScaleEnabled(PrimaryChild()?.CanScale() == true || SecondaryChild()?.CanScale() == true);
-			args.SetHandled(args.GetHandled() | (GetMoveEnabled() || GetScaleEnabled()));
+			SetMoveEnabled(PrimaryChild() != null && PrimaryChild().IsPanEnabled() || (SecondaryChild() != null && SecondaryChild().IsPanEnabled()));
+			SetScaleEnabled(PrimaryChild()?.IsZoomEnabled() == true || SecondaryChild()?.IsZoomEnabled() == true);
+			args.IsActive(args.IsActive() | (GetMoveEnabled() || GetScaleEnabled()));
 		}
 	}
 }

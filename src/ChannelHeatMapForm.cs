@@ -533,9 +533,9 @@ public sealed class ChannelHeatMapForm : Form
                     var values = new List<double>();
 
                     // Each matching row adds two ids, so a cell can hold the ids of at most
-                    // GetChannelCount() rows. More matching rows make the index go out of range,
+                    // SweepPulseCount() rows. More matching rows make the index go out of range,
                     // and the catch below abandons the whole rebuild. Unused slots stay 0.
-                    var ids = new int[this.device.GetChannelCount() * 2];
+                    var ids = new int[this.device.SweepPulseCount() * 2];
                     var idCount = 0;
 
                     foreach (DataRowView rowView in this.view)
@@ -648,7 +648,7 @@ public sealed class ChannelHeatMapForm : Form
         if ((index < 0) || (index >= this.frames.Count))
             return;
 
-        var samples = this.frames[index].Ids[0].Waveforms;
+        var samples = this.frames[index].Entries[0].SensorReadings;
 
         // The indexer throws KeyNotFoundException if no ids were stored for this cell.
         _ = this.cellIds[new Point((int)point.GetX(), (int)point.GetY())];
@@ -674,13 +674,13 @@ public sealed class ChannelHeatMapForm : Form
         {
             if (this.device is PulseGenerator)
             {
-                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.GetPrimaryChannels()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.GetVoltageScale()));
-                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.GetSecondaryChannels()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
+                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.OutDigits()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.TimeBase()));
+                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.InDigits()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
             }
             else
             {
-                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.GetPrimaryChannels()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.GetVoltageScale()));
-                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.GetSecondaryChannels()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
+                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.OutDigits()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.TimeBase()));
+                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.InDigits()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
             }
         }
 

@@ -12,10 +12,14 @@ internal abstract class ConnectionHandler : ElementBase<ConnectionInfo>
         protected set { target = value; }
     }
 
-    public override void Update(ConnectionInfo info)
+    protected ConnectionHandler(Chart chart) : base(chart)
     {
-        UpdateChildren(info.Position);
-        base.Update(info);
-        Target = info.Position;
+    }
+
+    public override void OnAttach(ConnectionInfo info)
+    {
+        UpdateChildren(info.GetPosition());
+        base.OnAttach(info);
+        Target = info.GetPosition();
     }
 }

@@ -42,6 +42,7 @@ internal sealed class Document2 : EventRelay, Element2
     private Element3 defaultYAxis;
     private IRenderable defaultColorAxis;
     private Chart view;
+    private HitResult trackerHit;
 
     public Document2()
     {
@@ -147,6 +148,64 @@ internal sealed class Document2 : EventRelay, Element2
             axis.Reset();
         }
     }
+
+    /// <summary>Zooms every axis by the factor around the middle of the plot area; above 1 zooms in.</summary>
+    public void Zoom(double factor)
+    {
+        Point2D center = plotArea.Center();
+        foreach (Element3 axis in axes)
+        {
+            axis.ScaleAt(factor, axis.InverseTransform(axis.IsVertical() ? center.Y() : center.X()));
+        }
+    }
+
+    /// <summary>Pans every axis by a distance in screen units.</summary>
+    public void Resize(double dx, double dy)
+    {
+        foreach (Element3 axis in axes)
+        {
+            axis.Move(new Point2D(0d, 0d), new Point2D(dx, dy));
+        }
+    }
+
+    /// <summary>The model as code (StringFormatter).</summary>
+    public string ToText()
+    {
+        return new StringFormatter(this).GetOutput();
+    }
+
+    /// <summary>
+    /// The series nearest the screen point, when its nearest point (on the line, or else a data
+    /// point) lies within the limit; null otherwise. A series drawn later wins a tie.
+    /// </summary>
+    public ImageCodecBase dwe(Point2D point, double limit)
+    {
+        ImageCodecBase nearest = null;
+        double nearestDistance = limit;
+        foreach (ImageCodecBase item in Enumerable.Reverse(VisibleSeries()))
+        {
+            HitResult hit = item.FindCandidate(point, true) ?? item.FindCandidate(point, false);
+            if (hit == null)
+            {
+                continue;
+            }
+            double distance = point.DistanceTo(hit.GetPosition());
+            if (distance < nearestDistance)
+            {
+                nearest = item;
+                nearestDistance = distance;
+            }
+        }
+        return nearest;
+    }
+
+    /// <summary>The tracker's hit, as the view shows it (null when hidden).</summary>
+    public void dwe(HitResult hit)
+    {
+        trackerHit = hit;
+    }
+
+    public HitResult GetTrackerHit() => trackerHit;
 
     protected override IEnumerable<FormatterBase> GetSinks()
     {

@@ -505,14 +505,13 @@ internal abstract class Element3 : FormatterBase
         viewMaximum = actualMaximum - shift;
     }
 
-    /// <summary>Zooms by the factor around the screen coordinate; a factor above 1 zooms in.</summary>
-    public void ScaleAt(double factor, double screenValue)
+    /// <summary>Zooms by the factor around the value; a factor above 1 zooms in.</summary>
+    public void ScaleAt(double factor, double center)
     {
         if (!IsZoomEnabled() || !(factor > 0d))
         {
             return;
         }
-        double center = InverseTransform(screenValue);
         viewMinimum = center + (actualMinimum - center) / factor;
         viewMaximum = center + (actualMaximum - center) / factor;
     }

@@ -6,6 +6,10 @@ using System;
 /// </summary>
 internal sealed class EventHub<T> : ActionHandler<T> where T : ChartEventArgs
 {
+    public EventHub(Action<Chart, ChartController, T> handler) : base(new Callbacks { handler = handler }.Dispatch)
+    {
+    }
+
     private sealed class Callbacks
     {
         public Action<Chart, ChartController, T> handler;

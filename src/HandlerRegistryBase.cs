@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using iSpindel_CalroVan;
 
 /// <summary>
 /// Maps keys to handlers and keeps three handler lists. Every dispatch first offers the event to
 /// the renderer's hook object, if one is set, and stops when that leaves the event active.
 /// </summary>
-internal abstract class HandlerRegistryBase : bgz
+internal abstract class HandlerRegistryBase : ChartController
 {
    private List<zj> bindings;
 
@@ -71,7 +72,7 @@ internal abstract class HandlerRegistryBase : bgz
    {
       // Unlike the other dispatch methods this one takes no lock, so callers must serialize access
       // themselves.
-      bie iFace = FindHandler(key);
+      IHandlerBinding iFace = FindHandler(key);
       return InvokeHandler(iFace, renderer, args);
    }
 
@@ -88,7 +89,7 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, item);
+            renderer.__n09f036864f04dc7c361d6ed4().RelayProgress(this, item);
             // A hook that marks the item active consumes it, so no bound handler runs and true is
             // returned.
             if (item.IsActive())
@@ -98,7 +99,7 @@ internal abstract class HandlerRegistryBase : bgz
          }
          // The lookup key is built from owner, flags and index, so a binding must be made under an
          // equal RangeKey to be found.
-         bie iFace = FindHandler(new RangeKey(item.Owner(), item.Flags(), item.Index()));
+         IHandlerBinding iFace = FindHandler(new RangeKey(item.Target, item.Flags(), item.Index));
          return InvokeHandler(iFace, renderer, item);
       }
       finally
@@ -119,13 +120,13 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n0b1c5c713feed738a5727b63(this, info);
+            renderer.__n09f036864f04dc7c361d6ed4().ForwardFailed(this, info);
             if (info.IsActive())
             {
                return true;
             }
          }
-         bie iFace = FindHandler(new bfv(info.Flags()));
+         IHandlerBinding iFace = FindHandler(new bfv(info.Flags()));
          return InvokeHandler(iFace, renderer, info);
       }
       finally
@@ -146,7 +147,7 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__nf4ded536de8181d4f8941a2c(this, info);
+            renderer.__n09f036864f04dc7c361d6ed4().ForwardCancelled(this, info);
             if (info.IsActive())
             {
                return true;
@@ -156,7 +157,7 @@ internal abstract class HandlerRegistryBase : bgz
          // the enumerator.
          foreach (Container<ConnectionInfo> item in GetAfterHandlers().ToArray())
          {
-            item.__n05717babd73104f4ed6fc1a7(info);
+            item.OnDetach(info);
             // After handlers are one-shot: each runs once and is dropped. If a handler throws, it
             // and any later ones stay registered.
             GetAfterHandlers().Remove(item);
@@ -183,7 +184,7 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, info);
+            renderer.__n09f036864f04dc7c361d6ed4().AttachSink(this, info);
             if (info.IsActive())
             {
                return true;
@@ -193,11 +194,11 @@ internal abstract class HandlerRegistryBase : bgz
          // goes to every handler even after one marks it active.
          foreach (Container<ConnectionInfo> item in GetBeforeHandlers())
          {
-            item.OnActionCompleted(info);
+            item.OnUpdate(info);
          }
          foreach (Container<ConnectionInfo> item2 in GetAfterHandlers())
          {
-            item2.OnActionCompleted(info);
+            item2.OnUpdate(info);
          }
          return info.IsActive();
       }
@@ -219,7 +220,7 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n964dd9e4322d6239a0284668(this, info);
+            renderer.__n09f036864f04dc7c361d6ed4().DetachSink(this, info);
             if (info.IsActive())
             {
                return true;
@@ -227,7 +228,7 @@ internal abstract class HandlerRegistryBase : bgz
          }
          foreach (Container<ConnectionInfo> item in GetBeforeHandlers().ToArray())
          {
-            item.__n05717babd73104f4ed6fc1a7(info);
+            item.OnDetach(info);
             GetBeforeHandlers().Remove(item);
          }
          return info.IsActive();
@@ -249,7 +250,7 @@ internal abstract class HandlerRegistryBase : bgz
       {
          Monitor.Enter(@lock, ref lockTaken);
          // No hook check is made here, so the bound handler runs even when a hook is set.
-         bie iFace = FindHandler(new ComparableKey(holder.Flags()));
+         IHandlerBinding iFace = FindHandler(new ComparableKey(holder.Flags()));
          return InvokeHandler(iFace, renderer, holder);
       }
       finally
@@ -270,13 +271,13 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, change);
+            renderer.__n09f036864f04dc7c361d6ed4().RelayReceived(this, change);
             if (change.IsActive())
             {
                return true;
             }
          }
-         bie iFace = FindHandler(new axg());
+         IHandlerBinding iFace = FindHandler(new axg());
          return InvokeHandler(iFace, renderer, change);
       }
       finally
@@ -297,7 +298,7 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n964dd9e4322d6239a0284668(this, change);
+            renderer.__n09f036864f04dc7c361d6ed4().DetachErrorSink(this, change);
             if (change.IsActive())
             {
                return true;
@@ -306,7 +307,7 @@ internal abstract class HandlerRegistryBase : bgz
          // Every completion handler sees the change, and the list is left unchanged.
          foreach (Container<ChangeArgs> item in GetCompleteHandlers())
          {
-            item.OnActionCompleted(change);
+            item.OnUpdate(change);
          }
          return change.IsActive();
       }
@@ -328,7 +329,7 @@ internal abstract class HandlerRegistryBase : bgz
          Monitor.Enter(@lock, ref lockTaken);
          if (renderer.__n09f036864f04dc7c361d6ed4() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().__n0b1c5c713feed738a5727b63(this, change);
+            renderer.__n09f036864f04dc7c361d6ed4().ReleaseErrorSink(this, change);
             if (change.IsActive())
             {
                return true;
@@ -336,7 +337,7 @@ internal abstract class HandlerRegistryBase : bgz
          }
          foreach (Container<ChangeArgs> item in GetCompleteHandlers().ToArray())
          {
-            item.__n05717babd73104f4ed6fc1a7(change);
+            item.OnDetach(change);
             GetCompleteHandlers().Remove(item);
          }
          return change.IsActive();
@@ -363,12 +364,12 @@ internal abstract class HandlerRegistryBase : bgz
          {
             return false;
          }
-         renderer.__n09f036864f04dc7c361d6ed4().__n8f40dd743570d24a5e762c91(this, holder);
+         renderer.__n09f036864f04dc7c361d6ed4().RelayStarted(this, holder);
          if (holder.IsActive())
          {
             return true;
          }
-         bie iFace = FindHandler(new ScopeKey(holder.Provider(), holder.Flags()));
+         IHandlerBinding iFace = FindHandler(new ScopeKey(holder.Provider(), holder.Flags()));
          return InvokeHandler(iFace, renderer, holder);
       }
       finally
@@ -385,19 +386,19 @@ internal abstract class HandlerRegistryBase : bgz
       // The handler is added before its start call runs, so it is already registered if that call
       // dispatches again. This method takes no lock.
       GetBeforeHandlers().Add(handler);
-      handler.__nface147e06dd26e818df0c07(item);
+      handler.OnAttach(item);
    }
 
    public virtual void AddAfterHandler(Renderer2 renderer, Container<ConnectionInfo> handler, ConnectionInfo info)
    {
       GetAfterHandlers().Add(handler);
-      handler.__nface147e06dd26e818df0c07(info);
+      handler.OnAttach(info);
    }
 
    public virtual void AddCompleteHandler(Renderer2 renderer, Container<ChangeArgs> handler, ChangeArgs change)
    {
       GetCompleteHandlers().Add(handler);
-      handler.__nface147e06dd26e818df0c07(change);
+      handler.OnAttach(change);
    }
 
    public virtual void ApplyNotice(RangeKey key, ValueHolder<ItemHolder> result)
@@ -435,7 +436,7 @@ internal abstract class HandlerRegistryBase : bgz
       }
    }
 
-   public virtual void RemoveBindingsByResult(bie result)
+   public virtual void RemoveBindingsByResult(IHandlerBinding result)
    {
       // Matching is by reference, so every key bound to this exact handler instance is removed.
       foreach (zj item in GetBindings().Where((zj entry) => entry.qmr() == result).ToArray())
@@ -449,7 +450,7 @@ internal abstract class HandlerRegistryBase : bgz
       GetBindings().Clear();
    }
 
-   protected void SetBinding(EquatableBase key, bie handler)
+   protected void SetBinding(EquatableBase key, IHandlerBinding handler)
    {
       // At most one binding exists per key: any old one is replaced. A null handler only removes
       // the existing binding, so it works as an unbind.
@@ -464,7 +465,7 @@ internal abstract class HandlerRegistryBase : bgz
       }
    }
 
-   protected virtual bie FindHandler(EquatableBase key)
+   protected virtual IHandlerBinding FindHandler(EquatableBase key)
    {
       // Returns null when nothing is bound, and InvokeHandler then reports false.
       zj existing = GetBindings().FirstOrDefault((zj entry) => Equals(entry.Key(), key));
@@ -475,13 +476,13 @@ internal abstract class HandlerRegistryBase : bgz
       return existing.qmr();
    }
 
-   protected virtual bool InvokeHandler(bie handler, Renderer2 renderer, ChartEventArgs args)
+   protected virtual bool InvokeHandler(IHandlerBinding handler, Renderer2 renderer, ChartEventArgs args)
    {
       if (handler == null)
       {
          return false;
       }
-      handler.__nbe9f342a93710c5a52743dc7(renderer, this, args);
+      handler.Dispatch(renderer, this, args);
       // Returns true only when the handler marked the event as active.
       return args.IsActive();
    }
@@ -493,6 +494,6 @@ internal abstract class HandlerRegistryBase : bgz
       {
          return syncLock;
       }
-      return renderer.__n09f036864f04dc7c361d6ed4().fdx();
+      return renderer.__n09f036864f04dc7c361d6ed4().GetSyncLock();
    }
 }

@@ -10,6 +10,7 @@ internal sealed class HitResult
     private object item;
     private double index;
     private string text;
+    private Document2 model;
 
     public ImageCodecBase GetSeries()
     {
@@ -70,5 +71,16 @@ internal sealed class HitResult
     public void SetText(string value)
     {
         text = value;
+    }
+
+    /// <summary>The model the hit was found in.</summary>
+    public Document2 GetModel()
+    {
+        return model;
+    }
+
+    public void SetModel(Document2 value)
+    {
+        model = value;
     }
 }

@@ -50,71 +50,71 @@ internal sealed class HoverControl : ConnectionHandler
 			captured = value;
 		}
 
-		public override void __n05717babd73104f4ed6fc1a7(ConnectionInfo info)
+		public override void OnDetach(ConnectionInfo info)
 		{
-			base.__n05717babd73104f4ed6fc1a7(info);
+			base.OnDetach(info);
 			// Each event sets the same flag on the connection info before doing its own work.
-			info.hjw(true);
+			info.IsActive(true);
 			// Clears any stored hit source and removes the current highlight.
 			hitSource = null;
-			this.Context().__ncd24d78e74c3aa4a12020f30();
-			if (Context().__ncd24d78e74c3aa4a12020f30() != null)
+			this.Context().HideTracker();
+			if (Context().Document() != null)
 			{
-				Context().__ncd24d78e74c3aa4a12020f30().dwe((HitResult)null);
+				Context().Document().dwe((HitResult)null);
 			}
 		}
 
-		public override void OnMove(ConnectionInfo info)
+		public override void OnUpdate(ConnectionInfo info)
 		{
-			base.OnMove(info);
-			info.hjw(true);
+			base.OnUpdate(info);
+			info.IsActive(true);
 			// When captured is set, the hit source found first is kept for later moves. When it is
 			// clear, the source is looked up again on every move.
 			if (hitSource == null || !GetCaptured())
 			{
 				// A move looks for the source within 20 units. The entry handler below allows 100.
-				hitSource = Context().__ncd24d78e74c3aa4a12020f30() != null ? Context().__ncd24d78e74c3aa4a12020f30().dwe(info.hmm(), 20.0) : null;
+				hitSource = Context().Document() != null ? Context().Document().dwe(info.GetPosition(), 20.0) : null;
 			}
 			
 			if (hitSource == null)
 			{
 				if (!GetCaptured())
 				{
-					Context().__ncd24d78e74c3aa4a12020f30();
+					Context().HideTracker();
 				}
 				return;
 			}
-			Document2 document = Context().__ncd24d78e74c3aa4a12020f30();
+			Document2 document = Context().Document();
 			if (document == null)
 			{
 				return;
 			}
-			Bounds bounds = document.pyu();
-			Point2D point = info.hmm();
+			Bounds bounds = document.GetPlotArea();
+			Point2D point = info.GetPosition();
 			double x = point.X();
-			point = info.hmm();
+			point = info.GetPosition();
 			// A point outside the document bounds leaves the existing highlight as it is.
 			if (!bounds.Contains(x, point.Y()))
 			{
 				return;
 			}
-			HitResult hit = FindHit(hitSource, info.hmm(), GetTracking(), this.GetDragging());
+			HitResult hit = FindHit(hitSource, info.GetPosition(), GetTracking(), this.GetDragging());
 			if (hit != null)
 			{
-				hit.ckq(Context().__ncd24d78e74c3aa4a12020f30());
-				Context().__ncd24d78e74c3aa4a12020f30(hit);
-				Context().__ncd24d78e74c3aa4a12020f30().dwe(hit);
+				hit.SetModel(Context().Document());
+				Context().Document(hit);
+				Context().Document().dwe(hit);
 			}
 		}
 
-		public override void __nface147e06dd26e818df0c07(ConnectionInfo info)
+		public override void OnAttach(ConnectionInfo info)
 		{
-			base.__nface147e06dd26e818df0c07(info);
+			base.OnAttach(info);
 			Chart chart = base.Context();
 			// Picks the source with the wider 100-unit radius, then runs the move logic right
 			// away.
-			hitSource = ((chart != null) ? chart.__ncd24d78e74c3aa4a12020f30() : null) != null ? chart.__ncd24d78e74c3aa4a12020f30().dwe(info.hmm(), 100.0) : null;
-			OnMove(info);
+			hitSource = ((chart != null) ? chart.Document() : null) != null ? chart.Document().dwe(info.GetPosition(), 100.0) : null;
+			OnUpdate(info);
 		}
 
 		private static HitResult FindHit(ImageCodecBase source, Point2D point, bool tracking, bool dragging)
@@ -130,7 +130,7 @@ internal sealed class HoverControl : ConnectionHandler
 				if (nearest != null)
 				{
 					// A nearby candidate counts only if it is strictly closer than 20 units.
-					if (nearest.pkg().DistanceTo(point) < 20.0)
+					if (nearest.GetPosition().DistanceTo(point) < 20.0)
 					{
 						return nearest;
 					}

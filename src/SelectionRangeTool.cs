@@ -8,87 +8,91 @@ internal sealed class SelectionRangeTool : ConnectionHandler
     private Bounds _selection;
     private bool _isSelecting;
 
+    public SelectionRangeTool(Chart chart) : base(chart)
+    {
+    }
+
     private bool IsSelecting
     {
         get { return _isSelecting; }
         set { _isSelecting = value; }
     }
 
-    public override void OnMouseUp(ConnectionInfo info)
+    public override void OnDetach(ConnectionInfo info)
     {
-        base.OnMouseUp(info);
+        base.OnDetach(info);
         if (!IsSelecting)
         {
             return;
         }
-        Renderer2 renderer = (Renderer2)Context;
+        Renderer2 renderer = (Renderer2)Context();
         renderer.SetCursor(CursorKind.Arrow);
         renderer.HideSelection();
         // Drags no larger than 10 units on either side are treated as clicks and do not zoom.
-        if (_selection.Width > 10d && _selection.Height > 10d)
+        if (_selection.Width() > 10d && _selection.Height() > 10d)
         {
             // The bottom-left and top-right corners map to each axis's minimum and maximum.
-            DoublePoint from = HitTest(_selection.Left, _selection.Bottom);
-            DoublePoint to = HitTest(_selection.Right, _selection.Top);
-            if (PrimaryChild != null)
+            DoublePoint from = HitTest(_selection.Left(), _selection.Bottom());
+            DoublePoint to = HitTest(_selection.Right(), _selection.Top());
+            if (PrimaryChild() != null)
             {
-                PrimaryChild.SetRange(from.GetX(), to.GetX());
+                PrimaryChild().Zoom(from.GetX(), to.GetX());
             }
-            if (SecondaryChild != null)
+            if (SecondaryChild() != null)
             {
-                SecondaryChild.SetRange(from.GetY(), to.GetY());
+                SecondaryChild().Zoom(from.GetY(), to.GetY());
             }
-            Context.Refresh(true);
+            Context().Document(true);
         }
         // Marked as handled even when the selection was too small to zoom.
-        info.IsActive = true;
+        info.IsActive(true);
     }
 
-    public override void OnDragStart(ConnectionInfo info)
+    public override void OnUpdate(ConnectionInfo info)
     {
-        base.OnDragStart(info);
+        base.OnUpdate(info);
         if (!IsSelecting)
         {
             return;
         }
-        Bounds plotBounds = Context.GetPlotArea().GetBounds();
+        Bounds plotBounds = Context().Document().GetPlotArea();
         Point2D start = Target;
-        Point2D current = info.Location;
-        double left = Math.Min(start.X, current.X);
-        double width = Math.Abs(start.X - current.X);
-        double top = Math.Min(start.Y, current.Y);
-        double height = Math.Abs(start.Y - current.Y);
+        Point2D current = info.GetPosition();
+        double left = Math.Min(start.X(), current.X());
+        double width = Math.Abs(start.X() - current.X());
+        double top = Math.Min(start.Y(), current.Y());
+        double height = Math.Abs(start.Y() - current.Y());
         // An axis that cannot zoom takes the full plot extent, so the rectangle becomes a band
         // across the other axis.
-        if (PrimaryChild == null || !PrimaryChild.IsZoomEnabled())
+        if (PrimaryChild() == null || !PrimaryChild().IsZoomEnabled())
         {
-            left = plotBounds.Left;
-            width = plotBounds.Width;
+            left = plotBounds.Left();
+            width = plotBounds.Width();
         }
-        if (SecondaryChild == null || !SecondaryChild.IsZoomEnabled())
+        if (SecondaryChild() == null || !SecondaryChild().IsZoomEnabled())
         {
-            top = plotBounds.Bottom;
-            height = plotBounds.Height;
+            top = plotBounds.Bottom();
+            height = plotBounds.Height();
         }
         _selection = new Bounds(left, top, width, height);
-        ((Renderer2)Context).ShowSelection(_selection);
-        info.IsActive = true;
+        ((Renderer2)Context()).ShowSelection(_selection);
+        info.IsActive(true);
     }
 
-    public override void OnMouseDown(ConnectionInfo info)
+    public override void OnAttach(ConnectionInfo info)
     {
-        base.OnMouseDown(info);
+        base.OnAttach(info);
         // Selection starts only if at least one axis allows zooming.
-        IsSelecting = PrimaryChild != null && PrimaryChild.IsZoomEnabled()
-            || SecondaryChild != null && SecondaryChild.IsZoomEnabled();
+        IsSelecting = PrimaryChild() != null && PrimaryChild().IsZoomEnabled()
+            || SecondaryChild() != null && SecondaryChild().IsZoomEnabled();
         if (IsSelecting)
         {
             Point2D start = Target;
-            _selection = new Bounds(start.X, start.Y, 0d, 0d);
-            Renderer2 renderer = (Renderer2)Context;
+            _selection = new Bounds(start.X(), start.Y(), 0d, 0d);
+            Renderer2 renderer = (Renderer2)Context();
             renderer.ShowSelection(_selection);
             renderer.SetCursor(GetSelectionCursor());
-            info.IsActive = true;
+            info.IsActive(true);
         }
     }
 
@@ -98,11 +102,11 @@ internal sealed class SelectionRangeTool : ConnectionHandler
     /// </summary>
     private CursorKind GetSelectionCursor()
     {
-        if (PrimaryChild == null)
+        if (PrimaryChild() == null)
         {
             return CursorKind.SizeNS;
         }
-        if (SecondaryChild == null)
+        if (SecondaryChild() == null)
         {
             return CursorKind.SizeWE;
         }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Follows a drag that starts on a child marked by rql, moves the children with the pointer and
+/// Follows a drag that starts on a child that can pan, moves the children with the pointer and
 /// shows the move cursor while tracking.
 /// </summary>
 internal sealed class StateTransitionHandler : ConnectionHandler
@@ -7,6 +7,10 @@ internal sealed class StateTransitionHandler : ConnectionHandler
    private Point2D lastPoint;
 
    private bool tracking;
+
+   public StateTransitionHandler(Chart chart) : base(chart)
+   {
+   }
 
    private Point2D GetLastPoint()
    {
@@ -28,21 +32,21 @@ internal sealed class StateTransitionHandler : ConnectionHandler
       tracking = value;
    }
 
-   public override void __n05717babd73104f4ed6fc1a7(ConnectionInfo info)
+   public override void OnDetach(ConnectionInfo info)
    {
-      base.__n05717babd73104f4ed6fc1a7(info);
+      base.OnDetach(info);
       // When no child was grabbed at start, the event is left alone for other handlers.
       if (!IsTracking())
       {
          return;
       }
-      msr().__nb460ef8cb285b60514701db8(CursorKind.Default);
+      Owner().SetCursor(CursorKind.Default);
       info.IsActive(true);
    }
 
-   public override void OnActionCompleted(ConnectionInfo info)
+   public override void OnUpdate(ConnectionInfo info)
    {
-      base.OnActionCompleted(info);
+      base.OnUpdate(info);
       if (!IsTracking())
       {
          return;
@@ -51,28 +55,28 @@ internal sealed class StateTransitionHandler : ConnectionHandler
       {
          // Each child gets the previous and current points, so it can move by the difference
          // between them.
-         PrimaryChild().__n46e8f6299da650f0050937aa(GetLastPoint(), info.hmm());
+         PrimaryChild().Move(GetLastPoint(), info.GetPosition());
       }
       if (SecondaryChild() != null)
       {
-         SecondaryChild().__n46e8f6299da650f0050937aa(GetLastPoint(), info.hmm());
+         SecondaryChild().Move(GetLastPoint(), info.GetPosition());
       }
-      Context().__ncd24d78e74c3aa4a12020f30(false);
+      Context().Document(false);
       // Stored after moving the children so the next step measures from this point. Example:
       // points (10,10) then (14,12) give a move of (4,2).
-      SetLastPoint(info.hmm());
+      SetLastPoint(info.GetPosition());
       info.IsActive(true);
    }
 
-   public override void __nface147e06dd26e818df0c07(ConnectionInfo info)
+   public override void OnAttach(ConnectionInfo info)
    {
-      base.__nface147e06dd26e818df0c07(info);
-      SetLastPoint(info.hmm());
-      // Tracking starts only when at least one existing child reports rql at the pointer.
-      SetTracking(PrimaryChild() != null && PrimaryChild().rql() || SecondaryChild() != null && SecondaryChild().rql());
+      base.OnAttach(info);
+      SetLastPoint(info.GetPosition());
+      // Tracking starts only when at least one existing child under the pointer can pan.
+      SetTracking(PrimaryChild() != null && PrimaryChild().IsPanEnabled() || SecondaryChild() != null && SecondaryChild().IsPanEnabled());
       if (IsTracking())
       {
-         msr().__nb460ef8cb285b60514701db8(CursorKind.Move);
+         Owner().SetCursor(CursorKind.Move);
          info.IsActive(true);
       }
    }

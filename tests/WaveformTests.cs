@@ -193,7 +193,7 @@ public class WaveformTests
     }
 
     /// <summary>
-    /// The sample plot is the plot windows' step (a placeholder window here); the save dialog's
+    /// The sample plot opens first (PlotViewTests covers what it shows); the save dialog's
     /// filter is hidden, so setting it throws and nothing is saved.
     /// </summary>
     [Fact]

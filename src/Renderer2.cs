@@ -1,0 +1,15 @@
+/// <summary>
+/// A view the chart controller works on: the model that is offered each input event first, the
+/// cursor, and the zoom rectangle shown while it is dragged.
+/// </summary>
+internal interface Renderer2
+{
+    /// <summary>The model shown; null when there is none.</summary>
+    EventRelay __n09f036864f04dc7c361d6ed4();
+
+    void SetCursor(CursorKind kind);
+
+    void ShowSelection(Bounds bounds);
+
+    void HideSelection();
+}

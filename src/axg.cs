@@ -1,0 +1,10 @@
+/// <summary>
+/// The touch-down gesture: every touch is the same gesture.
+/// </summary>
+internal sealed class axg : EquatableBase
+{
+    public override bool Equals(EquatableBase other)
+    {
+        return other is axg;
+    }
+}
