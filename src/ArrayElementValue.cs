@@ -10,6 +10,11 @@ internal sealed class ArrayElementValue : TypedValueSource
 
 	private long index;
 
+	public ArrayElementValue()
+		: base(12)
+	{
+	}
+
 	public Array GetArray()
 	{
 		return this.array;
@@ -30,19 +35,19 @@ internal sealed class ArrayElementValue : TypedValueSource
 		this.index = value;
 	}
 
-	public override object __n11cafc49baa019104741695e()
+	public override object TransferValue()
 	{
 		// Array.GetValue(long) needs a one-dimensional array and an index inside its bounds, or it
 		// throws.
 		return this.array.GetValue(this.index);
 	}
 
-	public override void __n11cafc49baa019104741695e(object value)
+	public override void TransferValue(object value)
 	{
 		this.array.SetValue(value, this.index);
 	}
 
-	public override ObjectWrapper CopyFrom(ObjectWrapper other)
+	public override ObjectWrapper Merge(ObjectWrapper other)
 	{
 		this.SetTargetType(other.GetTargetType());
 		if (other.GetKind() != 12)
@@ -67,7 +72,7 @@ internal sealed class ArrayElementValue : TypedValueSource
 		return copy;
 	}
 
-	public override bool __n11cafc49baa019104741695e(TypedValueSource other)
+	public override bool StateChanged(TypedValueSource other)
 	{
 		ArrayElementValue source = (ArrayElementValue)other;
 		// Arrays are compared by reference, so two different arrays with equal contents do not

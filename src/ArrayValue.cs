@@ -5,6 +5,10 @@ internal sealed class ArrayValue : TypedValueSource
     private Array values;
     private int[] indices;
 
+    public ArrayValue() : base(10)
+    {
+    }
+
     public Array Values()
     {
         return values;
@@ -25,18 +29,16 @@ internal sealed class ArrayValue : TypedValueSource
         indices = positions;
     }
 
-    public override object Value
+    public override object TransferValue()
     {
-        get
-        {
-            // Indices is used as a multidimensional index, so its length must equal the rank of
-            // the array.
-            return Values().GetValue(Indices());
-        }
-        set
-        {
-            Values().SetValue(value, Indices());
-        }
+        // Indices is used as a multidimensional index, so its length must equal the rank of
+        // the array.
+        return Values().GetValue(Indices());
+    }
+
+    public override void TransferValue(object value)
+    {
+        Values().SetValue(value, Indices());
     }
 
     public override ObjectWrapper Clone()
@@ -71,7 +73,7 @@ internal sealed class ArrayValue : TypedValueSource
         return this;
     }
 
-    public override bool Matches(TypedValueSource source)
+    public override bool StateChanged(TypedValueSource source)
     {
         ArrayValue other = (ArrayValue)source;
         // The arrays must be the same instance; the indices are compared element by element.

@@ -3,6 +3,9 @@ using System;
 internal sealed class BoolOption : ObjectWrapper
 {
     private bool flag = false;
+    public BoolOption() : base(ValueKind.Boolean)
+    {
+    }
     public bool Flag()
     {
         return flag;
@@ -34,10 +37,10 @@ internal sealed class BoolOption : ObjectWrapper
                 // is zero. Unknown kinds throw instead of leaving the flag unchanged.
                 this.Flag(Convert.ToBoolean(((IntValueBox)newVar).Value()));
                 break;
-            case ValueKind.Long:
+            case ValueKind.Int64:
                 this.Flag(Convert.ToBoolean(((LongValue)newVar).Value()));
                 break;
-            case ValueKind.Int64:
+            case ValueKind.Char:
                 this.Flag(Convert.ToBoolean(((Int64Value)newVar).Value()));
                 break;
             case ValueKind.UInt32:
@@ -47,7 +50,7 @@ internal sealed class BoolOption : ObjectWrapper
                 this.Flag(Convert.ToBoolean(((ULongValue)newVar).GetValue3()));
                 break;
             case ValueKind.Int16:
-                this.Flag(Convert.ToBoolean(((Int16Value)newVar).Value()));
+                this.Flag(Convert.ToBoolean(((Int16Value)newVar).UnsignedValue()));
                 break;
             case ValueKind.IntPtr:
                 this.Flag(Convert.ToBoolean((object)((IntPtrValue)newVar).Value()));
@@ -55,7 +58,7 @@ internal sealed class BoolOption : ObjectWrapper
             case ValueKind.UIntPtr:
                 this.Flag(Convert.ToBoolean((object)((NativeIntValue)newVar).GetValue4()));
                 break;
-            case ValueKind.Node:
+            case ValueKind.Object:
                 this.Flag(Convert.ToBoolean(((CktNode)newVar).Value()));
                 break;
             case ValueKind.SByte:
@@ -65,7 +68,7 @@ internal sealed class BoolOption : ObjectWrapper
                 this.Flag(Convert.ToBoolean(((ByteValue)newVar).GetValue6()));
                 break;
             case ValueKind.Enum:
-                this.Flag(Convert.ToBoolean((object)((EnumBox)newVar).Target()));
+                this.Flag(Convert.ToBoolean((object)((EnumBox)newVar).Target));
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

@@ -7,6 +7,11 @@ internal sealed class ByteValue : ObjectWrapper
 {
 	private byte value;
 
+	public ByteValue()
+		: base(ValueKind.Byte)
+	{
+	}
+
 	public byte GetValue6()
 	{
 		return value;
@@ -86,19 +91,19 @@ internal sealed class ByteValue : ObjectWrapper
 			SetValue((byte)((IntValueBox)other).Value());
 			break;
 		case 2:
-			SetValue(Convert.ToByte(((CktNode)other).GetNodeValue()));
+			SetValue(Convert.ToByte(((CktNode)other).Value()));
 			break;
 		case 3:
 			SetValue((byte)((LongValue)other).Value());
 			break;
 		case 4:
-			SetValue((byte)(int)((IntPtrValue)other).GetPointer());
+			SetValue((byte)(int)((IntPtrValue)other).Value());
 			break;
 		case 5:
 			SetValue((byte)((SByteValue)other).SignedValue());
 			break;
 		case 6:
-			SetValue((byte)((Int16Value)other).GetInt16());
+			SetValue((byte)((Int16Value)other).UnsignedValue());
 			break;
 		case 7:
 		case 8:
@@ -117,7 +122,7 @@ internal sealed class ByteValue : ObjectWrapper
 			SetValue((byte)((UIntValue)other).GetValue7());
 			break;
 		case 25:
-			SetValue(Convert.ToByte(((EnumBox)other).Target()));
+			SetValue(Convert.ToByte(((EnumBox)other).Target));
 			break;
 		case 13:
 			SetValue(Convert.ToByte(((BoolOption)other).Flag()));
@@ -135,7 +140,7 @@ internal sealed class ByteValue : ObjectWrapper
 			SetValue((byte)((FloatValue)other).Value());
 			break;
 		case 20:
-			SetValue((byte)((Int64Value)other).GetInt64());
+			SetValue((byte)((Int64Value)other).Value());
 			break;
 		}
 		return this;

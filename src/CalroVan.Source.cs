@@ -10,6 +10,9 @@ using System.Linq;
 internal abstract class TypedValueSource : ValueBase
 {
     private Type _valueType;
+    protected TypedValueSource(int kind) : base(kind)
+    {
+    }
     public abstract object TransferValue();
     public abstract void TransferValue(object value);
     public abstract bool StateChanged(TypedValueSource entry);
@@ -315,7 +318,7 @@ internal sealed class HierarchyNode
         var separator = StringTable.Lookup(1354042301);
         // Segment keys are sorted in ordinal order before joining, so the key does not depend on
         // the order of the segments.
-        var identifiers = segments.Select(e => e.GetKey()).OrderBy(id => id, StringComparer.Ordinal);
+        var identifiers = segments.Select(e => e.GetId()).OrderBy(id => id, StringComparer.Ordinal);
         var aggregated = string.Join(separator, identifiers);
         return aggregated;
     }

@@ -7,6 +7,10 @@ internal sealed partial class EnumBox : ObjectWrapper
     /// </summary>
     private Enum target;
 
+    private EnumBox() : base(ValueKind.Enum)
+    {
+    }
+
     public EnumBox(Enum value) : this()
     {
         // A null argument falls back to the zero member of a private enum, so the boxed type is
@@ -50,20 +54,20 @@ internal sealed partial class EnumBox : ObjectWrapper
         switch (other.GetKind())
         {
             case 1:
-                Target = (Enum)Enum.ToObject(target.GetType(), ((IntValueBox)other).Value);
+                Target = (Enum)Enum.ToObject(target.GetType(), ((IntValueBox)other).Value());
                 break;
             case 2:
-                Target = (Enum)Enum.ToObject(target.GetType(), ((CktNode)other).Value);
+                Target = (Enum)Enum.ToObject(target.GetType(), ((CktNode)other).Value());
                 break;
             case 3:
-                Target = (Enum)Enum.ToObject(target.GetType(), ((LongValue)other).Value);
+                Target = (Enum)Enum.ToObject(target.GetType(), ((LongValue)other).Value());
                 break;
             // The signed value is used so negative numbers keep their sign in the enum.
             case 5:
-                Target = (Enum)Enum.ToObject(target.GetType(), ((SByteValue)other).SignedValue);
+                Target = (Enum)Enum.ToObject(target.GetType(), ((SByteValue)other).SignedValue());
                 break;
             case 6:
-                Target = (Enum)Enum.ToObject(target.GetType(), ((Int16Value)other).Value);
+                Target = (Enum)Enum.ToObject(target.GetType(), ((Int16Value)other).UnsignedValue());
                 break;
             case 9:
                 Target = (Enum)Enum.ToObject(target.GetType(), ((UIntValue)other).GetValue7());
@@ -75,7 +79,7 @@ internal sealed partial class EnumBox : ObjectWrapper
                 Target = (Enum)Enum.ToObject(target.GetType(), ((ULongValue)other).GetValue3());
                 break;
             case 20:
-                Target = (Enum)Enum.ToObject(target.GetType(), ((Int64Value)other).Value);
+                Target = (Enum)Enum.ToObject(target.GetType(), ((Int64Value)other).Value());
                 break;
             // Same enum type is copied as is; a different enum type is converted by its underlying
             // numeric value.

@@ -4,6 +4,10 @@ internal sealed class FloatValue : ObjectWrapper
 {
     private float value;
 
+    public FloatValue() : base(ValueKind.Single)
+    {
+    }
+
     /// <summary>
     /// Returns the stored float as is; GetValue boxes this same value for callers that work with
     /// objects.
@@ -67,7 +71,7 @@ internal sealed class FloatValue : ObjectWrapper
                 SetValue(((SByteValue)other).SignedValue());
                 break;
             case 6:
-                SetValue((float)((Int16Value)other).Value());
+                SetValue((float)((Int16Value)other).UnsignedValue());
                 break;
             case 9:
                 SetValue(((UIntValue)other).GetValue7());
@@ -87,7 +91,7 @@ internal sealed class FloatValue : ObjectWrapper
                 SetValue(((FloatValue)other).Value());
                 break;
             case 25:
-                SetValue(Convert.ToSingle(((EnumBox)other).Target()));
+                SetValue(Convert.ToSingle(((EnumBox)other).Target));
                 break;
             default:
                 // Kinds not listed, such as 4, throw and leave the target type already replaced.

@@ -4,6 +4,11 @@ internal sealed class Int16Value : ObjectWrapper
 {
 	private ushort number;
 
+	public Int16Value()
+		: base(ValueKind.Int16)
+	{
+	}
+
 	public ushort UnsignedValue()
 	{
 		return number;
@@ -87,7 +92,7 @@ internal sealed class Int16Value : ObjectWrapper
 			UnsignedValue((ushort)((ByteValue)other).GetValue6());
 			break;
 		case 20:
-			UnsignedValue((ushort)((Int64Value)other).GetValue8());
+			UnsignedValue((ushort)((Int64Value)other).Value());
 			break;
 		case 1:
 			UnsignedValue((ushort)((IntValueBox)other).Value());
@@ -108,13 +113,13 @@ internal sealed class Int16Value : ObjectWrapper
 			UnsignedValue((ushort)((ULongValue)other).GetValue3());
 			break;
 		case 25:
-			UnsignedValue(Convert.ToUInt16(((EnumBox)other).Target()));
+			UnsignedValue(Convert.ToUInt16(((EnumBox)other).Target));
 			break;
 		case 2:
-			UnsignedValue(Convert.ToUInt16(((CktNode)other).CharValue()));
+			UnsignedValue(Convert.ToUInt16(((CktNode)other).Value()));
 			break;
 		case 4:
-			UnsignedValue((ushort)(int)((IntPtrValue)other).StoredValue());
+			UnsignedValue((ushort)(int)((IntPtrValue)other).Value());
 			break;
 		case 15:
 			UnsignedValue((ushort)(uint)((NativeIntValue)other).GetValue4());

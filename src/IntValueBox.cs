@@ -2,6 +2,11 @@ using System;
 
 internal sealed partial class IntValueBox : ObjectWrapper
 {
+	public IntValueBox()
+		: base(ValueKind.Int32)
+	{
+	}
+
 	public IntValueBox(int value)
 		: this()
 	{
@@ -89,7 +94,7 @@ internal sealed partial class IntValueBox : ObjectWrapper
 			Value((int)((ByteValue)value).GetValue6());
 			break;
 		case 20:
-			Value((int)((Int64Value)value).kit());
+			Value((int)((Int64Value)value).Value());
 			break;
 		case 1:
 			Value(((IntValueBox)value).Value());
@@ -98,19 +103,19 @@ internal sealed partial class IntValueBox : ObjectWrapper
 			Value((int)((SByteValue)value).SignedValue());
 			break;
 		case 6:
-			Value((int)((Int16Value)value).nyy());
+			Value((int)((Int16Value)value).UnsignedValue());
 			break;
 		case 3:
 			Value(Convert.ToInt32(((LongValue)value).Value()));
 			break;
 		case 25:
-			Value(Convert.ToInt32((object)((EnumBox)value).Target()));
+			Value(Convert.ToInt32((object)((EnumBox)value).Target));
 			break;
 		case 2:
-			Value(Convert.ToInt32(((CktNode)value).ckt()));
+			Value(Convert.ToInt32(((CktNode)value).Value()));
 			break;
 		case 4:
-			Value((int)((IntPtrValue)value).ciu());
+			Value((int)((IntPtrValue)value).Value());
 			break;
 		case 15:
 			Value((int)(uint)((NativeIntValue)value).GetValue4());

@@ -4,6 +4,10 @@ internal sealed partial class LongValue : ObjectWrapper
 {
     private long number;
 
+    public LongValue() : base(ValueKind.Int64)
+    {
+    }
+
     public LongValue(long value) : this()
     {
         Value(value);
@@ -81,7 +85,7 @@ internal sealed partial class LongValue : ObjectWrapper
                 Value((long)((SByteValue)_value).SignedValue());
                 break;
             case ValueKind.Int16:
-                Value((long)((Int16Value)_value).Value());
+                Value((long)((Int16Value)_value).UnsignedValue());
                 break;
             case ValueKind.UInt32:
                 Value((long)((UIntValue)_value).GetValue7());
@@ -93,7 +97,7 @@ internal sealed partial class LongValue : ObjectWrapper
                 Value((long)((ULongValue)_value).GetValue3());
                 break;
             case ValueKind.Enum:
-                Value(Convert.ToInt64((object)((EnumBox)_value).Target()));
+                Value(Convert.ToInt64((object)((EnumBox)_value).Target));
                 break;
             case ValueKind.Object:
                 Value(Convert.ToInt64(((CktNode)_value).Value()));

@@ -8,6 +8,10 @@ internal sealed class MethodReference : ObjectWrapper
 {
     private MethodBase method;
 
+    public MethodReference() : base(17)
+    {
+    }
+
     public MethodBase Method()
     {
         return this.method;

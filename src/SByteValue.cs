@@ -5,6 +5,10 @@ internal sealed class SByteValue : ObjectWrapper
 {
     private sbyte signedValue;
 
+    public SByteValue() : base(ValueKind.SByte)
+    {
+    }
+
     public sbyte SignedValue()
     {
         return signedValue;
@@ -103,36 +107,36 @@ internal sealed class SByteValue : ObjectWrapper
                 SignedValue(((SByteValue)rhs).SignedValue());
                 break;
             case ValueKind.Enum:
-                SignedValue(Convert.ToSByte(((EnumBox)rhs).Target()));
+                SignedValue(Convert.ToSByte(((EnumBox)rhs).Target));
                 break;
             case ValueKind.Byte:
                 SignedValue((sbyte)((ByteValue)rhs).GetValue6());
                 break;
-            case ValueKind.Int64:
-                SignedValue((sbyte)((Int64Value)rhs).kit());
+            case ValueKind.Char:
+                SignedValue((sbyte)((Int64Value)rhs).Value());
                 break;
             case ValueKind.Int32:
                 SignedValue((sbyte)((IntValueBox)rhs).Value());
                 break;
             case ValueKind.Int16:
-                SignedValue((sbyte)((Int16Value)rhs).nyy());
+                SignedValue((sbyte)((Int16Value)rhs).UnsignedValue());
                 break;
             case ValueKind.UInt32:
                 SignedValue((sbyte)((UIntValue)rhs).GetValue7());
                 break;
-            case ValueKind.Long:
+            case ValueKind.Int64:
                 SignedValue((sbyte)((LongValue)rhs).Value());
                 break;
             case ValueKind.UInt64:
                 SignedValue((sbyte)((ULongValue)rhs).GetValue3());
                 break;
-            case ValueKind.Node:
-                SignedValue(Convert.ToSByte(((CktNode)rhs).ckt()));
+            case ValueKind.Object:
+                SignedValue(Convert.ToSByte(((CktNode)rhs).Value()));
                 break;
             case ValueKind.IntPtr:
                 // The pointer is cast to int first, then narrowed, keeping only the low eight
                 // bits.
-                SignedValue((sbyte)(int)((IntPtrValue)rhs).ciu());
+                SignedValue((sbyte)(int)((IntPtrValue)rhs).Value());
                 break;
             case ValueKind.Single:
                 SignedValue((sbyte)((FloatValue)rhs).Value());

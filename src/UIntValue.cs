@@ -7,6 +7,10 @@ internal sealed class UIntValue : ObjectWrapper
 {
   private uint storedValue;
 
+  public UIntValue() : base(ValueKind.UInt32)
+  {
+  }
+
   public uint GetValue7()
   {
     return this.storedValue;
@@ -91,9 +95,9 @@ internal sealed class UIntValue : ObjectWrapper
       case ValueKind.Byte:
         this.SetValue((uint) ((ByteValue) value).GetValue6());
         break;
-      case ValueKind.Int64:
+      case ValueKind.Char:
       {
-        this.SetValue((uint) ((Int64Value) value).GetValue5());
+        this.SetValue((uint) ((Int64Value) value).Value());
         break;
       }
       case ValueKind.Int32:
@@ -105,14 +109,14 @@ internal sealed class UIntValue : ObjectWrapper
         break;
       }
       case ValueKind.Int16:
-        this.SetValue((uint) ((Int16Value) value).ShortValue());
+        this.SetValue((uint) ((Int16Value) value).UnsignedValue());
         break;
       case ValueKind.UInt32:
       {
         this.SetValue(((UIntValue) value).GetValue7());
         break;
       }
-      case ValueKind.Long:
+      case ValueKind.Int64:
       {
         this.SetValue((uint) ((LongValue) value).Value());
         break;
@@ -121,15 +125,15 @@ internal sealed class UIntValue : ObjectWrapper
         this.SetValue((uint) ((ULongValue) value).GetValue3());
         break;
       case ValueKind.Enum:
-        this.SetValue(Convert.ToUInt32((object) ((EnumBox) value).Target()));
+        this.SetValue(Convert.ToUInt32((object) ((EnumBox) value).Target));
         break;
-      case ValueKind.Node:
-        this.SetValue(Convert.ToUInt32(((CktNode) value).GetNodeValue()));
+      case ValueKind.Object:
+        this.SetValue(Convert.ToUInt32(((CktNode) value).Value()));
         break;
       case ValueKind.IntPtr:
         // IntPtr goes through int first, so on 64-bit only the low 32 bits are kept when
         // unchecked.
-        this.SetValue((uint) (int) (IntPtr) ((IntPtrValue) value).GetPointer());
+        this.SetValue((uint) (int) (IntPtr) ((IntPtrValue) value).Value());
         break;
       case ValueKind.UIntPtr:
       {

@@ -3,6 +3,11 @@ using System.Runtime.CompilerServices;
 
 internal sealed class ULongValue : ObjectWrapper
 {
+	public ULongValue()
+		: base(ValueKind.UInt64)
+	{
+	}
+
 	public ulong GetValue3()
 	{
 		return this.value;
@@ -88,7 +93,7 @@ internal sealed class ULongValue : ObjectWrapper
 			this.SetValue((ulong)((SByteValue)value).SignedValue());
 			break;
 		case 6:
-			this.SetValue((ulong)((Int16Value)value).Value());
+			this.SetValue((ulong)((Int16Value)value).UnsignedValue());
 			break;
 		case 9:
 			this.SetValue((ulong)((UIntValue)value).GetValue7());
@@ -113,7 +118,7 @@ internal sealed class ULongValue : ObjectWrapper
 			this.SetValue((ulong)((FloatValue)value).Value());
 			break;
 		case 25:
-			this.SetValue(Convert.ToUInt64(((EnumBox)value).Target()));
+			this.SetValue(Convert.ToUInt64(((EnumBox)value).Target));
 			break;
 		default:
 			throw new ArgumentOutOfRangeException();

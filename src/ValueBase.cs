@@ -2,6 +2,11 @@ using System;
 
 internal abstract class ValueBase : ObjectWrapper
 {
+	protected ValueBase(int kind)
+		: base(kind)
+	{
+	}
+
 	/// <summary>
 	/// Any value access through this base throws, so derived types must override it.
 	/// </summary>

@@ -46,7 +46,7 @@ sealed class ValueBox : ObjectWrapper {
         SetTargetType           ( other.GetTargetType( ) );
         switch ( other.GetKind( ) ) {
             case NodeKind:
-                SetStored       ( ( (CktNode)other ).ckt( ) );
+                SetStored       ( ( (CktNode)other ).Value( ) );
                 break;
             case ValueBoxKind:
                 ValueBox        source = (ValueBox)other;

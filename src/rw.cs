@@ -13,6 +13,10 @@ internal sealed class NativeIntValue : ObjectWrapper
 {
     private nuint value;
 
+    public NativeIntValue() : base(ValueKind.UIntPtr)
+    {
+    }
+
     public nuint GetValue4()
     {
         return value;
@@ -59,7 +63,7 @@ internal sealed class NativeIntValue : ObjectWrapper
                 SetValue((System.UIntPtr) (ulong) ((IntValueBox) value).Value());
                 break;
             case 2:
-                SetValue((nuint) ((CktNode) value).GetNumber());
+                SetValue((nuint) ((CktNode) value).Value());
                 break;
             case 3:
                 SetValue((System.UIntPtr) (ulong) ((LongValue) value).Value());
@@ -67,7 +71,7 @@ internal sealed class NativeIntValue : ObjectWrapper
             case 6:
                 // Going through uint makes a negative Int16 wrap to a large unsigned value instead
                 // of being sign-extended to 64 bits.
-                SetValue((System.UIntPtr) (uint) ((Int16Value) value).GetInt16());
+                SetValue((System.UIntPtr) (uint) ((Int16Value) value).UnsignedValue());
                 break;
             case 9:
                 // On a 32-bit process a value above uint.MaxValue throws OverflowException in this
@@ -88,7 +92,7 @@ internal sealed class NativeIntValue : ObjectWrapper
                 break;
             case 25:
                 // Convert.ToUInt64 throws for negative enum values.
-                SetValue((System.UIntPtr) Convert.ToUInt64(((EnumBox) value).Target()));
+                SetValue((System.UIntPtr) Convert.ToUInt64(((EnumBox) value).Target));
                 break;
             default:
                 throw new ArgumentOutOfRangeException();
