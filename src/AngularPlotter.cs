@@ -4,52 +4,56 @@ using System.Linq;
 
 internal sealed class AngularPlotter : RenderableBase
 {
+    public AngularPlotter(RenderContext renderContext, Document2 model) : base(renderContext, model)
+    {
+    }
+
     /// <summary>
     /// Pass 0 draws three sets of grid lines, each only when its pen is set. Pass 1 draws tick
     /// labels. Other passes only run the base drawing.
     /// </summary>
-    public override void DrawPass(Element3 axis, int pass)
+    public override void Render(Element3 axis, int pass)
     {
         DrawContext context = new DrawContext();
         context.Shape = axis;
-        base.DrawPass(context.Shape, pass);
+        base.Render(context.Shape, pass);
 
-        ArcMetrics angleAxis = gul().pye();
+        ArcMetrics angleAxis = GetModel().GetArc();
         if (angleAxis == null)
         {
             throw new NullReferenceException(StringTable.Lookup(1354101522));
         }
 
-        angleAxis.__n69bb434ab98fa3517e060c19();
+        angleAxis.ApplyBounds();
 
         // Filtered once here and reused by both the grid pass and the label pass.
-        context.Angles = qmp().Where(context.fdh).ToArray();
+        context.Angles = GetMajorTickValues().Where(context.fdh).ToArray();
 
-        if (pass == 0 && gum() != null)
+        if (pass == 0 && GetExtraPen() != null)
         {
-            double[] values = context.Shape.rpr();
+            double[] values = context.Shape.GetExtraGridlines();
             if (values != null)
             {
                 for (int i = 0; i < values.Length; i++)
                 {
-                    DrawGridLine(context.Shape, angleAxis, values[i], gum());
+                    DrawGridLine(context.Shape, angleAxis, values[i], GetExtraPen());
                 }
             }
         }
 
-        if (pass == 0 && gup() != null)
+        if (pass == 0 && GetMinorPen() != null)
         {
-            foreach (double value in qmq().Where(context.fdi).ToArray())
+            foreach (double value in GetMinorTickValues().Where(context.fdi).ToArray())
             {
-                DrawGridLine(context.Shape, angleAxis, value, gup());
+                DrawGridLine(context.Shape, angleAxis, value, GetMinorPen());
             }
         }
 
-        if (pass == 0 && gun() != null)
+        if (pass == 0 && GetMajorPen() != null)
         {
             foreach (double value in context.Angles)
             {
-                DrawGridLine(context.Shape, angleAxis, value, gun());
+                DrawGridLine(context.Shape, angleAxis, value, GetMajorPen());
             }
         }
 
@@ -68,8 +72,8 @@ internal sealed class AngularPlotter : RenderableBase
     /// </summary>
     private static double GetActualAngle(Element3 axis, Element3 angleAxis)
     {
-        Point2D start = axis.__n1215a1add6dedaa1df8ef8d1(0d, angleAxis.mgm(), angleAxis);
-        Point2D end = axis.__n1215a1add6dedaa1df8ef8d1(1d, angleAxis.mgm(), angleAxis);
+        Point2D start = axis.ToScreen(0d, angleAxis.GetAngle(), angleAxis);
+        Point2D end = axis.ToScreen(1d, angleAxis.GetAngle(), angleAxis);
         return Math.Atan2(end.y - start.y, end.x - start.x);
     }
 
@@ -119,22 +123,22 @@ internal sealed class AngularPlotter : RenderableBase
 
     private void DrawCircle(Element3 axis, Element3 angleAxis, double value, SourceConfig pen)
     {
-        double angle = angleAxis.mhm();
-        Point2D center = axis.__n1215a1add6dedaa1df8ef8d1(axis.mgk(), angle, angleAxis);
-        double x = axis.__n1215a1add6dedaa1df8ef8d1(value, angle, angleAxis).X();
-        // The radius is the horizontal distance from the point at mgk() to the point at value,
-        // both taken at angle mhm().
+        double angle = angleAxis.GetOffset();
+        Point2D center = axis.ToScreen(axis.GetActualMinimum(), angle, angleAxis);
+        double x = axis.ToScreen(value, angle, angleAxis).X();
+        // The radius is the horizontal distance from the point at the axis minimum to the point at value,
+        // both taken at the angle axis offset.
         double radius = x - center.X();
         double diameter = radius * 2d;
         double left = x - diameter;
         double top = center.Y() - radius;
-        qmm().__nf7a6d411cea0ad7326fb36de(new Bounds(left, top, diameter, diameter), NamedColors.Transparent, pen.Source(), pen.Scale());
+        GetRenderContext().DrawShape(new Bounds(left, top, diameter, diameter), NamedColors.Transparent, pen.Source(), pen.Scale());
     }
 
     private void DrawArc(Element3 axis, ArcMetrics angleAxis, double value, SourceConfig pen)
     {
-        double minimum = angleAxis.mgk();
-        double maximum = angleAxis.mgj();
+        double minimum = angleAxis.GetActualMinimum();
+        double maximum = angleAxis.GetActualMaximum();
         // Ninety points per full turn. A 180° span gives 45 points, spaced evenly from minimum to
         // maximum inclusive.
         int pointCount = (int)(90d * Math.Abs(angleAxis.GetEndAngle() - angleAxis.GetStartAngle()) / 360d);
@@ -144,34 +148,46 @@ internal sealed class AngularPlotter : RenderableBase
         for (int i = 0; i < pointCount; i++)
         {
             double angle = minimum + i * step;
-            points.Add(axis.__n1215a1add6dedaa1df8ef8d1(value, angle, angleAxis));
+            points.Add(axis.ToScreen(value, angle, angleAxis));
         }
 
-        qmm().__nf7a6d411cea0ad7326fb36de(points, pen.Source(), pen.Scale(), pen.ResolveSamples(), default(Alignment3), false);
+        GetRenderContext().DrawPoints(points, pen.Source(), pen.Scale(), pen.ResolveSamples(), default(Alignment3), false);
     }
 
     private void DrawTickLabel(Element3 axis, double value, Element3 angleAxis)
     {
         double angle = GetActualAngle(axis, angleAxis);
-        // Offsets the label perpendicular to the axis by mgn(). At angle 0, dx is 0 and dy is
-        // -mgn().
-        double dx = axis.mgn() * Math.Sin(angle);
-        double dy = -axis.mgn() * Math.Cos(angle);
+        // Offsets the label perpendicular to the axis by the label offset. At angle 0, dx is 0 and dy is
+        // minus the offset.
+        double dx = axis.GetLabelOffset() * Math.Sin(angle);
+        double dy = -axis.GetLabelOffset() * Math.Cos(angle);
 
         HorizontalAlign horizontalAlignment;
         VerticalAlign verticalAlignment;
         GetTickTextAlignment(angle, out horizontalAlignment, out verticalAlignment);
 
-        Point2D position = axis.__n1215a1add6dedaa1df8ef8d1(value, angleAxis.mgm(), angleAxis);
+        Point2D position = axis.ToScreen(value, angleAxis.GetAngle(), angleAxis);
         position = new Point2D(position.X() + dx, position.Y() + dy);
 
-        string text = axis.rqa(value);
-        LabelRenderer.DrawText(qmm(), position, text, axis.qsp(), axis.ioc(), axis.qsq(), axis.iod(), axis.mgm(), horizontalAlignment, verticalAlignment, null);
+        string text = axis.Format(value);
+        LabelRenderer.DrawText(GetRenderContext(), position, text, axis.CreateStyle(), axis.ResolveFormat(), axis.ResolveNumericValue(), axis.GetWidth(), axis.GetAngle(), horizontalAlignment, verticalAlignment, null);
     }
 
     private sealed partial class DrawContext
     {
         public Element3 Shape;
         public double[] Angles;
+
+        /// <summary>The major ticks drawn: above the minimum, up to the maximum.</summary>
+        public bool fdh(double value)
+        {
+            return value > Shape.GetActualMinimum() && value <= Shape.GetActualMaximum();
+        }
+
+        /// <summary>The minor ticks drawn: within the range and not on a major tick.</summary>
+        public bool fdi(double value)
+        {
+            return value >= Shape.GetActualMinimum() && value <= Shape.GetActualMaximum() && !Angles.Contains(value);
+        }
     }
 }

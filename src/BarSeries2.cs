@@ -11,7 +11,8 @@ internal sealed class BarSeries2 : SeriesChart
     private ArgbColor primaryBrush;
     private ArgbColor secondaryBrush;
     private double barWidth;
-    
+    private int windowStartIndex;
+
     public BarSeries2()
     {
         this.PrimaryBrush(NamedColors.DarkGreen);
@@ -52,17 +53,28 @@ internal sealed class BarSeries2 : SeriesChart
         this.barWidth = value;
     }
 
+    /// <summary>The first item at or after the visible minimum found by the last Write.</summary>
+    public int GetWindowStartIndex()
+    {
+        return this.windowStartIndex;
+    }
+
+    public void SetWindowStartIndex(int value)
+    {
+        this.windowStartIndex = value;
+    }
+
     /// <summary>
     /// A negative hint falls back to the stored start index before searching by X.
     /// </summary>
     public int FindNearestIndex(double x, int hint)
     {
         if (hint < 0) {
-            hint = DefaultIndex();
+            hint = GetWindowStartIndex();
         }
         List<DataPoint3> list = Items();
         IList<DataPoint3> items = list;
-        int result = this.BinarySearchIndex(items, (DataPoint3 point) => point.X(), x, hint);
+        int result = this.FindWindowStartIndex(items, (DataPoint3 point) => point.GetX(), x, hint);
         return result;
     }
     
@@ -88,33 +100,33 @@ internal sealed class BarSeries2 : SeriesChart
         // Outline colours are the fill colours at 70% brightness.
         ArgbColor increasingLine = ResolveOrDefault(ColorExtensions.ScaleBrightness(PrimaryBrush(), 0.7), -1);
         ArgbColor decreasingLine = ResolveOrDefault(ColorExtensions.ScaleBrightness(SecondaryBrush(), 0.7), -1);
-        double minX = XAxis().ActualMinimum();
-        double maxX = XAxis().ActualMaximum();
+        double minX = XAxis().GetActualMinimum();
+        double maxX = XAxis().GetActualMaximum();
         // Stores the first index at or after the visible minimum so the next pass starts there.
-        DefaultIndex(this.FindLowerIndex(items, (DataPoint3 point) => point.X(), minX, DefaultIndex()));
-        for (int i = DefaultIndex(); i < count; i++) {
+        SetWindowStartIndex(this.FindWindowStartIndex(items, (DataPoint3 point) => point.GetX(), minX, GetWindowStartIndex()));
+        for (int i = GetWindowStartIndex(); i < count; i++) {
             DataPoint3 item = items[i];
             // Items are sorted by X (checked in Finish), so the first item past the visible
             // maximum ends the loop.
-            if (item.X() > maxX) {
+            if (item.GetX() > maxX) {
                 return;
             }
             if (IsValidPoint(item, XAxis(), YAxis())) {
                 // Equal open and close counts as decreasing.
-                ArgbColor fill = item.Close() > item.Open() ? increasingFill : decreasingFill;
-                ArgbColor line = item.Close() > item.Open() ? increasingLine : decreasingLine;
-                Point2D high = ToScreenPoint(item.X(), item.High());
-                Point2D low = ToScreenPoint(item.X(), item.Low());
-                Point2D bodyTop = ToScreenPoint(item.X(), Math.Max(item.Open(), item.Close()));
-                Point2D bodyBottom = ToScreenPoint(item.X(), Math.Min(item.Open(), item.Close()));
+                ArgbColor fill = item.GetClose() > item.GetOpen() ? increasingFill : decreasingFill;
+                ArgbColor line = item.GetClose() > item.GetOpen() ? increasingLine : decreasingLine;
+                Point2D high = ToScreenPoint(item.GetX(), item.GetHigh());
+                Point2D low = ToScreenPoint(item.GetX(), item.GetLow());
+                Point2D bodyTop = ToScreenPoint(item.GetX(), Math.Max(item.GetOpen(), item.GetClose()));
+                Point2D bodyBottom = ToScreenPoint(item.GetX(), Math.Min(item.GetOpen(), item.GetClose()));
                 if (Scale() > 0.0 && Mode() != Alignment.None) {
                     // The wick is drawn in two pieces, above and below the body, so it does not
                     // show through the fill.
                     DrawingExtensions.DrawSimplifiedPolyline(rc, clip, new Point2D[] { high, bodyTop }, 0.0, line, Scale(), dashes, Options(), true, null, null);
                     DrawingExtensions.DrawSimplifiedPolyline(rc, clip, new Point2D[] { bodyBottom, low }, 0.0, line, Scale(), dashes, Options(), true, null, null);
                 }
-                Point2D corner1 = ToScreenPoint(item.X() - halfWidth, item.Open());
-                Point2D corner2 = ToScreenPoint(item.X() + halfWidth, item.Close());
+                Point2D corner1 = ToScreenPoint(item.GetX() - halfWidth, item.GetOpen());
+                Point2D corner2 = ToScreenPoint(item.GetX() + halfWidth, item.GetClose());
                 // FromCorners normalises the corners whichever of open or close is higher on
                 // screen.
                 Bounds body = Bounds.FromCorners(corner1.x, corner1.y, corner2.x, corner2.y);
@@ -153,37 +165,37 @@ internal sealed class BarSeries2 : SeriesChart
             return result;
         }
         var n = Items().Count;
-        DoublePoint target = ToScreenPoint(point);
+        DoublePoint target = InverseTransform(point);
         double x = target.GetX();
         // Pointers more than one minimum gap beyond the first or last X give no hit.
-        if (x > Items()[n - 1].X() + this.dx || x < Items()[0].X() - this.dx) {
+        if (x > Items()[n - 1].GetX() + this.dx || x < Items()[0].GetX() - this.dx) {
             HitResult result = null;
             return result;
         }
         List<DataPoint3> list = Items();
-        var n2 = this.BinarySearchIndex(list, (DataPoint3 item) => item.X(), x, DefaultIndex());
+        var n2 = this.FindWindowStartIndex(list, (DataPoint3 item) => item.GetX(), x, GetWindowStartIndex());
         // Compares the found item with its right neighbour and keeps the closer, taking the lower
         // index on ties.
         int num = n2 + 1 < Items().Count ? n2 + 1 : n2;
-        Func<DataPoint3, double> func = (DataPoint3 item) => Math.Abs(item.X() - target.GetX());
+        Func<DataPoint3, double> func = (DataPoint3 item) => Math.Abs(item.GetX() - target.GetX());
         int num2 = (func(Items()[n2]) <= func(Items()[num])) ? n2 : num;
         var dataPoint = Items()[num2];
-        DoublePoint pt2 = new DoublePoint(dataPoint.X(), dataPoint.Close());
+        DoublePoint pt2 = new DoublePoint(dataPoint.GetX(), dataPoint.GetClose());
         HitResult hit = new HitResult();
-        hit.AddParameter(this);
-        hit.AddParameter(pt2);
-        hit.AddParameter(ToScreenPoint(pt2));
-        hit.AddParameter(dataPoint);
-        hit.AddParameter(num2);
-        hit.AddParameter(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), dataPoint, new object[]
+        hit.SetSeries(this);
+        hit.SetDataPoint(pt2);
+        hit.SetPosition(ToScreenPoint(pt2));
+        hit.SetItem(dataPoint);
+        hit.SetIndex(num2);
+        hit.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), dataPoint, new object[]
         {
                 GetLabel(),
                 XAxis().Title() ?? StringTable.Lookup(1354098691),
-                XAxis().FormatValue(dataPoint.X()),
-                YAxis().FormatValue(dataPoint.High()),
-                YAxis().FormatValue(dataPoint.Low()),
-                YAxis().FormatValue(dataPoint.Open()),
-                YAxis().FormatValue(dataPoint.Close())
+                XAxis().FormatValue(dataPoint.GetX()),
+                YAxis().FormatValue(dataPoint.GetHigh()),
+                YAxis().FormatValue(dataPoint.GetLow()),
+                YAxis().FormatValue(dataPoint.GetOpen()),
+                YAxis().FormatValue(dataPoint.GetClose())
         }));
         return hit;
     }
@@ -199,7 +211,7 @@ internal sealed class BarSeries2 : SeriesChart
         int count = items.Count;
         this.dx = double.MaxValue;
         for (int i = 1; i < count; i++) {
-            this.dx = Math.Min(this.dx, items[i].X() - items[i - 1].X());
+            this.dx = Math.Min(this.dx, items[i].GetX() - items[i - 1].GetX());
             if (this.dx < 0.0) {
                 throw new ArgumentException(StringTable.Lookup(1353979250));
             }

@@ -3,6 +3,10 @@ using System.Linq;
 
 internal sealed partial class CircleLayerRenderer : RenderableBase
 {
+	public CircleLayerRenderer(RenderContext renderContext, Document2 model) : base(renderContext, model)
+	{
+	}
+
 	public override void Render(Element3 element, int pass)
 	{
 		RenderState state = new RenderState();
@@ -14,37 +18,37 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 
 		base.Render(state.settings, pass);
 
-		state.projection = GetLayer().GetPlot();
+		state.projection = GetModel().GetPlot();
 
 		if (state.projection == null)
 			throw new InvalidOperationException(StringTable.Lookup(1354102234));
 
 		// Angles are divided by the angle scale before the spans and step counts are taken.
-		state.startAngle = arc.GetStartAngle() / arc.GetAngleScale();
-		state.endAngle = arc.GetEndAngle() / arc.GetAngleScale();
+		state.startAngle = arc.GetStartAngle() / arc.GetScale();
+		state.endAngle = arc.GetEndAngle() / arc.GetScale();
 
 		double span = Math.Abs(state.endAngle - state.startAngle);
 
-		state.pixelScale = state.settings.GetScaleFactor() * 0.001;
+		state.pixelScale = state.settings.GetActualMinorStep() * 0.001;
 
-		if (GetMinorGridStyle() != null)
+		if (GetMinorPen() != null)
 		{
 			// Minor lines: one per step across the span plus one for the end, for example span 90
 			// and step 10 gives 10 lines.
 			int minorCount = Math.Abs((int)(span / state.settings.GetMinorStep()));
 
-			foreach (Point2D point in GetMinorAngles()
+			foreach (Point2D point in GetMinorTickValues()
 				.Where(state.IsMinorAngle)
 				.Take(minorCount + 1)
 				.Select(state.ToMinorPoint))
 			{
 				DrawingExtensions.DrawLineSegment(
 					GetRenderContext(),
-					state.projection.GetCenter().x,
-					state.projection.GetCenter().y,
+					state.projection.Center().x,
+					state.projection.Center().y,
 					point.x,
 					point.y,
-					GetMinorGridStyle(),
+					GetMinorPen(),
 					false);
 			}
 		}
@@ -59,9 +63,9 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 		if (!isFullCircle)
 			majorCount++;
 
-		if (GetMajorGridStyle() != null)
+		if (GetMajorPen() != null)
 		{
-			var majorPoints = GetMajorAngles()
+			var majorPoints = GetMajorTickValues()
 				.Where(state.IsMajorAngle)
 				.Take(majorCount)
 				.Select(state.ToMajorPoint)
@@ -71,22 +75,22 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 			{
 				DrawingExtensions.DrawLineSegment(
 					GetRenderContext(),
-					state.projection.GetCenter().x,
-					state.projection.GetCenter().y,
+					state.projection.Center().x,
+					state.projection.Center().y,
 					point.x,
 					point.y,
-					GetMajorGridStyle(),
+					GetMajorPen(),
 					false);
 			}
 		}
 
-		foreach (double value in GetLabelAngles().Take(majorCount))
+		foreach (double value in GetMajorLabelValues().Take(majorCount))
 		{
-			Point2D position = state.projection.Transform(state.projection.GetRadius(), value, state.settings);
+			Point2D position = state.projection.ToScreen(state.projection.GetActualMaximum(), value, state.settings);
 
 			double angle = Math.Atan2(
-				position.y - state.projection.GetCenter().y,
-				position.x - state.projection.GetCenter().x);
+				position.y - state.projection.Center().y,
+				position.x - state.projection.Center().x);
 
 			position.x += Math.Cos(angle) * state.settings.GetLabelOffset();
 			position.y += Math.Sin(angle) * state.settings.GetLabelOffset();
@@ -94,7 +98,7 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 			// Converts radians to degrees.
 			angle *= 57.29577951308232;
 
-			string text = state.settings.FormatLabel(value);
+			string text = state.settings.Format(value);
 
 			HorizontalAlign horizontal = HorizontalAlign.Left;
 			VerticalAlign vertical = VerticalAlign.Middle;
@@ -119,10 +123,10 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 				GetRenderContext(),
 				position,
 				text,
-				state.settings.GetTextColor(),
-				state.settings.GetFont(),
-				state.settings.GetFontSize(),
-				state.settings.GetFontWeight(),
+				state.settings.CreateStyle(),
+				state.settings.ResolveFormat(),
+				state.settings.ResolveNumericValue(),
+				state.settings.GetWidth(),
 				angle,
 				horizontal,
 				vertical,
@@ -138,5 +142,27 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 		public CircleLayerRenderer owner;
 		public Plot projection;
 		public Element3 settings;
+
+		// Tick values within the angle span, give or take a thousandth of the minor step.
+		public bool IsMinorAngle(double value)
+		{
+			return value >= Math.Min(startAngle, endAngle) - pixelScale && value <= Math.Max(startAngle, endAngle) + pixelScale;
+		}
+
+		public bool IsMajorAngle(double value)
+		{
+			return IsMinorAngle(value);
+		}
+
+		// The end of a spoke: the tick's angle on the magnitude axis' outer circle.
+		public Point2D ToMinorPoint(double value)
+		{
+			return projection.ToScreen(projection.GetActualMaximum(), value, settings);
+		}
+
+		public Point2D ToMajorPoint(double value)
+		{
+			return ToMinorPoint(value);
+		}
 	}
 }

@@ -41,6 +41,8 @@ internal sealed class Document2 : EventRelay, Element2
     private Element3 defaultXAxis;
     private Element3 defaultYAxis;
     private IRenderable defaultColorAxis;
+    private ArcMetrics defaultArc;
+    private Plot defaultPlot;
     private Chart view;
     private HitResult trackerHit;
 
@@ -103,6 +105,12 @@ internal sealed class Document2 : EventRelay, Element2
     public Element3 GetDefaultYAxis() => defaultYAxis;
 
     public IRenderable GetDefaultColorAxis() => defaultColorAxis;
+
+    /// <summary>The first angle axis of a polar chart; null when the model has none.</summary>
+    public ArcMetrics GetArc() => defaultArc;
+
+    /// <summary>The first magnitude axis of a polar chart; null when the model has none.</summary>
+    public Plot GetPlot() => defaultPlot;
 
     public Chart GetView() => view;
 
@@ -280,6 +288,8 @@ internal sealed class Document2 : EventRelay, Element2
         defaultXAxis = axes.FirstOrDefault(axis => axis.IsHorizontal() && axis.SupportsNumbers());
         defaultYAxis = axes.FirstOrDefault(axis => axis.IsVertical() && axis.SupportsNumbers());
         defaultColorAxis = axes.OfType<IRenderable>().FirstOrDefault();
+        defaultArc = axes.OfType<ArcMetrics>().FirstOrDefault();
+        defaultPlot = axes.OfType<Plot>().FirstOrDefault();
         if (!visible.Any(item => item.CanRead()))
         {
             return;

@@ -46,6 +46,10 @@ internal abstract class Element3 : FormatterBase
     private double offset;
     private Point2D screenMin;
     private Point2D screenMax;
+    private double[] extraGridlines;
+    private double labelOffset;
+    private double angle;
+    private Alignment3 capStyle;
 
     protected Element3()
     {
@@ -73,6 +77,8 @@ internal abstract class Element3 : FormatterBase
         actualMinimum = double.NaN;
         actualMaximum = double.NaN;
         scale = 1d;
+        SetLabelOffset(4d);
+        SetCapStyle(Alignment3.Miter);
     }
 
     public string GetKey() => key;
@@ -217,6 +223,26 @@ internal abstract class Element3 : FormatterBase
     public void SetScreenMin(Point2D value) => screenMin = value;
 
     public Point2D GetScreenMax() => screenMax;
+
+    /// <summary>Values at which a polar axis draws extra grid lines; null draws none.</summary>
+    public double[] GetExtraGridlines() => extraGridlines;
+
+    public void SetExtraGridlines(double[] value) => extraGridlines = value;
+
+    /// <summary>The distance between a polar axis' ticks and its labels.</summary>
+    public double GetLabelOffset() => labelOffset;
+
+    public void SetLabelOffset(double value) => labelOffset = value;
+
+    /// <summary>The rotation of a polar axis' labels in degrees; on an angle axis also the direction along which the magnitude labels run.</summary>
+    public double GetAngle() => angle;
+
+    public void SetAngle(double value) => angle = value;
+
+    /// <summary>The line join of the grid lines a polar axis draws.</summary>
+    public Alignment3 GetCapStyle() => capStyle;
+
+    public void SetCapStyle(Alignment3 value) => capStyle = value;
 
     public void SetScreenMax(Point2D value) => screenMax = value;
 

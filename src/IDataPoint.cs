@@ -2,7 +2,7 @@
 /// A point of a scatter series: x and y, an optional marker size and colour value (NaN when not
 /// given) and an optional tag.
 /// </summary>
-internal abstract class IDataPoint
+internal class IDataPoint
 {
     private readonly double first;
     private readonly double second;
@@ -10,7 +10,7 @@ internal abstract class IDataPoint
     private readonly double fourth;
     private readonly object tag;
 
-    protected IDataPoint(double first, double second, double third, double fourth, object tag)
+    public IDataPoint(double first, double second, double third, double fourth, object tag)
     {
         this.first = first;
         this.second = second;
@@ -34,5 +34,8 @@ internal abstract class IDataPoint
     public object GetTag() => tag;
 
     /// <summary>The point as the code that would create it.</summary>
-    public abstract string ToDisplayString();
+    public virtual string ToDisplayString()
+    {
+        return StringFormatter.FormatCall(GetType(), "{0},{1},{2},{3}", new object[] { first, second, third, fourth });
+    }
 }

@@ -51,7 +51,7 @@ internal class Plot : Axis
     public override void Render(RenderContext context, int pass)
     {
         AngularPlotter plotter = new AngularPlotter(context, GetHost());
-        plotter.DrawPass(this, pass);
+        plotter.Render(this, pass);
     }
 
     public override Point2D ToScreen(double x, double y, Element3 element)

@@ -1,6 +1,6 @@
 internal sealed class PolarLabelArc : ArcMetrics
 {
-  public override void Paint(RenderContext context, int index)
+  public override void Render(RenderContext context, int index)
   {
     PolarLabelRenderer renderer = new PolarLabelRenderer(context, base.GetHost());
     // Each call builds a fresh renderer over the given context and this arc's host.

@@ -3,6 +3,10 @@ using System.Linq;
 
 internal sealed partial class PolarLabelRenderer : RenderableBase
 {
+	public PolarLabelRenderer(RenderContext renderContext, Document2 model) : base(renderContext, model)
+	{
+	}
+
 	public override void Render(Element3 element, int pass)
 	{
 		RenderState state = new RenderState();
@@ -10,7 +14,7 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 		state.Series = element;
 		ArcMetrics arcMetrics = (ArcMetrics)state.Series;
 		base.Render(state.Series, pass);
-		state.Plot = this.GetModel().GetPolarPlot();
+		state.Plot = this.GetModel().GetPlot();
 		if (state.Plot == null)
 		{
 			throw new InvalidOperationException(StringTable.Lookup(1354102234));
@@ -20,7 +24,7 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 		state.StartAngle = arcMetrics.GetStartAngle() / arcMetrics.GetScale();
 		state.EndAngle = arcMetrics.GetEndAngle() / arcMetrics.GetScale();
 		double num = Math.Abs(state.EndAngle - state.StartAngle);
-		state.Step = state.Series.GetRange() * 0.001;
+		state.Step = state.Series.GetActualMinorStep() * 0.001;
 		if (this.GetMinorPen() != null)
 		{
 			// Limits the drawn minor spokes to the sweep divided by the minor step, plus one.
@@ -28,7 +32,7 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 			foreach (Point2D minorPoint in from value in this.GetMinorTickValues().Where(new Func<double, bool>(state.IsInMinorRange)).Take(val + 1)
 			select state.GetMinorPoint(value))
 			{
-				DrawingExtensions.DrawLineSegment(this.GetRenderContext(), state.Plot.GetMidPoint().x, state.Plot.GetMidPoint().y, minorPoint.x, minorPoint.y, this.GetMinorPen(), false);
+				DrawingExtensions.DrawLineSegment(this.GetRenderContext(), state.Plot.Center().x, state.Plot.Center().y, minorPoint.x, minorPoint.y, this.GetMinorPen(), false);
 			}
 		}
 		bool isFullCircle = Math.Abs(Math.Abs(Math.Max(arcMetrics.GetEndAngle(), arcMetrics.GetStartAngle()) - Math.Min(arcMetrics.GetStartAngle(), arcMetrics.GetEndAngle())) - 360.0) < 0.001;
@@ -44,16 +48,16 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 			foreach (Point2D majorPoint in (from value in this.GetMajorTickValues().Where(new Func<double, bool>(state.IsInMajorRange)).Take(num2)
 			select state.GetMajorPoint(value)).ToArray<Point2D>())
 			{
-				DrawingExtensions.DrawLineSegment(this.GetRenderContext(), state.Plot.GetMidPoint().x, state.Plot.GetMidPoint().y, majorPoint.x, majorPoint.y, this.GetMajorPen(), false);
+				DrawingExtensions.DrawLineSegment(this.GetRenderContext(), state.Plot.Center().x, state.Plot.Center().y, majorPoint.x, majorPoint.y, this.GetMajorPen(), false);
 			}
 		}
 		foreach (double num3 in this.GetMajorLabelValues().Take(num2))
 		{
-			Point2D point = this.ClipToBounds(state.Plot.GetMaximum(), num3, state.Series, this.GetModel().GetPlotArea(), state.Plot.GetMidPoint());
-			double num4 = Math.Atan2(point.y - state.Plot.GetMidPoint().y, point.x - state.Plot.GetMidPoint().x);
+			Point2D point = this.ClipToBounds(state.Plot.GetMaximum(), num3, state.Series, this.GetModel().GetPlotArea(), state.Plot.Center());
+			double num4 = Math.Atan2(point.y - state.Plot.Center().y, point.x - state.Plot.Center().x);
 			// Converts radians to degrees; the factor is pi/180.
 			num4 /= 0.017453292519943295;
-			string text = state.Series.FormatValue(num3);
+			string text = state.Series.Format(num3);
 			HorizontalAlign horizontalAlign = HorizontalAlign.Center;
 			VerticalAlign verticalAlign = VerticalAlign.Middle;
 			Bounds bounds = this.GetModel().GetPlotArea();
@@ -63,25 +67,25 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 			{
 				horizontalAlign = HorizontalAlign.Center;
 				verticalAlign = VerticalAlign.Top;
-				point.y += state.Series.GetLabelPadding();
+				point.y += state.Series.GetLabelOffset();
 			}
 			else if (point.Y() >= bounds.Top())
 			{
 				horizontalAlign = HorizontalAlign.Center;
 				verticalAlign = VerticalAlign.Bottom;
-				point.y -= state.Series.GetLabelPadding();
+				point.y -= state.Series.GetLabelOffset();
 			}
 			else if (point.X() <= bounds.Left())
 			{
 				horizontalAlign = HorizontalAlign.Left;
 				verticalAlign = VerticalAlign.Middle;
-				point.x += state.Series.GetLabelPadding();
+				point.x += state.Series.GetLabelOffset();
 			}
 			else if (point.X() >= bounds.Right())
 			{
 				horizontalAlign = HorizontalAlign.Right;
 				verticalAlign = VerticalAlign.Middle;
-				point.x -= state.Series.GetLabelPadding();
+				point.x -= state.Series.GetLabelOffset();
 			}
 			// Labels within 10 degrees of vertical are set flat, and those pointing left are
 			// turned by 180 degrees. The angle is not passed to DrawText, which gets a rotation of
@@ -95,7 +99,7 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 				num4 -= 180.0;
 			}
 			Point2D labelPosition = point;
-			LabelRenderer.DrawText(this.GetRenderContext(), labelPosition, text, state.Series.GetTextColor(), state.Series.GetFontName(), state.Series.GetFontSize(), state.Series.GetFontWeight(), 0.0, horizontalAlign, verticalAlign, null);
+			LabelRenderer.DrawText(this.GetRenderContext(), labelPosition, text, state.Series.CreateStyle(), state.Series.ResolveFormat(), state.Series.ResolveNumericValue(), state.Series.GetWidth(), 0.0, horizontalAlign, verticalAlign, null);
 		}
 	}
 
@@ -169,5 +173,27 @@ internal sealed partial class PolarLabelRenderer : RenderableBase
 		public Plot Plot;
 
 		public Element3 Series;
+
+		// Tick values within the angle span, give or take a thousandth of the minor step.
+		public bool IsInMinorRange(double value)
+		{
+			return value >= Math.Min(StartAngle, EndAngle) - Step && value <= Math.Max(StartAngle, EndAngle) + Step;
+		}
+
+		public bool IsInMajorRange(double value)
+		{
+			return IsInMinorRange(value);
+		}
+
+		// The end of a spoke: where the ray from the centre at the tick's angle leaves the plot area.
+		public Point2D GetMinorPoint(double value)
+		{
+			return Owner.ClipToBounds(Plot.GetActualMaximum(), value, Series, Owner.GetModel().GetPlotArea(), Plot.Center());
+		}
+
+		public Point2D GetMajorPoint(double value)
+		{
+			return GetMinorPoint(value);
+		}
 	}
 }

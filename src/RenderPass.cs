@@ -8,6 +8,9 @@ using System.Linq;
 /// </summary>
 internal sealed class RenderPass : RenderableBase
 {
+public RenderPass(global::RenderContext renderContext, Document2 model) : base(renderContext, model)
+{
+}
 /// <summary>
 /// Pass 0 draws the minor rings and then the major rings, and pass 1 draws only the labels. The
 /// ring radii are always worked out, because both passes need them.
@@ -17,38 +20,38 @@ public override void Render(Element3 element, int pass)
     var context = new RenderPass.RenderContext();
     context.Observer = element;
     base.Render(context.Observer, pass);
-    var arc = GetLayout().GetArc();
-    var plot = GetLayout().GetPlot();
+    var arc = GetModel().GetArc();
+    var plot = GetModel().GetPlot();
     // The arc metrics supply the angle offset and the label angle, so nothing can be drawn without
     // them.
     if (arc == null)
     {
         throw new System.NullReferenceException(StringTable.Lookup(1354101522));
     }
-    arc.Update();
-    var bounds = context.Observer.GetView().GetBounds();
-    var center = plot.GetCenter();
+    arc.ApplyBounds();
+    var bounds = context.Observer.GetHost().GetPlotArea();
+    var center = plot.Center();
     // These are screen distances from the plot center to each view edge. A ring whose screen
     // radius exceeds one of them crosses that edge.
     var bottomDistance = Math.Abs(bounds.Bottom() - center.Y());
-    bounds = context.Observer.GetView().GetBounds();
-    center = plot.GetCenter();
+    bounds = context.Observer.GetHost().GetPlotArea();
+    center = plot.Center();
     var topDistance = Math.Abs(bounds.Top() - center.Y());
-    bounds = context.Observer.GetView().GetBounds();
-    center = plot.GetCenter();
+    bounds = context.Observer.GetHost().GetPlotArea();
+    center = plot.Center();
     var leftDistance = Math.Abs(bounds.Left() - center.X());
-    bounds = context.Observer.GetView().GetBounds();
-    center = plot.GetCenter();
+    bounds = context.Observer.GetHost().GetPlotArea();
+    center = plot.Center();
     var rightDistance = Math.Abs(bounds.Right() - center.X());
-    context.Observer.GetView().GetBounds();
-    var viewBounds = context.Observer.GetView().GetBounds();
-    center = plot.GetCenter();
+    context.Observer.GetHost().GetPlotArea();
+    var viewBounds = context.Observer.GetHost().GetPlotArea();
+    center = plot.Center();
     var shiftX = -center.X();
-    center = plot.GetCenter();
+    center = plot.Center();
     var relativeBounds = viewBounds.Offset(shiftX, -center.Y());
     // The view rectangle is shifted so the center is the origin, then converted to value units.
     // Bottom and top are swapped here.
-    var valueBounds = new Bounds(new Point2D(context.Observer.ScreenToValue(relativeBounds.Left()), context.Observer.ScreenToValue(relativeBounds.Bottom())), new Point2D(context.Observer.ScreenToValue(relativeBounds.Right()), context.Observer.ScreenToValue(relativeBounds.Top())));
+    var valueBounds = new Bounds(new Point2D(context.Observer.InverseTransform(relativeBounds.Left()), context.Observer.InverseTransform(relativeBounds.Bottom())), new Point2D(context.Observer.InverseTransform(relativeBounds.Right()), context.Observer.InverseTransform(relativeBounds.Top())));
     // These are the corner directions in degrees, measured clockwise from the positive x axis to
     // match the arc angles. 57.29577951308232 is 180/π.
     var bottomRightAngle = -57.29577951308232 * Math.Atan2(valueBounds.Bottom(), valueBounds.Right());
@@ -72,30 +75,30 @@ public override void Render(Element3 element, int pass)
     var topRightRadius = Math.Sqrt(Math.Pow(relativeBounds.Top(), 2) + Math.Pow(relativeBounds.Right(), 2));
     // This is the largest corner distance in value units. A ring beyond every corner lies fully
     // outside the view.
-    context.MaxRadius = new double[] { context.Observer.ScreenToValue(bottomRightRadius), context.Observer.ScreenToValue(bottomLeftRadius), context.Observer.ScreenToValue(topLeftRadius), context.Observer.ScreenToValue(topRightRadius) }.Max();
+    context.MaxRadius = new double[] { context.Observer.InverseTransform(bottomRightRadius), context.Observer.InverseTransform(bottomLeftRadius), context.Observer.InverseTransform(topLeftRadius), context.Observer.InverseTransform(topRightRadius) }.Max();
     var majorRadii = new System.Collections.Generic.List<double>();
-    majorRadii.AddRange(GetMajorRadii());
+    majorRadii.AddRange(GetMajorTickValues());
     // The configured radii are extended by their last step until they pass the limit, so rings
     // keep going to the farthest corner even if the configured list stops short.
     this.ExtendToLimit(ref majorRadii, context.MaxRadius);
     var minorRadii = new System.Collections.Generic.List<double>();
-    minorRadii.AddRange(GetMinorRadii());
+    minorRadii.AddRange(GetMinorTickValues());
     this.ExtendToLimit(ref minorRadii, context.MaxRadius);
     var labelRadii = new System.Collections.Generic.List<double>();
     // This normalizes the label angle to 0..360. For example, -30 becomes 330.
-    var labelAngle = (360 + arc.LabelAngle()) % 360;
+    var labelAngle = (360 + arc.GetAngle()) % 360;
     // Labels only reach the view edge along the label direction, not the farthest corner, so no
     // label falls outside the view.
     var labelLimit = this.DistanceToEdge(labelAngle, valueBounds);
-    labelRadii.AddRange(GetMajorRadii());
+    labelRadii.AddRange(GetMajorTickValues());
     this.ExtendToLimit(ref labelRadii, labelLimit);
     context.VisibleAngles = majorRadii.Where(value => value <= context.MaxRadius).ToArray();
-    if (pass == 0 && GetMinorGridConfig() != null)
+    if (pass == 0 && GetMinorPen() != null)
     {
-        var minorConfig = GetMinorGridConfig();
+        var minorConfig = GetMinorPen();
         foreach (var radius in minorRadii.Where(value => value <= context.MaxRadius).ToArray())
         {
-            var screenRadius = context.Observer.ValueToScreen(radius);
+            var screenRadius = context.Observer.Transform(radius);
             var rightStart = 0.0;
             var bottomStart = 90.0;
             var bottomEnd = 90.0;
@@ -140,54 +143,54 @@ public override void Render(Element3 element, int pass)
             {
                 if (rightStart < bottomRightAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, rightStart + arc.AngleOffset(), bottomRightAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, rightStart + arc.GetOffset(), bottomRightAngle + arc.GetOffset());
                 }
                 if (bottomRightAngle < bottomStart)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, bottomRightAngle + arc.AngleOffset(), bottomStart + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, bottomRightAngle + arc.GetOffset(), bottomStart + arc.GetOffset());
                 }
             }
             if (screenRadius <= bottomLeftRadius)
             {
                 if (bottomEnd < bottomLeftAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, bottomEnd + arc.AngleOffset(), bottomLeftAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, bottomEnd + arc.GetOffset(), bottomLeftAngle + arc.GetOffset());
                 }
                 if (bottomLeftAngle < leftStart)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, bottomLeftAngle + arc.AngleOffset(), leftStart + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, bottomLeftAngle + arc.GetOffset(), leftStart + arc.GetOffset());
                 }
             }
             if (screenRadius <= topLeftRadius)
             {
                 if (leftEnd < topLeftAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, leftEnd + arc.AngleOffset(), topLeftAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, leftEnd + arc.GetOffset(), topLeftAngle + arc.GetOffset());
                 }
                 if (topLeftAngle < topStart)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, topLeftAngle + arc.AngleOffset(), topStart + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, topLeftAngle + arc.GetOffset(), topStart + arc.GetOffset());
                 }
             }
             if (screenRadius <= topRightRadius)
             {
                 if (topEnd < topRightAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, topEnd + arc.AngleOffset(), topRightAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, topEnd + arc.GetOffset(), topRightAngle + arc.GetOffset());
                 }
                 if (topRightAngle < rightEnd)
                 {
-                    this.DrawArc(context.Observer, arc, radius, minorConfig, topRightAngle + arc.AngleOffset(), rightEnd + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, minorConfig, topRightAngle + arc.GetOffset(), rightEnd + arc.GetOffset());
                 }
             }
         }
     }
-    if (pass == 0 && GetMajorGridConfig() != null)
+    if (pass == 0 && GetMajorPen() != null)
     {
-        var majorConfig = GetMajorGridConfig();
+        var majorConfig = GetMajorPen();
         foreach (var radius in context.VisibleAngles)
         {
-            var screenRadius = context.Observer.ValueToScreen(radius);
+            var screenRadius = context.Observer.Transform(radius);
             var rightStart = 0.0;
             var bottomStart = 90.0;
             var bottomEnd = 90.0;
@@ -226,44 +229,44 @@ public override void Render(Element3 element, int pass)
             {
                 if (rightStart < bottomRightAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, rightStart + arc.AngleOffset(), bottomRightAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, rightStart + arc.GetOffset(), bottomRightAngle + arc.GetOffset());
                 }
                 if (bottomRightAngle < bottomStart)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, bottomRightAngle + arc.AngleOffset(), bottomStart + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, bottomRightAngle + arc.GetOffset(), bottomStart + arc.GetOffset());
                 }
             }
             if (screenRadius <= bottomLeftRadius)
             {
                 if (bottomEnd < bottomLeftAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, bottomEnd + arc.AngleOffset(), bottomLeftAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, bottomEnd + arc.GetOffset(), bottomLeftAngle + arc.GetOffset());
                 }
                 if (bottomLeftAngle < leftStart)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, bottomLeftAngle + arc.AngleOffset(), leftStart + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, bottomLeftAngle + arc.GetOffset(), leftStart + arc.GetOffset());
                 }
             }
             if (screenRadius <= topLeftRadius)
             {
                 if (leftEnd < topLeftAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, leftEnd + arc.AngleOffset(), topLeftAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, leftEnd + arc.GetOffset(), topLeftAngle + arc.GetOffset());
                 }
                 if (topLeftAngle < topStart)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, topLeftAngle + arc.AngleOffset(), topStart + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, topLeftAngle + arc.GetOffset(), topStart + arc.GetOffset());
                 }
             }
             if (screenRadius <= topRightRadius)
             {
                 if (topEnd < topRightAngle)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, topEnd + arc.AngleOffset(), topRightAngle + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, topEnd + arc.GetOffset(), topRightAngle + arc.GetOffset());
                 }
                 if (topRightAngle < rightEnd)
                 {
-                    this.DrawArc(context.Observer, arc, radius, majorConfig, topRightAngle + arc.AngleOffset(), rightEnd + arc.AngleOffset());
+                    this.DrawArc(context.Observer, arc, radius, majorConfig, topRightAngle + arc.GetOffset(), rightEnd + arc.GetOffset());
                 }
             }
         }
@@ -337,8 +340,8 @@ private void ExtendToLimit(ref System.Collections.Generic.List<double> values, d
 /// </summary>
 private static double GetAxisDirection(Element3 element, Element3 axis)
 {
-    var start = element.PolarToPoint(0.0, axis.Angle(), axis);
-    var end = element.PolarToPoint(1.0, axis.Angle(), axis);
+    var start = element.ToScreen(0.0, axis.GetAngle(), axis);
+    var end = element.ToScreen(1.0, axis.GetAngle(), axis);
     return Math.Atan2(end.y - start.y, end.x - start.x);
 }
 /// <summary>
@@ -374,7 +377,7 @@ private void DrawArc(Element3 element, ArcMetrics arc, double radius, SourceConf
     // For degree spans this takes about one point per 2°. When the metrics report radians, the
     // spans are converted first and the count uses a span/2π scale instead.
     var pointCount = (int)(180.0 * Math.Abs(endAngle - startAngle) / 360.0);
-    if (arc.HalfTurn() == 3.1415926535897931 || arc.FullTurn() == 6.2831853071795862)
+    if (arc.Scale() == 3.1415926535897931 || arc.GetActualMaximum() == 6.2831853071795862)
     {
         pointCount = (int)(180.0 * Math.Abs(endAngle - startAngle) / 6.2831853071795862);
         startAngle *= 0.017453292519943295;
@@ -388,22 +391,22 @@ private void DrawArc(Element3 element, ArcMetrics arc, double radius, SourceConf
     for (var num = 0; num < pointCount; ++num)
     {
         var angle = startAngle + num * step;
-        var point = element.PolarToPoint(radius, angle, arc);
+        var point = element.ToScreen(radius, angle, arc);
         points.Add(point);
     }
-    GetContext().DrawLines(points, config.Source(), config.Scale(), config.ResolveSamples(), Alignment3.AUTO, false);
+    GetRenderContext().DrawPoints(points, config.Source(), config.Scale(), config.ResolveSamples(), Alignment3.AUTO, false);
 }
 private void DrawRadiusLabel(Element3 element, double radius, Element3 axis)
 {
     var direction = RenderPass.GetAxisDirection(element, axis);
     // The label is pushed perpendicular to the axis direction by the label offset.
-    var offsetX = element.LabelOffset() * Math.Sin(direction);
-    var offsetY = -element.LabelOffset() * Math.Cos(direction);
+    var offsetX = element.GetLabelOffset() * Math.Sin(direction);
+    var offsetY = -element.GetLabelOffset() * Math.Cos(direction);
     RenderPass.GetLabelAlignment(direction, out var horizontal, out var vertical);
-    var position = element.PolarToPoint(radius, axis.Angle(), axis);
+    var position = element.ToScreen(radius, axis.GetAngle(), axis);
     position = new Point2D(position.X() + offsetX, position.Y() + offsetY);
-    var text = element.FormatLabel(radius);
-    LabelRenderer.DrawText(GetContext(), position, text, element.LabelColor(), element.LabelFont(), element.LabelFontSize(), element.LabelSpacing(), element.Angle(), horizontal, vertical, default);
+    var text = element.Format(radius);
+    LabelRenderer.DrawText(GetRenderContext(), position, text, element.CreateStyle(), element.ResolveFormat(), element.ResolveNumericValue(), element.GetWidth(), element.GetAngle(), horizontal, vertical, default);
 }
 private sealed class RenderContext
 {

@@ -365,19 +365,19 @@ internal sealed partial class RecordMapper
     protected override void InitializeBindings()
     {
         DataBinder<IDataPoint> binder = new DataBinder<IDataPoint>();
-        binder.AddBinding(GetDataFieldX(), double.NaN);
-        binder.AddBinding(GetDataFieldY(), double.NaN);
-        binder.AddBinding(GetDataFieldSize(), double.NaN);
-        binder.AddBinding(GetDataFieldValue(), double.NaN);
-        binder.AddBinding<object>(GetDataFieldTag(), null);
-        System.Collections.Generic.List<IDataPoint> points = GetItemsSourcePoints();
-        System.Collections.IEnumerable source = GetItemsSource();
+        binder.AddColumn(DataFieldX, double.NaN);
+        binder.AddColumn(DataFieldY, double.NaN);
+        binder.AddColumn(DataFieldSize, double.NaN);
+        binder.AddColumn(DataFieldValue, double.NaN);
+        binder.AddColumn<object>(DataFieldTag, null);
+        System.Collections.Generic.List<IDataPoint> points = LocalPoints;
+        System.Collections.IEnumerable source = GetSourceItems();
         bool missing = RecordMapper.MapperCache.Mapper == null;
         if (missing) {
             RecordMapper.MapperCache.Mapper = new System.Func<System.Collections.Generic.IList<object>, IDataPoint>(RecordMapper.MapperCache.Instance.CreatePoint);
         }
 
-        binder.Populate(points, source, RecordMapper.MapperCache.Mapper);
+        binder.Fill(points, source, RecordMapper.MapperCache.Mapper);
     }
 
     [System.Serializable]
@@ -385,6 +385,12 @@ internal sealed partial class RecordMapper
     {
         public static System.Func<System.Collections.Generic.IList<object>, IDataPoint> Mapper;
         public static readonly RecordMapper.MapperCache Instance = new RecordMapper.MapperCache();
+
+        // A point from one record's field values, in the order of the bindings: x, y, size, value and tag.
+        public IDataPoint CreatePoint(System.Collections.Generic.IList<object> values)
+        {
+            return new IDataPoint(System.Convert.ToDouble(values[0]), System.Convert.ToDouble(values[1]), System.Convert.ToDouble(values[2]), System.Convert.ToDouble(values[3]), values[4]);
+        }
     }
 }
 
@@ -582,7 +588,7 @@ internal class ArcMetrics
     public ArcMetrics()
     {
         SetPosition(AxisPosition.None);
-        SetCapStyle(CapStyle.Round);
+        SetCapStyle(Alignment3.Round);
         SetIsPanEnabled(false);
         SetIsZoomEnabled(false);
         SetMajorGridlineStyle(Alignment.Default);

@@ -292,7 +292,12 @@ internal class SeriesChart : ChartSeries
         {
           bestDistance = distance;
           HitResult hit = new HitResult();
-          hit.Initialize( item, index, position.Combine( point ), StringTable.Lookup( 1354034562 ) );
+          hit.SetSeries( this );
+          hit.SetDataPoint( point );
+          hit.SetPosition( this.ToScreenPoint( point ) );
+          hit.SetItem( item );
+          hit.SetIndex( index );
+          hit.SetText( StringTable.Lookup( 1354034562 ) );
           bestHit = hit;
         }
       }
@@ -354,7 +359,7 @@ internal class SeriesChart : ChartSeries
         }, 0.0, color, this.Scale(), dashArray, this.Options(), true, null, null );
         // The tick length is Offset in screen units. Open ticks go one way (minus) and close ticks
         // the other (plus), flipped when an axis is inverted.
-        Vector2 tick = this.ApplyAxisInversion( new Vector2( this.Offset(), 0.0 ) );
+        Vector2 tick = this.Orientate( new Vector2( this.Offset(), 0.0 ) );
         if( !double.IsNaN( item.GetOpen() ) )
         {
           Point2D open = this.ToScreenPoint( item.GetX(), item.GetOpen() );
@@ -413,14 +418,14 @@ internal class SeriesChart : ChartSeries
     }
   }
 
-  protected internal override void ReadHeader()
+  protected internal override void Reset2()
   {
     // A white axis colour works as "unset". It takes the host's next palette colour, and the
     // fallback feeds ResolvedAxis.
     if( this.Axis().IsWhite() )
     {
-      this.Axis( this.GetHost().GetNextColor() );
-      this.fallbackAxis = this.GetHost().GetFallbackColor();
+      this.Axis( this.GetHost().GetDefaultColor() );
+      this.fallbackAxis = this.GetHost().GetDefaultColor();
     }
   }
 
@@ -470,7 +475,7 @@ internal class SeriesChart : ChartSeries
     binder.AddColumn<double>( this.CategoryColumn(), double.NaN );
     binder.AddColumn<double>( this.SeriesColumn(), double.NaN );
     binder.AddColumn<double>( this.TitleColumn(), double.NaN );
-    binder.Fill<DataPoint3>( this.items, this.GetSourceItems(), ( IList<object> values ) => new DataPoint3() );
+    binder.Fill( this.items, this.GetSourceItems(), ( IList<object> values ) => new DataPoint3( Convert.ToDouble( values[0] ), Convert.ToDouble( values[1] ), Convert.ToDouble( values[2] ), Convert.ToDouble( values[3] ), Convert.ToDouble( values[4] ) ) );
   }
 
   protected internal override void Close()

@@ -205,7 +205,7 @@ internal sealed partial class PointSeries : ChartSeries
 
     public override HitResult FindCandidate(Point2D point, bool interpolate)
     {
-        DoublePoint dataPoint = ToScreenPoint(point);
+        DoublePoint dataPoint = InverseTransform(point);
         if (!IsInRange(dataPoint))
         {
             return null;
@@ -223,7 +223,7 @@ internal sealed partial class PointSeries : ChartSeries
                 }
 
                 HitResult result = new HitResult();
-                result.SetElement(this);
+                result.SetSeries(this);
                 result.SetDataPoint(dataPoint);
                 result.SetPosition(point);
                 result.SetItem(null);
@@ -271,19 +271,19 @@ internal sealed partial class PointSeries : ChartSeries
         UpdateActualItems();
     }
 
-    protected internal override void ReadHeader()
+    protected internal override void Reset2()
     {
         // A colour is taken from the host only while the fill is still white, so an explicit fill
         // keeps its value.
         if (XAxis4().IsWhite())
         {
-            defaultFill = GetHost().NextColor();
+            defaultFill = GetHost().GetDefaultColor();
         }
     }
 
-    protected internal override void Reset2()
+    protected internal override void ReadHeader()
     {
-        base.Reset2();
+        base.ReadHeader();
     }
 
     protected internal void UpdateRange()
@@ -386,21 +386,21 @@ internal sealed partial class PointSeries : ChartSeries
 
     protected Bounds GetBounds()
     {
-        Point2D point = XAxis().ScreenMin();
+        Point2D point = XAxis().GetScreenMin();
         double screenMinX = point.X();
-        point = XAxis().ScreenMax();
+        point = XAxis().GetScreenMax();
         double minX = System.Math.Min(screenMinX, point.X());
-        point = YAxis().ScreenMin();
+        point = YAxis().GetScreenMin();
         double screenMinY = point.Y();
-        point = YAxis().ScreenMax();
+        point = YAxis().GetScreenMax();
         double minY = System.Math.Min(screenMinY, point.Y());
-        point = XAxis().ScreenMin();
+        point = XAxis().GetScreenMin();
         double screenStartX = point.X();
-        point = XAxis().ScreenMax();
+        point = XAxis().GetScreenMax();
         double maxX = System.Math.Max(screenStartX, point.X());
-        point = YAxis().ScreenMin();
+        point = YAxis().GetScreenMin();
         double screenStartY = point.Y();
-        point = YAxis().ScreenMax();
+        point = YAxis().GetScreenMax();
         double maxY = System.Math.Max(screenStartY, point.Y());
         // When the X axis is vertical, the roles of the screen axes swap, so the rectangle is
         // built with X and Y exchanged.
@@ -436,8 +436,8 @@ internal sealed partial class PointSeries : ChartSeries
                 verticalAlign = (VerticalAlign)(-sign);
                 break;
             case global::LabelPosition.Middle:
-                DoublePoint bottom = ToScreenPoint(rect.BottomLeft());
-                DoublePoint top = ToScreenPoint(rect.TopRight());
+                DoublePoint bottom = InverseTransform(rect.BottomLeft());
+                DoublePoint top = InverseTransform(rect.TopRight());
                 dataPoint = new DoublePoint(x, (bottom.GetY() + top.GetY()) / 2d);
                 verticalAlign = VerticalAlign.Middle;
                 break;
@@ -458,8 +458,8 @@ internal sealed partial class PointSeries : ChartSeries
                 throw new System.ArgumentOutOfRangeException();
         }
 
-        ApplyInversion(ref horizontalAlign, ref verticalAlign);
-        screenPoint = ToScreenPoint(dataPoint) + ApplyAxisInversion(new Vector2(0d, offset));
+        Orientate(ref horizontalAlign, ref verticalAlign);
+        screenPoint = ToScreenPoint(dataPoint) + Orientate(new Vector2(0d, offset));
         DrawingExtensions.DrawLabel(rc, clippingRect, screenPoint, text, CreateStyle(), ResolveFormat(), ResolveNumericValue(), GetWidth(), 0d, horizontalAlign, verticalAlign, null);
     }
 
@@ -561,6 +561,67 @@ internal sealed partial class PointSeries : ChartSeries
         public static System.Func<Range, double> MaxPosition;
 
         public static readonly SelectorCache Instance = new SelectorCache();
+
+        public double SelectMinByX(Range item)
+        {
+            return item.GetStart();
+        }
+
+        public double SelectMinByY(Range item)
+        {
+            return item.GetEnd();
+        }
+
+        public double SelectMaxByX(Range item)
+        {
+            return item.GetStart();
+        }
+
+        public double SelectMaxByY(Range item)
+        {
+            return item.GetEnd();
+        }
+
+        // The bars stand on zero, so zero is always inside the vertical extent.
+        public int SelectMinIndex(Range item)
+        {
+            return 0;
+        }
+
+        public double SelectMinValue(Range item)
+        {
+            return item.GetRatio();
+        }
+
+        public int SelectMaxIndex(Range item)
+        {
+            return 0;
+        }
+
+        public double SelectMaxValue(Range item)
+        {
+            return item.GetRatio();
+        }
+
+        public DoublePoint SelectHitPoint(Range item)
+        {
+            return new DoublePoint(item.GetStart(), 0d);
+        }
+
+        public DoublePoint SelectPointRange(Range item)
+        {
+            return new DoublePoint(item.GetEnd(), item.GetRatio());
+        }
+
+        public double SelectMinPosition(Range item)
+        {
+            return item.GetScaledRatio();
+        }
+
+        public double SelectMaxPosition(Range item)
+        {
+            return item.GetScaledRatio();
+        }
     }
 }
 
