@@ -483,7 +483,7 @@ internal class SeriesChart : ChartSeries
     base.Close();
     // The X range takes item X as both its min and max, and the Y range spans from low up to high;
     // open and close are not counted.
-    this.UpdateRangeWithBounds<DataPoint3>( this.items, ( DataPoint3 item ) => item.GetX(), ( DataPoint3 item ) => item.GetX(), ( DataPoint3 item ) => item.GetHigh(), ( DataPoint3 item ) => item.GetLow() );
+    this.UpdateRangeWithBounds<DataPoint3>( this.items, ( DataPoint3 item ) => item.GetX(), ( DataPoint3 item ) => item.GetX(), ( DataPoint3 item ) => item.GetLow(), ( DataPoint3 item ) => item.GetHigh() );
   }
 }
 
