@@ -54,7 +54,7 @@ public sealed partial class DeviceTestForm : BaseForm
 
     // Tie events for device events
     Device.AddDisconnected(Device_Disconnected);
-    Device.AddUsbStatusChanged(Device_USBStatusChanged);
+    Device.AddUsbErrorRaised(Device_USBStatusChanged);
     Device.AddFaultRaised(Device_FaultRaised);
     Device.AddStepped(Device_Stepped);
     Device.AddFinished(Device_Finished);
@@ -180,7 +180,7 @@ public sealed partial class DeviceTestForm : BaseForm
         pendBar.Style = ProgressBarStyle.Blocks;
         // Maximum must be set before Value. A step index above the maximum makes ProgressBar throw
         // ArgumentOutOfRangeException.
-        pendBar.Maximum = Device.Driver.SweepSettings.GetStepCount();
+        pendBar.Maximum = Device.Driver.SweepSettings.TotalStepCount();
         pendBar.Value = Device.GetStepIndex();
         progressLabel.Visible = true;
         progressLabel.Text = StringTable.Lookup(1353974491);
@@ -431,7 +431,7 @@ public sealed partial class DeviceTestForm : BaseForm
 
   private void DeviceTestForm_Activated(object sender, EventArgs e)
   {
-    Device.Driver.SweepSettings.Reload();
+    Device.Driver.SweepSettings.Reinitialize();
   }
 
   private void modelistheck_1_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
@@ -683,7 +683,7 @@ public sealed partial class DeviceTestForm : BaseForm
     // Percent is rounded to 3 decimals, e.g. step 7 of 12 gives 58.333. A step count of zero gives
     // infinity or NaN instead of throwing, since the division is in float.
     progressLabel.Text = string.Format(StringTable.Lookup(1353973789),
-      Math.Round(Device.GetStepIndex() / (float)Device.Driver.SweepSettings.GetStepCount() * 100f, 3));
+      Math.Round(Device.GetStepIndex() / (float)Device.Driver.SweepSettings.TotalStepCount() * 100f, 3));
   }
 
   private void ResetStatus()
@@ -705,6 +705,10 @@ public sealed partial class DeviceTestForm : BaseForm
       return;
     }
     StopRun(true);
+    // The results of the finished sweep can be shown: the results button comes out from under the
+    // progress bar.
+    pendBar.Visible = false;
+    resultsButton.Enabled = true;
   }
 
   private void ShowOverTemperature()
@@ -738,5 +742,13 @@ public sealed partial class DeviceTestForm : BaseForm
   {
     public static Action cachedAction;
     public static readonly HandlerCache Instance = new HandlerCache();
+
+    /// <summary>
+    /// The device sent a reply it could not read.
+    /// </summary>
+    public void HandleErrorRaised()
+    {
+      MessageBox.Show("Device Error", StringTable.Lookup(1354061460), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+    }
   }
 }

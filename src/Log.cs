@@ -42,6 +42,14 @@ internal static class Log
     }
 
     /// <summary>
+    /// A line of information from a class T: its name, then the format with its value.
+    /// </summary>
+    public static void Info<T>(string format, object value)
+    {
+        FormRegistry.LogInfo(typeof(T).Name + " " + string.Format(format, value));
+    }
+
+    /// <summary>
     /// Connects unless connected, and waits up to two seconds for the server's handshake. A server
     /// that cannot be reached goes to the log, and IsConnected stays false.
     /// </summary>

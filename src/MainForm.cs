@@ -127,7 +127,12 @@ public sealed class MainForm : Form
             ShowWindow(new DeviceSettingsForm(driver));
             return;
         }
-        bool hasWindow = device is PulseGenerator || device is PulseController;
+        if (device is PulseController controller)
+        {
+            ShowWindow(new DeviceTestForm(controller));
+            return;
+        }
+        bool hasWindow = device is PulseGenerator;
         device.Dispose();
         MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
     }

@@ -108,6 +108,30 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
             }
         }
 
+        /// <summary>
+        /// Applies the settings through the owner: each value is checked against its limits, and
+        /// sent when the output runs in a mode that takes it.
+        /// </summary>
+        private void eiv()
+        {
+            this.owner.SetCurrent(this.current);
+            this.owner.SetTimings(this.onTime, this.offTime, this.riseTime, this.fallTime);
+        }
+
+        /// <summary>
+        /// Writes the square pulse into the start command: the current in whole milliamperes, then
+        /// the on, off, rise and fall times in ticks of the 120 MHz clock, as SET_CURRENT and
+        /// SET_TIME send them.
+        /// </summary>
+        internal void eiv(CommandBuffer packet)
+        {
+            packet.WriteUInt32((uint)this.current.Milliamperes);
+            packet.WriteDoubleAsInt32(this.onTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+            packet.WriteDoubleAsInt32(this.offTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+            packet.WriteDoubleAsInt32(this.riseTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+            packet.WriteDoubleAsInt32(this.fallTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
+        }
+
         private readonly PulseController owner;
 
         private ElectricCurrent current = ElectricCurrent.Parse(StringTable.Lookup(1354061209));
@@ -142,6 +166,15 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         LS_ERROR_INVALID_ARGS
     }
 
+    /// <summary>
+    /// How a run of the output ended, as the device reports it.
+    /// </summary>
+    public enum FaultCode
+    {
+        Aborted,
+        Interrupted,
+        Completed
+    }
 
     internal enum DeviceCommand
     {
@@ -239,6 +272,24 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         this.finished -= handler;
     }
 
+    /// <summary>
+    /// The device's timing ranges (SET_TIME carries each as ticks of its 120 MHz clock), and the
+    /// order in which both waveforms take the three interleaved channels of a snapshot.
+    /// </summary>
+    static PulseController()
+    {
+        onTimeMin = Duration.FromMicroseconds(1);
+        onTimeMax = Duration.FromMilliseconds(100);
+        offTimeMin = Duration.FromMicroseconds(1);
+        offTimeMax = Duration.FromSeconds(10);
+        riseTimeMin = Duration.FromNanoseconds(10);
+        riseTimeMax = Duration.FromMicroseconds(100);
+        fallTimeMin = Duration.FromNanoseconds(10);
+        fallTimeMax = Duration.FromMicroseconds(100);
+        primaryPattern = new byte[] { 0, 1, 2 };
+        secondaryPattern = new byte[] { 0, 1, 2 };
+    }
+
     public PulseController(DeviceHost host) : base(host)
     {
         this.isEnabled = true;
@@ -300,7 +351,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     /// <summary>
     /// Exposes the sweep step index through the interface.
     /// </summary>
-    int IPulseDevice.__n17c003d0165b6bfde4d4f915() => this.GetStepIndex();
+    int IPulseDevice.CurrentSweepIndex() => this.GetStepIndex();
 
     public void AdvanceStep()
     {
@@ -339,10 +390,10 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
                     this.Settings.eiv(packet);
                     break;
                 case PulseController.OutputMode.Sweep:
-                    // Sweep is refused and false is returned before any reset when hba() equals 1.
+                    // Sweep is refused and false is returned before any reset when State() equals 1.
                     // In that case the packet is disposed without being sent and the mode stays
                     // unchanged.
-                    if (this.Driver.settings.hba() == 1)
+                    if (this.Driver.SweepSettings.State() == 1)
                     {
                         return false;
                     }
@@ -350,7 +401,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
                     // the packet, so each sweep starts at step 0.
                     this.Driver.Reset();
                     this.SetStepIndex(0);
-                    this.Driver.settings.haw(packet);
+                    this.Driver.SweepSettings.AppendTo(packet);
                     break;
                 case PulseController.OutputMode.None:
                     // Selecting None sets the running flag, which lets OnUpdate begin polling
@@ -367,31 +418,31 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         return true;
     }
 
-    bool IPulseDevice.__n8d29edc736b247d2f224e45b()
+    bool IPulseDevice.HasBuildTimestamp()
     {
         // True only when the parsed device date is later than Epoch.
         return this.buildTimestamp > PulseController.Epoch;
     }
 
-    bool IPulseDevice.__na1e1d53194ae5a73cacdf314() => true;
+    bool IPulseDevice.SupportsEnable() => true;
 
-    bool IPulseDevice.__n2b6581cdd462afe2009b4e49() => true;
+    bool IPulseDevice.SupportsReset() => true;
 
-    bool IPulseDevice.__n8551521e811b34edb34985b7() => true;
+    bool IPulseDevice.SupportsDeviceInfo() => true;
 
-    bool IPulseDevice.__naefc6cddd20fd32871c28bb4() => true;
+    bool IPulseDevice.SupportsParallel() => true;
 
-    bool IPulseDevice.__naf50a7ee2a6ae295523ed660() => this.GetCurrentMode() == PulseController.OutputMode.Sweep;
+    bool IPulseDevice.IsSweeping() => this.GetCurrentMode() == PulseController.OutputMode.Sweep;
 
-    bool IPulseDevice.__n2a2e3c05e1f7d340178a861d() => this.GetCurrentMode() != PulseController.OutputMode.None;
+    bool IPulseDevice.IsActive() => this.GetCurrentMode() != PulseController.OutputMode.None;
 
-    float IPulseDevice.__n1041fd2f6629ffd247fcd4d3() => 120000000f;
+    float IPulseDevice.ClockFrequency() => 120000000f;
 
-    int IPulseDevice.__ne743b5d1fe638082987db6e5() => (int)this.Driver.settings.PulseCount;
+    int IPulseDevice.SweepPulseCount() => (int)this.Driver.SweepSettings.PulseCount;
 
-    int IPulseDevice.__n5f4449ebcd23f14387e26552() => 4096;
+    int IPulseDevice.MaxCode() => 4096;
 
-    double IPulseDevice.__ne6bab22f8ad12b4318e27156()
+    double IPulseDevice.TimeBase()
     {
         int serialPortSpeed = this.GetModelCode();
         // Returns the value for the model code parsed in the constructor. An unknown code gives 0.
@@ -409,23 +460,23 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         return 0;
     }
 
-    byte[] IPulseDevice.__ndcb12381fce7d007a56e1fa2() => PulseController.primaryPattern;
+    byte[] IPulseDevice.OutDigits() => PulseController.primaryPattern;
 
-    byte[] IPulseDevice.__n29038bd6ee73d20436c57820() => PulseController.secondaryPattern;
+    byte[] IPulseDevice.InDigits() => PulseController.secondaryPattern;
 
-    Frequency IPulseDevice.__n609cf30dd5dfb1a54dbd5f8f() => Frequency.Parse(StringTable.Lookup(1354061063));
+    Frequency IPulseDevice.MaxFrequency() => Frequency.Parse(StringTable.Lookup(1354061063));
 
-    Frequency IPulseDevice.__n6f07db15932569519380477f() => Frequency.Parse(StringTable.Lookup(1354060532));
+    Frequency IPulseDevice.StandardFrequency() => Frequency.Parse(StringTable.Lookup(1354060532));
 
-    Ratio IPulseDevice.__n72af51667035eb6d1aabc3f4() => Ratio.Parse(StringTable.Lookup(1354060522));
+    Ratio IPulseDevice.MaxDutyRatio() => Ratio.Parse(StringTable.Lookup(1354060522));
 
-    Ratio IPulseDevice.__n90358583bbab6b6e3cacbc19() => Ratio.Parse(StringTable.Lookup(1354060508));
+    Ratio IPulseDevice.StandardDutyRatio() => Ratio.Parse(StringTable.Lookup(1354060508));
 
-    Duration IPulseDevice.__ndc36cf318575c27b6635b1ea() => Duration.Parse(StringTable.Lookup(1354061085));
+    Duration IPulseDevice.MaxPulseDuration() => Duration.Parse(StringTable.Lookup(1354061085));
 
-    Duration IPulseDevice.__n22961f1fc45dabea09e47481() => Duration.Parse(StringTable.Lookup(1354060496));
+    Duration IPulseDevice.StandardPulseDuration() => Duration.Parse(StringTable.Lookup(1354060496));
 
-    ElectricCurrent IPulseDevice.__ne667530a4f11c11ee5268760()
+    ElectricCurrent IPulseDevice.MinCurrent()
     {
         int serialPortSpeed = this.GetModelCode();
         switch (serialPortSpeed)
@@ -444,7 +495,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         return ElectricCurrent.Parse(StringTable.Lookup(1354060455));
     }
 
-    ElectricCurrent IPulseDevice.__n00f1596eb7674e80b82e3b45()
+    ElectricCurrent IPulseDevice.MaxCurrent()
     {
         int serialPortSpeed = this.GetModelCode();
         switch (serialPortSpeed)
@@ -461,7 +512,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         return ElectricCurrent.Parse(StringTable.Lookup(1354060455));
     }
 
-    ElectricCurrent IPulseDevice.__n0965c663f02df8993c53bf47()
+    ElectricCurrent IPulseDevice.StandardCurrent()
     {
         int serialPortSpeed = this.GetModelCode();
         switch (serialPortSpeed)
@@ -505,7 +556,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     {
         // The bounds come from the per-model minimum and maximum. Values outside them throw before
         // anything is sent or stored.
-        if (current < ((IPulseDevice)this).__ne667530a4f11c11ee5268760() || current > ((IPulseDevice)this).__n00f1596eb7674e80b82e3b45())
+        if (current < ((IPulseDevice)this).MinCurrent() || current > ((IPulseDevice)this).MaxCurrent())
         {
             throw new ArgumentException(StringTable.Lookup(1354060405));
         }
@@ -580,6 +631,72 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         // Multiplies the duty-scaled current by the active fraction. If the period is zero, the
         // division yields NaN or infinity and no exception is thrown.
         return num2 * (activeTime / period);
+    }
+
+    /// <summary>
+    /// One reply of the device a transfer; its first byte is the command it belongs to.
+    /// REQUEST_INFO (also the answer to HANDSHAKE) carries six floats: the duty factor, the
+    /// primary, secondary and tertiary ratios, the base level and the reference level.
+    /// MANUAL_STEP tells, with its int32 index, that a step of the sweep is done, and its snapshot
+    /// is asked for. GOT_SNAPSHOT carries the step's index and its samples, MaxCode() 12-bit values
+    /// of each of the three channels, one channel after the other: the frame is recorded and the
+    /// next step is pending, taken at once unless the sweep is manual. The device waits for
+    /// MANUAL_STEP after every step, the last one included. SLAM tells that the run ended, with a
+    /// FaultCode and the count of steps done. INVALID refuses a command, with a UsbErrorCodes and
+    /// an LSErrorCode. Any other reply raises the error event.
+    /// </summary>
+    internal override void OnMessageReceived(object sender, ContextEventArgs e)
+    {
+        BinaryStreamReader reader = e.GetContext();
+        switch ((PulseController.DeviceCommand)(sbyte)reader.ReadByte())
+        {
+            case PulseController.DeviceCommand.REQUEST_INFO:
+                this.SetDutyFactor(reader.ReadSingle());
+                this.SetPrimaryRatio(reader.ReadSingle());
+                this.SetSecondaryRatio(reader.ReadSingle());
+                this.SetTertiaryRatio(reader.ReadSingle());
+                this.SetBaseLevel(reader.ReadSingle());
+                this.SetReferenceLevel(reader.ReadSingle());
+                break;
+            case PulseController.DeviceCommand.MANUAL_STEP:
+                reader.ReadInt32();
+                this.RequestSnapshot();
+                break;
+            case PulseController.DeviceCommand.GOT_SNAPSHOT:
+                this.SetStepIndex(reader.ReadInt32());
+                ushort[][] data = new ushort[3][];
+                for (int channel = 0; channel < data.Length; channel++)
+                {
+                    data[channel] = new ushort[((IPulseDevice)this).MaxCode()];
+                    for (int i = 0; i < data[channel].Length; i++)
+                    {
+                        data[channel][i] = reader.ReadUInt16();
+                    }
+                }
+                this.Driver.RecordPoint(data);
+                this.stepPending = true;
+                if (this.Driver.SweepSettings.Manual)
+                {
+                    this.stepped?.Invoke(this, EventArgs.Empty);
+                }
+                else
+                {
+                    this.AdvanceStep();
+                }
+                break;
+            case PulseController.DeviceCommand.SLAM:
+                PulseController.FaultCode fault = (PulseController.FaultCode)reader.ReadInt32();
+                this.faultRaised?.Invoke(this, (fault, reader.ReadInt32()));
+                this.finished?.Invoke(this, EventArgs.Empty);
+                break;
+            case PulseController.DeviceCommand.INVALID:
+                PulseController.UsbErrorCodes error = (PulseController.UsbErrorCodes)reader.ReadInt32();
+                this.usbErrorRaised?.Invoke(this, (error, reader.ReadInt32()));
+                break;
+            default:
+                this.errorRaised?.Invoke(this, EventArgs.Empty);
+                break;
+        }
     }
 
     internal override void OnUpdate()

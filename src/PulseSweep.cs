@@ -35,24 +35,24 @@ public sealed partial class PulseSweep
     {
         m_ModelConstraints = ms;
 
-        if (m_ModelConstraints.FrequencyDevice())
+        if (m_ModelConstraints.SupportsEnable())
         {
             // The child gets this instance so its setters can ask for a recount. Its constructor
             // already applies the device limits and default step.
             Frequency = new FrequencySweep(ms, this);
         }
 
-        if (m_ModelConstraints.DutyCycleDevice())
+        if (m_ModelConstraints.SupportsReset())
         {
             DutyCycle = new DutyCycleSweep(ms, this);
         }
 
-        if (m_ModelConstraints.EdgeDevice())
+        if (m_ModelConstraints.SupportsParallel())
         {
             Edge = new EdgeSweep(ms, this);
         }
 
-        if (m_ModelConstraints.CurrentDevice())
+        if (m_ModelConstraints.SupportsDeviceInfo())
         {
             Current = new CurrentSweep(ms, this);
         }
@@ -131,7 +131,7 @@ public sealed partial class PulseSweep
     /// </summary>
     public void SyncDeviceState()
     {
-        Log.Info<PulseSweep>(StringTable.Lookup(1354057287), m_ModelConstraints.GetStatus());
+        Log.Info<PulseSweep>(StringTable.Lookup(1354057287), m_ModelConstraints.IsActive());
     }
 
     private void UpdateCountFrequency()
@@ -139,7 +139,7 @@ public sealed partial class PulseSweep
         // The device capability is tested before the sweep object is touched, because the sweep
         // object is null when the device lacks that capability. The same guard protects each axis
         // below.
-        if (m_ModelConstraints.FrequencyDevice() && Frequency.Enabled)
+        if (m_ModelConstraints.SupportsEnable() && Frequency.Enabled)
         {
             if (Frequency.SweepType == LibSlammer.SweepType.Logarithmic)
             {
@@ -165,17 +165,17 @@ public sealed partial class PulseSweep
         // The quotient is narrowed to byte before the one is added, so this count can never exceed
         // 256. The 0.5 rounds to the nearest step instead of truncating.
         m_DutyCycleCount =
-            m_ModelConstraints.DutyCycleDevice() && DutyCycle.Enabled
+            m_ModelConstraints.SupportsReset() && DutyCycle.Enabled
                 ? (byte)((DutyCycle.End - DutyCycle.Start) / DutyCycle.Inc + 0.5) + 1
                 : 1;
 
         // Adding 0.5 before the cast rounds to the nearest whole step. Example: (5 - 1) / 1.5 =
         // 2.67, plus 0.5 is 3.17, cast to 3, plus 1 gives 4 edge steps.
-        m_EdgeCount = m_ModelConstraints.EdgeDevice() && Edge.Enabled
+        m_EdgeCount = m_ModelConstraints.SupportsParallel() && Edge.Enabled
             ? (int)((Edge.End - Edge.Start) / Edge.Inc + 0.5) + 1
             : 1;
 
-        m_CurrentCount = m_ModelConstraints.CurrentDevice() && Current.Enabled
+        m_CurrentCount = m_ModelConstraints.SupportsDeviceInfo() && Current.Enabled
             ? (int)((Current.End - Current.Start) / Current.Inc + 0.5) + 1
             : 1;
 
@@ -183,6 +183,47 @@ public sealed partial class PulseSweep
         // combinations of the enabled axes only. Example: 20 frequencies and 4 currents with duty
         // cycle and edge off give 80.
         m_Count = CurrentStepCount() * EdgeStepCount() * DutyCycleStepCount() * FrequencyStepCount();
+    }
+
+    /// <summary>
+    /// 1 while the device runs a sweep: a running sweep is not started again.
+    /// </summary>
+    internal int State() => m_ModelConstraints.IsSweeping() ? 1 : 0;
+
+    /// <summary>
+    /// Writes the sweep plan into the device's start command. Each axis, from the fastest to the
+    /// slowest (frequency, duty cycle, edge, current), goes as its enabled flag, its value, start,
+    /// end and increment in whole hertz, percent, nanoseconds and milliamperes, and its count of
+    /// steps, the frequency axis followed by its sweep type and steps a decade; an axis the device
+    /// lacks goes as a disabled one of zeros. Then the manual flag, the pulses a step and the repeat
+    /// flag.
+    /// </summary>
+    internal void AppendTo(CommandBuffer packet)
+    {
+        WriteAxis(packet, Frequency?.Enabled ?? false, Frequency?.Value.Hertz ?? 0, Frequency?.Start.Hertz ?? 0, Frequency?.End.Hertz ?? 0, Frequency?.Inc.Hertz ?? 0, FrequencyStepCount());
+        packet.WriteEnumAsInt32(Frequency?.SweepType ?? LibSlammer.SweepType.Linear);
+        packet.WriteUInt32(Frequency?.Decade ?? 0u);
+        WriteAxis(packet, DutyCycle?.Enabled ?? false, DutyCycle?.Value.Percent ?? 0, DutyCycle?.Start.Percent ?? 0, DutyCycle?.End.Percent ?? 0, DutyCycle?.Inc.Percent ?? 0, DutyCycleStepCount());
+        WriteAxis(packet, Edge?.Enabled ?? false, Edge?.Value.Nanoseconds ?? 0, Edge?.Start.Nanoseconds ?? 0, Edge?.End.Nanoseconds ?? 0, Edge?.Inc.Nanoseconds ?? 0, EdgeStepCount());
+        WriteAxis(packet, Current?.Enabled ?? false, Current?.Value.Milliamperes ?? 0, Current?.Start.Milliamperes ?? 0, Current?.End.Milliamperes ?? 0, Current?.Inc.Milliamperes ?? 0, CurrentStepCount());
+        packet.WriteBool(Manual);
+        packet.WriteByte(PulseCount);
+        packet.WriteBool(Repeat);
+    }
+
+    private static void WriteAxis(CommandBuffer packet, bool enabled, double value, double start, double end, double inc, int steps)
+    {
+        packet.WriteBool(enabled);
+        packet.WriteDoubleAsInt32(value);
+        packet.WriteDoubleAsInt32(start);
+        packet.WriteDoubleAsInt32(end);
+        packet.WriteDoubleAsInt32(inc);
+        packet.WriteInt32(steps);
+    }
+
+    private static T Clamp<T>(T value, T minimum, T maximum) where T : IComparable<T>
+    {
+        return value.CompareTo(minimum) < 0 ? minimum : value.CompareTo(maximum) > 0 ? maximum : value;
     }
 
     [Category("Sweep")]
@@ -220,7 +261,7 @@ public sealed partial class PulseSweep
             get => enabled;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }                
@@ -245,16 +286,16 @@ public sealed partial class PulseSweep
             get => frequency;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
                 // Value is range-checked and triggers a recount even though no count formula reads
                 // it.
-                if (value < m_ModelConstraints.FrequencyMinimum() || value > m_ModelConstraints.FrequencyMaximum())
+                if (value < m_ModelConstraints.StandardFrequency() || value > m_ModelConstraints.MaxFrequency())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.FrequencyMinimum(), m_ModelConstraints.FrequencyMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency()));
                 }
 
                 frequency = value;
@@ -273,14 +314,14 @@ public sealed partial class PulseSweep
             get => start;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.FrequencyMinimum() || value > m_ModelConstraints.FrequencyMaximum())
+                if (value < m_ModelConstraints.StandardFrequency() || value > m_ModelConstraints.MaxFrequency())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.FrequencyMinimum(), m_ModelConstraints.FrequencyMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency()));
                 }
 
                 start = value;
@@ -298,7 +339,7 @@ public sealed partial class PulseSweep
             get => decade;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
@@ -325,16 +366,16 @@ public sealed partial class PulseSweep
             get => inc;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
                 // The increment is checked against the same frequency limits as Start and End, not
                 // against a separate step limit.
-                if (value < m_ModelConstraints.FrequencyMinimum() || value > m_ModelConstraints.FrequencyMaximum())
+                if (value < m_ModelConstraints.StandardFrequency() || value > m_ModelConstraints.MaxFrequency())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.FrequencyMinimum(), m_ModelConstraints.FrequencyMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency()));
                 }
 
                 inc = value;
@@ -353,14 +394,14 @@ public sealed partial class PulseSweep
             get => end;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.FrequencyMinimum() || value > m_ModelConstraints.FrequencyMaximum())
+                if (value < m_ModelConstraints.StandardFrequency() || value > m_ModelConstraints.MaxFrequency())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.FrequencyMinimum(), m_ModelConstraints.FrequencyMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354057454), m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency()));
                 }
 
                 end = value;
@@ -378,7 +419,7 @@ public sealed partial class PulseSweep
             get => sweepType;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
@@ -398,6 +439,29 @@ public sealed partial class PulseSweep
                 UpdateDefaultStep();
             }
         }
+
+        /// <summary>
+        /// Keeps the frequencies inside the device's range, which changes with its model.
+        /// </summary>
+        internal void UpdateDefaultLimits()
+        {
+            frequency = Clamp(frequency, m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency());
+            start = Clamp(start, m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency());
+            end = Clamp(end, m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency());
+        }
+
+        /// <summary>
+        /// Keeps the increment inside the range its setter takes.
+        /// </summary>
+        internal void UpdateDefaultStep()
+        {
+            inc = Clamp(inc, m_ModelConstraints.StandardFrequency(), m_ModelConstraints.MaxFrequency());
+        }
+
+        /// <summary>
+        /// The base of the logarithm that counts a logarithmic sweep's steps: Decade steps a tenfold.
+        /// </summary>
+        internal uint DefaultFrequencyPerDecade() => defaultFrequencyPerDecade;
 
         /// <summary>
         /// ExpandableObjectConverter shows this text on the collapsed row in the property grid, so
@@ -445,7 +509,7 @@ public sealed partial class PulseSweep
             get => enabled;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
@@ -469,16 +533,16 @@ public sealed partial class PulseSweep
             get => dutyCycle;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
                 // The duty cycle limits also bound Inc below, so a step smaller than
-                // DutyCycleMinimum() is refused.
-                if (value < m_ModelConstraints.DutyCycleMinimum() || value > m_ModelConstraints.DutyCycleMaximum())
+                // StandardDutyRatio() is refused.
+                if (value < m_ModelConstraints.StandardDutyRatio() || value > m_ModelConstraints.MaxDutyRatio())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.DutyCycleMinimum(), m_ModelConstraints.DutyCycleMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio()));
                 }
                 dutyCycle = value;
                 m_SweepParams.UpdateCountFrequency();
@@ -496,14 +560,14 @@ public sealed partial class PulseSweep
             get => start;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.DutyCycleMinimum() || value > m_ModelConstraints.DutyCycleMaximum())
+                if (value < m_ModelConstraints.StandardDutyRatio() || value > m_ModelConstraints.MaxDutyRatio())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.DutyCycleMinimum(), m_ModelConstraints.DutyCycleMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio()));
                 }
 
                 start = value;
@@ -522,14 +586,14 @@ public sealed partial class PulseSweep
             get => end;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.DutyCycleMinimum() || value > m_ModelConstraints.DutyCycleMaximum())
+                if (value < m_ModelConstraints.StandardDutyRatio() || value > m_ModelConstraints.MaxDutyRatio())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.DutyCycleMinimum(), m_ModelConstraints.DutyCycleMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio()));
                 }
 
                 end = value;
@@ -548,19 +612,31 @@ public sealed partial class PulseSweep
             get => inc;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.DutyCycleMinimum() || value > m_ModelConstraints.DutyCycleMaximum())
+                if (value < m_ModelConstraints.StandardDutyRatio() || value > m_ModelConstraints.MaxDutyRatio())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.DutyCycleMinimum(), m_ModelConstraints.DutyCycleMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062299), m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio()));
                 }
 
                 inc = value;
                 m_SweepParams.UpdateCountFrequency();
             }
+        }
+
+        internal void UpdateDefaultLimits()
+        {
+            dutyCycle = Clamp(dutyCycle, m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio());
+            start = Clamp(start, m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio());
+            end = Clamp(end, m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio());
+        }
+
+        internal void UpdateDefaultStep()
+        {
+            inc = Clamp(inc, m_ModelConstraints.StandardDutyRatio(), m_ModelConstraints.MaxDutyRatio());
         }
 
         public override string ToString()
@@ -603,16 +679,16 @@ public sealed partial class PulseSweep
             get => edge;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                // Edge values, including the increment, are all bounded by EdgeMinimum() and
-                // EdgeMaximum().
-                if (value < m_ModelConstraints.EdgeMinimum() || value > m_ModelConstraints.EdgeMaximum())
+                // Edge values, including the increment, are all bounded by StandardPulseDuration() and
+                // MaxPulseDuration().
+                if (value < m_ModelConstraints.StandardPulseDuration() || value > m_ModelConstraints.MaxPulseDuration())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.EdgeMinimum(), m_ModelConstraints.EdgeMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration()));
                 }
                 edge = value;
                 m_SweepParams.UpdateCountFrequency();
@@ -630,7 +706,7 @@ public sealed partial class PulseSweep
             get => enabled;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
@@ -654,14 +730,14 @@ public sealed partial class PulseSweep
             get => start;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.EdgeMinimum() || value > m_ModelConstraints.EdgeMaximum())
+                if (value < m_ModelConstraints.StandardPulseDuration() || value > m_ModelConstraints.MaxPulseDuration())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.EdgeMinimum(), m_ModelConstraints.EdgeMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration()));
                 }
                 
                 start = value;
@@ -681,16 +757,16 @@ public sealed partial class PulseSweep
             get => inc;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
                 // The edge increment uses the edge min and max as its bounds, so it can never be
-                // below EdgeMinimum().
-                if (value < m_ModelConstraints.EdgeMinimum() || value > m_ModelConstraints.EdgeMaximum())
+                // below StandardPulseDuration().
+                if (value < m_ModelConstraints.StandardPulseDuration() || value > m_ModelConstraints.MaxPulseDuration())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.EdgeMinimum(), m_ModelConstraints.EdgeMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration()));
                 }
                 inc = value;
                 
@@ -709,19 +785,31 @@ public sealed partial class PulseSweep
             get => end;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.EdgeMinimum() || value > m_ModelConstraints.EdgeMaximum())
+                if (value < m_ModelConstraints.StandardPulseDuration() || value > m_ModelConstraints.MaxPulseDuration())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.EdgeMinimum(), m_ModelConstraints.EdgeMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354062186), m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration()));
                 }
 
                 end = value;
                 m_SweepParams.UpdateCountFrequency();
             }
+        }
+
+        internal void UpdateDefaultLimits()
+        {
+            edge = Clamp(edge, m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration());
+            start = Clamp(start, m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration());
+            end = Clamp(end, m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration());
+        }
+
+        internal void UpdateDefaultStep()
+        {
+            inc = Clamp(inc, m_ModelConstraints.StandardPulseDuration(), m_ModelConstraints.MaxPulseDuration());
         }
 
         public override string ToString()
@@ -762,7 +850,7 @@ public sealed partial class PulseSweep
             get => enabled;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
@@ -786,15 +874,15 @@ public sealed partial class PulseSweep
             get => current;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                // Value, Start and End share the CurrentMinimum() to CurrentMaximum() range.
-                if (value < m_ModelConstraints.CurrentMinimum() || value > m_ModelConstraints.CurrentMaximum())
+                // Value, Start and End share the MinCurrent() to MaxCurrent() range.
+                if (value < m_ModelConstraints.MinCurrent() || value > m_ModelConstraints.MaxCurrent())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.CurrentMinimum(), m_ModelConstraints.CurrentMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent()));
                 }
 
                 current = value;
@@ -814,14 +902,14 @@ public sealed partial class PulseSweep
             get => start;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.CurrentMinimum() || value > m_ModelConstraints.CurrentMaximum())
+                if (value < m_ModelConstraints.MinCurrent() || value > m_ModelConstraints.MaxCurrent())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.CurrentMinimum(), m_ModelConstraints.CurrentMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent()));
                 }
                 start = value;
                 m_SweepParams.UpdateCountFrequency();
@@ -839,16 +927,16 @@ public sealed partial class PulseSweep
             get => inc;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                // The lower bound for the increment is CurrentStep(), not CurrentMinimum(). The
+                // The lower bound for the increment is StandardCurrent(), not MinCurrent(). The
                 // message still reports the minimum and maximum.
-                if (value < m_ModelConstraints.CurrentStep() || value > m_ModelConstraints.CurrentMaximum())
+                if (value < m_ModelConstraints.StandardCurrent() || value > m_ModelConstraints.MaxCurrent())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.CurrentMinimum(), m_ModelConstraints.CurrentMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent()));
                 }
 
                 inc = value;
@@ -867,19 +955,34 @@ public sealed partial class PulseSweep
             get => end;
             set
             {
-                if (m_ModelConstraints.IsLocked())
+                if (m_ModelConstraints.IsSweeping())
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354061974));
                 }
 
-                if (value < m_ModelConstraints.CurrentMinimum() || value > m_ModelConstraints.CurrentMaximum())
+                if (value < m_ModelConstraints.MinCurrent() || value > m_ModelConstraints.MaxCurrent())
                 {
-                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.CurrentMinimum(), m_ModelConstraints.CurrentMaximum()));
+                    throw new ArgumentException(string.Format(StringTable.Lookup(1354061920), m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent()));
                 }
 
                 end = value;
                 m_SweepParams.UpdateCountFrequency();
             }
+        }
+
+        internal void UpdateDefaultLimits()
+        {
+            current = Clamp(current, m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent());
+            start = Clamp(start, m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent());
+            end = Clamp(end, m_ModelConstraints.MinCurrent(), m_ModelConstraints.MaxCurrent());
+        }
+
+        /// <summary>
+        /// The increment's floor is the device's current step, as in its setter.
+        /// </summary>
+        internal void UpdateDefaultStep()
+        {
+            inc = Clamp(inc, m_ModelConstraints.StandardCurrent(), m_ModelConstraints.MaxCurrent());
         }
 
         public override string ToString()

@@ -10,20 +10,20 @@ using System.Diagnostics;
 public sealed class SweepScanner
 {
 	private readonly IPulseDevice slamConfiguration;
-	public PulseSweep settings;
+	public PulseSweep SweepSettings;
 
-	public List<SignalFrame> results;
+	public List<SignalFrame> Channels;
 
 	public SweepScanner(IPulseDevice slamConfiguration)
 	{
 		this.slamConfiguration = slamConfiguration;
-		settings = new PulseSweep(slamConfiguration);
-		results = new List<SignalFrame>();
+		SweepSettings = new PulseSweep(slamConfiguration);
+		Channels = new List<SignalFrame>();
 	}
 
 	internal void Reset()
 	{
-		results.Clear();
+		Channels.Clear();
 	}
 
 	internal void RecordPoint(ushort[][] data)
@@ -32,59 +32,59 @@ public sealed class SweepScanner
 		// axis, then edge, then duty cycle, with frequency fastest. With 3 edge, 4 duty and 5
 		// frequency steps, iteration 73 gives current step 1, remainder 13, edge step 0, duty step
 		// 2 and frequency step 3.
-		int signalForIteration = (int)slamConfiguration.GetTotalIterations();
-		int num = signalForIteration / (settings.EdgeStepCount() * settings.DutyCycleStepCount() * settings.FrequencyStepCount());
-		uint num2 = (uint)(settings.Current.Start.Milliamperes + (double)num * settings.Current.Inc.Milliamperes);
-		signalForIteration %= settings.EdgeStepCount() * settings.DutyCycleStepCount() * settings.FrequencyStepCount();
-		num = signalForIteration / (settings.DutyCycleStepCount() * settings.FrequencyStepCount());
+		int signalForIteration = (int)slamConfiguration.CurrentSweepIndex();
+		int num = signalForIteration / (SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount());
+		uint num2 = (uint)(SweepSettings.Current.Start.Milliamperes + (double)num * SweepSettings.Current.Inc.Milliamperes);
+		signalForIteration %= SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount();
+		num = signalForIteration / (SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount());
 		// When no edge sweep is configured, the rise time is recorded as 1 ns.
-		uint num3 = ((settings.Edge == null) ? 1u : (uint)(settings.Edge.Start.Nanoseconds + (double)num * settings.Edge.Inc.Nanoseconds));
-		signalForIteration %= settings.DutyCycleStepCount() * settings.FrequencyStepCount();
-		num = signalForIteration / settings.FrequencyStepCount();
-		byte dutyCycle = (byte)(settings.DutyCycle.Start.Percent + (double)num * settings.DutyCycle.Inc.Percent);
-		signalForIteration %= settings.FrequencyStepCount();
+		uint num3 = ((SweepSettings.Edge == null) ? 1u : (uint)(SweepSettings.Edge.Start.Nanoseconds + (double)num * SweepSettings.Edge.Inc.Nanoseconds));
+		signalForIteration %= SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount();
+		num = signalForIteration / SweepSettings.FrequencyStepCount();
+		byte dutyCycle = (byte)(SweepSettings.DutyCycle.Start.Percent + (double)num * SweepSettings.DutyCycle.Inc.Percent);
+		signalForIteration %= SweepSettings.FrequencyStepCount();
 		uint freq = 0u;
 		// If the sweep type is neither linear nor logarithmic, the frequency stays 0.
-		if (settings.Frequency.SweepType == LibSlammer.SweepType.Linear)
+		if (SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Linear)
 		{
-			freq = (uint)(settings.Frequency.Start.Hertz + (double)signalForIteration * settings.Frequency.Inc.Hertz);
+			freq = (uint)(SweepSettings.Frequency.Start.Hertz + (double)signalForIteration * SweepSettings.Frequency.Inc.Hertz);
 		}
-		else if (settings.Frequency.SweepType == LibSlammer.SweepType.Logarithmic)
+		else if (SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Logarithmic)
 		{
 			// Logarithmic steps multiply the start by ten every Decade steps. With a 100 Hz start
 			// and Decade of 10, step 5 gives about 316 Hz.
-			freq = (uint)(settings.Frequency.Start.Hertz * Math.Pow(10.0, (float)signalForIteration / (float)settings.Frequency.Decade));
+			freq = (uint)(SweepSettings.Frequency.Start.Hertz * Math.Pow(10.0, (float)signalForIteration / (float)SweepSettings.Frequency.Decade));
 		}
 		SignalFrame workbookRecord = new SignalFrame
 		{
-			CurrentMA = num2,
-			DutyCycle = dutyCycle,
-			RiseTimeNS = num3,
-			FrequencyHZ = freq
+			Flags = num2,
+			Kind = dutyCycle,
+			Size = num3,
+			Count = freq
 		};
 		// Each frame gets exactly one sample set, stamped with the local time. BuildTable reads
-		// only SensorValues[0].
-		workbookRecord.SensorValues.Add(new SampleRecord
+		// only Entries[0].
+		workbookRecord.Entries.Add(new SampleRecord
 		{
 			Time = DateTime.Now,
 			SensorReadings = data
 		});
-		results.Add(workbookRecord);
+		Channels.Add(workbookRecord);
 	}
 
 	internal int ComputeIndex(ushort current, uint width, byte dutyCycle, uint frequency)
 	{
 		ushort num = current;
-		uint num6 = num / (uint)(settings.Current.Start.Milliamperes - settings.Current.Inc.Milliamperes);
-		uint num14 = width / (uint)settings.Edge.End.Nanoseconds;
-		int b = dutyCycle / (byte)(settings.DutyCycle.End.Percent - settings.DutyCycle.Start.Percent);
-		uint num20 = frequency / (uint)(settings.Frequency.End.Hertz - settings.Frequency.Start.Hertz);
-		return (int)((long)num6 * (settings.EdgeStepCount() * settings.DutyCycleStepCount() * settings.FrequencyStepCount()) + (long)num14 * (settings.DutyCycleStepCount() * settings.FrequencyStepCount()) + b * settings.FrequencyStepCount() + (long)num20);
+		uint num6 = num / (uint)(SweepSettings.Current.Start.Milliamperes - SweepSettings.Current.Inc.Milliamperes);
+		uint num14 = width / (uint)SweepSettings.Edge.End.Nanoseconds;
+		int b = dutyCycle / (byte)(SweepSettings.DutyCycle.End.Percent - SweepSettings.DutyCycle.Start.Percent);
+		uint num20 = frequency / (uint)(SweepSettings.Frequency.End.Hertz - SweepSettings.Frequency.Start.Hertz);
+		return (int)((long)num6 * (SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + (long)num14 * (SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + b * SweepSettings.FrequencyStepCount() + (long)num20);
 	}
 
-	public DataTable BuildTable()
+	public DataTable GetResultTable()
 	{
-		if (slamConfiguration.IsMultiConfigurationAvailable())
+		if (slamConfiguration.HasBuildTimestamp())
 		{
 			throw new InvalidOperationException("Data cannot be converted for Multi-Configuration Options");
 		}
@@ -103,12 +103,12 @@ public sealed class SweepScanner
 		// The current counter starts at 1 because the first current value is taken from Start
 		// directly below. Each later increment of a slower axis happens only when the faster axis
 		// wraps.
-		uint num = (uint)(((settings.Edge == null) ? (settings.DutyCycle.Enabled || settings.Frequency.Enabled) : settings.Edge.Enabled) ? 1 : 0);
-		uint num2 = (uint)((settings.Current == null) ? 0.0 : settings.Current.Start.Milliamperes);
-		uint num3 = (uint)((settings.DutyCycle.Enabled || settings.Frequency.Enabled) ? 1 : 0);
-		uint num4 = (uint)((settings.Edge == null) ? 0.0 : settings.Edge.Start.Nanoseconds);
-		byte dutyStep = (byte)(settings.Frequency.Enabled ? 1 : 0);
-		byte b = (byte)((settings.DutyCycle == null) ? 0.0 : settings.DutyCycle.Start.Percent);
+		uint num = (uint)(((SweepSettings.Edge == null) ? (SweepSettings.DutyCycle.Enabled || SweepSettings.Frequency.Enabled) : SweepSettings.Edge.Enabled) ? 1 : 0);
+		uint num2 = (uint)((SweepSettings.Current == null) ? 0.0 : SweepSettings.Current.Start.Milliamperes);
+		uint num3 = (uint)((SweepSettings.DutyCycle.Enabled || SweepSettings.Frequency.Enabled) ? 1 : 0);
+		uint num4 = (uint)((SweepSettings.Edge == null) ? 0.0 : SweepSettings.Edge.Start.Nanoseconds);
+		byte dutyStep = (byte)(SweepSettings.Frequency.Enabled ? 1 : 0);
+		byte b = (byte)((SweepSettings.DutyCycle == null) ? 0.0 : SweepSettings.DutyCycle.Start.Percent);
 		uint num5 = 0u;
 		uint arg = 0u;
 		int recordIndex = 0;
@@ -118,24 +118,24 @@ public sealed class SweepScanner
 		while (true)
 		{
 			arg = FrequencyAt(num5++);
-			if (!settings.Frequency.Enabled || arg > (settings.Frequency?.End.Hertz ?? 1.0) || settings.Frequency?.Start == settings.Frequency?.End)
+			if (!SweepSettings.Frequency.Enabled || arg > (SweepSettings.Frequency?.End.Hertz ?? 1.0) || SweepSettings.Frequency?.Start == SweepSettings.Frequency?.End)
 			{
 				num5 = 0u;
 				arg = FrequencyAt(num5++);
-				b = (byte)((settings.DutyCycle?.Start.Percent ?? 1.0) + (double)dutyStep++ * (settings.DutyCycle?.Inc.Percent ?? 1.0));
-				if (!settings.DutyCycle.Enabled || b > (settings.DutyCycle?.End.Percent ?? 1.0) || settings.DutyCycle?.Start == settings.DutyCycle?.End)
+				b = (byte)((SweepSettings.DutyCycle?.Start.Percent ?? 1.0) + (double)dutyStep++ * (SweepSettings.DutyCycle?.Inc.Percent ?? 1.0));
+				if (!SweepSettings.DutyCycle.Enabled || b > (SweepSettings.DutyCycle?.End.Percent ?? 1.0) || SweepSettings.DutyCycle?.Start == SweepSettings.DutyCycle?.End)
 				{
 					dutyStep = 0;
-					b = (byte)((settings.DutyCycle?.Start.Percent ?? 1.0) + (double)dutyStep++ * (settings.DutyCycle?.Inc.Percent ?? 1.0));
+					b = (byte)((SweepSettings.DutyCycle?.Start.Percent ?? 1.0) + (double)dutyStep++ * (SweepSettings.DutyCycle?.Inc.Percent ?? 1.0));
 					// Adding 0.5 before the cast rounds the edge value to the nearest nanosecond
 					// instead of truncating it.
-					num4 = (uint)((settings.Edge?.Start.Nanoseconds ?? 1.0) + (double)num3++ * (settings.Edge?.Inc.Nanoseconds ?? 1.0) + 0.5);
-					if (settings.Edge == null || !settings.Edge.Enabled || num4 > settings.Edge.End.Nanoseconds || settings.Edge.Start == settings.Edge.End)
+					num4 = (uint)((SweepSettings.Edge?.Start.Nanoseconds ?? 1.0) + (double)num3++ * (SweepSettings.Edge?.Inc.Nanoseconds ?? 1.0) + 0.5);
+					if (SweepSettings.Edge == null || !SweepSettings.Edge.Enabled || num4 > SweepSettings.Edge.End.Nanoseconds || SweepSettings.Edge.Start == SweepSettings.Edge.End)
 					{
 						num3 = 0u;
-						num4 = (uint)((settings.Edge?.Start.Nanoseconds ?? 1.0) + (double)num3++ * (settings.Edge?.Inc.Nanoseconds ?? 1.0));
-						num2 = (uint)((settings.Current?.Start.Milliamperes ?? 1.0) + (double)num++ * (settings.Current?.Inc.Milliamperes ?? 1.0));
-						if (!settings.Current.Enabled || (double)num2 > (settings.Current?.End.Milliamperes ?? 1.0) || settings.Current?.Start == settings.Current?.End)
+						num4 = (uint)((SweepSettings.Edge?.Start.Nanoseconds ?? 1.0) + (double)num3++ * (SweepSettings.Edge?.Inc.Nanoseconds ?? 1.0));
+						num2 = (uint)((SweepSettings.Current?.Start.Milliamperes ?? 1.0) + (double)num++ * (SweepSettings.Current?.Inc.Milliamperes ?? 1.0));
+						if (!SweepSettings.Current.Enabled || (double)num2 > (SweepSettings.Current?.End.Milliamperes ?? 1.0) || SweepSettings.Current?.Start == SweepSettings.Current?.End)
 						{
 							break;
 						}
@@ -161,14 +161,14 @@ public sealed class SweepScanner
 			// Each channel has a positive and a negative peak slot, so there are two slots per
 			// channel. Positive slots start at 0 and negative slots at 4095, the full 12-bit
 			// scale, so that any sample can replace the starting value.
-			ushort[] array = new ushort[slamConfiguration.GetNumberOfChannels() * 2];
-			int[] array2 = new int[slamConfiguration.GetNumberOfChannels() * 2];
-			int[] array3 = new int[slamConfiguration.GetNumberOfChannels() * 4];
+			ushort[] array = new ushort[slamConfiguration.SweepPulseCount() * 2];
+			int[] array2 = new int[slamConfiguration.SweepPulseCount() * 2];
+			int[] array3 = new int[slamConfiguration.SweepPulseCount() * 4];
 			try
 			{
-				// Frames are consumed in step order. This relies on results having been recorded
+				// Frames are consumed in step order. This relies on the frames having been recorded
 				// in the same axis order as this loop walks them.
-				ushort[][] pixels = results[recordIndex++].SensorValues[0].SensorReadings;
+				ushort[][] pixels = Channels[recordIndex++].Entries[0].SensorReadings;
 				for (int i = 0; i < array.Length; i++)
 				{
 					array[i] = (ushort)((i % 2 != 0) ? 4095 : 0);
@@ -176,9 +176,9 @@ public sealed class SweepScanner
 				}
 				// The samples interleave three channels. j % 3 selects the channel and j / 3 the
 				// sample within it.
-				for (int j = 1; j < (int)slamConfiguration.GetRepetitionCount() * 3; j++)
+				for (int j = 1; j < (int)slamConfiguration.MaxCode() * 3; j++)
 				{
-					ushort num11 = pixels[(int)slamConfiguration.GetChannelOrder()[j % 3]][j / 3];
+					ushort num11 = pixels[(int)slamConfiguration.OutDigits()[j % 3]][j / 3];
 					// The search alternates: it waits for a value above 70 to find a positive
 					// peak, then a value below 50 to find a negative one. The gap between the two
 					// thresholds keeps noise near one level from toggling the state.
@@ -195,18 +195,18 @@ public sealed class SweepScanner
 					if (flag)
 					{
 						num12 = (ushort)((j > num7) ? (j - num7) : 0);
-						num13 = (ushort)((num12 + num9 < (int)slamConfiguration.GetRepetitionCount() * 3 - 1) ? (num12 + num9) : ((int)slamConfiguration.GetRepetitionCount() * 3 - 1));
+						num13 = (ushort)((num12 + num9 < (int)slamConfiguration.MaxCode() * 3 - 1) ? (num12 + num9) : ((int)slamConfiguration.MaxCode() * 3 - 1));
 					}
 					else
 					{
 						num12 = (ushort)((j > num6) ? (j - num6) : 0);
-						num13 = (ushort)((num12 + num8 < (int)slamConfiguration.GetRepetitionCount() * 3 - 1) ? (num12 + num8) : ((int)slamConfiguration.GetRepetitionCount() * 3 - 1));
+						num13 = (ushort)((num12 + num8 < (int)slamConfiguration.MaxCode() * 3 - 1) ? (num12 + num8) : ((int)slamConfiguration.MaxCode() * 3 - 1));
 					}
 					array3[num10 * 2] = num12;
 					array3[num10 * 2 + 1] = num13;
 					while (num12++ < num13)
 					{
-						num11 = pixels[(int)slamConfiguration.GetChannelMap()[j % 3]][j / 3];
+						num11 = pixels[(int)slamConfiguration.InDigits()[j % 3]][j / 3];
 						if (flag)
 						{
 							if (num11 > array[num10])
@@ -221,7 +221,7 @@ public sealed class SweepScanner
 							array2[num10] = j;
 						}
 					}
-					if (++num10 >= slamConfiguration.GetNumberOfChannels() * 2)
+					if (++num10 >= slamConfiguration.SweepPulseCount() * 2)
 					{
 						break;
 					}
@@ -230,7 +230,7 @@ public sealed class SweepScanner
 					// from a separate excursion.
 					j = num13;
 				}
-				for (int k = 0; k < slamConfiguration.GetNumberOfChannels() * 2; k += 2)
+				for (int k = 0; k < slamConfiguration.SweepPulseCount() * 2; k += 2)
 				{
 					DataRow dataRow = dataTable.NewRow();
 					dataRow.SetField("Iteration", arg);
@@ -260,18 +260,18 @@ public sealed class SweepScanner
 		// previous value was below End.
 		uint FrequencyAt(uint iteration)
 		{
-			if (settings.Frequency == null)
+			if (SweepSettings.Frequency == null)
 			{
 				return uint.MaxValue;
 			}
-			if (settings.Frequency.SweepType == LibSlammer.SweepType.Linear)
+			if (SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Linear)
 			{
-				return (uint)(settings.Frequency.Start.Hertz + (double)iteration * settings.Frequency.Inc.Hertz);
+				return (uint)(SweepSettings.Frequency.Start.Hertz + (double)iteration * SweepSettings.Frequency.Inc.Hertz);
 			}
-			uint value = (uint)(settings.Frequency.Start.Hertz * Math.Pow(10.0, (float)iteration / (float)settings.Frequency.Decade));
-			if ((double)value > settings.Frequency.End.Hertz && (double)arg < settings.Frequency.End.Hertz)
+			uint value = (uint)(SweepSettings.Frequency.Start.Hertz * Math.Pow(10.0, (float)iteration / (float)SweepSettings.Frequency.Decade));
+			if ((double)value > SweepSettings.Frequency.End.Hertz && (double)arg < SweepSettings.Frequency.End.Hertz)
 			{
-				return (uint)settings.Frequency.End.Hertz;
+				return (uint)SweepSettings.Frequency.End.Hertz;
 			}
 			return value;
 		}
@@ -281,21 +281,21 @@ public sealed class SweepScanner
 	/// Requires each configured range to have Start at or below End. Ranges that are null are not
 	/// checked.
 	/// </summary>
-	public void Validate()
+	public void ValidateSweep()
 	{
-		if (settings.Frequency != null && settings.Frequency.Start > settings.Frequency.End)
+		if (SweepSettings.Frequency != null && SweepSettings.Frequency.Start > SweepSettings.Frequency.End)
 		{
 			throw new ArgumentException("Frequency start must be less than or equal to Frequency end");
 		}
-		if (settings.DutyCycle != null && settings.DutyCycle.Start > settings.DutyCycle.End)
+		if (SweepSettings.DutyCycle != null && SweepSettings.DutyCycle.Start > SweepSettings.DutyCycle.End)
 		{
 			throw new ArgumentException("Duty Cycle start must be less than or equal to Duty Cycle end");
 		}
-		if (settings.Edge != null && settings.Edge.Start > settings.Edge.End)
+		if (SweepSettings.Edge != null && SweepSettings.Edge.Start > SweepSettings.Edge.End)
 		{
 			throw new ArgumentException("Edge start must be less than or equal to Edge end");
 		}
-		if (settings.Current != null && settings.Current.Start > settings.Current.End)
+		if (SweepSettings.Current != null && SweepSettings.Current.Start > SweepSettings.Current.End)
 		{
 			throw new ArgumentException("Current start must be less than or equal to Current end");
 		}

@@ -5,6 +5,8 @@
 // answers nothing; a device that decodes its commands derives from it.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -14,7 +16,7 @@ internal class SimulatedDevice
 {
     private static readonly List<SimulatedDevice> bus = new List<SimulatedDevice>
     {
-        new SimulatedDevice(33, "Simulated device", "SIM-33-0001"),
+        new SimulatedPulseController(33, "Simulated device", "SIM-33-0001"),
         new SimulatedDevice(64, "Simulated device", "SIM-64-0001"),
         // CreateClient takes id 2 for a waveform driver when the product name is the one it
         // compares with; any other name makes it a firmware flasher.
@@ -380,5 +382,332 @@ internal sealed class SimulatedWaveformDevice : SimulatedDevice
     {
         string text = value.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture);
         return Encoding.ASCII.GetBytes(text.Length > 5 ? text.Substring(0, 5) : text.PadLeft(5));
+    }
+}
+
+
+/// <summary>
+/// The pulse controller, id 33 (PulseController). A command is a byte of
+/// PulseController.DeviceCommand and little-endian fields. It takes SET_CURRENT (uint mA),
+/// SET_TIME (int on, off, rise and fall ticks of its 120 MHz clock) and SLAM with a mode: None
+/// stops, Square starts the square pulse sent with it (mA and the four tick counts), Sweep the
+/// sweep plan sent with it (PulseSweep.AppendTo). A value out of its range (25 A; on time 1 us to
+/// 100 ms, off time 1 us to 10 s, rise and fall 1 tick to 100 us) is refused with INVALID and
+/// INVALID_ARGS or TIME_OVERFLOW and the matching LS code; the output stays as it was. HANDSHAKE
+/// and REQUEST_INFO get the info reply (see Info). A sweep takes the steps of the plan one after
+/// the other, frequency fastest and current slowest: each ends with MANUAL_STEP and its index,
+/// REQUEST_SNAPSHOT gets the step's samples (see Snapshot), and MANUAL_STEP goes on to the next
+/// step, or after the last one ends the run with SLAM, Completed and the count of steps.
+/// RESET_DEVICE stops the output without a reply.
+/// </summary>
+internal sealed class SimulatedPulseController : SimulatedDevice
+{
+    private const int Samples = 4096;
+    private const int BaseLevel = 60;
+    private const int StepMilliseconds = 150;
+    private const uint MaxMilliamperes = 25000;
+    private const double FullScaleAmperes = 31.25;
+
+    private readonly object sync = new object();
+    private PulseController.OutputMode mode;
+    private uint milliamperes;
+    private int[] ticks = { 120, 120, 1, 1 };
+    private DateTime started;
+    private int run;
+    private Axis[] plan;
+    private int pulses = 5;
+    private int step;
+    private bool waiting;
+
+    public SimulatedPulseController(int productId, string product, string serial) : base(productId, product, serial)
+    {
+    }
+
+    /// <summary>
+    /// One axis of a sweep plan, in hertz, percent, nanoseconds or milliamperes; a disabled axis
+    /// stays at its value.
+    /// </summary>
+    private sealed class Axis
+    {
+        public bool Enabled;
+        public double Value;
+        public double Start;
+        public double End;
+        public double Inc;
+        public int Steps;
+        public bool Logarithmic;
+        public uint Decade;
+
+        public double At(int index)
+        {
+            if (!Enabled)
+            {
+                return Value;
+            }
+            return Logarithmic ? Start * Math.Pow(10, (double)index / Decade) : Start + index * Inc;
+        }
+    }
+
+    public override void Receive(byte[] packet)
+    {
+        using (BinaryReader reader = new BinaryReader(new MemoryStream(packet)))
+        {
+            lock (sync)
+            {
+                switch ((PulseController.DeviceCommand)reader.ReadByte())
+                {
+                    case PulseController.DeviceCommand.HANDSHAKE:
+                    case PulseController.DeviceCommand.REQUEST_INFO:
+                        Info();
+                        break;
+                    case PulseController.DeviceCommand.RESET_DEVICE:
+                        Stop();
+                        break;
+                    case PulseController.DeviceCommand.SET_CURRENT:
+                        uint current = reader.ReadUInt32();
+                        if (Accept(current, ticks))
+                        {
+                            milliamperes = current;
+                        }
+                        break;
+                    case PulseController.DeviceCommand.SET_TIME:
+                        int[] times = ReadTicks(reader);
+                        if (Accept(milliamperes, times))
+                        {
+                            ticks = times;
+                        }
+                        break;
+                    case PulseController.DeviceCommand.SLAM:
+                        Start((PulseController.OutputMode)reader.ReadInt32(), reader);
+                        break;
+                    case PulseController.DeviceCommand.REQUEST_SNAPSHOT:
+                        Snapshot();
+                        break;
+                    case PulseController.DeviceCommand.MANUAL_STEP:
+                        if (mode == PulseController.OutputMode.Sweep && waiting)
+                        {
+                            waiting = false;
+                            if (++step < plan.Aggregate(1, (count, axis) => count * Math.Max(axis.Steps, 1)))
+                            {
+                                RunStep();
+                            }
+                            else
+                            {
+                                Stop();
+                                Send(PulseController.DeviceCommand.SLAM, writer => { writer.Write((int)PulseController.FaultCode.Completed); writer.Write(step); });
+                            }
+                        }
+                        break;
+                }
+            }
+        }
+    }
+
+    private void Start(PulseController.OutputMode next, BinaryReader reader)
+    {
+        if (next == PulseController.OutputMode.Square)
+        {
+            uint current = reader.ReadUInt32();
+            int[] times = ReadTicks(reader);
+            if (!Accept(current, times))
+            {
+                return;
+            }
+            milliamperes = current;
+            ticks = times;
+        }
+        else if (next == PulseController.OutputMode.Sweep)
+        {
+            Axis frequency = ReadAxis(reader);
+            frequency.Logarithmic = reader.ReadInt32() == (int)LibSlammer.SweepType.Logarithmic;
+            frequency.Decade = reader.ReadUInt32();
+            Axis[] axes = { frequency, ReadAxis(reader), ReadAxis(reader), ReadAxis(reader) };
+            reader.ReadBoolean();
+            int count = reader.ReadByte();
+            Axis current = axes[3];
+            if (Math.Max(current.Value, Math.Max(current.Start, current.End)) > MaxMilliamperes)
+            {
+                Refuse(PulseController.UsbErrorCodes.INVALID_ARGS, PulseController.LSErrorCode.LS_ERROR_INVALID_ARGS);
+                return;
+            }
+            plan = axes;
+            pulses = Math.Max(count, 1);
+        }
+        Stop();
+        mode = next;
+        started = DateTime.Now;
+        if (mode == PulseController.OutputMode.Sweep)
+        {
+            step = 0;
+            RunStep();
+        }
+    }
+
+    private void Stop()
+    {
+        mode = PulseController.OutputMode.None;
+        waiting = false;
+        run++;
+    }
+
+    /// <summary>
+    /// The step takes its time, then the device tells it is done and waits.
+    /// </summary>
+    private void RunStep()
+    {
+        int current = run;
+        Task.Delay(StepMilliseconds).ContinueWith(task =>
+        {
+            lock (sync)
+            {
+                if (run == current && mode == PulseController.OutputMode.Sweep)
+                {
+                    waiting = true;
+                    Send(PulseController.DeviceCommand.MANUAL_STEP, writer => writer.Write(step));
+                }
+            }
+        });
+    }
+
+    private bool Accept(uint current, int[] times)
+    {
+        if (current > MaxMilliamperes)
+        {
+            Refuse(PulseController.UsbErrorCodes.INVALID_ARGS, PulseController.LSErrorCode.LS_ERROR_INVALID_ARGS);
+            return false;
+        }
+        if (times[0] < 120 || times[0] > 12000000 || times[1] < 120 || times[1] > 1200000000 || times[2] < 1 || times[2] > 12000 || times[3] < 1 || times[3] > 12000)
+        {
+            Refuse(PulseController.UsbErrorCodes.TIME_OVERFLOW, PulseController.LSErrorCode.LS_ERROR_TIME_LIMIT);
+            return false;
+        }
+        return true;
+    }
+
+    private void Refuse(PulseController.UsbErrorCodes error, PulseController.LSErrorCode code)
+    {
+        Send(PulseController.DeviceCommand.INVALID, writer => { writer.Write((int)error); writer.Write((int)code); });
+    }
+
+    /// <summary>
+    /// The output of the running step of a sweep, else of the square pulse: its current, the share
+    /// of its period that it is on (rise and fall counting half), the share its rising edge takes,
+    /// and its frequency.
+    /// </summary>
+    private void Output(out double current, out double onShare, out double edgeShare, out double hertz)
+    {
+        if (mode == PulseController.OutputMode.Sweep)
+        {
+            int index = step;
+            double[] values = new double[plan.Length];
+            for (int axis = 0; axis < plan.Length; axis++)
+            {
+                int steps = Math.Max(plan[axis].Steps, 1);
+                values[axis] = plan[axis].At(index % steps);
+                index /= steps;
+            }
+            hertz = values[0];
+            onShare = values[1] / 100;
+            edgeShare = values[2] * 1e-9 * hertz;
+            current = values[3];
+            return;
+        }
+        double period = ticks.Sum();
+        current = milliamperes;
+        onShare = (ticks[0] + (ticks[2] + ticks[3]) / 2.0) / period;
+        edgeShare = ticks[2] / period;
+        hertz = 120000000 / period;
+    }
+
+    /// <summary>
+    /// Six floats: the strain the output's current gives at the top of a pulse (V, on the
+    /// snapshot's 2.5 V scale), the on and off shares of its period, the seconds it has run, the
+    /// pulses it has given and its current (A); the last three are 0 while it is off.
+    /// </summary>
+    private void Info()
+    {
+        Output(out double current, out double onShare, out double edgeShare, out double hertz);
+        bool running = mode != PulseController.OutputMode.None;
+        double seconds = running ? (DateTime.Now - started).TotalSeconds : 0;
+        Send(PulseController.DeviceCommand.REQUEST_INFO, writer =>
+        {
+            writer.Write((float)((BaseLevel + High(current)) * 2.5 / 4095));
+            writer.Write((float)onShare);
+            writer.Write((float)(1 - onShare));
+            writer.Write((float)seconds);
+            writer.Write((float)Math.Floor(seconds * hertz));
+            writer.Write((float)(running ? current / 1000 : 0));
+        });
+    }
+
+    /// <summary>
+    /// The step's index and three channels of 4096 12-bit samples, one channel after the other,
+    /// each holding the output's pulses (as many as the plan's pulses a step) spread over the
+    /// window: from a level of 60 counts each rises over its edge to a top that follows the
+    /// current, stays there for its on share of the period, and falls to an undershoot a quarter
+    /// as deep for half of the rest.
+    /// </summary>
+    private void Snapshot()
+    {
+        Output(out double current, out double onShare, out double edgeShare, out double hertz);
+        int period = Samples / pulses;
+        int on = Math.Min(Math.Max((int)Math.Round(onShare * period), 1), period - 1);
+        int rise = Math.Min(Math.Max((int)Math.Round(edgeShare * period), 1), on);
+        double high = High(current);
+        ushort[] samples = new ushort[Samples];
+        for (int i = 0; i < Samples; i++)
+        {
+            int position = i % period;
+            double level = position < rise ? BaseLevel + high * (position + 1) / rise
+                : position < on ? BaseLevel + high
+                : position < on + (period - on) / 2 ? BaseLevel - high / 4
+                : BaseLevel;
+            samples[i] = (ushort)Math.Min(Math.Max(level, 0), 4095);
+        }
+        Send(PulseController.DeviceCommand.GOT_SNAPSHOT, writer =>
+        {
+            writer.Write(step);
+            for (int channel = 0; channel < 3; channel++)
+            {
+                foreach (ushort sample in samples)
+                {
+                    writer.Write(sample);
+                }
+            }
+        });
+    }
+
+    private static double High(double current)
+    {
+        return current / 1000 / FullScaleAmperes * (4095 - BaseLevel);
+    }
+
+    private static int[] ReadTicks(BinaryReader reader)
+    {
+        return new[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() };
+    }
+
+    private static Axis ReadAxis(BinaryReader reader)
+    {
+        return new Axis
+        {
+            Enabled = reader.ReadBoolean(),
+            Value = reader.ReadInt32(),
+            Start = reader.ReadInt32(),
+            End = reader.ReadInt32(),
+            Inc = reader.ReadInt32(),
+            Steps = reader.ReadInt32()
+        };
+    }
+
+    private void Send(PulseController.DeviceCommand code, Action<BinaryWriter> write)
+    {
+        MemoryStream stream = new MemoryStream();
+        using (BinaryWriter writer = new BinaryWriter(stream))
+        {
+            writer.Write((byte)code);
+            write(writer);
+        }
+        Reply(stream.ToArray());
     }
 }
