@@ -109,13 +109,21 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         }
 
         /// <summary>
-        /// Applies the settings through the owner: each value is checked against its limits, and
-        /// sent when the output runs in a mode that takes it.
+        /// Sends the pulse to the device while its square output runs; otherwise, as when the
+        /// settings are made, the values go with the next start.
         /// </summary>
         private void eiv()
         {
-            this.owner.SetCurrent(this.current);
-            this.owner.SetTimings(this.onTime, this.offTime, this.riseTime, this.fallTime);
+            if (this.owner.GetCurrentMode() != PulseController.OutputMode.Square)
+            {
+                return;
+            }
+            using (CommandBuffer packet = this.owner.CreateCommand(PulseController.DeviceCommand.SLAM))
+            {
+                packet.WriteEnumAsInt32(PulseController.OutputMode.Square);
+                this.eiv(packet);
+                this.owner.SendCommand(packet);
+            }
         }
 
         /// <summary>

@@ -100,10 +100,11 @@ public sealed class SweepScanner
 			new DataColumn("Sensor1"),
 			new DataColumn("Sensor2")
 		});
-		// The current counter starts at 1 because the first current value is taken from Start
-		// directly below. Each later increment of a slower axis happens only when the faster axis
-		// wraps.
-		uint num = (uint)(((SweepSettings.Edge == null) ? (SweepSettings.DutyCycle.Enabled || SweepSettings.Frequency.Enabled) : SweepSettings.Edge.Enabled) ? 1 : 0);
+		// A counter starts at 1 when a faster axis is enabled, because its first value is taken
+		// from Start directly below and its first increment comes with the first wrap of the
+		// faster axes; with none it starts at 0, taking Start on the first pass. Each later
+		// increment of a slower axis happens only when the faster axis wraps.
+		uint num = (uint)(((SweepSettings.Edge != null && SweepSettings.Edge.Enabled) || SweepSettings.DutyCycle.Enabled || SweepSettings.Frequency.Enabled) ? 1 : 0);
 		uint num2 = (uint)((SweepSettings.Current == null) ? 0.0 : SweepSettings.Current.Start.Milliamperes);
 		uint num3 = (uint)((SweepSettings.DutyCycle.Enabled || SweepSettings.Frequency.Enabled) ? 1 : 0);
 		uint num4 = (uint)((SweepSettings.Edge == null) ? 0.0 : SweepSettings.Edge.Start.Nanoseconds);
