@@ -207,19 +207,19 @@ public sealed class SweepScanner
 					array3[num10 * 2 + 1] = num13;
 					while (num12++ < num13)
 					{
-						num11 = pixels[(int)slamConfiguration.InDigits()[j % 3]][j / 3];
+						num11 = pixels[(int)slamConfiguration.InDigits()[num12 % 3]][num12 / 3];
 						if (flag)
 						{
 							if (num11 > array[num10])
 							{
 								array[num10] = num11;
-								array2[num10] = j;
+								array2[num10] = num12;
 							}
 						}
 						else if (num11 < array[num10])
 						{
 							array[num10] = num11;
-							array2[num10] = j;
+							array2[num10] = num12;
 						}
 					}
 					if (++num10 >= slamConfiguration.SweepPulseCount() * 2)
