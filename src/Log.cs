@@ -50,6 +50,14 @@ internal static class Log
     }
 
     /// <summary>
+    /// A setting of a class T with a text about it, such as its limits.
+    /// </summary>
+    public static void Record<T>(string key, string text)
+    {
+        FormRegistry.LogInfo(typeof(T).Name + " " + key + " " + text);
+    }
+
+    /// <summary>
     /// Connects unless connected, and waits up to two seconds for the server's handshake. A server
     /// that cannot be reached goes to the log, and IsConnected stays false.
     /// </summary>

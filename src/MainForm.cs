@@ -106,9 +106,9 @@ public sealed class MainForm : Form
 
     /// <summary>
     /// CreateClient shows why when it cannot open the device. A StatusReporter opens in a
-    /// PageLoaderForm, and a WaveformDriver (BasicDevice and ExtendedDevice among them) in a
-    /// DeviceSettingsForm. The other device windows come in with their devices: ProgressForm for a
-    /// PulseGenerator, DeviceTestForm for a PulseController; until then opening one says so.
+    /// PageLoaderForm, a WaveformDriver (BasicDevice and ExtendedDevice among them) in a
+    /// DeviceSettingsForm, a PulseController in a DeviceTestForm and a PulseGenerator in a
+    /// ProgressForm; any other device says it has no window.
     /// </summary>
     private void OpenDevice(ServerSelection selection)
     {
@@ -132,9 +132,13 @@ public sealed class MainForm : Form
             ShowWindow(new DeviceTestForm(controller));
             return;
         }
-        bool hasWindow = device is PulseGenerator;
+        if (device is PulseGenerator generator)
+        {
+            ShowWindow(new ProgressForm(generator));
+            return;
+        }
         device.Dispose();
-        MessageBox.Show(this, device.GetType().Name + (hasWindow ? ": its window is not in this build yet." : ": this device has no window."), Text);
+        MessageBox.Show(this, device.GetType().Name + ": this device has no window.", Text);
     }
 
     /// <summary>

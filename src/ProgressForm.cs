@@ -311,17 +311,17 @@ public sealed class ProgressForm : BaseForm
     {
         this.InitializeComponent();
 
-        this.BackColor = AppSettings.AppHost.gwz().rvy().jeh();
-        this.ForeColor = AppSettings.AppHost.gwz().rvy().jei();
-        this.grbInfo.ForeColor = AppSettings.AppHost.gwz().rvy().jei();
-        this.cbbMode.ForeColor = AppSettings.AppHost.gwz().rvy().jei();
-        this.pgrControls.CategoryForeColor = AppSettings.AppHost.gwz().rvy().jei();
-        this.pgrControls.ViewForeColor = AppSettings.AppHost.gwz().rvy().jei();
+        this.BackColor = AppSettings.Theme.GetCurrent().GetPalette().GetBackColor();
+        this.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.grbInfo.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.cbbMode.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.pgrControls.CategoryForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
+        this.pgrControls.ViewForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
         foreach (Control gridControl in this.pgrControls.Controls)
         {
             if (gridControl.Text == "SPSA0")
             {
-                gridControl.ForeColor = AppSettings.AppHost.gwz().rvy().jei();
+                gridControl.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
             }
         }
 
@@ -329,17 +329,17 @@ public sealed class ProgressForm : BaseForm
 
         this.Session.AddChannelChanged(new EventHandler<EventArgs>(this.OnManualMode));
         this.Session.AddStopped(new EventHandler<EventArgs>(this.OnStopped));
-        this.Session.AddChannelChanged(new EventHandler<int>(this.OnInvalidValue));
-        this.Session.cag(new EventHandler<EventArgs>(this.OnCancelled));
-        this.Session.AddChannelChanged(new EventHandler<PulseGenerator.ErrorCodes>(this.OnDeviceError));
-        this.Session.AddChannelChanged(new EventHandler<ValueTuple<PulseGenerator.ChannelInfo, int>>(this.OnChannelChanged));
+        this.Session.AddProgress(new EventHandler<int>(this.OnInvalidValue));
+        this.Session.AddDisconnected(new EventHandler<EventArgs>(this.OnCancelled));
+        this.Session.AddErrorRaised(new EventHandler<PulseGenerator.ErrorCodes>(this.OnDeviceError));
+        this.Session.AddChannelReported(new EventHandler<ValueTuple<PulseGenerator.ChannelInfo, int>>(this.OnChannelChanged));
         this.Session.AddManualStepped(new EventHandler<EventArgs>(this.OnManualStepped));
 
         this.Session.AddFinished(new EventHandler<EventArgs>(this.OnFinished));
         Session.Enabled(true);
         Session.ResetDevice();
 
-        this.Text = Session.cah();
+        this.Text = Session.GetDisplayName();
 
         this.cbbMode.SelectedIndex = 0;
         // Runs after SelectedIndex is set to 0. It removes the entry at position Count - 2, which
@@ -520,7 +520,7 @@ public sealed class ProgressForm : BaseForm
 
             case 2:
                 this.pgrControls.Height = this.prgDutyCycle.Bottom - this.pgrControls.Top + 1;
-                this.pgrControls.SelectedObject = this.Session.Sweeper.ofz;
+                this.pgrControls.SelectedObject = this.Session.Sweeper.SweepSettings;
                 break;
         }
         this.UpdateDutyCycle();
@@ -543,7 +543,7 @@ public sealed class ProgressForm : BaseForm
         // other mode.
         if (this.IsRunning)
         {
-            if(this.Session.Waveform() == PulseGenerator.WaveformMode.Sweep && this.Session.Sweeper.ofz.Manual)
+            if(this.Session.Waveform() == PulseGenerator.WaveformMode.Sweep && this.Session.Sweeper.SweepSettings.Manual)
             {
                 // Send is disabled until the session reports the step. UpdateSweepProgress
                 // re-enables it for manual sweeps.
@@ -598,7 +598,7 @@ public sealed class ProgressForm : BaseForm
                 {
                     // Errors from preparing the sweep are shown to the user. The method then
                     // returns without programming the device.
-                    this.Session.Sweeper.ogc();
+                    this.Session.Sweeper.ValidateSweep();
                 }
                 catch (Exception ex)
                 {
@@ -611,7 +611,7 @@ public sealed class ProgressForm : BaseForm
                     return;
                 }
 
-                if (this.Session.Sweeper.ofz.Manual)
+                if (this.Session.Sweeper.SweepSettings.Manual)
                 {
                     this.btnSendWave.Text = "Flush...";
                     // Narrows Send by the Snoop button's width so Snoop becomes reachable for a
@@ -624,7 +624,7 @@ public sealed class ProgressForm : BaseForm
                 this.prgProgress.Style = ProgressBarStyle.Blocks;
                 // The progress bar counts sweep steps. Its value is the session's current step
                 // index, so a resumed sweep shows its position.
-                this.prgProgress.Maximum = this.Session.Sweeper.ofz.TotalStepCount();
+                this.prgProgress.Maximum = this.Session.Sweeper.SweepSettings.TotalStepCount();
                 this.prgProgress.Value = this.Session.SweepIndex();
                 this.lblProgress.Visible = true;
                 this.lblProgress.Text = "Ready";
@@ -665,14 +665,14 @@ public sealed class ProgressForm : BaseForm
         this.pgrControls.Enabled = true;
         // Checks the same condition that narrowed Send in StartCalculation, which restores the
         // width only when it was reduced.
-        if (this.Session.Waveform() == PulseGenerator.WaveformMode.Sweep && this.Session.Sweeper.ofz.Manual)
+        if (this.Session.Waveform() == PulseGenerator.WaveformMode.Sweep && this.Session.Sweeper.SweepSettings.Manual)
         {
             this.btnSendWave.Text = "Send";
             this.btnSendWave.Width += btnSnoop.Right - btnSnoop.Left;
         }
         this.lblState.Text = "Stopped...";
-        this.lblState.BackColor = AppSettings.AppHost.gwz().rvy().jeh();
-        this.lblState.ForeColor = AppSettings.AppHost.gwz().rvy().jei();
+        this.lblState.BackColor = AppSettings.Theme.GetCurrent().GetPalette().GetBackColor();
+        this.lblState.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
         // Programs the None waveform so the device output ends together with the UI run state.
         this.Session.ProgramWaveform(PulseGenerator.WaveformMode.None);
         this.IsRunning = false;
@@ -706,15 +706,15 @@ public sealed class ProgressForm : BaseForm
     /// </summary>
     private void btnFlushWave_Click(object sender, EventArgs e)
     {
-        this.Results = Session.Sweeper.sbx();
+        this.Results = Session.Sweeper.GetResultTable();
 
         // Counts enabled sweep axes. The averages view is offered only when more than one is
         // enabled, e.g. Current and Frequency give 2 and enable the button.
         int enabledCount = 0;
 
-        enabledCount += (this.Session.Sweeper.ofz.Current?.Enabled ?? false ? 1 : 0);
-        enabledCount += (this.Session.Sweeper.ofz.DutyCycle?.Enabled ?? false ? 1 : 0);
-        enabledCount += (this.Session.Sweeper.ofz.Frequency?.Enabled ?? false ? 1 : 0);
+        enabledCount += (this.Session.Sweeper.SweepSettings.Current?.Enabled ?? false ? 1 : 0);
+        enabledCount += (this.Session.Sweeper.SweepSettings.DutyCycle?.Enabled ?? false ? 1 : 0);
+        enabledCount += (this.Session.Sweeper.SweepSettings.Frequency?.Enabled ?? false ? 1 : 0);
 
         Form logForm = new Form();
 
@@ -786,7 +786,7 @@ public sealed class ProgressForm : BaseForm
     {
         double scale = this.Session.ScaleFactor();
 
-        ChannelHeatMapForm heatMap = new ChannelHeatMapForm(scale, this.Results, this.Session, this.Session.Sweeper.oga);
+        ChannelHeatMapForm heatMap = new ChannelHeatMapForm(scale, this.Results, this.Session, this.Session.Sweeper.Channels);
         heatMap.Show();
     }
 
@@ -881,19 +881,19 @@ public sealed class ProgressForm : BaseForm
     {
         // The sweep settings are reinitialized every time the window gains focus, not only at
         // load.
-        this.Session.Sweeper.ofz.Reinitialize();
+        this.Session.Sweeper.SweepSettings.Reinitialize();
     }
 
     private void UpdateSweepProgress()
     {
-        if (this.Session.Sweeper.ofz.Manual)
+        if (this.Session.Sweeper.SweepSettings.Manual)
         {
             this.btnSendWave.Enabled = true;
         }
         this.prgProgress.Value = Session.SweepIndex();
         // The percentage of steps done is rounded to 3 decimals. For example, step 5 of 8 gives
         // 62.5.
-        this.lblProgress.Text = string.Format(StringTable.Lookup(1353973789), Math.Round((double)((float)Session.SweepIndex() / (float)Session.Sweeper.ofz.TotalStepCount() * 100f), 3));
+        this.lblProgress.Text = string.Format(StringTable.Lookup(1353973789), Math.Round((double)((float)Session.SweepIndex() / (float)Session.Sweeper.SweepSettings.TotalStepCount() * 100f), 3));
     }
 
     private void StopFromSerial()
@@ -904,8 +904,8 @@ public sealed class ProgressForm : BaseForm
     private void ShowStopped()
     {
         this.lblState.Text = "Stopped...";
-        this.lblState.BackColor = AppSettings.AppHost.gwz().rvy().jeh();
-        this.lblState.ForeColor = AppSettings.AppHost.gwz().rvy().jei();
+        this.lblState.BackColor = AppSettings.Theme.GetCurrent().GetPalette().GetBackColor();
+        this.lblState.ForeColor = AppSettings.Theme.GetCurrent().GetPalette().GetForeColor();
         this.btnSendWave.Enabled = true;
 
         this.StopCalculation(false);
@@ -915,7 +915,7 @@ public sealed class ProgressForm : BaseForm
     {
         // A repeating sweep is stopped and then started again, so it is reprogrammed from the
         // start. Otherwise the progress reached is kept.
-        if (this.Session.Sweeper.ofz.Repeat)
+        if (this.Session.Sweeper.SweepSettings.Repeat)
         {
             this.StopCalculation(false);
             this.StartCalculation();
@@ -923,6 +923,10 @@ public sealed class ProgressForm : BaseForm
         else
         {
             this.StopCalculation(true);
+            // The data log of the finished sweep can be flushed: its button comes out from under
+            // the progress bar.
+            this.prgProgress.Visible = false;
+            this.btnFlushWave.Enabled = true;
         }
     }
 
@@ -945,7 +949,7 @@ public sealed class ProgressForm : BaseForm
 
     private void UpdateTimeLeft()
     {
-        this.lblArduinoTime.Text = string.Format("Arduino Time Left: {0:hh\\:mm\\:ss}", this.Session.OffsetLevel());
+        this.lblArduinoTime.Text = string.Format("Arduino Time Left: {0:hh\\:mm\\:ss}", TimeSpan.FromSeconds(this.Session.OffsetLevel()));
     }
 
     private void UpdateCounter()

@@ -63,6 +63,28 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
     private static readonly UnitsNet.Duration OffTimeMinimum;
     private static readonly UnitsNet.Duration OffTimeMaximum;
 
+    /// <summary>
+    /// The time ranges the settings' descriptions give (on 7.5 us to 100 ms, off 1.5 us to 10 s);
+    /// the rise times a trapezoid offers, one for each ramp width 2^(i + 3) that index i selects:
+    /// half that width in ticks of the multiplied clock, 266 ns times 2^i as ComputeCode gives them
+    /// for its 11 codes; and the order in which the three interleaved channels of a snapshot are
+    /// taken.
+    /// </summary>
+    static PulseGenerator()
+    {
+        OnTimeMinimum = UnitsNet.Duration.FromNanoseconds(7500);
+        OnTimeMaximum = UnitsNet.Duration.FromMilliseconds(100);
+        OffTimeMinimum = UnitsNet.Duration.FromNanoseconds(1500);
+        OffTimeMaximum = UnitsNet.Duration.FromSeconds(10);
+        riseTimeNames = new string[11];
+        for (int index = 0; index < riseTimeNames.Length; index++)
+        {
+            riseTimeNames[index] = UnitsNet.Duration.FromNanoseconds(266 << index).ToString();
+        }
+        OutDigits = new byte[] { 0, 1, 2 };
+        InDigits = new byte[] { 0, 1, 2 };
+    }
+
     public PulseGenerator(DeviceHost host) : base(host)
     {
         // With the defaults 900 and 8 this is 900 / 8 + 1 = 113 ticks. It is fixed here, so later
@@ -83,7 +105,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         // The current range comes from two characters at offset 4 of the part number. A part
         // number shorter than 6 characters makes Substring throw. An unmatched code leaves the
         // range at -1.
-        string text = GetBuildTime().Substring(4, 2);
+        string text = host.GetStringDescriptor((byte)3).Substring(4, 2);
         int range;
         if (text == StringTable.Lookup(1354049674))
         {
@@ -445,14 +467,14 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
                     // A sweep whose settings report state 1 is not restarted. Otherwise the
                     // scanner and sweep index go back to zero before the sweep settings are
                     // appended.
-                    if (Sweeper.settings.State() == 1)
+                    if (Sweeper.SweepSettings.State() == 1)
                     {
                         return false;
                     }
 
                     Sweeper.Reset();
                     SweepIndex(0);
-                    Sweeper.settings.AppendTo(buffer);
+                    Sweeper.SweepSettings.AppendTo(buffer);
                     break;
             }
 
@@ -480,7 +502,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
 
     float IPulseDevice.ClockFrequency() => 1.2e+08f;
 
-    int IPulseDevice.SweepPulseCount() => Sweeper.settings.PulseCount;
+    int IPulseDevice.SweepPulseCount() => Sweeper.SweepSettings.PulseCount;
 
     int IPulseDevice.MaxCode() => 4096;
 
@@ -662,6 +684,74 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
     private void OnProgress(int value)
     {
         progress?.Invoke(this, value);
+    }
+
+    /// <summary>
+    /// One reply of the device a transfer; its first byte is the command it belongs to.
+    /// REQUEST_INFO carries six floats, kept as the scale factor, the maximum, minimum, offset,
+    /// range and base levels (the window shows the offset level as the seconds left and the range
+    /// level as the waves given). REQUEST_DEVICE_INFO carries the period and multiplier of the
+    /// device's timing. RESET_DEVICE tells that the device was reset. MANUAL_STEP tells that a step
+    /// of the sweep is done, with its index and its samples, MaxCode() 12-bit values of each of the
+    /// three channels, one channel after the other: the frame is recorded and the next step is
+    /// pending, taken at once unless the sweep is manual. SLAM tells that a run ended by itself,
+    /// with the ChannelInfo of what ran and an int. ENABLE_PARALLEL answers with an int, 0 when the
+    /// parallel output is refused. INVALID refuses a command with its ErrorCodes.
+    /// </summary>
+    internal override void OnMessageReceived(object sender, ContextEventArgs e)
+    {
+        BinaryStreamReader reader = e.GetContext();
+        switch ((Command)(sbyte)reader.ReadByte())
+        {
+            case Command.REQUEST_INFO:
+                ScaleFactor(reader.ReadSingle());
+                MaxLevel(reader.ReadSingle());
+                MinLevel(reader.ReadSingle());
+                OffsetLevel(reader.ReadSingle());
+                RangeLevel(reader.ReadSingle());
+                BaseLevel(reader.ReadSingle());
+                break;
+            case Command.REQUEST_DEVICE_INFO:
+                Period = reader.ReadInt32();
+                Multiplier = reader.ReadInt32();
+                break;
+            case Command.RESET_DEVICE:
+                reset?.Invoke(this, EventArgs.Empty);
+                break;
+            case Command.MANUAL_STEP:
+                SweepIndex(reader.ReadInt32());
+                ushort[][] data = new ushort[3][];
+                for (int channel = 0; channel < data.Length; channel++)
+                {
+                    data[channel] = new ushort[((IPulseDevice)this).MaxCode()];
+                    for (int i = 0; i < data[channel].Length; i++)
+                    {
+                        data[channel][i] = reader.ReadUInt16();
+                    }
+                }
+                Sweeper.RecordPoint(data);
+                stepPending = true;
+                if (Sweeper.SweepSettings.Manual)
+                {
+                    manualStepped?.Invoke(this, EventArgs.Empty);
+                }
+                else
+                {
+                    AdvanceSweep();
+                }
+                break;
+            case Command.SLAM:
+                ChannelInfo ended = (ChannelInfo)reader.ReadInt32();
+                channelReported?.Invoke(this, (ended, reader.ReadInt32()));
+                finished?.Invoke(this, EventArgs.Empty);
+                break;
+            case Command.ENABLE_PARALLEL:
+                channelReported?.Invoke(this, (ChannelInfo.Arduino, reader.ReadInt32()));
+                break;
+            case Command.INVALID:
+                errorRaised?.Invoke(this, (ErrorCodes)reader.ReadInt32());
+                break;
+        }
     }
 
     /// <summary>
@@ -904,17 +994,22 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
             UnitsNet.ElectricCurrent limit = ((IPulseDevice)parent).MinCurrent();
             string minimum = limit.ToString();
             limit = ((IPulseDevice)parent).MaxCurrent();
-            string text = TextJoiner.JoinParts(format, minimum, limit.ToString());
+            string text = ResourceLookup.FormatTwo(format, minimum, limit.ToString());
             Log.Record<TrapezoidSettings>(key, text);
-            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061356), TextJoiner.JoinParts(UiText.OnTimeLimitFormat(), LocalizedText.GetText14(), LocalizedText.GetText06()));
-            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061345), TextJoiner.JoinParts(UiText.OffTimeLimitFormat(), LocalizedText.GetText13(), LocalizedText.GetText05()));
-            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061823), TextJoiner.JoinParts(UiText.RiseTimeLimitFormat(), LocalizedText.GetText15(), LocalizedText.GetText07()));
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061356), ResourceLookup.FormatTwo(UiText.OnTimeLimitFormat(), LocalizedText.GetText14(), LocalizedText.GetText06()));
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061345), ResourceLookup.FormatTwo(UiText.OffTimeLimitFormat(), LocalizedText.GetText13(), LocalizedText.GetText05()));
+            Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061823), ResourceLookup.FormatTwo(UiText.RiseTimeLimitFormat(), LocalizedText.GetText15(), LocalizedText.GetText07()));
             Log.Record<TrapezoidSettings>(StringTable.Lookup(1354061806), UiText.SingleShotHint());
         }
 
         internal sealed partial class RiseTimeSelection
         {
             public string Value;
+
+            public bool Matches(string name)
+            {
+                return name == Value;
+            }
         }
     }
 
@@ -935,6 +1030,16 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
             parent = device;
             current = ((IPulseDevice)parent).MinCurrent();
             LogSettings();
+        }
+
+        /// <summary>
+        /// The limits of the current, on and off times, as the trapezoid settings log theirs.
+        /// </summary>
+        public void LogSettings()
+        {
+            Log.Record<SquareSettings>(StringTable.Lookup(1354061374), ResourceLookup.FormatTwo(UiText.CurrentLimitFormat(), ((IPulseDevice)parent).MinCurrent().ToString(), ((IPulseDevice)parent).MaxCurrent().ToString()));
+            Log.Record<SquareSettings>(StringTable.Lookup(1354061356), ResourceLookup.FormatTwo(UiText.OnTimeLimitFormat(), LocalizedText.GetText14(), LocalizedText.GetText06()));
+            Log.Record<SquareSettings>(StringTable.Lookup(1354061345), ResourceLookup.FormatTwo(UiText.OffTimeLimitFormat(), LocalizedText.GetText13(), LocalizedText.GetText05()));
         }
 
         [TypeConverter(typeof(CurrentConverter))]
@@ -1046,6 +1151,31 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         {
             return new TypeConverter.StandardValuesCollection(PulseGenerator.riseTimeNames);
         }
+    }
+
+    /// <summary>
+    /// What the device does: Ready takes a waveform; Updated (its settings were changed on the
+    /// device) and Stopped (it stopped its output) are added to it.
+    /// </summary>
+    [Flags]
+    public enum StatusFlags
+    {
+        Ready = 1,
+        Updated = 2,
+        Stopped = 4
+    }
+
+    /// <summary>
+    /// What a report of the device is about: the run of a waveform that ended, the parallel output
+    /// (Arduino), or a stop from the device's serial port.
+    /// </summary>
+    public enum ChannelInfo
+    {
+        Trapezoidal,
+        Square,
+        Sweep,
+        Arduino,
+        Serial
     }
 
     internal enum Command

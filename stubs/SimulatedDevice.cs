@@ -17,7 +17,7 @@ internal class SimulatedDevice
     private static readonly List<SimulatedDevice> bus = new List<SimulatedDevice>
     {
         new SimulatedPulseController(33, "Simulated device", "SIM-33-0001"),
-        new SimulatedDevice(64, "Simulated device", "SIM-64-0001"),
+        new SimulatedPulseGenerator(64, "Simulated device", "SIM-64-0001"),
         // CreateClient takes id 2 for a waveform driver when the product name is the one it
         // compares with; any other name makes it a firmware flasher.
         new SimulatedWaveformDevice(2, StringTable.Lookup(1354061481), "SIM-02-0001", false),
@@ -402,8 +402,8 @@ internal sealed class SimulatedWaveformDevice : SimulatedDevice
 /// </summary>
 internal sealed class SimulatedPulseController : SimulatedDevice
 {
-    private const int Samples = 4096;
-    private const int BaseLevel = 60;
+    internal const int Samples = 4096;
+    internal const int BaseLevel = 60;
     private const int StepMilliseconds = 150;
     private const uint MaxMilliamperes = 25000;
     private const double FullScaleAmperes = 31.25;
@@ -427,7 +427,7 @@ internal sealed class SimulatedPulseController : SimulatedDevice
     /// One axis of a sweep plan, in hertz, percent, nanoseconds or milliamperes; a disabled axis
     /// stays at its value.
     /// </summary>
-    private sealed class Axis
+    internal sealed class Axis
     {
         public bool Enabled;
         public double Value;
@@ -598,14 +598,7 @@ internal sealed class SimulatedPulseController : SimulatedDevice
     {
         if (mode == PulseController.OutputMode.Sweep)
         {
-            int index = step;
-            double[] values = new double[plan.Length];
-            for (int axis = 0; axis < plan.Length; axis++)
-            {
-                int steps = Math.Max(plan[axis].Steps, 1);
-                values[axis] = plan[axis].At(index % steps);
-                index /= steps;
-            }
+            double[] values = At(plan, step);
             hertz = values[0];
             onShare = values[1] / 100;
             edgeShare = values[2] * 1e-9 * hertz;
@@ -631,7 +624,7 @@ internal sealed class SimulatedPulseController : SimulatedDevice
         double seconds = running ? (DateTime.Now - started).TotalSeconds : 0;
         Send(PulseController.DeviceCommand.REQUEST_INFO, writer =>
         {
-            writer.Write((float)((BaseLevel + High(current)) * 2.5 / 4095));
+            writer.Write((float)((BaseLevel + High(current, FullScaleAmperes)) * 2.5 / 4095));
             writer.Write((float)onShare);
             writer.Write((float)(1 - onShare));
             writer.Write((float)seconds);
@@ -650,20 +643,7 @@ internal sealed class SimulatedPulseController : SimulatedDevice
     private void Snapshot()
     {
         Output(out double current, out double onShare, out double edgeShare, out double hertz);
-        int period = Samples / pulses;
-        int on = Math.Min(Math.Max((int)Math.Round(onShare * period), 1), period - 1);
-        int rise = Math.Min(Math.Max((int)Math.Round(edgeShare * period), 1), on);
-        double high = High(current);
-        ushort[] samples = new ushort[Samples];
-        for (int i = 0; i < Samples; i++)
-        {
-            int position = i % period;
-            double level = position < rise ? BaseLevel + high * (position + 1) / rise
-                : position < on ? BaseLevel + high
-                : position < on + (period - on) / 2 ? BaseLevel - high / 4
-                : BaseLevel;
-            samples[i] = (ushort)Math.Min(Math.Max(level, 0), 4095);
-        }
+        ushort[] samples = Pulses(pulses, onShare, edgeShare, High(current, FullScaleAmperes));
         Send(PulseController.DeviceCommand.GOT_SNAPSHOT, writer =>
         {
             writer.Write(step);
@@ -677,9 +657,46 @@ internal sealed class SimulatedPulseController : SimulatedDevice
         });
     }
 
-    private static double High(double current)
+    internal static ushort[] Pulses(int pulses, double onShare, double edgeShare, double high)
     {
-        return current / 1000 / FullScaleAmperes * (4095 - BaseLevel);
+        int period = Samples / pulses;
+        int on = Math.Min(Math.Max((int)Math.Round(onShare * period), 1), period - 1);
+        int rise = Math.Min(Math.Max((int)Math.Round(edgeShare * period), 1), on);
+        ushort[] samples = new ushort[Samples];
+        for (int i = 0; i < Samples; i++)
+        {
+            int position = i % period;
+            double level = position < rise ? BaseLevel + high * (position + 1) / rise
+                : position < on ? BaseLevel + high
+                : position < on + (period - on) / 2 ? BaseLevel - high / 4
+                : BaseLevel;
+            samples[i] = (ushort)Math.Min(Math.Max(level, 0), 4095);
+        }
+        return samples;
+    }
+
+    /// <summary>
+    /// How many counts a current (mA) lifts the top of a pulse, on a scale of the full-scale
+    /// current.
+    /// </summary>
+    internal static double High(double current, double fullScaleAmperes)
+    {
+        return current / 1000 / fullScaleAmperes * (4095 - BaseLevel);
+    }
+
+    /// <summary>
+    /// Its value at a step of the plan for each axis, the fastest axis first.
+    /// </summary>
+    internal static double[] At(Axis[] plan, int step)
+    {
+        double[] values = new double[plan.Length];
+        for (int axis = 0; axis < plan.Length; axis++)
+        {
+            int steps = Math.Max(plan[axis].Steps, 1);
+            values[axis] = plan[axis].At(step % steps);
+            step /= steps;
+        }
+        return values;
     }
 
     private static int[] ReadTicks(BinaryReader reader)
@@ -687,7 +704,7 @@ internal sealed class SimulatedPulseController : SimulatedDevice
         return new[] { reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32(), reader.ReadInt32() };
     }
 
-    private static Axis ReadAxis(BinaryReader reader)
+    internal static Axis ReadAxis(BinaryReader reader)
     {
         return new Axis
         {
@@ -701,6 +718,317 @@ internal sealed class SimulatedPulseController : SimulatedDevice
     }
 
     private void Send(PulseController.DeviceCommand code, Action<BinaryWriter> write)
+    {
+        MemoryStream stream = new MemoryStream();
+        using (BinaryWriter writer = new BinaryWriter(stream))
+        {
+            writer.Write((byte)code);
+            write(writer);
+        }
+        Reply(stream.ToArray());
+    }
+}
+
+/// <summary>
+/// The pulse generator, id 64 (PulseGenerator). A command is a byte of PulseGenerator.Command and
+/// little-endian fields. SLAM with a mode starts a waveform: Square with its on and off ticks of
+/// the 120 MHz clock, its current and its offset current (mA); Trapezoid with the single-shot flag,
+/// the clock multiplier (when the host sends it; else 8), the ramp width (the rise takes half of it
+/// in ticks of the multiplied clock), the on and off ticks of that clock and the current; TestPattern
+/// with the single-shot flag, giving the last trapezoid; Sweep with the sweep plan
+/// (PulseSweep.AppendTo); None stops. SET_CURRENT, SET_CURRENT_OFFSET (mA) and SET_TIME (on and
+/// off ticks of a square) change the pulse. A value out of range (500 A; on time 7.5 us to 100 ms,
+/// off time 1.5 us to 10 s, a tick's slack below) is refused with INVALID and INVALID_ARGS or
+/// TIME_OVERFLOW; the output stays as it was. REQUEST_INFO gets the info reply (see Info),
+/// REQUEST_DEVICE_INFO the period and multiplier of its timing; RESET_DEVICE stops and says so;
+/// ENABLE_PARALLEL answers 1 while the output is off and 0 while it runs. A single shot gives its
+/// pulse and ends with SLAM, its ChannelInfo and 1. A sweep takes the steps of the plan one after
+/// the other, frequency fastest and current slowest: each ends with MANUAL_STEP, its index and its
+/// samples (three channels of SimulatedPulseController.Pulses), and MANUAL_STEP goes on to the next
+/// step, or after the last one ends the run with SLAM, Sweep and the count of steps.
+/// </summary>
+internal sealed class SimulatedPulseGenerator : SimulatedDevice
+{
+    private const int StepMilliseconds = 150;
+    private const uint MaxMilliamperes = 500000;
+    private const double FullScaleAmperes = 625;
+    private const double TickNanoseconds = 1e9 / 1.2e8;
+
+    private readonly object sync = new object();
+    private PulseGenerator.WaveformMode mode;
+    private uint milliamperes;
+    private uint offset;
+    private int[] square = { 900, 180 };
+    private int[] trapezoid = { 113, 23 };
+    private int multiplier = 8;
+    private long width = 8;
+    private DateTime started;
+    private int run;
+    private SimulatedPulseController.Axis[] plan;
+    private int pulses = 5;
+    private int step;
+    private bool waiting;
+
+    public SimulatedPulseGenerator(int productId, string product, string serial) : base(productId, product, serial)
+    {
+    }
+
+    public override void Receive(byte[] packet)
+    {
+        using (BinaryReader reader = new BinaryReader(new MemoryStream(packet)))
+        {
+            lock (sync)
+            {
+                switch ((PulseGenerator.Command)reader.ReadByte())
+                {
+                    case PulseGenerator.Command.REQUEST_INFO:
+                        Info();
+                        break;
+                    case PulseGenerator.Command.REQUEST_DEVICE_INFO:
+                        Send(PulseGenerator.Command.REQUEST_DEVICE_INFO, writer => { writer.Write(900); writer.Write(8); });
+                        break;
+                    case PulseGenerator.Command.RESET_DEVICE:
+                        Stop();
+                        Send(PulseGenerator.Command.RESET_DEVICE, writer => { });
+                        break;
+                    case PulseGenerator.Command.ENABLE_PARALLEL:
+                        Send(PulseGenerator.Command.ENABLE_PARALLEL, writer => writer.Write(mode == PulseGenerator.WaveformMode.None ? 1 : 0));
+                        break;
+                    case PulseGenerator.Command.SET_CURRENT:
+                        uint current = reader.ReadUInt32();
+                        if (Accept(current + offset))
+                        {
+                            milliamperes = current;
+                        }
+                        break;
+                    case PulseGenerator.Command.SET_CURRENT_OFFSET:
+                        uint added = reader.ReadUInt32();
+                        if (Accept(milliamperes + added))
+                        {
+                            offset = added;
+                        }
+                        break;
+                    case PulseGenerator.Command.SET_TIME:
+                        int[] times = { reader.ReadInt32(), reader.ReadInt32() };
+                        if (Accept(times, TickNanoseconds))
+                        {
+                            square = times;
+                        }
+                        break;
+                    case PulseGenerator.Command.SLAM:
+                        Start((PulseGenerator.WaveformMode)reader.ReadInt32(), reader, packet.Length);
+                        break;
+                    case PulseGenerator.Command.MANUAL_STEP:
+                        if (mode == PulseGenerator.WaveformMode.Sweep && waiting)
+                        {
+                            waiting = false;
+                            if (++step < Steps())
+                            {
+                                RunStep();
+                            }
+                            else
+                            {
+                                Stop();
+                                Send(PulseGenerator.Command.SLAM, writer => { writer.Write((int)PulseGenerator.ChannelInfo.Sweep); writer.Write(step); });
+                            }
+                        }
+                        break;
+                }
+            }
+        }
+    }
+
+    private void Start(PulseGenerator.WaveformMode next, BinaryReader reader, int length)
+    {
+        bool singleShot = false;
+        if (next == PulseGenerator.WaveformMode.Square)
+        {
+            int[] times = { reader.ReadInt32(), reader.ReadInt32() };
+            uint current = (uint)reader.ReadInt32();
+            uint currentOffset = (uint)reader.ReadInt32();
+            if (!Accept(current + currentOffset) || !Accept(times, TickNanoseconds))
+            {
+                return;
+            }
+            square = times;
+            milliamperes = current;
+            offset = currentOffset;
+        }
+        else if (next == PulseGenerator.WaveformMode.Trapezoid)
+        {
+            singleShot = reader.ReadBoolean();
+            // The multiplier goes only from a host that read the firmware's build time: the
+            // command is then 4 bytes longer.
+            int taken = length == 30 ? reader.ReadInt32() : 8;
+            long ramp = reader.ReadInt64();
+            int[] times = { reader.ReadInt32(), reader.ReadInt32() };
+            uint current = (uint)reader.ReadInt32();
+            if (!Accept(current + offset) || !Accept(times, TickNanoseconds * Math.Max(taken, 1)))
+            {
+                return;
+            }
+            multiplier = Math.Max(taken, 1);
+            width = Math.Max(ramp, 2);
+            trapezoid = times;
+            milliamperes = current;
+        }
+        else if (next == PulseGenerator.WaveformMode.TestPattern)
+        {
+            singleShot = reader.ReadBoolean();
+        }
+        else if (next == PulseGenerator.WaveformMode.Sweep)
+        {
+            SimulatedPulseController.Axis frequency = SimulatedPulseController.ReadAxis(reader);
+            frequency.Logarithmic = reader.ReadInt32() == (int)LibSlammer.SweepType.Logarithmic;
+            frequency.Decade = reader.ReadUInt32();
+            SimulatedPulseController.Axis[] axes = { frequency, SimulatedPulseController.ReadAxis(reader), SimulatedPulseController.ReadAxis(reader), SimulatedPulseController.ReadAxis(reader) };
+            reader.ReadBoolean();
+            int count = reader.ReadByte();
+            SimulatedPulseController.Axis current = axes[3];
+            if (!Accept((uint)Math.Max(current.Value, Math.Max(current.Start, current.End))))
+            {
+                return;
+            }
+            plan = axes;
+            pulses = Math.Max(count, 1);
+        }
+        Stop();
+        mode = next;
+        started = DateTime.Now;
+        if (mode == PulseGenerator.WaveformMode.Sweep)
+        {
+            step = 0;
+            RunStep();
+        }
+        else if (singleShot)
+        {
+            Stop();
+            Send(PulseGenerator.Command.SLAM, writer => { writer.Write((int)PulseGenerator.ChannelInfo.Trapezoidal); writer.Write(1); });
+        }
+    }
+
+    private void Stop()
+    {
+        mode = PulseGenerator.WaveformMode.None;
+        waiting = false;
+        run++;
+    }
+
+    private int Steps()
+    {
+        return plan.Aggregate(1, (count, axis) => count * Math.Max(axis.Steps, 1));
+    }
+
+    /// <summary>
+    /// The step takes its time, then the device sends its samples and waits.
+    /// </summary>
+    private void RunStep()
+    {
+        int current = run;
+        Task.Delay(StepMilliseconds).ContinueWith(task =>
+        {
+            lock (sync)
+            {
+                if (run == current && mode == PulseGenerator.WaveformMode.Sweep)
+                {
+                    waiting = true;
+                    Output(out double milliamps, out double onShare, out double edgeShare, out double hertz);
+                    ushort[] samples = SimulatedPulseController.Pulses(pulses, onShare, edgeShare, SimulatedPulseController.High(milliamps, FullScaleAmperes));
+                    Send(PulseGenerator.Command.MANUAL_STEP, writer =>
+                    {
+                        writer.Write(step);
+                        for (int channel = 0; channel < 3; channel++)
+                        {
+                            foreach (ushort sample in samples)
+                            {
+                                writer.Write(sample);
+                            }
+                        }
+                    });
+                }
+            }
+        });
+    }
+
+    private bool Accept(uint current)
+    {
+        if (current > MaxMilliamperes)
+        {
+            Refuse(PulseGenerator.ErrorCodes.INVALID_ARGS);
+            return false;
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// On and off ticks of the given length, each allowed a tick's slack below its minimum for the
+    /// host's rounding down.
+    /// </summary>
+    private bool Accept(int[] times, double tick)
+    {
+        double on = times[0] * tick;
+        double off = times[1] * tick;
+        if (on + tick < 7500 || on > 1e8 || off + tick < 1500 || off > 1e10)
+        {
+            Refuse(PulseGenerator.ErrorCodes.TIME_OVERFLOW);
+            return false;
+        }
+        return true;
+    }
+
+    private void Refuse(PulseGenerator.ErrorCodes error)
+    {
+        Send(PulseGenerator.Command.INVALID, writer => writer.Write((int)error));
+    }
+
+    /// <summary>
+    /// The output of the running step of a sweep, else of the square or trapezoid pulse: its
+    /// current (mA, the offset added), the share of its period that it is on, the share its
+    /// rising edge takes, and its frequency.
+    /// </summary>
+    private void Output(out double current, out double onShare, out double edgeShare, out double hertz)
+    {
+        if (mode == PulseGenerator.WaveformMode.Sweep)
+        {
+            double[] values = SimulatedPulseController.At(plan, step);
+            hertz = values[0];
+            onShare = values[1] / 100;
+            edgeShare = values[2] * 1e-9 * hertz;
+            current = values[3];
+            return;
+        }
+        bool isSquare = mode == PulseGenerator.WaveformMode.Square;
+        int[] ticks = isSquare ? square : trapezoid;
+        double period = ticks[0] + ticks[1];
+        current = milliamperes + offset;
+        onShare = ticks[0] / period;
+        edgeShare = isSquare ? 1 / period : width / 2.0 / period;
+        hertz = 1e9 / (period * TickNanoseconds * (isSquare ? 1 : multiplier));
+    }
+
+    /// <summary>
+    /// Six floats: the strain the output's current gives at the top of a pulse (V, on the
+    /// snapshot's 2.5 V scale), the on and off shares of its period, the seconds left of a sweep,
+    /// the pulses it has given and its current (A); the last two are 0 while it is off.
+    /// </summary>
+    private void Info()
+    {
+        Output(out double current, out double onShare, out double edgeShare, out double hertz);
+        bool running = mode != PulseGenerator.WaveformMode.None;
+        bool sweep = mode == PulseGenerator.WaveformMode.Sweep;
+        double seconds = running ? (DateTime.Now - started).TotalSeconds : 0;
+        Send(PulseGenerator.Command.REQUEST_INFO, writer =>
+        {
+            writer.Write((float)((SimulatedPulseController.BaseLevel + SimulatedPulseController.High(current, FullScaleAmperes)) * 2.5 / 4095));
+            writer.Write((float)onShare);
+            writer.Write((float)(1 - onShare));
+            writer.Write((float)(sweep ? (Steps() - step) * StepMilliseconds / 1000.0 : 0));
+            writer.Write((float)(sweep ? step * pulses : Math.Floor(seconds * hertz)));
+            writer.Write((float)(running ? current / 1000 : 0));
+        });
+    }
+
+    private void Send(PulseGenerator.Command code, Action<BinaryWriter> write)
     {
         MemoryStream stream = new MemoryStream();
         using (BinaryWriter writer = new BinaryWriter(stream))
