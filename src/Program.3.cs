@@ -18,6 +18,15 @@ static class Program
         }
         Application.EnableVisualStyles();
         Application.SetCompatibleTextRenderingDefault(false);
+        // As on Windows: the framework's error dialog shows an exception that escapes an event handler.
+        Application.ThreadException += (sender, e) =>
+        {
+            using (ThreadExceptionDialog dialog = new ThreadExceptionDialog(e.Exception))
+            {
+                if (dialog.ShowDialog() == DialogResult.Abort)
+                    Application.Exit();
+            }
+        };
         Application.Run(new MainForm());
     }
 }
