@@ -28,6 +28,7 @@ internal sealed class BiMap<TKey, TValue> {
             if (!existingValue.Equals(value))
                 throw new ArgumentException(string.Format(CultureInfo.InvariantCulture,
                     _valueAlreadyInDictionaryExceptionMessageFormat, key));
+            return;
         }
 
         // Both checks run before either dictionary is written, so a pair that conflicts on either
