@@ -361,7 +361,7 @@ internal sealed class BinaryStreamReader : IDisposable
 		}
 		else
 		{
-			bool flag2 = !this.HasBytes((int)num);
+			bool flag2 = num < (short)0 || !this.HasBytes((int)num);
 			if (flag2)
 			{
 				v = string.Empty;
