@@ -53,10 +53,10 @@ internal sealed class BoolOption : ObjectWrapper
                 this.Flag(Convert.ToBoolean(((Int16Value)newVar).UnsignedValue()));
                 break;
             case ValueKind.IntPtr:
-                this.Flag(Convert.ToBoolean((object)((IntPtrValue)newVar).Value()));
+                this.Flag(((IntPtrValue)newVar).Value() != IntPtr.Zero);
                 break;
             case ValueKind.UIntPtr:
-                this.Flag(Convert.ToBoolean((object)((NativeIntValue)newVar).GetValue4()));
+                this.Flag(((NativeIntValue)newVar).GetValue4() != UIntPtr.Zero);
                 break;
             case ValueKind.Object:
                 this.Flag(Convert.ToBoolean(((CktNode)newVar).Value()));
