@@ -262,6 +262,7 @@ internal static partial class ByteArrayExtensions
         }
 
         int additionalSpace = 0;
+        int digitCount = realSpaceSize;
 
         // Add in space for the spaces themselves.
         if (use7BitGroupings)
@@ -313,7 +314,7 @@ internal static partial class ByteArrayExtensions
         int charStartIndex = 0;
 
         // Trim out any leading 00s if specified.
-        if ((trimLeading) && (realSpaceSize > spaceSize))
+        if ((trimLeading) && (digitCount > spaceSize))
         {
             for (index2 = 0; index2 < buffer.Length; index2++)
             {
