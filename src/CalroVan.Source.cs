@@ -96,8 +96,9 @@ internal static class PerformanceMonitor
         CurrentSample.Gen0Collections = GC.CollectionCount(0);
         CurrentSample.Gen1Collections = GC.CollectionCount(1);
         CurrentSample.Gen2Collections = GC.CollectionCount(2);
-        // The process object is taken once and never refreshed, so these memory figures keep
-        // whatever values were cached when it was first read.
+        // The process object is taken once and refreshed here, so these memory figures reflect
+        // the current values.
+        ProgramInstance.Refresh();
         CurrentSample.PrivateMemoryMb = (Int32)(ProgramInstance.PrivateMemorySize64 / 1024L / 1024L);
         CurrentSample.WorkingSetMb = (Int32)(ProgramInstance.WorkingSet64 / 1024L / 1024L);
         _frameCount = 0;
