@@ -1007,7 +1007,7 @@ public class BinaryPacketWriter : IDisposable
     {
         var position = stream.Position;
         stream.Position = location;
-        WriteLongAsByte(data);
+        WriteInt32(data);
         stream.Position = position;
     }
 
@@ -1063,7 +1063,7 @@ public class BinaryPacketWriter : IDisposable
     {
         var position = stream.Position;
         stream.Position = location;
-        WriteInt16FromLong(data);
+        WriteInt64(data);
         stream.Position = position;
     }
 
