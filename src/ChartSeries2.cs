@@ -382,9 +382,9 @@ internal partial class ChartSeries2 : Grid
 		{
 			base.Close ();
 			SmoothSamples ();
-			// With no spline samples the range stays as base.Refresh set it. NaN coordinates are
-			// filtered before Min and Max.
-			if (SmoothedSamples ().Count == 0)
+			// With no spline samples, or none with a defined X or Y, the range stays as base.Refresh
+			// set it. NaN coordinates are filtered before Min and Max.
+			if (SmoothedSamples ().Count == 0 || SmoothedSamples ().All (p => double.IsNaN (p.GetX ())) || SmoothedSamples ().All (p => double.IsNaN (p.GetY ())))
 				return;
 
 			MinX (SmoothedSamples ().Where (p => !double.IsNaN (p.GetX ())).Min (p => p.GetX ()));
