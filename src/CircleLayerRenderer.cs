@@ -108,7 +108,7 @@ internal sealed partial class CircleLayerRenderer : RenderableBase
 			if (Math.Abs(Math.Abs(angle) - 90.0) < 10.0)
 			{
 				horizontal = HorizontalAlign.Center;
-				vertical = angle >= 90.0 ? VerticalAlign.Top : VerticalAlign.Bottom;
+				vertical = angle > 0.0 ? VerticalAlign.Top : VerticalAlign.Bottom;
 				angle = 0.0;
 			}
 			else if (angle > 90.0 || angle < -90.0)
