@@ -32,6 +32,7 @@ internal static partial class ConfigStore
 	public static void OverrideFromArgs<T>(ref T target, string[] path)
 	{
 		Type type = target.GetType();
+		object boxed = target;
 		string[] keys = new string[path.Length + 1];
 		string text;
 		int last = keys.Length - 1;
@@ -44,43 +45,44 @@ internal static partial class ConfigStore
 				continue;
 			}
 			FieldInfo field = type.GetField(member.Name);
-			object value = field.GetValue(target);
+			object value = field.GetValue(boxed);
 			keys[last] = member.Name;
 			if (value is short)
 			{
 				short shortValue = (short)value;
 				ReadSetting(ref shortValue, keys);
-				field.SetValue(target, shortValue);
+				field.SetValue(boxed, shortValue);
 				continue;
 			}
 			if (value is int)
 			{
 				int intValue = (int)value;
 				ReadSetting(ref intValue, keys);
-				field.SetValue(target, intValue);
+				field.SetValue(boxed, intValue);
 				continue;
 			}
 			if (value is ushort)
 			{
 				ushort ushortValue = (ushort)value;
 				ReadSetting(ref ushortValue, keys);
-				field.SetValue(target, ushortValue);
+				field.SetValue(boxed, ushortValue);
 				continue;
 			}
 			if (value is uint)
 			{
 				uint uintValue = (uint)value;
 				ReadSetting(ref uintValue, keys);
-				field.SetValue(target, uintValue);
+				field.SetValue(boxed, uintValue);
 				continue;
 			}
 			text = value as string;
 			if (text != null)
 			{
 				ReadSetting(ref text, keys);
-				field.SetValue(target, text);
+				field.SetValue(boxed, text);
 			}
 		}
+		target = (T)boxed;
 	}
 
 	private static void ParseCommandLine()
