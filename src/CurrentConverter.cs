@@ -16,9 +16,6 @@ internal sealed class CurrentConverter : TypeConverter
 		{
 			return base.ConvertFrom(context, culture, value);
 		}
-		// Lower-casing happens before both parse attempts, so unit symbols are matched in lower
-		// case.
-		value = (value as string).ToLower();
 		ElectricCurrent result;
 		if (ElectricCurrent.TryParse(value as string, out result))
 		{
