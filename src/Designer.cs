@@ -708,6 +708,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             base.ApplySettings(bounds);
             // A default format is chosen only when StringFormat is null, so a format set by the
             // caller is kept. Weeks forces 7-day major ticks and 1-day minor ticks.
+            this.actualMajorUnit = this.majorUnit;
             switch (this.actualMajorUnit)
             {
                 case DateUnit.Years:
