@@ -352,7 +352,7 @@ public sealed partial class DeviceTestForm : BaseForm
 
     using (var saveFileDialog = new SaveFileDialog())
     {
-      saveFileDialog.Filter = "Excel File|*.xlsx";
+      saveFileDialog.Filter = "CSV File|*.csv";
 
       if (saveFileDialog.ShowDialog() != DialogResult.OK)
         return;
