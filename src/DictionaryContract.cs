@@ -34,7 +34,7 @@ internal sealed class DictionaryContract : ContainerContractBase
             valueType = dictionaryDefinition.GetGenericArguments()[1];
             // An interface type cannot be instantiated, so a concrete Dictionary of the same key
             // and value types is created in its place.
-            if (TypeUtils.ImplementsGenericDefinition(GetCreatedType(), typeof(IDictionary<,>)))
+            if (ReflectionHelper.IsGenericType(GetCreatedType()) && GetCreatedType().GetGenericTypeDefinition() == typeof(IDictionary<,>))
             {
                 SetCreatedType(typeof(Dictionary<,>).MakeGenericType(keyType, valueType));
             }
@@ -52,7 +52,7 @@ internal sealed class DictionaryContract : ContainerContractBase
             valueType = dictionaryDefinition.GetGenericArguments()[1];
             // A read-only dictionary interface is met with a concrete ReadOnlyDictionary of the
             // same argument types.
-            if (TypeUtils.ImplementsGenericDefinition(GetCreatedType(), typeof(IReadOnlyDictionary<,>)))
+            if (ReflectionHelper.IsGenericType(GetCreatedType()) && GetCreatedType().GetGenericTypeDefinition() == typeof(IReadOnlyDictionary<,>))
             {
                 SetCreatedType(typeof(ReadOnlyDictionary<,>).MakeGenericType(keyType, valueType));
             }
