@@ -103,12 +103,12 @@ internal sealed class EmptyStringDictionary :
 
     public IEnumerable<string> Keys
     {
-        get { yield return string.Empty; }
+        get { yield break; }
     }
 
     public IEnumerable<string> Values
     {
-        get { yield return string.Empty; }
+        get { yield break; }
     }
 
     public int Count
@@ -150,16 +150,16 @@ internal sealed class EmptyStringDictionary :
 
     IEnumerator IEnumerable.GetEnumerator()
     {
-        yield return string.Empty;
+        yield break;
     }
 
     public IEnumerator<string> GetEnumerator()
     {
-        yield return string.Empty;
+        yield break;
     }
 
     IEnumerator<KeyValuePair<string, string>> IEnumerable<KeyValuePair<string, string>>.GetEnumerator()
     {
-        yield return new KeyValuePair<string, string>(string.Empty, string.Empty);
+        yield break;
     }
 }
