@@ -13,7 +13,6 @@ internal sealed class FrequencyConverter : TypeConverter
     {
         // Value must not be null. Non-string values go to the base converter.
         if (value.GetType() != typeof(String)) return base.ConvertFrom(context, culture, value);
-        value = (value as string).ToLower();
         if (UnitsNet.Frequency.TryParse((string)value, out var frequency)) return frequency;
         // When the text has no parsable unit, the default unit is appended. Parse throws if this
         // attempt also fails.
