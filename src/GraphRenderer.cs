@@ -71,12 +71,12 @@ internal sealed class GraphRenderer : ShapeRendererBase, IDisposable
 
     public override void DrawPoints(IList<Point2D> points, ArgbColor stroke, double thickness, double[] dashArray, Alignment3 lineJoin, bool aliased)
     {
-        _writer.WritePolygon(points, _writer.FormatStyle(NamedColors.Transparent, stroke, thickness, dashArray, lineJoin));
+        _writer.WritePolyline(points, _writer.FormatStyle(NamedColors.Transparent, stroke, thickness, dashArray, lineJoin));
     }
 
     public override void DrawPointGroups(IList<Point2D> points, ArgbColor fill, ArgbColor stroke, double thickness, double[] dashArray, Alignment3 lineJoin, bool aliased)
     {
-        _writer.WritePolyline(points, _writer.FormatStyle(fill, stroke, thickness, dashArray, lineJoin));
+        _writer.WritePolygon(points, _writer.FormatStyle(fill, stroke, thickness, dashArray, lineJoin));
     }
 
     public override void DrawRectangle(Bounds rect, ArgbColor fill, ArgbColor stroke, double thickness)
