@@ -250,8 +250,8 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 					Matrix00 = 1,
 					Matrix11 = 1,
 					Matrix22 = 1,
-					Matrix33 = 1,
-					Matrix44 = (Single)opacity
+					Matrix33 = (Single)opacity,
+					Matrix44 = 1
 				};
 
 				opacityAttributes = new ImageAttributes();
@@ -337,11 +337,10 @@ internal sealed class GraphicsRenderer : ShapeRendererBase, IDisposable
 		if (_textures.TryGetValue(id, out image) == true)
 			return image;
 
-		// The image is decoded from a memory stream that is closed as soon as loading finishes.
-		using (var ms = new MemoryStream(id.GetSourceBytes()))
-		{
-			image = Image.FromStream(ms);
-		}
+		// The image is decoded from a memory stream that stays open, as GDI+ reads from it for the
+		// lifetime of the image.
+		var ms = new MemoryStream(id.GetSourceBytes());
+		image = Image.FromStream(ms);
 
 		_textures.Add(id, image);
 		return image;
