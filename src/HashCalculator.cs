@@ -114,7 +114,7 @@ internal sealed class HashCalculator
 		UInt32 hash;
 		byte[] buffer;
 		int i;
-		int processed = 0;
+		long processed = 0;
 		// Verify the stream can be read and is seekable.
 		if (!stream.CanRead || !stream.CanSeek)
 			throw new InvalidOperationException("Need a readable seekable stream to compute checksum.");
