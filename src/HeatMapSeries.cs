@@ -190,11 +190,13 @@ internal sealed class HeatMapSeries : ChartSeries
 		int valuesHash = GetData().GetHashCode();
 		int paletteHash = Palette().GetPropertyCount();
 		// Rebuild in bitmap mode when no image is cached, and in either mode when the values or
-		// palette hash changes. The hashes are stored in rectangle mode too, so switching to
-		// bitmap mode builds an image only if it has none.
+		// palette hash changes; in rectangle mode such a change drops the cached image, so switching
+		// back to bitmap mode rebuilds it from the current values.
 		if (useImage && cachedImage == null || (valuesHash != cachedValuesHash || paletteHash != cachedPaletteHash)) {
 			if (useImage) {
 				UpdateImage();
+			} else {
+				cachedImage = null;
 			}
 			cachedValuesHash = valuesHash;
 			cachedPaletteHash = paletteHash;
