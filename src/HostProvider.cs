@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Holds the text writer, the configuration and the per-writer caches used while writing CSV. It
-/// owns the writer and disposes it.
+/// disposes the writer unless it was constructed with leaveOpen set.
 /// </summary>
 internal sealed class HostProvider : IDisposable
 {
@@ -125,7 +125,7 @@ internal sealed class HostProvider : IDisposable
         GC.SuppressFinalize(this);
     }
     /// <summary>
-    /// Repeat calls return at once. The writer is disposed only when called with true, but it is
+    /// Repeat calls return at once. The writer is disposed only when called with true and Enabled is false, but it is
     /// nulled in every case, so GetWriter returns null after disposal.
     /// </summary>
     protected void Dispose(bool disposing)
@@ -135,7 +135,7 @@ internal sealed class HostProvider : IDisposable
             return;
         }
 
-        if (disposing)
+        if (disposing && !enabled)
         {
             writer?.Dispose();
         }
