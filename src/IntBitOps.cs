@@ -7,9 +7,9 @@ internal static class IntBitOps
 
 	public static int ReplaceLowByte(this int number, int value)
 	{
-		// Keeps only the top byte of the original; the middle bytes are cleared, so 0x12345678
-		// with 0xAB gives 0x120000AB.
-		return (int)(((long)number & 0xFF000000L) + (value & 0xFF));
+		// Keeps the upper three bytes of the original, so 0x12345678
+		// with 0xAB gives 0x123456AB.
+		return (int)(((long)number & 0xFFFFFF00L) + (value & 0xFF));
 	}
 
 	public static int ExtractByte2(this int number)
@@ -19,9 +19,9 @@ internal static class IntBitOps
 
 	public static int ReplaceByte2(this int number, int value)
 	{
-		// Only the low byte survives alongside the shifted value, and the value is not masked, so
-		// bits above 0xFF move into the top byte.
-		return (number & 0xFF) + (value << 16);
+		// The other three bytes survive alongside the shifted value, and the value is masked, so
+		// bits above 0xFF are dropped.
+		return (int)(((long)number & 0xFF00FFFFL) + ((value & 0xFF) << 16));
 	}
 
 	public static int ExtractLowWord(this int number)
