@@ -15,11 +15,11 @@ internal static class Interpolation
         y0 = (
             t2 * t2 * 3.0
             - t2 * t2 * t2 * 2.0);
-        dy0 = t * (
+        dy0 = t * t2 * (
             t2 * t2
             - 2.0 * t2
             + 1);
-        dy1 = t * (
+        dy1 = t * t2 * (
             t2 * t2
             - t2);
     }
