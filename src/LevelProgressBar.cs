@@ -61,6 +61,7 @@ public sealed class LevelProgressBar : ProgressBar
 
     public void RebuildBrushes()
     {
+        Brush[] oldBrushes = { this.bgStripBrush, this.bgStrip2Brush, this.backgroundBrush };
         Rectangle area = GetFillBounds();
 
         // The highlight covers the top 45% of the fill, truncated; an 18-pixel-high fill gives
@@ -98,6 +99,10 @@ public sealed class LevelProgressBar : ProgressBar
             },
             GammaCorrection = true
         };
+        foreach (Brush old in oldBrushes)
+        {
+            old?.Dispose();
+        }
     }
 
     protected override void OnPaint(PaintEventArgs e)
@@ -112,6 +117,8 @@ public sealed class LevelProgressBar : ProgressBar
         }
 
         baseRectangle.Inflate(new Size(-2, -2));
+        // Value can change without a resize, so the brushes are rebuilt for the current fill bounds.
+        RebuildBrushes();
         // Order matters: both strips first, then the edge lines, then the highlight on top.
         e.Graphics.FillRectangle(this.bgStripBrush, barRectangle);
         e.Graphics.FillRectangle(this.bgStrip2Brush, barRectangle);
