@@ -214,9 +214,9 @@ internal sealed partial class LineSeries : CategorySeriesBase, VariantSeries
                 ma.Title() ?? "",
                 ma.Format((double)drawIndex),
                 ha.Title() ?? "",
-                ha.FormatValue(this.Points()[i].GetMaximum()),
-                ha.FormatValue(this.Points()[i].GetMinimum()),
-                this.Points()[i].GetLabel(),
+                ha.FormatValue(this.DataPoints()[i].GetMaximum()),
+                ha.FormatValue(this.DataPoints()[i].GetMinimum()),
+                this.DataPoints()[i].GetLabel(),
             }));
                 return f;
             }
@@ -259,7 +259,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, VariantSeries
             DrawingExtensions.DrawIntersectedRect(context, ptr, rect1, this.ResolveChain(pc.GetBrush().ReplaceIfWhite(this.ActualBrush()), -1), this.Background(), this.Offset());
             if (this.TooltipFormat() != null)
             {
-                string labelString = FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.TooltipFormat(), this.GetItem(i), new object[]
+                string labelString = FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.TooltipFormat(), this.GetItem(this.IndexMap()[i]), new object[]
                 {
                 pc.GetMaximum(),
                 pc.GetMinimum(),
