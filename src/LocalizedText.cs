@@ -140,7 +140,7 @@ internal static class AxisTicks
 		while (index < steps)
 		{
 			double current = rounded + stepThickness * index;
-			if (current > startingL + MaxRoundingRange) 
+			if (stepThickness > 0 ? current > startingL + MaxRoundingRange : current < startingL - MaxRoundingRange) 
 				break;
 			// Rounding the step count to 14 digits removes float noise such as
 			// 0.30000000000000004.
