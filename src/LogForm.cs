@@ -18,8 +18,8 @@ public sealed class LogForm : BaseForm, ILogHost
     public void AppendRtfLine(string message)
     {
         if (InvokeRequired) { BeginInvoke((Action<string>)AppendRtfLine, message); return; }
-        // Rebuilds the whole Rtf on every call, so the cost grows with the size of the log.
-        textData.Rtf = textData.Rtf + string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine);
+        // Appends the entry at the end of the existing text.
+        textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine));
     }
 
     public void AppendMessage(string message)
