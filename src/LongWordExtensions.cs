@@ -13,7 +13,7 @@ internal static class LongWordExtensions
 
 	public static long WithLowWord(this long value, int lowWord)
 	{
-		return (value << 32) | (lowWord & uint.MaxValue);
+		return (value & ~(long)uint.MaxValue) | (lowWord & uint.MaxValue);
 	}
 
 	public static long WithHighWord(this long value, int highWord)
