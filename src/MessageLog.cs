@@ -50,7 +50,13 @@ internal sealed class MessageLog : LogSinkBase
         }
     }
 
-    public IEnumerable<string> Messages() => messages;
+    public IEnumerable<string> Messages()
+    {
+        lock (syncRoot)
+        {
+            return messages.ToArray();
+        }
+    }
 
     /// <summary>
     /// Lines are joined without a trailing newline, and an empty log gives an empty string.
