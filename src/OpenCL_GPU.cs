@@ -776,9 +776,9 @@ public class WaveformDriver : DeviceDriver
                 // once it is full further sample replies are read but discarded.
                 if (sampleCount <= samples.Length)
                 {
-                    // Each sample is parsed from a 5-character text field, but the count of fields
-                    // is taken as available bytes divided by 4.
-                    for (int count = reader.GetAvailableBytes() / 4, i = 0; i < count; i++)
+                    // Each sample is parsed from a 5-character text field, so the count of fields
+                    // is taken as available bytes divided by 5.
+                    for (int count = reader.GetAvailableBytes() / 5, i = 0; i < count; i++)
                     {
                         if (float.TryParse(reader.ReadRawString(5), out var sample) && sampleCount < samples.Length)
                         {
