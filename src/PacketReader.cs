@@ -327,9 +327,8 @@ public sealed class PacketReader : IDisposable
 
 	public bool TryReadPrefixedString(out string value)
 	{
-		// The length prefix is a signed 16-bit value. A negative value passes CanRead and then
-		// fails inside ReadStringOfLengthEx.
-		if (!TryReadInt16(out short length) || !CanRead(length))
+		// The length prefix is a signed 16-bit value. A negative value is treated as unreadable.
+		if (!TryReadInt16(out short length) || length < 0 || !CanRead(length))
 		{
 			value = string.Empty;
 			return false;
@@ -575,7 +574,7 @@ public sealed class PacketReader : IDisposable
 	{
 		short length = ReadInt16();
 
-		if (!CanRead(length))
+		if (length < 0 || !CanRead(length))
 			throw ProtocolException2.Create();
 
 		return ReadStringOfLengthEx(length);
@@ -614,11 +613,14 @@ public sealed class PacketReader : IDisposable
 
 	public void ReadInto(BinaryPacketWriter writer)
 	{
-		// The pooled array may be longer than requested, so the bytes past GetRemaining() are also
+		// The pooled array may be longer than requested, so only the first GetRemaining() bytes are
 		// written out.
-		byte[] buffer = ArrayPool<byte>.Instance().Rent(GetRemaining());
-		ms.Read(buffer, 0, GetRemaining());
-		writer.WriteBytes(buffer);
+		int count = GetRemaining();
+		byte[] buffer = ArrayPool<byte>.Instance().Rent(count);
+		ms.Read(buffer, 0, count);
+		byte[] bytes = new byte[count];
+		Array.Copy(buffer, bytes, count);
+		writer.WriteBytes(bytes);
 		ArrayPool<byte>.Instance().Return(buffer, false);
 	}
 
