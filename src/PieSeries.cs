@@ -485,8 +485,9 @@ internal sealed class PieSeries : ItemSourceBase
             return;
         }
         this.total = this.slices.Sum(new Func<TextLabel, double>(item => item.Weight()));
-        // A zero sum would make every share a division by zero, so nothing is drawn.
-        if (Math.Abs(this.total) < double.Epsilon)
+        // A zero sum would make every share a division by zero, and a NaN sum (an item without a value)
+        // would never reach endAngle, so nothing is drawn.
+        if (Math.Abs(this.total) < double.Epsilon || double.IsNaN(this.total))
         {
             return;
         }
