@@ -52,5 +52,10 @@ internal sealed class PrefixedBlockReader : CascadeCipher
             offset += read;
             remaining -= read;
         }
+
+        if (remaining > 0)
+        {
+            throw new EndOfStreamException("Stream ended before the block was fully read.");
+        }
     }
 }
