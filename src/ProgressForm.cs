@@ -342,10 +342,10 @@ public sealed class ProgressForm : BaseForm
         this.Text = Session.GetDisplayName();
 
         this.cbbMode.SelectedIndex = 0;
-        // Runs after SelectedIndex is set to 0. It removes the entry at position Count - 2, which
-        // is the third of the four designer entries. Later entries shift down one place, so the
-        // index switches below refer to positions after this removal.
-        this.cbbMode.Items.RemoveAt(this.cbbMode.Items.Count - 2);
+        // Runs after SelectedIndex is set to 0. It removes the entry at position Count - 1, which
+        // is the last of the four designer entries. The remaining entries keep their places, so
+        // the index switches below refer to positions after this removal.
+        this.cbbMode.Items.RemoveAt(this.cbbMode.Items.Count - 1);
 
         // The worker only polls device status. Cancellation is enabled so that closing or
         // cancelling can end its loop.
