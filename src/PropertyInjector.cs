@@ -84,6 +84,10 @@ internal sealed class PropertyInjector
             list.Add(item4);
         }
         // Assignments run in list order: all targets first, then binders.
+        if (list.Count == 0)
+        {
+            list.Add(Expression.Empty());
+        }
         return Expression.Lambda<Action<T>>(Expression.Block(list), parameterExpression).Compile();
     }
 }
