@@ -366,9 +366,9 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         int onPart = ComputedPulses = (int)(clock / (multiplier * GetTrapezoidSettings().OnTime.Nanoseconds));
 
         double pulses = onPart;
-        // The off count scales that count by the off time in microseconds: 2000 × (1500 ns / 1000)
-        // = 3000. The subtraction below leaves the on part as what remains.
-        int offPart = (int)(pulses * (GetTrapezoidSettings().OffTime.Nanoseconds / 1000d));
+        // The off count is that count times the off share of the period: 2000 × 1500 / (7500 + 1500)
+        // = 333. The subtraction below leaves the on part as what remains.
+        int offPart = (int)(pulses * (GetTrapezoidSettings().OffTime.Nanoseconds / (GetTrapezoidSettings().OnTime.Nanoseconds + GetTrapezoidSettings().OffTime.Nanoseconds)));
         onPart -= offPart;
         // This check runs before the loops, so the first pass of each loop never needs to borrow.
         // With Period 900 and Multiplier 8, MinSegment is 900 / 8 + 1 = 113.
