@@ -44,10 +44,9 @@ internal sealed class RangeBandSeries : ChartSeries7
                 // The appended 0 keeps the sums defined when no point falls in this category.
                 List<double> values = points.Select(point => point.GetOpacity()).Concat(new[] { 0d }).ToList();
 
-                double positiveSum = values.Where(v => v > 0).Sum();
-                // A cast exception is thrown if the last point is not a Quantity, or if the
-                // category has no points.
-                double negativeSum = values.Where(v => v < 0).Sum() + ((Quantity)points.Last()).GetAmount();
+                // A cast exception is thrown if the last point is not a Quantity.
+                double positiveSum = values.Where(v => v > 0).Sum() + (points.Count > 0 ? ((Quantity)points.Last()).GetAmount() : 0d);
+                double negativeSum = values.Where(v => v < 0).Sum();
 
                 int position = model.GetTermPosition(Format());
                 double backward = model.GetBackward(position, i);
@@ -55,23 +54,23 @@ internal sealed class RangeBandSeries : ChartSeries7
                 // category, so nothing is added.
                 if (!double.IsNaN(backward))
                 {
-                    positiveSum += backward;
+                    negativeSum += backward;
                 }
 
                 // The running total is stored so the next series at the same position stacks on
                 // top of this one.
-                model.SetBackward(position, i, positiveSum);
+                model.SetBackward(position, i, negativeSum);
 
                 double forward = model.GetForward(position, i);
                 if (!double.IsNaN(forward))
                 {
-                    negativeSum += forward;
+                    positiveSum += forward;
                 }
 
-                model.SetForward(position, i, negativeSum);
+                model.SetForward(position, i, positiveSum);
 
-                minValue = Math.Min(minValue, positiveSum + Margin());
-                maxValue = Math.Max(maxValue, negativeSum + Margin());
+                minValue = Math.Min(minValue, negativeSum + Margin());
+                maxValue = Math.Max(maxValue, positiveSum + Margin());
             }
         }
         else
