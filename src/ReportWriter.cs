@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text;
 
@@ -135,7 +136,7 @@ internal sealed class ReportWriter : XmlWriterBase, Context3
 			base.WriteAttribute(StringTable.Lookup(1354100117), ReportWriter.GetAlignmentString(column.GetAlignment()));
 			if (!double.IsNaN(column.GetWidth()))
 			{
-				base.WriteAttribute(StringTable.Lookup(1354100105), column.GetWidth().ToString() + StringTable.Lookup(1354100093));
+				base.WriteAttribute(StringTable.Lookup(1354100105), column.GetWidth().ToString(CultureInfo.InvariantCulture) + StringTable.Lookup(1354100093));
 			}
 			base.WriteEndElement();
 		}
@@ -237,7 +238,7 @@ internal sealed class ReportWriter : XmlWriterBase, Context3
 		{
 			stringBuilder.Append(string.Format(StringTable.Lookup(1354099616), style.GetFontName()));
 		}
-		stringBuilder.Append(string.Format(StringTable.Lookup(1354099599), style.GetFontSize()));
+		stringBuilder.Append(string.Format(CultureInfo.InvariantCulture, StringTable.Lookup(1354099599), style.GetFontSize()));
 		if (style.GetBold())
 		{
 			stringBuilder.Append(string.Format(StringTable.Lookup(1354099574), new object[0]));
