@@ -36,7 +36,7 @@ internal sealed class ServerPickerForm : Form
 		}
 		foreach (string item in readOnlyCollection)
 		{
-			TreeNode treeNode = new TreeNode(item);
+			TreeNode treeNode = new TreeNode(item) { Name = item };
 			if (item == selection.GetBranch())
 			{
 				treeNode.BackColor = System.Drawing.Color.LightGreen;
@@ -57,13 +57,13 @@ internal sealed class ServerPickerForm : Form
 		// Double-click only saves when branches were loaded.
 		if (saveButton.Enabled)
 		{
-			SelectBranch(e.Node?.Text ?? string.Empty);
+			SelectBranch(e.Node?.Name ?? string.Empty);
 		}
 	}
 
 	private void OnSaveClick(object sender, EventArgs e)
 	{
-		SelectBranch(branchTree.SelectedNode?.Text ?? string.Empty);
+		SelectBranch(branchTree.SelectedNode?.Name ?? string.Empty);
 	}
 
 	private void OnCloseClick(object sender, EventArgs e)

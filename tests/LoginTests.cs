@@ -166,10 +166,23 @@ public class LoginTests : IDisposable
         }
         Assert.Equal("beta", AppSettings.Branch);
 
+        bool? changed = null;
+        EventHandler<bool> handler = (sender, ok) => changed = ok;
+        Log.SubscribeBranchChanged(handler);
         using (var picker = new ServerPickerForm(new BranchSelection(AppSettings.ServerHost)))
         {
-            Assert.Equal("beta (selected)", Get<TreeView>(picker, "branchTree").Nodes[1].Text);
+            picker.Show();
+            TreeView tree = Get<TreeView>(picker, "branchTree");
+            Assert.Equal("beta (selected)", tree.Nodes[1].Text);
+            // Saving the branch already chosen asks the server for it by name, not by the node's text.
+            tree.SelectedNode = tree.Nodes[1];
+            Get<Button>(picker, "saveButton").PerformClick();
+            Close(WaitForMessageBox());
+            Assert.True(Until(() => changed != null));
         }
+        Log.UnsubscribeBranchChanged(handler);
+        Assert.True(changed);
+        Assert.Equal("beta", AppSettings.Branch);
     }
 
     [Fact]
