@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -312,6 +313,8 @@ internal sealed partial class Socks5Proxy : ClientConnection
                 remotePort = remote.Port;
             }
 
+            tcpClient?.Close();
+
             throw new ProtocolException(
                 string.Format(
                     StringTable.Lookup(1354049325), remoteEndPoint, remotePort), ex);
@@ -379,10 +382,26 @@ internal sealed partial class Socks5Proxy : ClientConnection
             ArrayPool<byte>.Instance().Return(cleint.Array, false);
         }
 
-        // One Read of up to 255 bytes takes the reply, and only the reply code in byte 1 is used;
-        // the bound address that follows is ignored.
-        var socksProxyResponse = new byte[255];
-        networkStream.Read(socksProxyResponse, 0, socksProxyResponse.Length);
+        // Exactly the reply is read, so tunnelled data behind it stays in the stream; only the
+        // reply code in byte 1 is used, and the bound address that follows is ignored.
+        var socksProxyResponse = new byte[262];
+        ReadFully(networkStream, socksProxyResponse, 0, 4);
+        var boundAddressLength = -2;
+        switch ((AddressType) socksProxyResponse[3])
+        {
+            case AddressType.IPv4:
+                boundAddressLength = 4;
+                break;
+            case AddressType.IPv6:
+                boundAddressLength = 16;
+                break;
+            case AddressType.DomainName:
+                ReadFully(networkStream, socksProxyResponse, 4, 1);
+                boundAddressLength = socksProxyResponse[4];
+                break;
+        }
+
+        ReadFully(networkStream, socksProxyResponse, 5, boundAddressLength + 2);
         var response = (ReplyCode) socksProxyResponse[1];
 
         // Response will be SUCCEEDED if proxy worked
@@ -429,6 +448,18 @@ internal sealed partial class Socks5Proxy : ClientConnection
             throw new ProtocolException(string.Format(
                 StringTable.Lookup(1354047490), serviceAuthentication,
                 hostname, port));
+        }
+    }
+
+    private static void ReadFully(NetworkStream networkStream, byte[] buffer, int offset, int count)
+    {
+        while (count > 0)
+        {
+            var read = networkStream.Read(buffer, offset, count);
+            if (read <= 0)
+                throw new EndOfStreamException();
+            offset += read;
+            count -= read;
         }
     }
 
