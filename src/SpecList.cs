@@ -192,7 +192,7 @@ internal sealed class SpecList : IEnumerable<SpecItem>, IEnumerable
 						list.items.Add(text);
 					}
 				}
-				items.Add(current);
+				items.Add(current ?? new LineList());
 				current = null;
 				start = i + 1;
 				inBracket = false;
