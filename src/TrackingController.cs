@@ -175,7 +175,7 @@ internal sealed class TrackingController : DeviceDriver
             case ResponseType.Samples:
                 if (this.loadedCount < this.table.Length)
                 {
-                    int count = reader.GetAvailableBytes() / 4;
+                    int count = reader.GetAvailableBytes() / 5;
 
                     // Stops at the table's length, so surplus values are dropped. Entries that
                     // fail to parse are skipped without using a slot.
