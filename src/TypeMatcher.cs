@@ -4,17 +4,17 @@ internal static class TypeMatcher
 {
 	/// <summary>
 	/// Returns whether two types match structurally; num counts matched levels, so a higher score
-	/// means a closer match. Reference-equal types score 1 at once.
+	/// means a closer match. Two null types score 1 at once.
 	/// </summary>
 	public static bool MatchTypes(Type type, Type type2, out int num)
 	{
 		num = 0;
-		if (type == type2)
+		if (type == null && type2 == null)
 		{
 			num = 1;
 			return true;
 		}
-		// Two nulls are caught by the equality check above, so here only one side is null.
+		// Two nulls are caught above, so here only one side is null.
 		if (type == null || type2 == null)
 		{
 			return false;
