@@ -46,7 +46,7 @@ sealed class ValueBox : ObjectWrapper {
         SetTargetType           ( other.GetTargetType( ) );
         switch ( other.GetKind( ) ) {
             case NodeKind:
-                SetStored       ( ( (CktNode)other ).Value( ) );
+                SetStored       ( System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue( ( (CktNode)other ).Value( ) ) );
                 break;
             case ValueBoxKind:
                 ValueBox        source = (ValueBox)other;
@@ -68,8 +68,8 @@ sealed class ValueBox : ObjectWrapper {
                     }
                 }
                 // Reached on null, primitive, enum, type mismatch, or types excluded by
-                // CanCopyFields; the source box is then stored directly.
-                SetStored       ( sourceValue );
+                // CanCopyFields; a copy of the source box is then stored.
+                SetStored       ( System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue( sourceValue ) );
                 break;
             default:
                 SetStored       ( other.GetValue( ) );
@@ -78,8 +78,8 @@ sealed class ValueBox : ObjectWrapper {
         return this;
     }
     public override ObjectWrapper Clone( ) {
-        // Passes the same stored reference to the copy.
-        ValueBox                copy = new ValueBox( stored );
+        // Passes a copy of the stored box to the copy.
+        ValueBox                copy = new ValueBox( System.Runtime.CompilerServices.RuntimeHelpers.GetObjectValue( stored ) );
         copy.SetTargetType      ( GetTargetType( ) );
         return copy;
     }
