@@ -6,7 +6,7 @@ internal class ValueConverter : BaseConverter {
     public override string __n7c63e75336e51cf9e6cd47b6(object value, Target target, MemberMap member) {
         // An enumerable value is written as one field per item and returns null.
         if (value is IEnumerable enumerable) {
-            foreach (var item in enumerable) target.WriteField(item.ToString());
+            foreach (var item in enumerable) target.WriteField(item?.ToString() ?? string.Empty);
             return null;
         }
 
