@@ -103,6 +103,8 @@ internal sealed class FallbackDeriveBytes : System.Security.Cryptography.DeriveB
 
 	private readonly int iterations;
 
+	private int fallbackTaken;
+
 	public FallbackDeriveBytes(byte[] password, byte[] salt, int iterations)
 	{
 		this.password = password;
@@ -146,8 +148,13 @@ internal sealed class FallbackDeriveBytes : System.Security.Cryptography.DeriveB
 		}
 		if (array == null)
 		{
-			inner = new IteratedDeriveBytes(password, salt, iterations);
-			array = inner.GetBytes(cb);
+			inner = inner as IteratedDeriveBytes ?? new IteratedDeriveBytes(password, salt, iterations);
+			// IteratedDeriveBytes derives from its first byte on every call, so the bytes the
+			// fallback already handed out are derived again and skipped.
+			byte[] all = inner.GetBytes(fallbackTaken + cb);
+			array = new byte[cb];
+			Buffer.BlockCopy(all, fallbackTaken, array, 0, cb);
+			fallbackTaken += cb;
 		}
 		return array;
 	}
