@@ -41,7 +41,7 @@ sealed class ActionBinder : ObjectWriter
         members.AddFrom(Serializer().Options().GetMaps()[type]);
         // A type with no bound members is an error rather than an empty action.
         if (members.Count == 0)
-            throw new tp(Serializer().GetContext(), StringTable.Lookup(1354042733) + type.FullName + StringTable.Lookup(1354040338));
+            throw new WriterException(Serializer().GetContext(), StringTable.Lookup(1354042733) + type.FullName + StringTable.Lookup(1354040338));
 
         List<Action<T>> actions = new List<Action<T>>();
 

@@ -8,7 +8,7 @@ using System.Reflection;
 /// The CSV reader: reads records through its parser and gives their fields as text or converted
 /// by the configuration's converters, and creates records of a type through the type's class map.
 /// </summary>
-internal sealed partial class BindingEvaluator : EvaluatorBase, axo
+internal sealed partial class BindingEvaluator : EvaluatorBase, IRecordReader
 {
     public IEnumerable<object> EvaluateAll(object input)
     {
@@ -53,7 +53,7 @@ internal sealed partial class BindingEvaluator : EvaluatorBase, axo
         }
     }
 
-    private readonly vp parser;
+    private readonly ICsvParser parser;
 
     /// <summary>
     /// The reading state of the parser: current record, header, caches and settings.
@@ -62,15 +62,15 @@ internal sealed partial class BindingEvaluator : EvaluatorBase, axo
 
     private readonly Lazy<SerializerFactory> evaluator;
 
-    public BindingEvaluator(TextReader reader) : this(new aok(reader))
+    public BindingEvaluator(TextReader reader) : this(new CsvParser(reader))
     {
     }
 
-    public BindingEvaluator(TextReader reader, CsvConfiguration configuration) : this(new aok(reader, configuration))
+    public BindingEvaluator(TextReader reader, CsvConfiguration configuration) : this(new CsvParser(reader, configuration))
     {
     }
 
-    public BindingEvaluator(vp parser)
+    public BindingEvaluator(ICsvParser parser)
     {
         this.parser = parser;
         expression = parser.GetContext();

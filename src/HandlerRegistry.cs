@@ -116,9 +116,9 @@ internal sealed class HandlerRegistry
 
 	public ParameterBinder GetMemberHandler(MemberInfo member)
 	{
-		// A converter named in a dj attribute on the member takes priority over one chosen by
+		// A converter named in a MemberConverterAttribute on the member takes priority over one chosen by
 		// type.
-		dj attribute = member.GetCustomAttribute<dj>();
+		MemberConverterAttribute attribute = member.GetCustomAttribute<MemberConverterAttribute>();
 		if (attribute != null)
 		{
 			return attribute.cfr();
@@ -134,15 +134,15 @@ internal sealed class HandlerRegistry
 	private void RegisterDefaults()
 	{
 		this.Register(typeof(System.Numerics.BigInteger), new BigIntegerConverter());
-		this.Register(typeof(bool), new ajn());
-		this.Register(typeof(byte), new ev());
+		this.Register(typeof(bool), new BooleanParser());
+		this.Register(typeof(byte), new ByteParser());
 		this.Register(typeof(byte[]), new BinaryStringConverter(BinaryEncoding.Hexadecimal | BinaryEncoding.HexInclude0x));
-		this.Register(typeof(char), new qu());
+		this.Register(typeof(char), new CharParser());
 		this.Register(typeof(DateTime), new DateTimeParser());
-		this.Register(typeof(DateTimeOffset), new akh());
-		this.Register(typeof(decimal), new bee());
-		this.Register(typeof(double), new bmr());
-		this.Register(typeof(float), new ama());
+		this.Register(typeof(DateTimeOffset), new DateTimeOffsetParser());
+		this.Register(typeof(decimal), new DecimalParser());
+		this.Register(typeof(double), new DoubleParser());
+		this.Register(typeof(float), new SingleParser());
 		this.Register(typeof(Guid), new GuidConverter());
 		this.Register(typeof(short), new Int16Parser());
 		this.Register(typeof(int), new Int32Handler());
@@ -150,10 +150,10 @@ internal sealed class HandlerRegistry
 		this.Register(typeof(sbyte), new iSpindel_CalroVan.SByteStringConverter());
 		this.Register(typeof(string), new StringHandler());
 		this.Register(typeof(TimeSpan), new TimeSpanParser());
-		this.Register(typeof(Type), new he());
-		this.Register(typeof(ushort), new bgd());
+		this.Register(typeof(Type), new TypeNameConverter());
+		this.Register(typeof(ushort), new UInt16Parser());
 		this.Register(typeof(uint), new UnsignedIntParser());
-		this.Register(typeof(ulong), new iw());
+		this.Register(typeof(ulong), new UInt64Parser());
 		// These non-generic interface types are registered by exact type; a concrete class that
 		// implements them does not match these entries.
 		this.Register(typeof(System.Collections.IList), new ValueConverter());

@@ -24,10 +24,10 @@ internal sealed class MemberMap
 		this.member = value;
 	}
 
-	public avr GetRegistry()
+	public MemberNameCollection GetRegistry()
 	{
 		MemberMap map = this;
-		avr result = map.registry;
+		MemberNameCollection result = map.registry;
 		return result;
 	}
 
@@ -229,7 +229,7 @@ internal sealed class MemberMap
 	/// Created once per map and never replaced, so every GetRegistry call returns the same
 	/// instance.
 	/// </summary>
-	private readonly avr registry = new avr();
+	private readonly MemberNameCollection registry = new MemberNameCollection();
 
 	private int order;
 

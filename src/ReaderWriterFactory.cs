@@ -4,49 +4,49 @@ using System.IO;
 /// A single place that creates the CSV parser, reader, writer and collection types, so callers
 /// never construct them directly.
 /// </summary>
-internal sealed class ReaderWriterFactory : bae
+internal sealed class ReaderWriterFactory : IReaderWriterFactory
 {
-	public vp CreateParser(TextReader reader, CsvConfiguration rowCreator)
+	public ICsvParser CreateParser(TextReader reader, CsvConfiguration rowCreator)
 	{
-		return new aok(reader, rowCreator);
+		return new CsvParser(reader, rowCreator);
 	}
 
-	public vp CreateParser(TextReader reader)
+	public ICsvParser CreateParser(TextReader reader)
 	{
-		return new aok(reader);
+		return new CsvParser(reader);
 	}
 
 	/// <summary>
 	/// The reader can be built from raw text with or without a configuration, or on top of an
 	/// existing parser.
 	/// </summary>
-	public axo CreateReader(TextReader reader, CsvConfiguration rowCreator)
+	public IRecordReader CreateReader(TextReader reader, CsvConfiguration rowCreator)
 	{
 		return new BindingEvaluator(reader, rowCreator);
 	}
 
-	public axo CreateReader(TextReader reader)
+	public IRecordReader CreateReader(TextReader reader)
 	{
 		return new BindingEvaluator(reader);
 	}
 
-	public axo CreateReader(vp reader)
+	public IRecordReader CreateReader(ICsvParser reader)
 	{
 		return new BindingEvaluator(reader);
 	}
 
-	public app CreateWriter(TextWriter writer, CsvConfiguration rowExtractor)
+	public IRecordWriter CreateWriter(TextWriter writer, CsvConfiguration rowExtractor)
 	{
 		return new TableTextWriter(writer, rowExtractor);
 	}
 
-	public app CreateWriter(TextWriter writer)
+	public IRecordWriter CreateWriter(TextWriter writer)
 	{
 		return new TableTextWriter(writer);
 	}
 
-	public ary<T> CreateCollection<T>()
+	public IClassMapBuilder<T> CreateCollection<T>()
 	{
-		return new aiu<T>();
+		return new ClassMapBuilder<T>();
 	}
 }

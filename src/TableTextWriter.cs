@@ -7,7 +7,7 @@ using System.Reflection;
 /// converters, and writes them with NextRecord, delimited and quoted as the parser reads them. A
 /// record of any kind is written through the record writer ValueWrapperFactory picks for it.
 /// </summary>
-internal sealed class TableTextWriter : app
+internal sealed class TableTextWriter : IRecordWriter
 {
     private readonly HostProvider context;
 

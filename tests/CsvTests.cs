@@ -68,7 +68,7 @@ public class CsvTests
         Assert.Equal(new DateTime(2024, 3, 5, 17, 45, 0), date);
         Assert.Equal("2024-03-05 17:45", Write(new DateTimeParser(), date, map));
 
-        object offset = Read(new akh(), "2024-03-05 17:45", map);
+        object offset = Read(new DateTimeOffsetParser(), "2024-03-05 17:45", map);
         Assert.Equal(new DateTimeOffset(2024, 3, 5, 17, 45, 0, ((DateTimeOffset)offset).Offset), offset);
 
         MemberMap span = Map("When");
@@ -251,7 +251,7 @@ public class CsvTests
     {
         var config = new CsvConfiguration();
         var writer = new TableTextWriter(new StringWriter(), config);
-        Assert.Throws<tp>(() => writer.WriteRecord(new Empty()));
+        Assert.Throws<WriterException>(() => writer.WriteRecord(new Empty()));
         Assert.NotNull(config.GetMaps()[typeof(Empty)]);
     }
 

@@ -3,7 +3,7 @@ using System.Globalization;
 /// <summary>
 /// Reads a decimal with the member's number styles (Number when none are set) and culture.
 /// </summary>
-internal sealed class bee : BaseConverter
+internal sealed class DecimalParser : BaseConverter
 {
     public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {

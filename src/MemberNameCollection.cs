@@ -5,7 +5,7 @@ using System.Collections.Generic;
 /// The header names a member is read and written under. A prefix given by a referencing map goes in
 /// front of every name when they are enumerated.
 /// </summary>
-internal sealed class avr : IEnumerable<string>
+internal sealed class MemberNameCollection : IEnumerable<string>
 {
     private readonly List<string> names = new List<string>();
 

@@ -3,7 +3,7 @@ using System.Globalization;
 /// <summary>
 /// Reads a float with the member's number styles (Float when none are set) and culture.
 /// </summary>
-internal sealed class ama : BaseConverter
+internal sealed class SingleParser : BaseConverter
 {
     public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {

@@ -4,6 +4,6 @@ using System;
 /// The CSV reader as ReaderWriterFactory hands it out (BindingEvaluator): the current record's
 /// fields are read from it, and disposing it closes the text.
 /// </summary>
-internal interface axo : Context, IDisposable
+internal interface IRecordReader : Context, IDisposable
 {
 }

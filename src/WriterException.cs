@@ -5,9 +5,9 @@ using System;
 /// members (ActionBinder).
 /// </summary>
 [Serializable]
-internal class tp : LookupException
+internal class WriterException : LookupException
 {
-    public tp(HostProvider provider, string message) : base(provider, message)
+    public WriterException(HostProvider provider, string message) : base(provider, message)
     {
     }
 }

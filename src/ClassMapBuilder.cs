@@ -1,6 +1,6 @@
 /// <summary>
 /// The builder of the class map of T that ReaderWriterFactory.CreateCollection creates.
 /// </summary>
-internal sealed class aiu<T> : ary<T>
+internal sealed class ClassMapBuilder<T> : IClassMapBuilder<T>
 {
 }

@@ -5,15 +5,15 @@ using System.IO;
 /// ends and into fields at the delimiter. A field in quotes may hold delimiters, line ends and
 /// doubled quotes; blank lines are skipped. Each record is kept in the reading state.
 /// </summary>
-internal sealed class aok : vp
+internal sealed class CsvParser : ICsvParser
 {
     private readonly BufferedCharReader fieldReader;
 
-    public aok(TextReader reader) : this(reader, new CsvConfiguration())
+    public CsvParser(TextReader reader) : this(reader, new CsvConfiguration())
     {
     }
 
-    public aok(TextReader reader, CsvConfiguration configuration)
+    public CsvParser(TextReader reader, CsvConfiguration configuration)
     {
         fieldReader = new BufferedCharReader(reader, configuration, false);
     }

@@ -1,7 +1,7 @@
 /// <summary>
 /// Reads a char from a field of one character, white space around it ignored.
 /// </summary>
-internal sealed class qu : BaseConverter
+internal sealed class CharParser : BaseConverter
 {
     public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {

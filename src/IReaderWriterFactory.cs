@@ -1,6 +1,6 @@
 /// <summary>
 /// Creates the CSV copy's parser, reader, writer and class map builders (ReaderWriterFactory).
 /// </summary>
-internal interface bae
+internal interface IReaderWriterFactory
 {
 }

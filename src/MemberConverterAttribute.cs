@@ -5,11 +5,11 @@ using System;
 /// the converter of the member's type.
 /// </summary>
 [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-internal sealed class dj : Attribute
+internal sealed class MemberConverterAttribute : Attribute
 {
     private readonly ParameterBinder converter;
 
-    public dj(Type converterType)
+    public MemberConverterAttribute(Type converterType)
     {
         converter = (ParameterBinder)ArrayFactory.CreateInstance(converterType);
     }

@@ -1,15 +1,15 @@
 using System.Globalization;
 
 /// <summary>
-/// Reads a ulong with the member's number styles (Integer when none are set) and culture.
+/// Reads a ushort with the member's number styles (Integer when none are set) and culture.
 /// </summary>
-internal sealed class iw : BaseConverter
+internal sealed class UInt16Parser : BaseConverter
 {
     public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {
         NumberStyles styles = memberMap.GetOptions().NumberStyles() ?? NumberStyles.Integer;
-        ulong value;
-        if (ulong.TryParse(text, styles, memberMap.GetOptions().Culture(), out value))
+        ushort value;
+        if (ushort.TryParse(text, styles, memberMap.GetOptions().Culture(), out value))
         {
             return value;
         }

@@ -3,7 +3,7 @@ using System.Globalization;
 /// <summary>
 /// Reads a bool from true/false, 1/0, or the member's own true and false texts (any case).
 /// </summary>
-internal sealed class ajn : BaseConverter
+internal sealed class BooleanParser : BaseConverter
 {
     public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {

@@ -5,7 +5,7 @@ using System.Globalization;
 /// Reads a DateTimeOffset as DateTimeParser reads a DateTime: exactly in one of the member's
 /// formats when it has any, else in any form its culture knows.
 /// </summary>
-internal sealed class akh : BaseConverter
+internal sealed class DateTimeOffsetParser : BaseConverter
 {
     public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
     {
