@@ -321,9 +321,9 @@ internal static partial class DelegateFactory
     {
         if (HasReflectionPermission())
         {
-            return fi.cnu();
+            return DynamicMethodAccessorFactory.Instance();
         }
-        return alh.jmb();
+        return LateBoundAccessorFactory.Instance();
     }
 
     private sealed partial class FactoryClosure

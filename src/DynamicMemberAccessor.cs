@@ -41,12 +41,12 @@ internal sealed class DynamicMemberAccessor : ContainerContractBase
 
 	private static CallSite<Func<CallSite, object, object>> CreateGetSite(string propertyName)
 	{
-		return CallSite<Func<CallSite, object, object>>.Create(new acr((GetMemberBinder)rb.rc.fdb(propertyName, typeof(rb))));
+		return CallSite<Func<CallSite, object, object>>.Create(new ForwardingGetMemberBinder((GetMemberBinder)MemberBinderFactory.Instance.GetMember(propertyName, typeof(MemberBinderFactory))));
 	}
 
 	private static CallSite<Func<CallSite, object, object, object>> CreateSetSite(string propertyName)
 	{
-		return CallSite<Func<CallSite, object, object, object>>.Create(new ForwardingSetMemberBinder((SetMemberBinder)rb.rc.fdc(propertyName, typeof(rb))));
+		return CallSite<Func<CallSite, object, object, object>>.Create(new ForwardingSetMemberBinder((SetMemberBinder)MemberBinderFactory.Instance.SetMember(propertyName, typeof(MemberBinderFactory))));
 	}
 
 	internal bool TryGetValue(IDynamicMetaObjectProvider provider, string propertyName, out object value)

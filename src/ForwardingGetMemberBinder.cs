@@ -4,11 +4,11 @@ using System.Dynamic;
 /// Binds GetMember through the original binder, with a throwing failure turned into
 /// ConditionalThrowRewriter's marker, so a missing member can be told from a null one.
 /// </summary>
-internal sealed class acr : GetMemberBinder
+internal sealed class ForwardingGetMemberBinder : GetMemberBinder
 {
     private readonly GetMemberBinder innerBinder;
 
-    public acr(GetMemberBinder innerBinder) : base(innerBinder.Name, innerBinder.IgnoreCase)
+    public ForwardingGetMemberBinder(GetMemberBinder innerBinder) : base(innerBinder.Name, innerBinder.IgnoreCase)
     {
         this.innerBinder = innerBinder;
     }

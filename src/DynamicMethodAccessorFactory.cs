@@ -6,18 +6,18 @@ using System.Reflection.Emit;
 /// The accessor factory used with full trust: each delegate is a small method emitted once, so
 /// calls cost no reflection.
 /// </summary>
-internal sealed class fi : MemberAccessorFactory
+internal sealed class DynamicMethodAccessorFactory : MemberAccessorFactory
 {
-    private static readonly fi instance = new fi();
+    private static readonly DynamicMethodAccessorFactory instance = new DynamicMethodAccessorFactory();
 
-    public static fi cnu()
+    public static DynamicMethodAccessorFactory Instance()
     {
         return instance;
     }
 
     private static DynamicMethod NewMethod(string name, Type returnType, Type[] parameters, Type owner)
     {
-        return new DynamicMethod(name, returnType, parameters, owner.IsInterface || owner.IsArray ? typeof(fi).Module : owner.Module, true);
+        return new DynamicMethod(name, returnType, parameters, owner.IsInterface || owner.IsArray ? typeof(DynamicMethodAccessorFactory).Module : owner.Module, true);
     }
 
     /// <summary>

@@ -5,16 +5,16 @@ using Microsoft.CSharp.RuntimeBinder;
 /// <summary>
 /// Makes the C# runtime binders for reading and writing a member of a dynamic object by name.
 /// </summary>
-internal sealed class rb
+internal sealed class MemberBinderFactory
 {
-    internal static readonly rb rc = new rb();
+    internal static readonly MemberBinderFactory Instance = new MemberBinderFactory();
 
-    public CallSiteBinder fdb(string name, Type context)
+    public CallSiteBinder GetMember(string name, Type context)
     {
         return Binder.GetMember(CSharpBinderFlags.None, name, context, new[] { CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null) });
     }
 
-    public CallSiteBinder fdc(string name, Type context)
+    public CallSiteBinder SetMember(string name, Type context)
     {
         return Binder.SetMember(CSharpBinderFlags.None, name, context, new[]
         {

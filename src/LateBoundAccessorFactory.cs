@@ -4,11 +4,11 @@ using System.Reflection;
 /// <summary>
 /// The accessor factory used without full trust: every delegate calls through reflection.
 /// </summary>
-internal sealed class alh : MemberAccessorFactory
+internal sealed class LateBoundAccessorFactory : MemberAccessorFactory
 {
-    private static readonly alh instance = new alh();
+    private static readonly LateBoundAccessorFactory instance = new LateBoundAccessorFactory();
 
-    public static alh jmb()
+    public static LateBoundAccessorFactory Instance()
     {
         return instance;
     }
