@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// The array slot of the value wrappers (type code 11 of gu.poa): holds an array reference, which a
+/// The array slot of the value wrappers (type code 11 of ValueKindTable.GetKind): holds an array reference, which a
 /// clone shares.
 /// </summary>
 internal sealed class ArrayWrapper : ObjectWrapper

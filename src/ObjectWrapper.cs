@@ -30,10 +30,10 @@ internal abstract class ObjectWrapper {
                 return new CktNode();
             }
         }
-        type = gu.cys(type);
-        int typeCode = gu.poa(type);
+        type = ValueKindTable.StripByRef(type);
+        int typeCode = ValueKindTable.GetKind(type);
         switch (typeCode) {
-            case 7: wrapper = new auy();
+            case 7: wrapper = new StringValue();
                 break;
             case 0: wrapper = new DoubleValue();
                 break;
@@ -41,7 +41,7 @@ internal abstract class ObjectWrapper {
                 break;
             case 13: wrapper = new BoolOption();
                 break;
-            case 22: wrapper = new bf();
+            case 22: wrapper = new DecimalValue();
                 break;
             case 19: wrapper = new ULongValue();
                 break;
@@ -64,7 +64,7 @@ internal abstract class ObjectWrapper {
             case 15: wrapper = new NativeIntValue();
                 break;
             case 2: wrapper = new CktNode();
-                if (value != null && value.GetType() != gu.cym) {
+                if (value != null && value.GetType() != ValueKindTable.ObjectType) {
                     wrapper.SetTargetType(value.GetType());
                 }
                 break;

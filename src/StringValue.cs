@@ -1,13 +1,13 @@
 using System;
 
 /// <summary>
-/// The string slot of the value wrappers (type code 7 of gu.poa); it merges only another string slot.
+/// The string slot of the value wrappers (type code 7 of ValueKindTable.GetKind); it merges only another string slot.
 /// </summary>
-internal sealed class auy : ObjectWrapper
+internal sealed class StringValue : ObjectWrapper
 {
     private string text;
 
-    public auy() : base(7)
+    public StringValue() : base(7)
     {
     }
 
@@ -39,13 +39,13 @@ internal sealed class auy : ObjectWrapper
         {
             throw new ArgumentOutOfRangeException();
         }
-        Value(((auy)other).Value());
+        Value(((StringValue)other).Value());
         return this;
     }
 
     public override ObjectWrapper Clone()
     {
-        auy copy = new auy();
+        StringValue copy = new StringValue();
         copy.Value(text);
         copy.SetTargetType(GetTargetType());
         return copy;

@@ -1,14 +1,14 @@
 using System;
 
 /// <summary>
-/// The decimal slot of the value wrappers (type code 22 of gu.poa). Decimal is no IL primitive, so
+/// The decimal slot of the value wrappers (type code 22 of ValueKindTable.GetKind). Decimal is no IL primitive, so
 /// the number wrappers refuse to merge it and it merges only another decimal slot.
 /// </summary>
-internal sealed class bf : ObjectWrapper
+internal sealed class DecimalValue : ObjectWrapper
 {
     private decimal number;
 
-    public bf() : base(22)
+    public DecimalValue() : base(22)
     {
     }
 
@@ -39,13 +39,13 @@ internal sealed class bf : ObjectWrapper
         {
             throw new ArgumentOutOfRangeException();
         }
-        Value(((bf)other).Value());
+        Value(((DecimalValue)other).Value());
         return this;
     }
 
     public override ObjectWrapper Clone()
     {
-        bf copy = new bf();
+        DecimalValue copy = new DecimalValue();
         copy.Value(number);
         copy.SetTargetType(GetTargetType());
         return copy;

@@ -2,15 +2,15 @@ using System;
 using System.Collections.Generic;
 
 /// <summary>
-/// Type codes of the value wrappers: ObjectWrapper.CreateFor picks its wrapper by poa's code for a
-/// type after cys has stripped a by-ref.
+/// Type codes of the value wrappers: ObjectWrapper.CreateFor picks its wrapper by GetKind's code for a
+/// type after StripByRef has stripped a by-ref.
 /// </summary>
-internal static class gu
+internal static class ValueKindTable
 {
     /// <summary>
     /// The type of the plain object slot: a value of another type in that slot records its own type.
     /// </summary>
-    public static readonly Type cym = typeof(object);
+    public static readonly Type ObjectType = typeof(object);
 
     private static readonly Dictionary<Type, int> Codes = new Dictionary<Type, int>
     {
@@ -33,7 +33,7 @@ internal static class gu
         { typeof(float), ValueKind.Single },
     };
 
-    public static Type cys(Type type)
+    public static Type StripByRef(Type type)
     {
         return type.IsByRef ? type.GetElementType() : type;
     }
@@ -43,7 +43,7 @@ internal static class gu
     /// types 26 (boxed as they are), other classes and interfaces 18 (an object slot typed by the
     /// declared type); pointers get no code of their own.
     /// </summary>
-    public static int poa(Type type)
+    public static int GetKind(Type type)
     {
         if (Codes.TryGetValue(type, out int code))
         {
