@@ -6,17 +6,17 @@ using iSpindel_CalroVan;
 /// </summary>
 internal static class BindingRegistrar
 {
-    public static void Register(ChartController controller, so button, ValueHolder<ItemHolder> command)
+    public static void Register(ChartController controller, ChartMouseButton button, ValueHolder<ItemHolder> command)
     {
         controller.ApplyNotice(new RangeKey(button), command);
     }
 
-    public static void Register(ChartController controller, so button, Context2 flags, ValueHolder<ItemHolder> command)
+    public static void Register(ChartController controller, ChartMouseButton button, Context2 flags, ValueHolder<ItemHolder> command)
     {
         controller.ApplyNotice(new RangeKey(button, flags), command);
     }
 
-    public static void Register(ChartController controller, so button, Context2 flags, int clickCount, ValueHolder<ItemHolder> command)
+    public static void Register(ChartController controller, ChartMouseButton button, Context2 flags, int clickCount, ValueHolder<ItemHolder> command)
     {
         controller.ApplyNotice(new RangeKey(button, flags, clickCount), command);
     }
@@ -43,6 +43,6 @@ internal static class BindingRegistrar
 
     public static void Register(ChartController controller, ValueHolder<ChangeArgs> command)
     {
-        controller.ApplyCompletionResult(new axg(), command);
+        controller.ApplyCompletionResult(new TouchGesture(), command);
     }
 }

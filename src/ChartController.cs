@@ -31,7 +31,7 @@ internal interface ChartController
 
     void ApplyBofResult(ComparableKey key, ValueHolder<IndexHolder> result);
 
-    void ApplyCompletionResult(axg key, ValueHolder<ChangeArgs> result);
+    void ApplyCompletionResult(TouchGesture key, ValueHolder<ChangeArgs> result);
 
     void ApplyBfeResult(ScopeKey key, ValueHolder<ProviderHolder> result);
 }

@@ -10,7 +10,7 @@ using iSpindel_CalroVan;
 /// </summary>
 internal abstract class HandlerRegistryBase : ChartController
 {
-   private List<zj> bindings;
+   private List<GestureBinding> bindings;
 
    private IList<Container<ConnectionInfo>> beforeHandlers;
 
@@ -22,18 +22,18 @@ internal abstract class HandlerRegistryBase : ChartController
 
    protected HandlerRegistryBase()
    {
-      SetBindings(new List<zj>());
+      SetBindings(new List<GestureBinding>());
       SetBeforeHandlers(new List<Container<ConnectionInfo>>());
       SetAfterHandlers(new List<Container<ConnectionInfo>>());
       SetCompleteHandlers(new List<Container<ChangeArgs>>());
    }
 
-   public List<zj> GetBindings()
+   public List<GestureBinding> GetBindings()
    {
       return bindings;
    }
 
-   private void SetBindings(List<zj> value)
+   private void SetBindings(List<GestureBinding> value)
    {
       bindings = value;
    }
@@ -126,7 +126,7 @@ internal abstract class HandlerRegistryBase : ChartController
                return true;
             }
          }
-         IHandlerBinding iFace = FindHandler(new bfv(info.Flags()));
+         IHandlerBinding iFace = FindHandler(new MouseEnterGesture(info.Flags()));
          return InvokeHandler(iFace, renderer, info);
       }
       finally
@@ -277,7 +277,7 @@ internal abstract class HandlerRegistryBase : ChartController
                return true;
             }
          }
-         IHandlerBinding iFace = FindHandler(new axg());
+         IHandlerBinding iFace = FindHandler(new TouchGesture());
          return InvokeHandler(iFace, renderer, change);
       }
       finally
@@ -406,7 +406,7 @@ internal abstract class HandlerRegistryBase : ChartController
       SetBinding(key, result);
    }
 
-   public virtual void ApplyActionResult(bfv key, ValueHolder<ConnectionInfo> result)
+   public virtual void ApplyActionResult(MouseEnterGesture key, ValueHolder<ConnectionInfo> result)
    {
       SetBinding(key, result);
    }
@@ -416,7 +416,7 @@ internal abstract class HandlerRegistryBase : ChartController
       SetBinding(key, result);
    }
 
-   public virtual void ApplyCompletionResult(axg key, ValueHolder<ChangeArgs> result)
+   public virtual void ApplyCompletionResult(TouchGesture key, ValueHolder<ChangeArgs> result)
    {
       SetBinding(key, result);
    }
@@ -430,7 +430,7 @@ internal abstract class HandlerRegistryBase : ChartController
    {
       // Matches are copied to an array first because removing from the list while enumerating the
       // Where query would throw.
-      foreach (zj item in GetBindings().Where((zj entry) => Equals(entry.Key(), key)).ToArray())
+      foreach (GestureBinding item in GetBindings().Where((GestureBinding entry) => Equals(entry.Key(), key)).ToArray())
       {
          GetBindings().Remove(item);
       }
@@ -439,7 +439,7 @@ internal abstract class HandlerRegistryBase : ChartController
    public virtual void RemoveBindingsByResult(IHandlerBinding result)
    {
       // Matching is by reference, so every key bound to this exact handler instance is removed.
-      foreach (zj item in GetBindings().Where((zj entry) => entry.qmr() == result).ToArray())
+      foreach (GestureBinding item in GetBindings().Where((GestureBinding entry) => entry.Command() == result).ToArray())
       {
          GetBindings().Remove(item);
       }
@@ -454,26 +454,26 @@ internal abstract class HandlerRegistryBase : ChartController
    {
       // At most one binding exists per key: any old one is replaced. A null handler only removes
       // the existing binding, so it works as an unbind.
-      zj existing = GetBindings().FirstOrDefault((zj entry) => Equals(entry.Key(), key));
+      GestureBinding existing = GetBindings().FirstOrDefault((GestureBinding entry) => Equals(entry.Key(), key));
       if (existing != null)
       {
          GetBindings().Remove(existing);
       }
       if (handler != null)
       {
-         GetBindings().Add(new zj(key, handler));
+         GetBindings().Add(new GestureBinding(key, handler));
       }
    }
 
    protected virtual IHandlerBinding FindHandler(EquatableBase key)
    {
       // Returns null when nothing is bound, and InvokeHandler then reports false.
-      zj existing = GetBindings().FirstOrDefault((zj entry) => Equals(entry.Key(), key));
+      GestureBinding existing = GetBindings().FirstOrDefault((GestureBinding entry) => Equals(entry.Key(), key));
       if (existing == null)
       {
          return null;
       }
-      return existing.qmr();
+      return existing.Command();
    }
 
    protected virtual bool InvokeHandler(IHandlerBinding handler, Renderer2 renderer, ChartEventArgs args)

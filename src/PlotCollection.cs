@@ -13,7 +13,7 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     /// <summary>
     /// Listeners receive the added and removed items, and whichever side has no items is null.
     /// </summary>
-    private System.EventHandler<apx<T>> changed;
+    private System.EventHandler<ItemsChangedEventArgs<T>> changed;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="T:PlotCollection"/> class.
@@ -28,13 +28,13 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     /// Lock-free subscribe: the combine is retried until no other thread has replaced the delegate
     /// between the read and the swap.
     /// </summary>
-    public void AddChangeListener(System.EventHandler<apx<T>> value)
+    public void AddChangeListener(System.EventHandler<ItemsChangedEventArgs<T>> value)
     {
-        System.EventHandler<apx<T>> eventHandler = this.changed;
+        System.EventHandler<ItemsChangedEventArgs<T>> eventHandler = this.changed;
         while (true)
         {
-            System.EventHandler<apx<T>> eventHandler2 = eventHandler;
-            System.EventHandler<apx<T>> value2 = (System.EventHandler<apx<T>>)System.Delegate.Combine(eventHandler2, value);
+            System.EventHandler<ItemsChangedEventArgs<T>> eventHandler2 = eventHandler;
+            System.EventHandler<ItemsChangedEventArgs<T>> value2 = (System.EventHandler<ItemsChangedEventArgs<T>>)System.Delegate.Combine(eventHandler2, value);
             eventHandler = System.Threading.Interlocked.CompareExchange(ref this.changed, value2, eventHandler2);
             if (object.ReferenceEquals(eventHandler, eventHandler2))
             {
@@ -47,13 +47,13 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     /// This uses the same retry loop with Delegate.Remove, and removing a handler that was never
     /// added leaves the invocation list unchanged.
     /// </summary>
-    public void RemoveChangeListener(System.EventHandler<apx<T>> value)
+    public void RemoveChangeListener(System.EventHandler<ItemsChangedEventArgs<T>> value)
     {
-        System.EventHandler<apx<T>> eventHandler = this.changed;
+        System.EventHandler<ItemsChangedEventArgs<T>> eventHandler = this.changed;
         while (true)
         {
-            System.EventHandler<apx<T>> eventHandler2 = eventHandler;
-            System.EventHandler<apx<T>> value2 = (System.EventHandler<apx<T>>)System.Delegate.Remove(eventHandler2, value);
+            System.EventHandler<ItemsChangedEventArgs<T>> eventHandler2 = eventHandler;
+            System.EventHandler<ItemsChangedEventArgs<T>> value2 = (System.EventHandler<ItemsChangedEventArgs<T>>)System.Delegate.Remove(eventHandler2, value);
             eventHandler = System.Threading.Interlocked.CompareExchange(ref this.changed, value2, eventHandler2);
             if (object.ReferenceEquals(eventHandler, eventHandler2))
             {
@@ -222,10 +222,10 @@ internal sealed class PlotCollection<T> : System.Collections.Generic.IList<T> wh
     {
         // The field is copied to a local so that a concurrent unsubscribe cannot null it between
         // the check and the call.
-        System.EventHandler<apx<T>> handler = this.changed;
+        System.EventHandler<ItemsChangedEventArgs<T>> handler = this.changed;
         if (handler != null)
         {
-            handler(this, new apx<T>(ins, outs));
+            handler(this, new ItemsChangedEventArgs<T>(ins, outs));
         }
     }
 }

@@ -5,10 +5,10 @@
 internal sealed class RangeKey : EquatableBase
 {
     private Context2 start;
-    private so end;
+    private ChartMouseButton end;
     private int step;
 
-    public RangeKey(so end, Context2 start = default(Context2), int step = 1)
+    public RangeKey(ChartMouseButton end, Context2 start = default(Context2), int step = 1)
     {
         this.SetEnd(end);
         this.SetStart(start);
@@ -25,12 +25,12 @@ internal sealed class RangeKey : EquatableBase
         this.start = value;
     }
 
-    public so GetEnd()
+    public ChartMouseButton GetEnd()
     {
         return this.end;
     }
 
-    private void SetEnd(so value)
+    private void SetEnd(ChartMouseButton value)
     {
         this.end = value;
     }

@@ -276,16 +276,16 @@ namespace OxyPlot.WindowsForms
             return flags;
         }
 
-        private static so ToButton(MouseButtons button)
+        private static ChartMouseButton ToButton(MouseButtons button)
         {
             switch (button)
             {
-                case MouseButtons.Left: return so.Kind1;
-                case MouseButtons.Middle: return so.Kind2;
-                case MouseButtons.Right: return so.Kind3;
-                case MouseButtons.XButton1: return so.Kind4;
-                case MouseButtons.XButton2: return so.Kind5;
-                default: return so.Kind0;
+                case MouseButtons.Left: return ChartMouseButton.Kind1;
+                case MouseButtons.Middle: return ChartMouseButton.Kind2;
+                case MouseButtons.Right: return ChartMouseButton.Kind3;
+                case MouseButtons.XButton1: return ChartMouseButton.Kind4;
+                case MouseButtons.XButton2: return ChartMouseButton.Kind5;
+                default: return ChartMouseButton.Kind0;
             }
         }
 

@@ -8,13 +8,13 @@ namespace iSpindel_CalroVan
     /// </summary>
     internal sealed class ItemHolder : ConnectionInfo
     {
-        private so target;
+        private ChartMouseButton target;
 
         private int index;
 
         private FormatMatch owner;
 
-        public so Target
+        public ChartMouseButton Target
         {
             get => target;
             set => target = value;

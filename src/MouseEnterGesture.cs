@@ -1,17 +1,17 @@
 /// <summary>
 /// The mouse-enter gesture, with the modifier keys held.
 /// </summary>
-internal sealed class bfv : EquatableBase
+internal sealed class MouseEnterGesture : EquatableBase
 {
     private readonly Context2 flags;
 
-    public bfv(Context2 flags = default(Context2))
+    public MouseEnterGesture(Context2 flags = default(Context2))
     {
         this.flags = flags;
     }
 
     public override bool Equals(EquatableBase other)
     {
-        return other is bfv key && key.flags == flags;
+        return other is MouseEnterGesture key && key.flags == flags;
     }
 }

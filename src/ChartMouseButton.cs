@@ -2,7 +2,7 @@
 /// The mouse button of a chart mouse-down event (ItemHolder.Target): Kind1 left, Kind2 middle,
 /// Kind3 right, Kind4 and Kind5 the first and second extra buttons.
 /// </summary>
-internal enum so
+internal enum ChartMouseButton
 {
     Kind0,
     Kind1,

@@ -1,12 +1,12 @@
 /// <summary>
 /// One binding of the controller: a gesture and the command it runs.
 /// </summary>
-internal sealed class zj
+internal sealed class GestureBinding
 {
     private readonly EquatableBase key;
     private readonly IHandlerBinding command;
 
-    public zj(EquatableBase key, IHandlerBinding command)
+    public GestureBinding(EquatableBase key, IHandlerBinding command)
     {
         this.key = key;
         this.command = command;
@@ -18,7 +18,7 @@ internal sealed class zj
     }
 
     /// <summary>The command bound to the gesture.</summary>
-    public IHandlerBinding qmr()
+    public IHandlerBinding Command()
     {
         return command;
     }

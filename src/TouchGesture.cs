@@ -1,10 +1,10 @@
 /// <summary>
 /// The touch-down gesture: every touch is the same gesture.
 /// </summary>
-internal sealed class axg : EquatableBase
+internal sealed class TouchGesture : EquatableBase
 {
     public override bool Equals(EquatableBase other)
     {
-        return other is axg;
+        return other is TouchGesture;
     }
 }
