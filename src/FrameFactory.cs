@@ -24,7 +24,7 @@ sealed class FrameFactory
 
     }
 
-    public FrameHeader CreatePrimary(byte[] payload, mn mode)
+    public FrameHeader CreatePrimary(byte[] payload, FrameFlagMode mode)
     {
 
         ushort flags = ResolveFlags(_flags, mode);
@@ -32,7 +32,7 @@ sealed class FrameFactory
             _command, payload, flags);
     }
 
-    public FrameHeader CreateSecondary(byte[] payload, mn mode)
+    public FrameHeader CreateSecondary(byte[] payload, FrameFlagMode mode)
     {
         ushort flags = ResolveFlags(_flags, mode);
         return new FrameHeader( 
@@ -43,10 +43,10 @@ sealed class FrameFactory
     /// Any mode except OnBytes inverts every bit: MaxValue minus flags equals ~flags for a ushort,
     /// so 0x0003 becomes 0xFFFC.
     /// </summary>
-    private static ushort ResolveFlags(ushort _flags, mn mode)
+    private static ushort ResolveFlags(ushort _flags, FrameFlagMode mode)
     {
         ushort result;
-        if (mode != mn.OnBytes)
+        if (mode != FrameFlagMode.OnBytes)
         {
             result = (ushort)(ushort.MaxValue - _flags);
             return result;

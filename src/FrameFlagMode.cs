@@ -1,7 +1,7 @@
 /// <summary>
 /// How FrameFactory sets a frame's flag word: OnBytes keeps it as given, any other mode inverts it.
 /// </summary>
-internal enum mn
+internal enum FrameFlagMode
 {
     OnBytes,
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// A ChannelConfig switch; its setter accepts 0 through Yes.
 /// </summary>
-internal enum op
+internal enum ChannelPolarity
 {
     No,
     Yes

@@ -1,7 +1,7 @@
 /// <summary>
 /// The ChannelConfig level; its setter accepts None through Backwards.
 /// </summary>
-internal enum bpx
+internal enum ChannelLevel
 {
     None,
     Backwards
