@@ -4,7 +4,7 @@ using System.ComponentModel;
 /// Groups option, header, summary and footer settings. Each starts as a new non-null instance, and
 /// the setters store whatever they are given.
 /// </summary>
-[TypeConverter(typeof (avt))]
+[TypeConverter(typeof (ComponentSettingsConverter))]
 public class ComponentSettings
 {
   private GradientSettings options = new GradientSettings();

@@ -7,5 +7,5 @@ internal sealed class ConfigMap : SpecItem
 {
     internal Dictionary<string, string> entries = new Dictionary<string, string>();
 
-    public jx Kind => jx.Map;
+    public SpecItemKind Kind => SpecItemKind.Map;
 }

@@ -22,9 +22,9 @@ internal sealed class EmptyStringDictionary :
         text = Run;
     }
 
-    public jx Kind
+    public SpecItemKind Kind
     {
-        get { return default(jx); }
+        get { return default(SpecItemKind); }
     }
 
     public string Text

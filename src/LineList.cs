@@ -28,7 +28,7 @@ internal sealed partial class LineList : SpecItem, IReadOnlyList<string>, IReadO
     /// <summary>
     /// The kind of this list.
     /// </summary>
-    public jx Kind => jx.List;
+    public SpecItemKind Kind => SpecItemKind.List;
 
     /// <summary>
     /// All the Command Line Arguments joined together and wrapped in square brackets.

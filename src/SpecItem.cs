@@ -4,5 +4,5 @@
 /// </summary>
 internal interface SpecItem
 {
-    jx Kind { get; }
+    SpecItemKind Kind { get; }
 }

@@ -3,6 +3,6 @@ using System.ComponentModel;
 /// <summary>
 /// Lets a property grid expand a ComponentSettings value into its parts.
 /// </summary>
-internal sealed class avt : ExpandableObjectConverter
+internal sealed class ComponentSettingsConverter : ExpandableObjectConverter
 {
 }

@@ -1,7 +1,7 @@
 /// <summary>
 /// The kind of a SpecItem.
 /// </summary>
-internal enum jx
+internal enum SpecItemKind
 {
     Text,
     List,
