@@ -29,14 +29,14 @@ internal sealed partial class ChecksumHelper : ImageCodec
                 array[num2++] = pixels[j, i].GetAlpha();
             }
         }
-        ChecksumHelper.agv binaryWriter = new ChecksumHelper.agv();
+        ChecksumHelper.MemoryBinaryWriter binaryWriter = new ChecksumHelper.MemoryBinaryWriter();
         binaryWriter.Write((byte)137);
         binaryWriter.Write("PNG\r\n\u001a\n".ToCharArray());
         ChecksumHelper.WriteChunk(binaryWriter, "IHDR", ChecksumHelper.CreateHeaderData(num, length));
         ChecksumHelper.WriteChunk(binaryWriter, "pHYs", ChecksumHelper.CreatePhysicalDimensionsData(this.options.HorizontalDpi, this.options.VerticalDpi));
         ChecksumHelper.WriteChunk(binaryWriter, "IDAT", ChecksumHelper.CreateUncompressedBlocks(array));
         ChecksumHelper.WriteChunk(binaryWriter, "IEND", new byte[0]);
-        return binaryWriter.iuv();
+        return binaryWriter.ToArray();
     }
 
     /// <summary>
@@ -71,7 +71,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
 
     private static byte[] CreateHeaderData(int width, int height)
     {
-        ChecksumHelper.agv writer = new ChecksumHelper.agv();
+        ChecksumHelper.MemoryBinaryWriter writer = new ChecksumHelper.MemoryBinaryWriter();
         ChecksumHelper.WriteBigEndian(writer, width);
         ChecksumHelper.WriteBigEndian(writer, height);
         // These bytes are bit depth 8 and color type 6 (RGBA), then compression, filter and
@@ -81,7 +81,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
         writer.Write((byte)0);
         writer.Write((byte)0);
         writer.Write((byte)0);
-        return writer.iuv();
+        return writer.ToArray();
     }
 
     private static byte[] CreatePhysicalDimensionsData(double xp, double yp)
@@ -90,16 +90,16 @@ internal sealed partial class ChecksumHelper : ImageCodec
         // the result. For example, 96 becomes 3779.
         int num = (int)(xp / 0.0254);
         int num2 = (int)(yp / 0.0254);
-        ChecksumHelper.agv writer = new ChecksumHelper.agv();
+        ChecksumHelper.MemoryBinaryWriter writer = new ChecksumHelper.MemoryBinaryWriter();
         ChecksumHelper.WriteBigEndian(writer, num);
         ChecksumHelper.WriteBigEndian(writer, num2);
         writer.Write((byte)1);
-        return writer.iuv();
+        return writer.ToArray();
     }
 
     private static byte[] CreateUncompressedBlocks(byte[] imgBytes)
     {
-        ChecksumHelper.agv binaryWriter = new ChecksumHelper.agv();
+        ChecksumHelper.MemoryBinaryWriter binaryWriter = new ChecksumHelper.MemoryBinaryWriter();
         // zlib header with the deflate method; 8 * 256 + 29 = 2077 = 67 * 31, which passes the
         // divisible-by-31 check.
         binaryWriter.Write((byte)8);
@@ -119,7 +119,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
             binaryWriter.Write(imgBytes, i, (int)num);
         }
         ChecksumHelper.WriteBigEndian(binaryWriter, ChecksumHelper.Adler32(imgBytes));
-        return binaryWriter.iuv();
+        return binaryWriter.ToArray();
     }
 
     private static ulong UpdateCrc(ulong checksum, IEnumerable<byte> dataBytes)
@@ -184,16 +184,16 @@ internal sealed partial class ChecksumHelper : ImageCodec
     private readonly PngOptions options;
 
     /// <summary>
-    /// A binary writer over its own memory stream; iuv returns the bytes written so far.
+    /// A binary writer over its own memory stream; ToArray returns the bytes written so far.
     /// </summary>
-    private sealed class agv : BinaryWriter
+    private sealed class MemoryBinaryWriter : BinaryWriter
     {
-        public agv()
+        public MemoryBinaryWriter()
             : base(new MemoryStream())
         {
         }
 
-        public byte[] iuv()
+        public byte[] ToArray()
         {
             Flush();
             return ((MemoryStream)BaseStream).ToArray();

@@ -121,7 +121,7 @@ internal sealed class HandlerRegistry
 		MemberConverterAttribute attribute = member.GetCustomAttribute<MemberConverterAttribute>();
 		if (attribute != null)
 		{
-			return attribute.cfr();
+			return attribute.GetConverter();
 		}
 		return this.ResolveHandler(ReflectionHelper2.GetMemberType(member));
 	}

@@ -14,7 +14,7 @@ internal sealed class MemberConverterAttribute : Attribute
         converter = (ParameterBinder)ArrayFactory.CreateInstance(converterType);
     }
 
-    public ParameterBinder cfr()
+    public ParameterBinder GetConverter()
     {
         return converter;
     }

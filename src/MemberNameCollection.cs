@@ -21,17 +21,17 @@ internal sealed class MemberNameCollection : IEnumerable<string>
         names.Add(name);
     }
 
-    public void ldb(IEnumerable<string> values)
+    public void AddRange(IEnumerable<string> values)
     {
         names.AddRange(values);
     }
 
-    public void ldb(string value)
+    public void SetPrefix(string value)
     {
         prefix = value;
     }
 
-    public void rkj()
+    public void Clear()
     {
         names.Clear();
     }

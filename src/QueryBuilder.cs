@@ -16,8 +16,8 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
     if (relationshipNames == null || relationshipNames.Length == 0)
       throw new ArgumentNullException(StringTable.Lookup(1354040743));
     // The registry is called here before the new names are handed to it. Keep this order.
-    this.__nbe0432c247f460e288d62cce().GetRegistry().rkj();
-    this.__nbe0432c247f460e288d62cce().GetRegistry().ldb((IEnumerable<string>) relationshipNames);
+    this.__nbe0432c247f460e288d62cce().GetRegistry().Clear();
+    this.__nbe0432c247f460e288d62cce().GetRegistry().AddRange((IEnumerable<string>) relationshipNames);
     // Giving names also marks the member as required.
     this.__nbe0432c247f460e288d62cce().SetIsRequired(true);
     return this;
