@@ -49,53 +49,53 @@ sealed class ActionBinder : ObjectWriter
         {
             // A member with its own getter expression uses it directly and skips the handler and
             // tag paths.
-            if (target.__nbe0432c247f460e288d62cce().GetGetterExpression() != null)
+            if (target.Data().GetGetterExpression() != null)
             {
 
-                InvocationExpression invoke = Expression.Invoke(target.__nbe0432c247f460e288d62cce().GetGetterExpression(), converted);
+                InvocationExpression invoke = Expression.Invoke(target.Data().GetGetterExpression(), converted);
                 callExpression = invoke;
                 MethodCallExpression call = Expression.Call((Expression)Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, callExpression);
                 callExpression = call;
                 actions.Add(Expression.Lambda<Action<T>>(callExpression, parameter).Compile());
             }
-            else if (Serializer().__n3301d5af7447fbe0696b7b0a(target))
+            else if (Serializer().CanWrite(target))
             {
-                if (target.__nbe0432c247f460e288d62cce().GetIsReadOnly())
+                if (target.Data().GetIsReadOnly())
                 {
                     // A null tag writes an empty string; otherwise the tag goes through the
                     // converter registered for its type.
-                    if (target.__nbe0432c247f460e288d62cce().GetTag() == null)
+                    if (target.Data().GetTag() == null)
                     {
                         valueExpression = Expression.Constant(string.Empty);
                     }
                     else
                     {
-                        valueExpression = Expression.Constant(target.__nbe0432c247f460e288d62cce().GetTag());
+                        valueExpression = Expression.Constant(target.Data().GetTag());
 
-                        ConstantExpression converter = Expression.Constant(Serializer().Options().ConverterCache().ResolveHandler(target.__nbe0432c247f460e288d62cce().GetTag().GetType()));
+                        ConstantExpression converter = Expression.Constant(Serializer().Options().ConverterCache().ResolveHandler(target.Data().GetTag().GetType()));
 
                         MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("__n7c63e75336e51cf9e6cd47b6", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                         valueExpression = Expression.Convert(valueExpression, typeof(object));
                         valueExpression = Expression.Call((Expression)converter, bindMethod, valueExpression,
                                 (Expression)Expression.Constant(Serializer()),
-                                (Expression)Expression.Constant(target.__nbe0432c247f460e288d62cce()));
+                                (Expression)Expression.Constant(target.Data()));
                     }
                 }
                 else
                 {
                     // Members with neither getter nor handler are skipped and produce no action.
-                    if (target.__nbe0432c247f460e288d62cce().GetHandler() == null)
+                    if (target.Data().GetHandler() == null)
                     {
                         continue;
                     }
 
-                    valueExpression = pie().__nab6edbe6477cfadf9fcf9064(converted,
+                    valueExpression = pie().CreateGetMemberExpression(converted,
                         Serializer().Options().GetMaps()[type], target);
 
 
-                    ConstantExpression handler = Expression.Constant(target.__nbe0432c247f460e288d62cce().GetHandler());
+                    ConstantExpression handler = Expression.Constant(target.Data().GetHandler());
 
-                    MemberMap map = target.__nbe0432c247f460e288d62cce();
+                    MemberMap map = target.Data();
                     // Options merge from defaults, then the type registered for the member, then
                     // the member's own settings, and the result is written back to the map, so
                     // this runs once per build and changes shared state.
@@ -111,7 +111,7 @@ sealed class ActionBinder : ObjectWriter
                     valueExpression = Expression.Convert(valueExpression, typeof(object));
                     valueExpression = Expression.Call((Expression)handler, bindMethod, valueExpression,
                             (Expression)Expression.Constant(Serializer()),
-                            (Expression)Expression.Constant(target.__nbe0432c247f460e288d62cce()));
+                            (Expression)Expression.Constant(target.Data()));
 
 
 
@@ -135,6 +135,6 @@ sealed class ActionBinder : ObjectWriter
 
         }
 
-        return __n63745698b44e5aecbe2532b9<T>(actions) ?? delegate { };
+        return CombineDelegates<T>(actions) ?? delegate { };
     }
 }

@@ -233,8 +233,8 @@ internal sealed partial class BindingEvaluator : EvaluatorBase, IRecordReader
     /// </summary>
     public bool ShouldApply(BindingTarget target)
     {
-        PropertyInfo property = target.__nbe0432c247f460e288d62cce().GetMember() as PropertyInfo;
-        return !target.__nbe0432c247f460e288d62cce().GetShouldSerialize() && (property == null || property.GetSetMethod(true) != null);
+        PropertyInfo property = target.Data().GetMember() as PropertyInfo;
+        return !target.Data().GetShouldSerialize() && (property == null || property.GetSetMethod(true) != null);
     }
 
     public bool ShouldApply(MemberBinder binder)
@@ -262,7 +262,7 @@ internal sealed partial class BindingEvaluator : EvaluatorBase, IRecordReader
     {
         foreach (BindingTarget target in map.MemberMaps())
         {
-            MemberMap data = target.__nbe0432c247f460e288d62cce();
+            MemberMap data = target.Data();
             if (!ShouldApply(target) || data.GetValueExpression() != null || data.GetIsReadOnly() || data.GetIsKey() || data.GetIsEnabled() || data.GetIsIgnored() && !data.GetIsRequired())
             {
                 continue;

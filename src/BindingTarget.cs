@@ -5,12 +5,12 @@ internal abstract class BindingTarget
 {
     private MemberMap data;
 
-    public MemberMap __nbe0432c247f460e288d62cce()
+    public MemberMap Data()
     {
         return data;
     }
 
-    internal void __nbe0432c247f460e288d62cce(MemberMap value)
+    internal void Data(MemberMap value)
     {
         data = value;
     }

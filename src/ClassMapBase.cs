@@ -46,8 +46,8 @@ internal abstract class ClassMapBase
             }
         }
         BindingTarget memberMap = (BindingTarget)ArrayFactory.CreateInstance(typeof(QueryBuilder<,>).MakeGenericType(classType, ReflectionHelper2.GetMemberType(member)));
-        memberMap.__nbe0432c247f460e288d62cce(new MemberMap(member));
-        memberMap.__nbe0432c247f460e288d62cce().SetIndex(GetPosition() + 1);
+        memberMap.Data(new MemberMap(member));
+        memberMap.Data().SetIndex(GetPosition() + 1);
         memberMaps.Add(memberMap);
         return memberMap;
     }
@@ -55,7 +55,7 @@ internal abstract class ClassMapBase
     /// <summary>
     /// Reads member through a class map of its own, of classMapType, made with constructorArgs.
     /// </summary>
-    public virtual MemberBinder __n463bf75af1c908c4593dbdd5(Type classMapType, MemberInfo member, params object[] constructorArgs)
+    public virtual MemberBinder References(Type classMapType, MemberInfo member, params object[] constructorArgs)
     {
         if (!typeof(ClassMapBase).IsAssignableFrom(classMapType))
         {
@@ -83,7 +83,7 @@ internal abstract class ClassMapBase
         List<int> indexes = new List<int>();
         if (memberMaps.Count > 0)
         {
-            indexes.Add(memberMaps.Max(memberMap => memberMap.__nbe0432c247f460e288d62cce().GetIndex()));
+            indexes.Add(memberMaps.Max(memberMap => memberMap.Data().GetIndex()));
         }
         foreach (MemberBinder referenceMap in referenceMaps)
         {

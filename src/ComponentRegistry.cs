@@ -62,15 +62,15 @@ internal sealed class ComponentRegistry {
         foreach (BindingTarget memberMap in map.MemberMaps()) {
             // Members with no bound member are skipped, since both the converter and the default
             // name come from it.
-            if (memberMap.__nbe0432c247f460e288d62cce().GetMember() == null) {
+            if (memberMap.Data().GetMember() == null) {
                 continue;
             }
-            if (memberMap.__nbe0432c247f460e288d62cce().GetHandler() == null) {
-                memberMap.__nbe0432c247f460e288d62cce().SetHandler(configuration.ConverterCache().ResolveHandler(ReflectionHelper2.GetMemberType(memberMap.__nbe0432c247f460e288d62cce().GetMember())));
+            if (memberMap.Data().GetHandler() == null) {
+                memberMap.Data().SetHandler(configuration.ConverterCache().ResolveHandler(ReflectionHelper2.GetMemberType(memberMap.Data().GetMember())));
             }
             // A member with no header names gets its member name as the single header.
-            if (memberMap.__nbe0432c247f460e288d62cce().GetRegistry().Count() == 0) {
-                memberMap.__nbe0432c247f460e288d62cce().GetRegistry().Add(memberMap.__nbe0432c247f460e288d62cce().GetMember().Name);
+            if (memberMap.Data().GetRegistry().Count() == 0) {
+                memberMap.Data().GetRegistry().Add(memberMap.Data().GetMember().Name);
             }
         }
         // Constructor and reference parameter maps get defaults recursively; only plain parameters

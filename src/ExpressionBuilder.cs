@@ -24,7 +24,7 @@ internal sealed class ExpressionBuilder
     /// </summary>
     public Expression BuildExpression(BindingTarget target)
     {
-        MemberMap map = target.__nbe0432c247f460e288d62cce();
+        MemberMap map = target.Data();
         Type memberType = ReflectionHelper2.GetMemberType(map.GetMember());
         Expression row = Expression.Constant(reader, typeof(Context));
         if (map.GetValueExpression() != null)
@@ -81,7 +81,7 @@ internal sealed class ExpressionBuilder
             Expression value = BuildExpression(target);
             if (value != null)
             {
-                assignments.Add(Expression.Bind(target.__nbe0432c247f460e288d62cce().GetMember(), value));
+                assignments.Add(Expression.Bind(target.Data().GetMember(), value));
             }
         }
         foreach (MemberBinder binder in map.ReferenceMaps())
@@ -101,16 +101,16 @@ internal sealed class ExpressionBuilder
     /// referenced map is read through the member that references it, and is null where that is
     /// null. Null when neither map nor its references hold target.
     /// </summary>
-    public Expression __nab6edbe6477cfadf9fcf9064(Expression record, ClassMapBase map, BindingTarget target)
+    public Expression CreateGetMemberExpression(Expression record, ClassMapBase map, BindingTarget target)
     {
         if (map.MemberMaps().Contains(target))
         {
-            return Expression.MakeMemberAccess(record, target.__nbe0432c247f460e288d62cce().GetMember());
+            return Expression.MakeMemberAccess(record, target.Data().GetMember());
         }
         foreach (MemberBinder binder in map.ReferenceMaps())
         {
             Expression reference = Expression.MakeMemberAccess(record, binder.GetBinding().GetMember());
-            Expression value = __nab6edbe6477cfadf9fcf9064(reference, binder.GetBinding().GetOwner(), target);
+            Expression value = CreateGetMemberExpression(reference, binder.GetBinding().GetOwner(), target);
             if (value == null)
             {
                 continue;

@@ -87,9 +87,9 @@ internal abstract class HandlerRegistryBase : ChartController
          // Monitor.Enter with lockTaken makes sure the finally block releases the lock only if it
          // was actually acquired.
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().RelayProgress(this, item);
+            renderer.Model().RelayProgress(this, item);
             // A hook that marks the item active consumes it, so no bound handler runs and true is
             // returned.
             if (item.IsActive())
@@ -118,9 +118,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().ForwardFailed(this, info);
+            renderer.Model().ForwardFailed(this, info);
             if (info.IsActive())
             {
                return true;
@@ -145,9 +145,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().ForwardCancelled(this, info);
+            renderer.Model().ForwardCancelled(this, info);
             if (info.IsActive())
             {
                return true;
@@ -182,9 +182,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().AttachSink(this, info);
+            renderer.Model().AttachSink(this, info);
             if (info.IsActive())
             {
                return true;
@@ -218,9 +218,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().DetachSink(this, info);
+            renderer.Model().DetachSink(this, info);
             if (info.IsActive())
             {
                return true;
@@ -269,9 +269,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().RelayReceived(this, change);
+            renderer.Model().RelayReceived(this, change);
             if (change.IsActive())
             {
                return true;
@@ -296,9 +296,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().DetachErrorSink(this, change);
+            renderer.Model().DetachErrorSink(this, change);
             if (change.IsActive())
             {
                return true;
@@ -327,9 +327,9 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         if (renderer.__n09f036864f04dc7c361d6ed4() != null)
+         if (renderer.Model() != null)
          {
-            renderer.__n09f036864f04dc7c361d6ed4().ReleaseErrorSink(this, change);
+            renderer.Model().ReleaseErrorSink(this, change);
             if (change.IsActive())
             {
                return true;
@@ -360,11 +360,11 @@ internal abstract class HandlerRegistryBase : ChartController
          Monitor.Enter(@lock, ref lockTaken);
          // Unlike the other dispatch methods, with no hook this returns false without looking up a
          // binding.
-         if (renderer.__n09f036864f04dc7c361d6ed4() == null)
+         if (renderer.Model() == null)
          {
             return false;
          }
-         renderer.__n09f036864f04dc7c361d6ed4().RelayStarted(this, holder);
+         renderer.Model().RelayStarted(this, holder);
          if (holder.IsActive())
          {
             return true;
@@ -490,10 +490,10 @@ internal abstract class HandlerRegistryBase : ChartController
    protected object GetSyncLock(Renderer2 renderer)
    {
       // Without a hook every call on this registry shares one private lock.
-      if (renderer.__n09f036864f04dc7c361d6ed4() == null)
+      if (renderer.Model() == null)
       {
          return syncLock;
       }
-      return renderer.__n09f036864f04dc7c361d6ed4().GetSyncLock();
+      return renderer.Model().GetSyncLock();
    }
 }

@@ -41,7 +41,7 @@ internal abstract class MemberMapper<T> : ClassMapBase
                 {
                     throw new InvalidOperationException(StringTable.Lookup(1354046298));
                 }
-                currentClassMap = currentClassMap.__n463bf75af1c908c4593dbdd5(accessorType, member, Array.Empty<object>()).GetBinding().GetOwner();
+                currentClassMap = currentClassMap.References(accessorType, member, Array.Empty<object>()).GetBinding().GetOwner();
             }
         }
         member = extractMemberList.Pop();
@@ -52,6 +52,6 @@ internal abstract class MemberMapper<T> : ClassMapBase
     public virtual MemberBinder MapClass<TClassMap>(Expression<Func<T, object>> memberExpression, object[] references) where TClassMap : ClassMapBase
     {
         MemberInfo member = ArrayFactory.GetMemberInfo<T, object>(memberExpression);
-        return this.__n463bf75af1c908c4593dbdd5(typeof(TClassMap), member, references);
+        return this.References(typeof(TClassMap), member, references);
     }
 }

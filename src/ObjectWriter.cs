@@ -50,7 +50,7 @@ internal abstract class ObjectWriter
     /// <summary>
     /// One handler that runs actions in order; null when there are none.
     /// </summary>
-    protected Action<T> __n63745698b44e5aecbe2532b9<T>(IEnumerable<Action<T>> actions)
+    protected Action<T> CombineDelegates<T>(IEnumerable<Action<T>> actions)
     {
         return (Action<T>)Delegate.Combine(actions.Cast<Delegate>().ToArray());
     }

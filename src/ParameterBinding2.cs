@@ -28,7 +28,7 @@ internal sealed class ParameterBinding2
     {
         this.name = value;
         foreach (BindingTarget target in this.Owner().MemberMaps()){
-            target.__nbe0432c247f460e288d62cce().GetRegistry().SetPrefix(value);
+            target.Data().GetRegistry().SetPrefix(value);
         }
     }
 

@@ -24,7 +24,7 @@ internal sealed class PropertyBinding
         for (int i = 0; i < obj.Length; i++)
         {
             BindingTarget target = obj[i];
-            target.__nbe0432c247f460e288d62cce().GetRegistry().SetPrefix(value);
+            target.Data().GetRegistry().SetPrefix(value);
         }
     }
     public MemberInfo GetMember()

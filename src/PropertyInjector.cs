@@ -63,8 +63,8 @@ internal sealed class PropertyInjector
             Expression right = builder.BuildExpression(target);
             if (right != null)
             {
-                Expression.Parameter(ReflectionHelper2.GetMemberType(target.__nbe0432c247f460e288d62cce().GetMember()), StringTable.Lookup(1354042665));
-                BinaryExpression item = Expression.Assign(Expression.MakeMemberAccess(parameterExpression, target.__nbe0432c247f460e288d62cce().GetMember()), right);
+                Expression.Parameter(ReflectionHelper2.GetMemberType(target.Data().GetMember()), StringTable.Lookup(1354042665));
+                BinaryExpression item = Expression.Assign(Expression.MakeMemberAccess(parameterExpression, target.Data().GetMember()), right);
                 list.Add(item);
             }
         }

@@ -16,16 +16,16 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
     if (relationshipNames == null || relationshipNames.Length == 0)
       throw new ArgumentNullException(StringTable.Lookup(1354040743));
     // The registry is called here before the new names are handed to it. Keep this order.
-    this.__nbe0432c247f460e288d62cce().GetRegistry().Clear();
-    this.__nbe0432c247f460e288d62cce().GetRegistry().AddRange((IEnumerable<string>) relationshipNames);
+    this.Data().GetRegistry().Clear();
+    this.Data().GetRegistry().AddRange((IEnumerable<string>) relationshipNames);
     // Giving names also marks the member as required.
-    this.__nbe0432c247f460e288d62cce().SetIsRequired(true);
+    this.Data().SetIsRequired(true);
     return this;
   }
 
   public QueryBuilder<TSource, TValue> SetCapacity(int offset)
   {
-    this.__nbe0432c247f460e288d62cce().SetOrder(offset);
+    this.Data().SetOrder(offset);
     return this;
   }
 
@@ -34,9 +34,9 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> SetRange(int current, int pageSize)
   {
-    this.__nbe0432c247f460e288d62cce().SetIndex(current);
-    this.__nbe0432c247f460e288d62cce().SetIsIgnored(true);
-    this.__nbe0432c247f460e288d62cce().SetRank(pageSize);
+    this.Data().SetIndex(current);
+    this.Data().SetIsIgnored(true);
+    this.Data().SetRank(pageSize);
     return this;
   }
 
@@ -45,13 +45,13 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> SetFlag()
   {
-    this.__nbe0432c247f460e288d62cce().SetShouldSerialize(true);
+    this.Data().SetShouldSerialize(true);
     return this;
   }
 
   public QueryBuilder<TSource, TValue> SetFlag(bool value)
   {
-    this.__nbe0432c247f460e288d62cce().SetShouldSerialize(value);
+    this.Data().SetShouldSerialize(value);
     return this;
   }
 
@@ -61,15 +61,15 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> AddItem(TValue value)
   {
-    this.__nbe0432c247f460e288d62cce().SetDefaultValue((object) value);
-    this.__nbe0432c247f460e288d62cce().SetIsKey(true);
+    this.Data().SetDefaultValue((object) value);
+    this.Data().SetIsKey(true);
     return this;
   }
 
   public QueryBuilder<TSource, TValue> AddName(string value)
   {
-    this.__nbe0432c247f460e288d62cce().SetDefaultValue((object) value);
-    this.__nbe0432c247f460e288d62cce().SetIsKey(true);
+    this.Data().SetDefaultValue((object) value);
+    this.Data().SetIsKey(true);
     return this;
   }
 
@@ -78,14 +78,14 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> SetConstant(TValue value)
   {
-    this.__nbe0432c247f460e288d62cce().SetTag((object) value);
-    this.__nbe0432c247f460e288d62cce().SetIsReadOnly(true);
+    this.Data().SetTag((object) value);
+    this.Data().SetIsReadOnly(true);
     return this;
   }
 
   public QueryBuilder<TSource, TValue> WithConverter(ParameterBinder converter)
   {
-    this.__nbe0432c247f460e288d62cce().SetHandler(converter);
+    this.Data().SetHandler(converter);
     return this;
   }
 
@@ -102,7 +102,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddSelector(Func<Context, TValue> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (Context), StringTable.Lookup(1354040769));
-    this.__nbe0432c247f460e288d62cce().SetValueExpression((Expression) Expression.Lambda<Func<Context, TValue>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.SelectorHolder()
+    this.Data().SetValueExpression((Expression) Expression.Lambda<Func<Context, TValue>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.SelectorHolder()
     {
       Selector = rule
     }, typeof (QueryBuilder<TSource, TValue>.SelectorHolder)), typeof (QueryBuilder<TSource, TValue>.SelectorHolder).GetField("Selector")), new Expression[1]{ expression }), new ParameterExpression[1]
@@ -118,7 +118,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddNameSelector(Func<TSource, string> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (TSource), StringTable.Lookup(1354040769));
-    this.__nbe0432c247f460e288d62cce().SetGetterExpression((Expression) Expression.Lambda<Func<TSource, string>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.NameSelectorHolder()
+    this.Data().SetGetterExpression((Expression) Expression.Lambda<Func<TSource, string>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.NameSelectorHolder()
     {
       NameSelector = rule
     }, typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder)), typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder).GetField("NameSelector")), new Expression[1]{ expression }), new ParameterExpression[1]
@@ -130,7 +130,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
 
   public QueryBuilder<TSource, TValue> EnableSorting()
   {
-    this.__nbe0432c247f460e288d62cce().SetIsEnabled(true);
+    this.Data().SetIsEnabled(true);
     return this;
   }
 
@@ -141,7 +141,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddFilter(Func<string, bool> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (string), StringTable.Lookup(1354040769));
-    this.__nbe0432c247f460e288d62cce().SetSetterExpression((Expression) Expression.Lambda<Func<string, bool>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.FilterHolder()
+    this.Data().SetSetterExpression((Expression) Expression.Lambda<Func<string, bool>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.FilterHolder()
     {
       Filter = rule
     }, typeof (QueryBuilder<TSource, TValue>.FilterHolder)), typeof (QueryBuilder<TSource, TValue>.FilterHolder).GetField("Filter")), new Expression[1]{ expression }), new ParameterExpression[1]

@@ -5,7 +5,7 @@
 internal interface Renderer2
 {
     /// <summary>The model shown; null when there is none.</summary>
-    EventRelay __n09f036864f04dc7c361d6ed4();
+    EventRelay Model();
 
     void SetCursor(CursorKind kind);
 

@@ -23,7 +23,7 @@ internal sealed partial class SortedItemList : IList<BindingTarget>
     /// <summary>
     /// A list sorted by the members' field indexes.
     /// </summary>
-    public SortedItemList() : this(Comparer<BindingTarget>.Create((x, y) => x.__nbe0432c247f460e288d62cce().GetIndex().CompareTo(y.__nbe0432c247f460e288d62cce().GetIndex())))
+    public SortedItemList() : this(Comparer<BindingTarget>.Create((x, y) => x.Data().GetIndex().CompareTo(y.Data().GetIndex())))
     {
     }
 
@@ -241,7 +241,7 @@ internal sealed partial class SortedItemList : IList<BindingTarget>
 
         public bool Matches(BindingTarget item)
         {
-            return item.__nbe0432c247f460e288d62cce().GetMember() == Member;
+            return item.Data().GetMember() == Member;
         }
     }
 }

@@ -110,9 +110,9 @@ internal sealed class TableTextWriter : IRecordWriter
     /// A member is written unless it is ignored or is a property without a getter; a constant is
     /// always written.
     /// </summary>
-    public bool __n3301d5af7447fbe0696b7b0a(BindingTarget target)
+    public bool CanWrite(BindingTarget target)
     {
-        MemberMap map = target.__nbe0432c247f460e288d62cce();
+        MemberMap map = target.Data();
         PropertyInfo property = map.GetMember() as PropertyInfo;
         return !map.GetShouldSerialize() && (map.GetIsReadOnly() || property == null || property.GetGetMethod(true) != null);
     }

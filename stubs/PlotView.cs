@@ -95,7 +95,7 @@ namespace OxyPlot.WindowsForms
             Invalidate();
         }
 
-        EventRelay Renderer2.__n09f036864f04dc7c361d6ed4() => model;
+        EventRelay Renderer2.Model() => model;
 
         void Renderer2.SetCursor(CursorKind kind)
         {
