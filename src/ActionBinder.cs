@@ -74,7 +74,7 @@ sealed class ActionBinder : ObjectWriter
 
                         ConstantExpression converter = Expression.Constant(Serializer().Options().ConverterCache().ResolveHandler(target.Data().GetTag().GetType()));
 
-                        MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("__n7c63e75336e51cf9e6cd47b6", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
+                        MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("ConvertToString", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                         valueExpression = Expression.Convert(valueExpression, typeof(object));
                         valueExpression = Expression.Call((Expression)converter, bindMethod, valueExpression,
                                 (Expression)Expression.Constant(Serializer()),
@@ -107,7 +107,7 @@ sealed class ActionBinder : ObjectWriter
                     options[2] = map.GetOptions();
                     map.SetOptions(TypeHandler.Merge(options));
 
-                    MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("__n7c63e75336e51cf9e6cd47b6", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
+                    MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("ConvertToString", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                     valueExpression = Expression.Convert(valueExpression, typeof(object));
                     valueExpression = Expression.Call((Expression)handler, bindMethod, valueExpression,
                             (Expression)Expression.Constant(Serializer()),

@@ -7,7 +7,7 @@ using System.Linq;
 /// </summary>
 internal sealed class ArrayValueConverter : ValueConverter
 {
-	public override object __n7c63e75336e51cf9e6cd47b6(string propertyName, Context context, MemberMap memberMap)
+	public override object ConvertFromString(string propertyName, Context context, MemberMap memberMap)
 	{
 		Type elementType = ReflectionHelper2.GetMemberType(memberMap.GetMember()).GetElementType();
 		Array array;

@@ -8,12 +8,12 @@ using System.Linq;
 /// </summary>
 internal class BaseConverter : ParameterBinder
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context row, MemberMap map)
+    public override object ConvertFromString(string text, Context row, MemberMap map)
     {
         throw new ResolveException(this, map, text, row.GetContext(), "The field '" + text + "' can't be converted by " + GetType().Name + ".");
     }
 
-    public override string __n7c63e75336e51cf9e6cd47b6(object value, Target row, MemberMap map)
+    public override string ConvertToString(object value, Target row, MemberMap map)
     {
         if (value == null)
         {

@@ -22,13 +22,13 @@ internal sealed class BinaryStringConverter : BaseConverter
         _charsPerByte = (byte)((encoding & BinaryEncoding.HexDashes) == BinaryEncoding.HexDashes ? 3 : 2);
     }
 
-    public override string __n7c63e75336e51cf9e6cd47b6(object value, Target target, MemberMap map)
+    public override string ConvertToString(object value, Target target, MemberMap map)
     {
         byte[] bytes = value as byte[];
         if (bytes == null)
         {
             // Anything that is not a byte array goes to the base converter.
-            return base.__n7c63e75336e51cf9e6cd47b6(value, target, map);
+            return base.ConvertToString(value, target, map);
         }
 
         // Base64 can only be set on its own, because ValidateEncoding rejects it alongside any hex
@@ -41,11 +41,11 @@ internal sealed class BinaryStringConverter : BaseConverter
         return ToHex(bytes);
     }
 
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
+    public override object ConvertFromString(string text, Context context, MemberMap map)
     {
         if (text == null)
         {
-            return base.__n7c63e75336e51cf9e6cd47b6(text, context, map);
+            return base.ConvertFromString(text, context, map);
         }
 
         if ((_encoding & BinaryEncoding.Base64) == BinaryEncoding.Base64)

@@ -177,7 +177,7 @@ internal sealed partial class BindingEvaluator : EvaluatorBase, IRecordReader
         expression.defaultSettings.SetIndex(index);
         expression.defaultSettings.SetHandler(converter);
         expression.defaultSettings.SetOptions(options);
-        return converter.__n7c63e75336e51cf9e6cd47b6(GetField(index), this, expression.defaultSettings);
+        return converter.ConvertFromString(GetField(index), this, expression.defaultSettings);
     }
 
     public T GetField<T>(int index)

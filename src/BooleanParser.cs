@@ -5,7 +5,7 @@ using System.Globalization;
 /// </summary>
 internal sealed class BooleanParser : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         bool value;
         if (bool.TryParse(text, out value))
@@ -26,6 +26,6 @@ internal sealed class BooleanParser : BaseConverter
         {
             return false;
         }
-        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return base.ConvertFromString(text, context, memberMap);
     }
 }

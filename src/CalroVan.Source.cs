@@ -41,7 +41,7 @@ internal sealed class EnumStringConverter : BaseConverter
         this._enumType = enumType;
     }
 
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
+    public override object ConvertFromString(string text, Context context, MemberMap map)
     {
         var result = default(object);
         try
@@ -54,7 +54,7 @@ internal sealed class EnumStringConverter : BaseConverter
         }
         catch
         {
-            var baseFallback = base.__n7c63e75336e51cf9e6cd47b6(text, context, map);
+            var baseFallback = base.ConvertFromString(text, context, map);
             result = baseFallback;
         }
         return result;

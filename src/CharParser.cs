@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class CharParser : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         if (text != null && text.Length > 1)
         {
@@ -13,6 +13,6 @@ internal sealed class CharParser : BaseConverter
         {
             return text[0];
         }
-        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return base.ConvertFromString(text, context, memberMap);
     }
 }

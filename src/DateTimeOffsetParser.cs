@@ -7,11 +7,11 @@ using System.Globalization;
 /// </summary>
 internal sealed class DateTimeOffsetParser : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         if (text == null)
         {
-            return base.__n7c63e75336e51cf9e6cd47b6(null, context, memberMap);
+            return base.ConvertFromString(null, context, memberMap);
         }
         IFormatProvider provider = (IFormatProvider)memberMap.GetOptions().Culture().GetFormat(typeof(DateTimeFormatInfo)) ?? memberMap.GetOptions().Culture();
         DateTimeStyles styles = memberMap.GetOptions().DateTimeStyles().GetValueOrDefault();

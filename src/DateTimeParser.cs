@@ -6,11 +6,11 @@ internal sealed class DateTimeParser : BaseConverter
 	/// <summary>
 	/// A null text is handed to the base converter instead of being parsed here.
 	/// </summary>
-	public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+	public override object ConvertFromString(string text, Context context, MemberMap memberMap)
 	{
 		if (text == null)
 		{
-			return base.__n7c63e75336e51cf9e6cd47b6(null, context, memberMap);
+			return base.ConvertFromString(null, context, memberMap);
 		}
 		// Prefers the culture's DateTimeFormatInfo and falls back to the culture itself as the
 		// provider.

@@ -7,12 +7,12 @@ internal class DictionaryConverter : BaseConverter
     /// Only the values are written, and the keys are dropped. Non-dictionaries go to the base
     /// converter.
     /// </summary>
-    public override string __n7c63e75336e51cf9e6cd47b6(object value, Target target, MemberMap map)
+    public override string ConvertToString(object value, Target target, MemberMap map)
     {
         IDictionary dictionary = value as IDictionary;
         if (dictionary == null)
         {
-            return base.__n7c63e75336e51cf9e6cd47b6(value, target, map);
+            return base.ConvertToString(value, target, map);
         }
         foreach (DictionaryEntry entry in dictionary)
         {
@@ -20,7 +20,7 @@ internal class DictionaryConverter : BaseConverter
         }
         return default;
     }
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
+    public override object ConvertFromString(string text, Context context, MemberMap map)
     {
         Dictionary<string, string> result = new Dictionary<string, string>();
         // The range runs from GetIndex to GetRank. When GetRank is smaller, it runs to the last

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 /// </summary>
 internal sealed class DictionaryHandler : DictionaryConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
+    public override object ConvertFromString(string text, Context context, MemberMap map)
     {
         Type[] arguments = ReflectionHelper2.GetMemberType(map.GetMember()).GetGenericArguments();
         IDictionary dictionary = (IDictionary)ArrayFactory.CreateInstance(typeof(Dictionary<,>).MakeGenericType(arguments));

@@ -60,7 +60,7 @@ internal sealed class ExpressionBuilder
         TypeHandler culture = new TypeHandler();
         culture.Culture(reader.GetConfiguration().GetCulture());
         map.SetOptions(TypeHandler.Merge(new TypeHandler[] { culture, reader.GetConfiguration().GetTypeConverterOptionsCache().Resolve(memberType), map.GetOptions() }));
-        MethodInfo convert = typeof(ParameterBinder).GetMethod(nameof(ParameterBinder.__n7c63e75336e51cf9e6cd47b6), new Type[] { typeof(string), typeof(Context), typeof(MemberMap) });
+        MethodInfo convert = typeof(ParameterBinder).GetMethod(nameof(ParameterBinder.ConvertFromString), new Type[] { typeof(string), typeof(Context), typeof(MemberMap) });
         Expression value = Expression.Convert(Expression.Call(Expression.Constant(map.GetHandler()), convert, field, row, Expression.Constant(map)), memberType);
         if (map.GetIsKey())
         {

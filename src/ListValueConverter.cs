@@ -8,7 +8,7 @@ using System.Linq;
 /// </summary>
 internal sealed class ListValueConverter : ValueConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap map)
+    public override object ConvertFromString(string text, Context context, MemberMap map)
     {
         Type itemType = ReflectionHelper2.GetMemberType(map.GetMember()).GetGenericArguments()[0];
         IList list = (IList)ArrayFactory.CreateInstance(typeof(List<>).MakeGenericType(new Type[] { itemType }), Array.Empty<object>());

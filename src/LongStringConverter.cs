@@ -2,7 +2,7 @@ using System.Globalization;
 
 internal sealed class LongStringConverter : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         NumberStyles? configuredStyles = memberMap.GetOptions().NumberStyles();
         // With no configured styles, plain integer syntax is used: optional sign and surrounding
@@ -14,6 +14,6 @@ internal sealed class LongStringConverter : BaseConverter
             return value;
         }
         // On a parse failure the base converter decides the result.
-        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return base.ConvertFromString(text, context, memberMap);
     }
 }

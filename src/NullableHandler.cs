@@ -13,17 +13,17 @@ internal sealed class NullableHandler : BaseConverter
         underlyingConverter = registry.ResolveHandler(Nullable.GetUnderlyingType(type));
     }
 
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         if (string.IsNullOrEmpty(text) || memberMap.GetOptions().Markers().Contains(text))
         {
             return null;
         }
-        return underlyingConverter.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return underlyingConverter.ConvertFromString(text, context, memberMap);
     }
 
-    public override string __n7c63e75336e51cf9e6cd47b6(object value, Target target, MemberMap memberMap)
+    public override string ConvertToString(object value, Target target, MemberMap memberMap)
     {
-        return underlyingConverter.__n7c63e75336e51cf9e6cd47b6(value, target, memberMap);
+        return underlyingConverter.ConvertToString(value, target, memberMap);
     }
 }

@@ -5,7 +5,7 @@
 /// </summary>
 internal abstract class ParameterBinder
 {
-    public abstract object __n7c63e75336e51cf9e6cd47b6(string text, Context row, MemberMap map);
+    public abstract object ConvertFromString(string text, Context row, MemberMap map);
 
-    public abstract string __n7c63e75336e51cf9e6cd47b6(object value, Target row, MemberMap map);
+    public abstract string ConvertToString(object value, Target row, MemberMap map);
 }

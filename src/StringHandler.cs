@@ -4,7 +4,7 @@
 /// </summary>
 internal sealed class StringHandler : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         if (text == null)
         {

@@ -71,7 +71,7 @@ internal sealed class TableTextWriter : IRecordWriter
         context.Options().SetIndex(context.Fields().Count);
         context.Options().SetHandler(converter);
         context.Options().SetOptions(options);
-        string text = converter.__n7c63e75336e51cf9e6cd47b6(field, this, context.Options());
+        string text = converter.ConvertToString(field, this, context.Options());
         if (text != null)
         {
             WriteField(text);

@@ -6,7 +6,7 @@ using System.Globalization;
 /// </summary>
 internal sealed class TimeSpanParser : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         IFormatProvider formatProvider = memberMap.GetOptions().Culture();
         TimeSpanStyles styles = memberMap.GetOptions().TimeSpanStyles().GetValueOrDefault();
@@ -27,6 +27,6 @@ internal sealed class TimeSpanParser : BaseConverter
             return result;
         }
 
-        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return base.ConvertFromString(text, context, memberMap);
     }
 }

@@ -5,7 +5,7 @@ using System.Globalization;
 /// </summary>
 internal sealed class UInt64Parser : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         NumberStyles styles = memberMap.GetOptions().NumberStyles() ?? NumberStyles.Integer;
         ulong value;
@@ -13,6 +13,6 @@ internal sealed class UInt64Parser : BaseConverter
         {
             return value;
         }
-        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return base.ConvertFromString(text, context, memberMap);
     }
 }

@@ -1,7 +1,7 @@
 using System.Globalization;
 internal sealed class UnsignedIntParser : BaseConverter
 {
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap memberMap)
+    public override object ConvertFromString(string text, Context context, MemberMap memberMap)
     {
         // Without a configured style the text is parsed as NumberStyles.Integer, which allows a
         // leading sign, but negative values still fail for uint.
@@ -12,6 +12,6 @@ internal sealed class UnsignedIntParser : BaseConverter
             return num;
         }
         // On parse failure the base converter decides the result.
-        return base.__n7c63e75336e51cf9e6cd47b6(text, context, memberMap);
+        return base.ConvertFromString(text, context, memberMap);
     }
 }

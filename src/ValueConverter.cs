@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 
 internal class ValueConverter : BaseConverter {
-    public override string __n7c63e75336e51cf9e6cd47b6(object value, Target target, MemberMap member) {
+    public override string ConvertToString(object value, Target target, MemberMap member) {
         // An enumerable value is written as one field per item and returns null.
         if (value is IEnumerable enumerable) {
             foreach (var item in enumerable) target.WriteField(item?.ToString() ?? string.Empty);
             return null;
         }
 
-        return base.__n7c63e75336e51cf9e6cd47b6(value, target, member);
+        return base.ConvertToString(value, target, member);
     }
 
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context context, MemberMap member) {
+    public override object ConvertFromString(string text, Context context, MemberMap member) {
         var list = new List<string>();
         // Required members, and non-ignored members when there is a header, collect every repeated
         // field under the first registered name by occurrence index. Collection stops at the first

@@ -136,7 +136,7 @@ internal sealed class BigIntegerConverter : BaseConverter
     /// everything else goes to the base converter.
     /// </summary>
     public override string
-        __n7c63e75336e51cf9e6cd47b6(object value, Target formatProvider, MemberMap numberFormatInfo)
+        ConvertToString(object value, Target formatProvider, MemberMap numberFormatInfo)
     {
         if (value is BigInteger bigInt)
         {
@@ -149,10 +149,10 @@ internal sealed class BigIntegerConverter : BaseConverter
             }
         }
 
-        return base.__n7c63e75336e51cf9e6cd47b6(value, formatProvider, numberFormatInfo);
+        return base.ConvertToString(value, formatProvider, numberFormatInfo);
     }
 
-    public override object __n7c63e75336e51cf9e6cd47b6(string text, Context formatProvider,
+    public override object ConvertFromString(string text, Context formatProvider,
         MemberMap numberFormatInfo)
     {
         var provider1 = numberFormatInfo;
@@ -169,7 +169,7 @@ internal sealed class BigIntegerConverter : BaseConverter
 
         // Text that BigInteger cannot parse is handed to the base converter instead of failing
         // here.
-        return base.__n7c63e75336e51cf9e6cd47b6(text, formatProvider, numberFormatInfo);
+        return base.ConvertFromString(text, formatProvider, numberFormatInfo);
     }
 }
 

@@ -50,7 +50,7 @@ public class CsvTests
         Assert.Equal(3, reader.GetField<int>(3));
         var map = new MemberMap(typeof(Numbers).GetProperty("Values"));
         map.SetIndex(1);
-        object list = new ListValueConverter().__n7c63e75336e51cf9e6cd47b6(null, reader, map);
+        object list = new ListValueConverter().ConvertFromString(null, reader, map);
         Assert.Equal(new[] { 1, 2, 3 }, (List<int>)list);
 
         var headed = new BindingEvaluator(new StringReader("name,size\nbox,4\n"));
@@ -115,8 +115,8 @@ public class CsvTests
     public void ListsAndDictionariesAreWrittenAsOneFieldAnItem()
     {
         var fields = new FieldList();
-        Assert.Null(new ValueConverter().__n7c63e75336e51cf9e6cd47b6(new List<int> { 4, 5 }, fields, Map("Id")));
-        Assert.Null(new DictionaryConverter().__n7c63e75336e51cf9e6cd47b6(new Dictionary<string, string> { { "k", "v" } }, fields, Map("Id")));
+        Assert.Null(new ValueConverter().ConvertToString(new List<int> { 4, 5 }, fields, Map("Id")));
+        Assert.Null(new DictionaryConverter().ConvertToString(new Dictionary<string, string> { { "k", "v" } }, fields, Map("Id")));
         Assert.Equal(new[] { "4", "5", "v" }, fields.Fields);
 
         var reader = new BindingEvaluator(new StringReader("a,b\n4,5\n"));
@@ -125,7 +125,7 @@ public class CsvTests
         reader.Read();
         MemberMap map = new MemberMap(typeof(Numbers).GetProperty("ByName"));
         map.SetIndex(0);
-        var dictionary = (Dictionary<string, int>)new DictionaryHandler().__n7c63e75336e51cf9e6cd47b6(null, reader, map);
+        var dictionary = (Dictionary<string, int>)new DictionaryHandler().ConvertFromString(null, reader, map);
         Assert.Equal(new Dictionary<string, int> { { "a", 4 }, { "b", 5 } }, dictionary);
     }
 
@@ -265,12 +265,12 @@ public class CsvTests
     private static object Read(ParameterBinder converter, string text, MemberMap map)
     {
         var row = new BindingEvaluator(new StringReader(text ?? string.Empty));
-        return converter.__n7c63e75336e51cf9e6cd47b6(text, row, map);
+        return converter.ConvertFromString(text, row, map);
     }
 
     private static string Write(ParameterBinder converter, object value, MemberMap map)
     {
-        return converter.__n7c63e75336e51cf9e6cd47b6(value, new FieldList(), map);
+        return converter.ConvertToString(value, new FieldList(), map);
     }
 
     public class Row

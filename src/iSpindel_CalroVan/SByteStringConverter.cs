@@ -6,7 +6,7 @@ namespace iSpindel_CalroVan
 {
     internal sealed class SByteStringConverter : BaseConverter
     {
-        public override object __n7c63e75336e51cf9e6cd47b6(string value, Context column, MemberMap info)
+        public override object ConvertFromString(string value, Context column, MemberMap info)
         {
             // Options without a style value fall back to NumberStyles.Integer, so only plain
             // signed integers parse here.
@@ -17,7 +17,7 @@ namespace iSpindel_CalroVan
                 return result;
             }
 
-            return base.__n7c63e75336e51cf9e6cd47b6(value, column, info);
+            return base.ConvertFromString(value, column, info);
         }
     }
 }
