@@ -26,9 +26,9 @@ internal abstract class AttributeBase : Attribute
 
 	internal bool? enabledFlag;
 
-	internal SortPriority? priority;
+	internal ReferenceLoopHandling? priority;
 
-	internal OptionSet? scope;
+	internal TypeNameHandling? scope;
 
 	private Type editorType;
 
@@ -159,7 +159,7 @@ internal abstract class AttributeBase : Attribute
 		}
 	}
 
-	public SortPriority Priority
+	public ReferenceLoopHandling Required
 	{
 		get
 		{
@@ -167,11 +167,11 @@ internal abstract class AttributeBase : Attribute
 		}
 		set
 		{
-			this.priority = new SortPriority?(value);
+			this.priority = new ReferenceLoopHandling?(value);
 		}
 	}
 
-	public OptionSet Scope
+	public TypeNameHandling Scope
 	{
 		get
 		{
@@ -179,7 +179,7 @@ internal abstract class AttributeBase : Attribute
 		}
 		set
 		{
-			this.scope = new OptionSet?(value);
+			this.scope = new TypeNameHandling?(value);
 		}
 	}
 

@@ -10,14 +10,14 @@ public abstract partial class AutoHidePanel : Control
         /// <summary>
         /// Keeps the dock area so the tabs can be read from it when the collection is walked.
         /// </summary>
-        private readonly DockArea dockArea;
+        private readonly DockPanel dockArea;
         private readonly AutoHideSlotArray slots;
 
         /// <summary>
         /// Exactly one of the four auto-hide slots is marked selected, the one matching dockState;
         /// a non-auto-hide state leaves all four unselected.
         /// </summary>
-        internal AutoHideTabCollection(DockArea dockArea, DockState dockState)
+        internal AutoHideTabCollection(DockPanel dockArea, DockState dockState)
         {
             this.dockArea = dockArea;
             slots = new AutoHideSlotArray();
@@ -62,7 +62,7 @@ public abstract partial class AutoHidePanel : Control
         private int GetCount()
         {
             int count = 0;
-            foreach (ChartPanel pane in dockArea.Panes)
+            foreach (DockPane pane in dockArea.Panes)
             {
                 if (GetSlots().Contains(pane))
                 {
@@ -75,7 +75,7 @@ public abstract partial class AutoHidePanel : Control
         private AutoHideItem GetItem(int index)
         {
             int i = 0;
-            foreach (ChartPanel pane in dockArea.Panes)
+            foreach (DockPane pane in dockArea.Panes)
             {
                 if (GetSlots().Contains(pane) && i++ == index)
                 {
@@ -144,7 +144,7 @@ public abstract partial class AutoHidePanel : Control
             /// A hidden pane is in no slot; a shown one is in the slot of its state when that slot
             /// is selected.
             /// </summary>
-            public bool Contains(ChartPanel pane)
+            public bool Contains(DockPane pane)
             {
                 AutoHideSlot slot = pane.IsHidden ? null : GetSlot(pane.DockState);
                 return slot != null && slot.IsSelected();
@@ -154,9 +154,9 @@ public abstract partial class AutoHidePanel : Control
 
     protected sealed partial class PaneCollection : IEnumerable<PaneItem>
     {
-        private readonly ChartPanel panel;
+        private readonly DockPane panel;
 
-        internal PaneCollection(ChartPanel panel)
+        internal PaneCollection(DockPane panel)
         {
             this.panel = panel;
         }
@@ -196,14 +196,14 @@ public abstract partial class AutoHidePanel : Control
     /// </summary>
     protected sealed class AutoHideItem
     {
-        private readonly ChartPanel pane;
+        private readonly DockPane pane;
 
-        public AutoHideItem(ChartPanel pane)
+        public AutoHideItem(DockPane pane)
         {
             this.pane = pane;
         }
 
-        public ChartPanel GetPanel()
+        public DockPane GetPanel()
         {
             return pane;
         }
@@ -214,14 +214,14 @@ public abstract partial class AutoHidePanel : Control
     /// </summary>
     protected sealed class PaneItem
     {
-        private readonly ActiveDocument content;
+        private readonly IDockContent content;
 
-        public PaneItem(ActiveDocument content)
+        public PaneItem(IDockContent content)
         {
             this.content = content;
         }
 
-        public ActiveDocument GetContent()
+        public IDockContent GetContent()
         {
             return content;
         }

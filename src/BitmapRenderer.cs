@@ -74,7 +74,7 @@ internal static class BitmapRenderer
     /// The swatch gets a one-pixel border with the inner color inside; the brushes come from the
     /// strategy and are not disposed here.
     /// </summary>
-    public static Bitmap CreateSwatch(Color inner, Color border, int size, IStrategy strategy)
+    public static Bitmap CreateSwatch(Color inner, Color border, int size, IPaintingService strategy)
     {
         Bitmap bitmap = new Bitmap(size, size);
         using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -87,7 +87,7 @@ internal static class BitmapRenderer
         return bitmap;
     }
 
-    public static Bitmap CreateSolidSwatch(Color color, int size, IStrategy strategy)
+    public static Bitmap CreateSolidSwatch(Color color, int size, IPaintingService strategy)
     {
         Bitmap bitmap = new Bitmap(size, size);
         using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -103,7 +103,7 @@ internal static class BitmapRenderer
     /// the result, and the top layer goes on last so it is never clipped.
     /// </summary>
     public static Bitmap ComposeBitmaps(Bitmap topAlpha, Bitmap topImage, Bitmap baseAlpha, Bitmap baseImage, Bitmap shapeMask,
-        Color background, IStrategy strategy, Bitmap middleAlpha, Bitmap middleImage, Color? border)
+        Color background, IPaintingService strategy, Bitmap middleAlpha, Bitmap middleImage, Color? border)
     {
         int width = shapeMask.Width;
         int height = shapeMask.Height;
@@ -225,7 +225,7 @@ internal static class BitmapRenderer
         return result;
     }
 
-    public static Bitmap DrawFrameOutline(Bitmap mask, Color fill, Color line, IStrategy strategy)
+    public static Bitmap DrawFrameOutline(Bitmap mask, Color fill, Color line, IPaintingService strategy)
     {
         // The fixed coordinates reach 111, so this outline is laid out for a mask at least 112
         // pixels wide.

@@ -5,16 +5,16 @@ using WeifenLuo.WinFormsUI.Docking;
 using iSpindel_CalroVan;
 
 /// <summary>
-/// Designer toolbox hides this control; it is only built by code that passes a ChartPanel.
+/// Designer toolbox hides this control; it is only built by code that passes a DockPane.
 /// </summary>
 [ToolboxItem(false)]
-internal sealed class CaptionBar : ShapeResult
+internal sealed class CaptionBar : DockPaneCaptionBase
 {
-    private ImageButton2 closeButton;
+    private InertButtonBase closeButton;
 
-    private ImageButton2 autoHideButton;
+    private InertButtonBase autoHideButton;
 
-    private ImageButton2 optionsButton;
+    private InertButtonBase optionsButton;
 
     private IContainer components;
 
@@ -30,7 +30,7 @@ internal sealed class CaptionBar : ShapeResult
     /// The tooltip is registered with the components container, so Dispose(true) releases it with
     /// the container.
     /// </summary>
-    public CaptionBar(ChartPanel A_0) : base(A_0)
+    public CaptionBar(DockPane A_0) : base(A_0)
     {
         SuspendLayout();
         components = new Container();
@@ -48,7 +48,7 @@ internal sealed class CaptionBar : ShapeResult
     /// Lazily creates the close button on first use, wires its tooltip and click, and adds it to
     /// Controls once; later calls return the same instance.
     /// </summary>
-    private ImageButton2 GetCloseButton()
+    private InertButtonBase GetCloseButton()
     {
         if (closeButton == null)
         {
@@ -63,7 +63,7 @@ internal sealed class CaptionBar : ShapeResult
     /// <summary>
     /// Lazy like the close button, but passes eight images instead of five with three nulls.
     /// </summary>
-    private ImageButton2 GetAutoHideButton()
+    private InertButtonBase GetAutoHideButton()
     {
         if (this.autoHideButton == null)
         {
@@ -75,7 +75,7 @@ internal sealed class CaptionBar : ShapeResult
         return autoHideButton;
     }
 
-    private ImageButton2 GetOptionsButton()
+    private InertButtonBase GetOptionsButton()
     {
         if (this.optionsButton == null)
         {
@@ -224,7 +224,7 @@ internal sealed class CaptionBar : ShapeResult
         rectangle.Height -= 5;
         // The text rectangle is mirrored for right-to-left, but the separator bounds below are
         // not.
-        TextRenderer.DrawText(A_0, DockPane.CaptionText, GetTextFont(), DrawingHelpers.RtlTransform(this, rectangle), val.Text, GetTextFormat());
+        TextRenderer.DrawText(A_0, DockPane.CaptionText, GetTextFont(), DrawHelper.RtlTransform(this, rectangle), val.Text, GetTextFormat());
         System.Drawing.Rectangle bounds = rectangle;
         System.Drawing.SizeF sizeF = A_0.MeasureString(DockPane.CaptionText, GetTextFont());
         // The separator starts two pixels past the measured text. MeasureString uses GDI+ while
@@ -325,19 +325,19 @@ internal sealed class CaptionBar : ShapeResult
         int x = clientRectangle.X + clientRectangle.Width - 5 - closeButton.Width;
         int num = clientRectangle.Y + 4;
         System.Drawing.Point location = new System.Drawing.Point(x, num);
-        GetCloseButton().Bounds = DrawingHelpers.RtlTransform(this, new System.Drawing.Rectangle(location, size));
+        GetCloseButton().Bounds = DrawHelper.RtlTransform(this, new System.Drawing.Rectangle(location, size));
         // Each button steps left by one image width plus one pixel only when the one to its right
         // is visible, so hidden buttons leave no gap.
         if (ShouldShowCloseButton())
         {
             location.Offset(-(width + 1), 0);
         }
-        GetAutoHideButton().Bounds = DrawingHelpers.RtlTransform(this, new System.Drawing.Rectangle(location, size));
+        GetAutoHideButton().Bounds = DrawHelper.RtlTransform(this, new System.Drawing.Rectangle(location, size));
         if (ShouldShowAutoHideButton())
         {
             location.Offset(-(width + 1), 0);
         }
-        GetOptionsButton().Bounds = DrawingHelpers.RtlTransform(this, new System.Drawing.Rectangle(location, size));
+        GetOptionsButton().Bounds = DrawHelper.RtlTransform(this, new System.Drawing.Rectangle(location, size));
     }
 
     private void OnCloseButtonClick(object A_0, EventArgs A_1)
@@ -351,7 +351,7 @@ internal sealed class CaptionBar : ShapeResult
     /// </summary>
     private void OnAutoHideButtonClick(object A_0, EventArgs A_1)
     {
-        ChartPanel panel = DockPane;
+        DockPane panel = DockPane;
         panel.DockState = NavigationHelper.ToggleAutoHide(DockPane.DockState);
         if (NavigationHelper.IsAutoHide(DockPane.DockState))
         {

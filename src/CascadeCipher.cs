@@ -1,5 +1,4 @@
 using System.Security.Cryptography;
-using CipherAlgorithm = System.Security.Cryptography.AesManaged;
 
 internal abstract class CascadeCipher
 {
@@ -13,7 +12,7 @@ internal abstract class CascadeCipher
 		{
 			CascadeCipher2 stage = new CascadeCipher2(new SymmetricAlgorithm[1]
 			{
-				new CipherAlgorithm()
+				new AesManaged()
 			});
 			stage.Key = deriveBytes.GetBytes(stage.KeySize / 8);
 			stage.IV = deriveBytes.GetBytes(stage.GetFirstBlockSize() / 8);

@@ -37,17 +37,17 @@ internal sealed class CodedException : ProxyException
 
     public string GetPath() => path;
 
-    internal static CodedException Wrap(IPipelineRunner reader, string message)
+    internal static CodedException Wrap(JsonReader reader, string message)
     {
         return Wrap(reader, message, null);
     }
 
-    internal static CodedException Wrap(IPipelineRunner reader, string message, Exception innerException)
+    internal static CodedException Wrap(JsonReader reader, string message, Exception innerException)
     {
-        return Wrap(reader as ITokenReader, reader.Path, message, innerException);
+        return Wrap(reader as IJsonLineInfo, reader.Path, message, innerException);
     }
 
-    internal static CodedException Wrap(ITokenReader lineInfo, string path, string message, Exception innerException)
+    internal static CodedException Wrap(IJsonLineInfo lineInfo, string path, string message, Exception innerException)
     {
         message = MessageFormatter2.fkq(lineInfo, path, message);
         bool known = lineInfo != null && lineInfo.HasLineInfo();

@@ -6,9 +6,9 @@ using System.Xml.Linq;
 
 /// <summary>
 /// Reads colour schemes from an XML document and pushes each named colour into the matching parts
-/// of a ThemePalette.
+/// of a DockPanelColorPalette.
 /// </summary>
-internal sealed class ColorPalette : HostContext
+internal sealed class ColorPalette : IPaletteFactory
 {
     private XDocument document;
 
@@ -25,7 +25,7 @@ internal sealed class ColorPalette : HostContext
     /// Each setter receives a colour looked up by name; a name absent from the scheme yields
     /// Color.Transparent instead of failing, so a partial scheme still applies.
     /// </summary>
-    public void Initialize(ThemePalette palette)
+    public void Initialize(DockPanelColorPalette palette)
     {
         // The default and hovered auto-hide strips take the same three colours with different
         // colour names, so their call order within each group decides which name lands in which slot.

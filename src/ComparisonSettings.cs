@@ -1,14 +1,12 @@
 using System;
-using OperatingMode = Newtonsoft.Json.Linq.MergeArrayHandling;
-using DataFormat = Newtonsoft.Json.Linq.MergeNullValueHandling;
 
 /// <summary>
 /// Comparison defaults to Ordinal; mode and kind start at their zero values.
 /// </summary>
 internal sealed class ComparisonSettings
 {
-    private OperatingMode mode;
-    private DataFormat kind;
+    private MergeArrayHandling mode;
+    private MergeNullValueHandling kind;
     private StringComparison comparison;
 
     public ComparisonSettings()
@@ -16,12 +14,12 @@ internal sealed class ComparisonSettings
         this.comparison = StringComparison.Ordinal;
     }
 
-    public OperatingMode Mode()
+    public MergeArrayHandling Mode()
     {
         return this.mode;
     }
 
-    public void Mode(OperatingMode value)
+    public void Mode(MergeArrayHandling value)
     {
         // Only values 0..3 are accepted.
         if ((int) value < 0 || (int) value > 3)
@@ -29,12 +27,12 @@ internal sealed class ComparisonSettings
         this.mode = value;
     }
 
-    public DataFormat Kind()
+    public MergeNullValueHandling Kind()
     {
         return this.kind;
     }
 
-    public void Kind(DataFormat value)
+    public void Kind(MergeNullValueHandling value)
     {
         if ((int) value < 0 || (int) value > 1)
             throw new ArgumentOutOfRangeException(StringTable.Lookup(1354074957));

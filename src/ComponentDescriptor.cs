@@ -21,13 +21,13 @@ internal sealed class ComponentDescriptor : TypeDescriptorBase
         cache = new MemberCollection(GetUnderlyingType());
     }
 
-    public Dialect Parent { get; set; }
+    public MemberSerialization Parent { get; set; }
 
-    public Duration2? Anchor { get; set; }
+    public MissingMemberHandling? Anchor { get; set; }
 
-    public Priority? Origin { get; set; }
+    public Required? Origin { get; set; }
 
-    public Parity? Limit { get; set; }
+    public NullValueHandling? Limit { get; set; }
 
     public MemberCollection Cache
     {

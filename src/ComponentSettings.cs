@@ -7,47 +7,47 @@ using System.ComponentModel;
 [TypeConverter(typeof (ComponentSettingsConverter))]
 public class ComponentSettings
 {
-  private GradientSettings options = new GradientSettings();
-  private SettingValue header = new SettingValue();
-  private SettingValue summary = new SettingValue();
-  private SettingValue footer = new SettingValue();
+  private DockPanelGradient options = new DockPanelGradient();
+  private TabGradient header = new TabGradient();
+  private TabGradient summary = new TabGradient();
+  private TabGradient footer = new TabGradient();
 
-  public GradientSettings Options()
+  public DockPanelGradient Options()
   {
     return this.options;
   }
 
-  public void Options(GradientSettings value)
+  public void Options(DockPanelGradient value)
   {
     this.options = value;
   }
 
-  public SettingValue Header()
+  public TabGradient Header()
   {
     return this.header;
   }
 
-  public void Header(SettingValue value)
+  public void Header(TabGradient value)
   {
     this.header = value;
   }
 
-  public SettingValue Summary()
+  public TabGradient Summary()
   {
     return this.summary;
   }
 
-  public void Summary(SettingValue value)
+  public void Summary(TabGradient value)
   {
     this.summary = value;
   }
 
-  public SettingValue Footer()
+  public TabGradient Footer()
   {
     return this.footer;
   }
 
-  public void Footer(SettingValue value)
+  public void Footer(TabGradient value)
   {
     this.footer = value;
   }

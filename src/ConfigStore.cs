@@ -26,7 +26,7 @@ internal static partial class ConfigStore
 
 	public static void Save<T>(string path, T value)
 	{
-		File.WriteAllText(path, Serializer.Serialize(value, SerializationMode.Indented, settings));
+		File.WriteAllText(path, Serializer.Serialize(value, Formatting.Indented, settings));
 	}
 
 	public static void OverrideFromArgs<T>(ref T target, string[] path)

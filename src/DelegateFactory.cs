@@ -86,24 +86,24 @@ internal static partial class DelegateFactory
         return result;
     }
 
-    public static Dialect GetSerializationMode(Type type, bool ignoreSerializableAttribute)
+    public static MemberSerialization GetSerializationMode(Type type, bool ignoreSerializableAttribute)
     {
         // The order of precedence is: the Protocol attribute's dialect, then DataContract gives
         // OptIn, then Serializable gives Fields unless it is ignored, and otherwise OptOut.
         ProtocolAttribute? protocolAttribute = GetCachedAttribute<ProtocolAttribute>(type);
         if (protocolAttribute != null)
         {
-            return protocolAttribute.Dialect;
+            return protocolAttribute.MemberSerialization;
         }
         if (GetDataContract(type) != null)
         {
-            return Dialect.OptIn;
+            return MemberSerialization.OptIn;
         }
         if (!ignoreSerializableAttribute && GetAttributeOf((object)type))
         {
-            return Dialect.Fields;
+            return MemberSerialization.Fields;
         }
-        return Dialect.OptOut;
+        return MemberSerialization.OptOut;
     }
 
     public static CustomConverter? CreateConverterFromAttribute(object attributeProvider)

@@ -21,7 +21,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         private static GraphicsPath _graphicsPath;
         private AutoHideTabItem _mouseOverTab;
         private static Matrix _matrixIdentity = new Matrix();
-        public AutoHideStrip(DockArea dockPanel)
+        public AutoHideStrip(DockPanel dockPanel)
             : base(dockPanel)
         {
             // Double-buffered full user painting, with a repaint on every resize, because tab
@@ -208,11 +208,11 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
         private Rectangle GetTransformedRectangle(DockState dockState, Rectangle rect)
         {
             // Left and right rectangles are returned unchanged. Top and bottom rectangles pass
-            // through DrawingHelpers.RtlTransform.
+            // through DrawHelper.RtlTransform.
             if (dockState == DockState.DockLeftAutoHide || dockState == DockState.DockRightAutoHide)
                 return rect;
             else
-                return DrawingHelpers.RtlTransform(this, rect);
+                return DrawHelper.RtlTransform(this, rect);
         }
 
         private GraphicsPath GetTabOutline(AutoHideTabItem tab, bool transformed)
@@ -239,7 +239,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
                 return;
 
             DockState dockState = tab.Content.DockHandler.DockState;
-            ActiveDocument content = tab.Content;
+            IDockContent content = tab.Content;
             Color borderColor;
             Color backgroundColor;
             Color textColor;
@@ -392,7 +392,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
                 return Rectangle.Empty;
         }
 
-        protected override ActiveDocument HitTest(Point ptMouse)
+        protected override IDockContent HitTest(Point ptMouse)
         {
             Tab tab = HitTestTab(ptMouse);
             if (tab != null)
@@ -477,7 +477,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             Invalidate();
         }
 
-        protected override Tab CreateTab(ActiveDocument content)
+        protected override Tab CreateTab(IDockContent content)
         {
             return new AutoHideTabItem(content);
         }
@@ -487,7 +487,7 @@ using DockState = WeifenLuo.WinFormsUI.Docking.DockState;
             private int _tabWidth;
             private bool _isMouseOver;
 
-            public AutoHideTabItem(ActiveDocument content) : base(content)
+            public AutoHideTabItem(IDockContent content) : base(content)
             {
             }
 

@@ -4,11 +4,11 @@ using System.Globalization;
 internal sealed class DnConverter : ExpandableObjectConverter
 {
     /// <summary>
-    /// Reports conversion to SettingValue as supported on top of the base rules.
+    /// Reports conversion to TabGradient as supported on top of the base rules.
     /// </summary>
     public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
     {
-        if (destinationType == typeof(SettingValue))
+        if (destinationType == typeof(TabGradient))
         {
             return true;
         }
@@ -16,8 +16,8 @@ internal sealed class DnConverter : ExpandableObjectConverter
     }
     public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
     {
-        SettingValue setting = value as SettingValue;
-        // A SettingValue shown as text always gets the same fixed string; anything else goes to
+        TabGradient setting = value as TabGradient;
+        // A TabGradient shown as text always gets the same fixed string; anything else goes to
         // the base converter.
         if (destinationType == typeof(string))
         {

@@ -1,24 +1,4 @@
-// The docking copy names DockPanelSuite's types under its own names: each is joined to the package
-// type it stands for.
-global using DockArea = WeifenLuo.WinFormsUI.Docking.DockPanel;
-global using ChartPanel = WeifenLuo.WinFormsUI.Docking.DockPane;
-global using ActiveDocument = WeifenLuo.WinFormsUI.Docking.IDockContent;
+// The docking copy calls DockPanelSuite's types by their names; ContentPane stands for its FloatWindow, a
+// name that the project's own FloatWindow.cs (left out of the build) holds.
+global using WeifenLuo.WinFormsUI.Docking;
 global using ContentPane = WeifenLuo.WinFormsUI.Docking.FloatWindow;
-global using ThemePalette = WeifenLuo.WinFormsUI.Docking.DockPanelColorPalette;
-global using SettingsHolder = WeifenLuo.WinFormsUI.Docking.DockPanelSkin;
-global using IStrategy = WeifenLuo.WinFormsUI.Docking.IPaintingService;
-global using IMetrics = WeifenLuo.WinFormsUI.Docking.IImageService;
-global using HostContext = WeifenLuo.WinFormsUI.Docking.IPaletteFactory;
-global using ThemeHost = WeifenLuo.WinFormsUI.Docking.ISplitterHost;
-global using DockContainerView = WeifenLuo.WinFormsUI.Docking.ISplitterDragSource;
-global using ControlHost = WeifenLuo.WinFormsUI.Docking.IDragSource;
-global using ContentCollectionHelper = WeifenLuo.WinFormsUI.Docking.VisibleNestedPaneCollection;
-global using DockLayoutState = WeifenLuo.WinFormsUI.Docking.NestedDockingStatus;
-global using ShapeResult = WeifenLuo.WinFormsUI.Docking.DockPaneCaptionBase;
-global using ImageButton2 = WeifenLuo.WinFormsUI.Docking.InertButtonBase;
-global using WindowFrame = WeifenLuo.WinFormsUI.Docking.DockPaneStripBase;
-global using LayoutTracker = WeifenLuo.WinFormsUI.Docking.DockOutlineBase;
-global using DrawingHelpers = WeifenLuo.WinFormsUI.Docking.DrawHelper;
-global using ThemedRenderer = WeifenLuo.WinFormsUI.Docking.VisualStudioToolStripRenderer;
-global using GradientSettings = WeifenLuo.WinFormsUI.Docking.DockPanelGradient;
-global using SettingValue = WeifenLuo.WinFormsUI.Docking.TabGradient;

@@ -8,9 +8,9 @@ using WeifenLuo.WinFormsUI.Docking;
 internal sealed class DockBackgroundPanel : SplitterBase
 {
   private SolidBrush m_brushBack;
-  private readonly ThemeHost m_host;
+  private readonly ISplitterHost m_host;
 
-  public DockBackgroundPanel(ThemeHost host) => this.m_host = host;
+  public DockBackgroundPanel(ISplitterHost host) => this.m_host = host;
 
   /// <summary>
   /// Thickness follows the theme, with one size when docked as a window and another when

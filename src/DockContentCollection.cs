@@ -8,12 +8,12 @@ using WeifenLuo.WinFormsUI.Docking;
 /// Read-only view of the panels in one dock pane; changes go only through the internal add, move
 /// and remove methods.
 /// </summary>
-public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
+public sealed class DockContentCollection : ReadOnlyCollection<DockPane>
 {
-	internal DockContentCollection(DockPane pane) : base(new List<ChartPanel>())
+	internal DockContentCollection(DockPane pane) : base(new List<DockPane>())
 	{
 		this.pane = pane;
-		this.helper = new ContentCollectionHelper(this);
+		this.helper = new VisibleNestedPaneCollection(this);
 	}
 
 	public DockPane Pane()
@@ -21,7 +21,7 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 		return this.pane;
 	}
 
-	public ContentCollectionHelper Helper()
+	public VisibleNestedPaneCollection Helper()
 	{
 		return this.helper;
 	}
@@ -36,7 +36,7 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 		return this.DockState() == WeifenLuo.WinFormsUI.Docking.DockState.Float;
 	}
 
-	internal void AddContent(ChartPanel content)
+	internal void AddContent(DockPane content)
 	{
 		if (content == null)
 		{
@@ -79,14 +79,14 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 		NativeMethods.PostMessage(((ContentPane)this.Pane()).Handle, 1025, (IntPtr)0, (IntPtr)0);
 	}
 
-	public void MoveContent(ChartPanel content)
+	public void MoveContent(DockPane content)
 	{
 		if (!base.Contains(content))
 		{
 			return;
 		}
-		DockLayoutState layout = content.GetLayoutState();
-		ChartPanel next = null;
+		NestedDockingStatus layout = content.GetLayoutState();
+		DockPane next = null;
 		// Finds the last later panel that is docked against this one, which takes its place.
 		for (int i = base.Count - 1; i > base.IndexOf(content); i--)
 		{
@@ -103,7 +103,7 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 			// a proportion of 0.3 leaves 0.7.
 			base.Items[base.IndexOf(content)] = next;
 			base.Items[nextIndex] = content;
-			DockLayoutState nextLayout = next.GetLayoutState();
+			NestedDockingStatus nextLayout = next.GetLayoutState();
 			DockAlignment alignment;
 			if (nextLayout.PendingAlignment() == DockAlignment.Right)
 			{
@@ -127,7 +127,7 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 			// replacement so the layout stays connected.
 			for (int j = nextIndex - 1; j > base.IndexOf(next); j--)
 			{
-				DockLayoutState layout2 = base[j].GetLayoutState();
+				NestedDockingStatus layout2 = base[j].GetLayoutState();
 				if (layout2.PendingPane() == content)
 				{
 					layout2.SetPendingDock(this, next, layout2.PendingAlignment(), layout2.Proportion());
@@ -137,20 +137,20 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 		}
 	}
 
-	internal void RemoveContent(ChartPanel content)
+	internal void RemoveContent(DockPane content)
 	{
 		this.RemoveContentCore(content);
 		this.CloseIfEmpty();
 	}
 
-	private void RemoveContentCore(ChartPanel content)
+	private void RemoveContentCore(DockPane content)
 	{
 		if (!base.Contains(content))
 		{
 			return;
 		}
-		DockLayoutState layout = content.GetLayoutState();
-		ChartPanel next = null;
+		NestedDockingStatus layout = content.GetLayoutState();
+		DockPane next = null;
 		for (int i = base.Count - 1; i > base.IndexOf(content); i--)
 		{
 			if (base[i].GetLayoutState().PendingPane() == content)
@@ -169,7 +169,7 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 			next.GetLayoutState().SetPendingDock(this, layout.PendingPane(), layout.PendingAlignment(), layout.Proportion());
 			for (int j = nextIndex - 1; j > base.IndexOf(next); j--)
 			{
-				DockLayoutState layout2 = base[j].GetLayoutState();
+				NestedDockingStatus layout2 = base[j].GetLayoutState();
 				if (layout2.PendingPane() == content)
 				{
 					layout2.SetPendingDock(this, next, layout2.PendingAlignment(), layout2.Proportion());
@@ -186,7 +186,7 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 		layout.SetBounds(System.Drawing.Rectangle.Empty, System.Drawing.Rectangle.Empty, System.Drawing.Rectangle.Empty);
 	}
 
-	public ChartPanel GetPreviousContent(ChartPanel content)
+	public DockPane GetPreviousContent(DockPane content)
 	{
 		// Returns the last panel that is not the given one, or null when the collection holds only
 		// that panel or is empty.
@@ -202,5 +202,5 @@ public sealed class DockContentCollection : ReadOnlyCollection<ChartPanel>
 
 	private DockPane pane;
 
-	private ContentCollectionHelper helper;
+	private VisibleNestedPaneCollection helper;
 }

@@ -5,7 +5,7 @@ using WeifenLuo.WinFormsUI.Docking;
 [ToolboxItem(false)]
 internal sealed class DockContentPanel : DockWindow
 {
-    public DockContentPanel(DockArea dockPanel, DockState dockState) : base(dockPanel, dockState)
+    public DockContentPanel(DockPanel dockPanel, DockState dockState) : base(dockPanel, dockState)
     {
     }
 

@@ -7,12 +7,12 @@ internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFac
     /// <summary>
     /// Each drop target is a new picture box for one dock side, drawn from the component's metrics.
     /// </summary>
-    public DockArea.IPanelIndicator CreatePanelIndicator(DockStyle dockStyle, ThemeBase component)
+    public DockPanel.IPanelIndicator CreatePanelIndicator(DockStyle dockStyle, ThemeBase component)
     {
         return new DockFactory.DockIconPictureBox(dockStyle, component);
     }
     [ToolboxItem(false)]
-    private sealed partial class DockIconPictureBox : PictureBox, DockArea.IPanelIndicator
+    private sealed partial class DockIconPictureBox : PictureBox, DockPanel.IPanelIndicator
     {
         /// <summary>
         /// The alt images are read from the same metric getters as the primary ones, so both sets
@@ -55,7 +55,7 @@ internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFac
         /// The DropTarget members are implemented explicitly and pass straight through to the
         /// control's own properties.
         /// </summary>
-        Point DockArea.IPanelIndicator.Location
+        Point DockPanel.IPanelIndicator.Location
         {
             get
             {
@@ -66,7 +66,7 @@ internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFac
                 base.Location = value;
             }
         }
-        bool DockArea.IPanelIndicator.Visible
+        bool DockPanel.IPanelIndicator.Visible
         {
             get
             {
@@ -77,21 +77,21 @@ internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFac
                 base.Visible = value;
             }
         }
-        int DockArea.IPanelIndicator.Width
+        int DockPanel.IPanelIndicator.Width
         {
             get
             {
                 return base.Width;
             }
         }
-        int DockArea.IPanelIndicator.Height
+        int DockPanel.IPanelIndicator.Height
         {
             get
             {
                 return base.Height;
             }
         }
-        Rectangle DockArea.IPanelIndicator.Bounds
+        Rectangle DockPanel.IPanelIndicator.Bounds
         {
             get
             {

@@ -6,28 +6,28 @@ using System.Reflection;
 /// </summary>
 internal static class DockPanelInternals
 {
-    public static void ResetDummy(this DockArea area)
+    public static void ResetDummy(this DockPanel area)
     {
         Call(area, nameof(ResetDummy));
     }
 
-    public static void SetDummy(this DockArea area)
+    public static void SetDummy(this DockPanel area)
     {
         Call(area, nameof(SetDummy));
     }
 
-    public static void ResetAutoHideStripControl(this DockArea area)
+    public static void ResetAutoHideStripControl(this DockPanel area)
     {
         Call(area, nameof(ResetAutoHideStripControl));
     }
 
-    public static void ResetDockWindows(this DockArea area)
+    public static void ResetDockWindows(this DockPanel area)
     {
         Call(area, nameof(ResetDockWindows));
     }
 
-    private static void Call(DockArea area, string name)
+    private static void Call(DockPanel area, string name)
     {
-        typeof(DockArea).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(area, null);
+        typeof(DockPanel).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(area, null);
     }
 }

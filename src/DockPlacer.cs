@@ -9,7 +9,7 @@ using WeifenLuo.WinFormsUI.Docking;
 /// </summary>
 internal sealed class DockPlacer : DockPanelExtender.IPaneIndicatorFactory
 {
-    public DockArea.IPaneIndicator CreatePaneIndicator(ThemeBase theme)
+    public DockPanel.IPaneIndicator CreatePaneIndicator(ThemeBase theme)
     {
         return new PaneDiamond(theme);
     }
@@ -19,7 +19,7 @@ internal sealed class DockPlacer : DockPanelExtender.IPaneIndicatorFactory
     /// four arms dock to their side of the pane.
     /// </summary>
     [ToolboxItem(false)]
-    private sealed class PaneDiamond : PictureBox, DockArea.IPaneIndicator
+    private sealed class PaneDiamond : PictureBox, DockPanel.IPaneIndicator
     {
         private readonly Image normalImage;
         private readonly Image fillImage;

@@ -188,71 +188,71 @@ public sealed partial class DockingComponents
     /// </summary>
     public interface IPaneFactory
     {
-        ChartPanel CreatePane(ActiveDocument document, DockState state, bool show);
-        ChartPanel CreatePane(ActiveDocument document, ContentPane pane, bool show);
-        ChartPanel CreatePane(ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show);
-        ChartPanel CreatePane(ActiveDocument document, Rectangle bounds, bool show);
+        DockPane CreatePane(IDockContent document, DockState state, bool show);
+        DockPane CreatePane(IDockContent document, ContentPane pane, bool show);
+        DockPane CreatePane(IDockContent document, DockPane previous, DockAlignment alignment, double proportion, bool show);
+        DockPane CreatePane(IDockContent document, Rectangle bounds, bool show);
     }
 
     public interface ILayoutFactory
     {
-        ContentPane BuildLayout(DockArea area, ChartPanel panel);
-        ContentPane BuildLayout(DockArea area, ChartPanel panel, Rectangle bounds);
+        ContentPane BuildLayout(DockPanel area, DockPane panel);
+        ContentPane BuildLayout(DockPanel area, DockPane panel, Rectangle bounds);
     }
 
     public interface ITabFactory
     {
-        AutoHidePanel BuildTabStrip(DockArea area);
+        AutoHidePanel BuildTabStrip(DockPanel area);
     }
 
     public interface IHitTester
     {
-        DockArea.AutoHideWindowControl HitTest(DockArea area);
+        DockPanel.AutoHideWindowControl HitTest(DockPanel area);
     }
 
     public interface INodeResolver
     {
-        DockArea.DockDragHandler.DockIndicator ResolveNode(DockArea.DockDragHandler node);
+        DockPanel.DockDragHandler.DockIndicator ResolveNode(DockPanel.DockDragHandler node);
     }
 
     public interface IThemeProvider
     {
-        LayoutTracker CreateTheme();
+        DockOutlineBase CreateTheme();
     }
 
     public interface IShapeFactory
     {
-        ShapeResult CreateShape(ChartPanel panel);
+        DockPaneCaptionBase CreateShape(DockPane panel);
     }
 
     public interface IRegionFactory
     {
-        ChartPanel.SplitterControlBase GetRegion(ChartPanel panel);
+        DockPane.SplitterControlBase GetRegion(DockPane panel);
     }
 
     public interface IFloatingFactory
     {
-        FloatWindow CreateFloatWindow(DockArea area, DockState state);
+        FloatWindow CreateFloatWindow(DockPanel area, DockState state);
     }
 
     public interface IWindowFactory
     {
-        WindowFrame CreateWindow(ChartPanel panel);
+        DockPaneStripBase CreateWindow(DockPane panel);
     }
 
     public interface IDockPlacer
     {
-        DockArea.IPaneIndicator PlaceDock(ThemedToolStripComponent component);
+        DockPanel.IPaneIndicator PlaceDock(ThemedToolStripComponent component);
     }
 
     public interface IDropTargetFactory
     {
-        DockArea.IPanelIndicator CreateDropTarget(DockStyle style, ThemedToolStripComponent component);
+        DockPanel.IPanelIndicator CreateDropTarget(DockStyle style, ThemedToolStripComponent component);
     }
 
     public interface ICaptionFactory
     {
-        CaptionBar2 CreateCaption(ThemeHost host);
+        CaptionBar2 CreateCaption(ISplitterHost host);
     }
 
     /// <summary>
@@ -262,22 +262,22 @@ public sealed partial class DockingComponents
     {
         private readonly DockPanelExtender.IDockPaneFactory panes = new DockPanelExtender().DockPaneFactory;
 
-        public ChartPanel CreatePane(ActiveDocument document, DockState state, bool show)
+        public DockPane CreatePane(IDockContent document, DockState state, bool show)
         {
             return panes.CreateDockPane(document, state, show);
         }
 
-        public ChartPanel CreatePane(ActiveDocument document, ContentPane pane, bool show)
+        public DockPane CreatePane(IDockContent document, ContentPane pane, bool show)
         {
             return panes.CreateDockPane(document, pane, show);
         }
 
-        public ChartPanel CreatePane(ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show)
+        public DockPane CreatePane(IDockContent document, DockPane previous, DockAlignment alignment, double proportion, bool show)
         {
             return panes.CreateDockPane(document, previous, alignment, proportion, show);
         }
 
-        public ChartPanel CreatePane(ActiveDocument document, Rectangle bounds, bool show)
+        public DockPane CreatePane(IDockContent document, Rectangle bounds, bool show)
         {
             return panes.CreateDockPane(document, bounds, show);
         }
@@ -290,12 +290,12 @@ public sealed partial class DockingComponents
     {
         private readonly DockPanelExtender.IFloatWindowFactory windows = new DockPanelExtender().FloatWindowFactory;
 
-        public ContentPane BuildLayout(DockArea area, ChartPanel panel)
+        public ContentPane BuildLayout(DockPanel area, DockPane panel)
         {
             return windows.CreateFloatWindow(area, panel);
         }
 
-        public ContentPane BuildLayout(DockArea area, ChartPanel panel, Rectangle bounds)
+        public ContentPane BuildLayout(DockPanel area, DockPane panel, Rectangle bounds)
         {
             return windows.CreateFloatWindow(area, panel, bounds);
         }

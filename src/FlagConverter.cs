@@ -5,7 +5,7 @@ internal sealed class FlagConverter : ExpandableObjectConverter
 {
     public override bool CanConvertTo(ITypeDescriptorContext context, System.Type destinationType)
     {
-        if (destinationType == typeof(GradientSettings))
+        if (destinationType == typeof(DockPanelGradient))
         {
             return true;
         }
@@ -14,12 +14,12 @@ internal sealed class FlagConverter : ExpandableObjectConverter
     }
 
     /// <summary>
-    /// Shows GradientSettings in the grid as fixed StringTable text instead of the type name. Its
+    /// Shows DockPanelGradient in the grid as fixed StringTable text instead of the type name. Its
     /// sub-properties still expand through the base class.
     /// </summary>
     public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, System.Type destinationType)
     {
-        if (destinationType == typeof(string) && value is GradientSettings)
+        if (destinationType == typeof(string) && value is DockPanelGradient)
         {
             return StringTable.Lookup(1353982506);
         }

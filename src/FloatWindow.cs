@@ -10,9 +10,9 @@ using WeifenLuo.WinFormsUI.Docking;
 /// panes never get one.
 /// </summary>
 [ToolboxItem(false)]
-public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, ControlHost
+public class FloatWindow : Panel, ISplitterDragSource, ISplitterHost, DockPane, IDragSource
 {
-    protected internal FloatWindow(DockArea dockPanel, DockState dockState)
+    protected internal FloatWindow(DockPanel dockPanel, DockState dockState)
     {
         m_nestedDockingStatus = new DockContentCollection(this);
         m_dockPanel = dockPanel;
@@ -58,13 +58,13 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
 
     private CaptionBar2 splitter;
 
-    private DockArea m_dockPanel;
+    private DockPanel m_dockPanel;
     public bool IsContainerWindow()
     {
         return true;
     }
 
-    public ContentCollectionHelper GetVisibleContents()
+    public VisibleNestedPaneCollection GetVisibleContents()
     {
         return this.GetContents().Helper();
     }
@@ -75,7 +75,7 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
         return this.m_nestedDockingStatus;
     }
 
-    public DockArea GetPane()
+    public DockPanel GetPane()
     {
         return this.m_dockPanel;
     }
@@ -94,7 +94,7 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
     /// <summary>
     /// Returns the first visible content, or null when none is visible.
     /// </summary>
-    internal ChartPanel GetActiveContent()
+    internal DockPane GetActiveContent()
     {
         if (GetVisibleContents().Count == 0)
             return null;
@@ -154,20 +154,20 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
         base.OnLayout(levent);
     }
 
-    void DockContainerView.BeginDrag(Rectangle x)
+    void ISplitterDragSource.BeginDrag(Rectangle x)
     {
     }
 
-    void DockContainerView.EndDrag()
+    void ISplitterDragSource.EndDrag()
     {
     }
 
-    bool DockContainerView.IsVertical()
+    bool ISplitterDragSource.IsVertical()
     {
         return (GetDockState() == DockState.DockLeft || GetDockState() == DockState.DockRight);
     }
 
-    Rectangle DockContainerView.GetDragLimitBounds()
+    Rectangle ISplitterDragSource.GetDragLimitBounds()
     {
         Rectangle rect = GetPane().GetDockingBounds();
         Point location;
@@ -178,7 +178,7 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
         else
             location = this.Location;
 
-        if (((DockContainerView)this).IsVertical())
+        if (((ISplitterDragSource)this).IsVertical())
         {
             // Keeps 24 pixels clear at each end of the cross axis.
             rect.X += 24;
@@ -199,7 +199,7 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
         return GetPane().RectangleToScreen(rect);
     }
 
-    void DockContainerView.MoveSplitter(int value)
+    void ISplitterDragSource.MoveSplitter(int value)
     {
         // Shift sends this panel to the back of the z-order before resizing.
         if ((ModifierKeys & Keys.Shift) != 0)
@@ -243,7 +243,7 @@ public class FloatWindow : Panel, DockContainerView, ThemeHost, DockPane, Contro
         }
     }
 
-    Control ControlHost.GetControl()
+    Control IDragSource.GetControl()
     {
         return this;
     }

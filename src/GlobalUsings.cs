@@ -1,20 +1,6 @@
-// The names by which the JSON copy calls the Newtonsoft.Json package's public types (PLAN decision 2).
-global using IPipelineRunner = Newtonsoft.Json.JsonReader;
-global using DataWriter = Newtonsoft.Json.JsonWriter;
-global using DataSerializer = Newtonsoft.Json.JsonSerializer;
-global using JsonWriter = Newtonsoft.Json.JsonWriter;
-global using JsonSerializer = Newtonsoft.Json.JsonSerializer;
-global using JsonConverterBase = Newtonsoft.Json.Converters.DateTimeConverterBase;
-global using NamingContractResolver = Newtonsoft.Json.Serialization.DefaultContractResolver;
-global using BinderBase = Newtonsoft.Json.Serialization.ISerializationBinder;
-global using ITokenReader = Newtonsoft.Json.IJsonLineInfo;
-global using JTokenType = Newtonsoft.Json.Linq.JTokenType;
-global using SerializationMode = Newtonsoft.Json.Formatting;
-global using Dialect = Newtonsoft.Json.MemberSerialization;
-global using Duration2 = Newtonsoft.Json.MissingMemberHandling;
-global using Priority = Newtonsoft.Json.Required;
-global using Parity = Newtonsoft.Json.NullValueHandling;
-global using SortPriority = Newtonsoft.Json.ReferenceLoopHandling;
-global using AccessPolicy = Newtonsoft.Json.ObjectCreationHandling;
-global using OptionSet = Newtonsoft.Json.TypeNameHandling;
-global using BsonDocumentWriter = Newtonsoft.Json.Bson.BsonDataWriter;
+// The Newtonsoft.Json package's namespaces, whose public types the JSON copy calls.
+global using Newtonsoft.Json;
+global using Newtonsoft.Json.Bson;
+global using Newtonsoft.Json.Converters;
+global using Newtonsoft.Json.Linq;
+global using Newtonsoft.Json.Serialization;

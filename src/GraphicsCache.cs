@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 
-internal sealed class GraphicsCache : IStrategy
+internal sealed class GraphicsCache : IPaintingService
 {
     private IDictionary<KeyValuePair<int, int>, Pen> pens = new Dictionary<KeyValuePair<int, int>, Pen>();
     private IDictionary<int, SolidBrush> brushes = new Dictionary<int, SolidBrush>();

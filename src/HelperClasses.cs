@@ -17,10 +17,10 @@ public abstract class ThemedToolStripComponent : Component
     private Color savedBackColor;
     private bool savedLayoutFlag;
 
-    private SettingsHolder palette;
-    private ThemePalette theme;
-    private IMetrics metrics;
-    private IStrategy strategy;
+    private DockPanelSkin palette;
+    private DockPanelColorPalette theme;
+    private IImageService metrics;
+    private IPaintingService strategy;
     private ToolStripRenderer customRenderer;
 
     private KeyValuePair<ToolStripManagerRenderMode, ToolStripRenderer> renderBackup;
@@ -42,42 +42,42 @@ public abstract class ThemedToolStripComponent : Component
         this.SetHost(new DockingComponents());
     }
 
-    public SettingsHolder GetPalette()
+    public DockPanelSkin GetPalette()
     {
         return this.palette;
     }
 
-    protected void SetPalette(SettingsHolder value)
+    protected void SetPalette(DockPanelSkin value)
     {
         this.palette = value;
     }
 
-    public ThemePalette GetTheme()
+    public DockPanelColorPalette GetTheme()
     {
         return this.theme;
     }
 
-    protected void SetTheme(ThemePalette value)
+    protected void SetTheme(DockPanelColorPalette value)
     {
         this.theme = value;
     }
 
-    public IMetrics GetMetrics()
+    public IImageService GetMetrics()
     {
         return this.metrics;
     }
 
-    protected void SetMetrics(IMetrics value)
+    protected void SetMetrics(IImageService value)
     {
         this.metrics = value;
     }
 
-    public IStrategy GetStrategy()
+    public IPaintingService GetStrategy()
     {
         return this.strategy;
     }
 
-    protected void SetStrategy(IStrategy value)
+    protected void SetStrategy(IPaintingService value)
     {
         this.strategy = value;
     }
@@ -165,7 +165,7 @@ public abstract class ThemedToolStripComponent : Component
     /// The checks run in order and throw before anything on the area changes. The area's color and
     /// flag are saved only after every check has passed.
     /// </summary>
-    public void BeginLayout(DockArea area)
+    public void BeginLayout(DockPanel area)
     {
         DockingComponents components = this.GetHost();
         if (components.GetTabFactory() == null
@@ -219,7 +219,7 @@ public abstract class ThemedToolStripComponent : Component
         area.ShowAutoHideContentOnHover = this.IsEnabled();
     }
 
-    internal void PrepareLayout(DockArea area)
+    internal void PrepareLayout(DockPanel area)
     {
         area.ResetAutoHideStripControl();
         area.ResetAutoHideStripWindow();
@@ -229,7 +229,7 @@ public abstract class ThemedToolStripComponent : Component
     /// <summary>
     /// A null area is allowed. The tool strips and the manager renderer are still restored.
     /// </summary>
-    public virtual void Restore(DockArea area)
+    public virtual void Restore(DockPanel area)
     {
         if (area != null)
         {

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 
 [ToolboxItem(false)]
-internal sealed class ImageButton : ImageButton2
+internal sealed class ImageButton : InertButtonBase
 {
 	private Bitmap normalImage;
 
@@ -20,13 +20,13 @@ internal sealed class ImageButton : ImageButton2
 
 	private Bitmap pressedCheckedImage;
 
-	private ShapeResult state;
+	private DockPaneCaptionBase state;
 
 	/// <summary>
 	/// The three checked images are optional; a null one falls back to its unchecked counterpart,
 	/// so a button with no checked art looks the same checked or not.
 	/// </summary>
-	public ImageButton(ShapeResult state, Bitmap normalImage, Bitmap baseImage, Bitmap pressedImage, Bitmap normalHoverImage, Bitmap baseHoverImage, Bitmap normalHoverCheckedImage = null, Bitmap baseHoverCheckedImage = null, Bitmap pressedCheckedImage = null)
+	public ImageButton(DockPaneCaptionBase state, Bitmap normalImage, Bitmap baseImage, Bitmap pressedImage, Bitmap normalHoverImage, Bitmap baseHoverImage, Bitmap normalHoverCheckedImage = null, Bitmap baseHoverCheckedImage = null, Bitmap pressedCheckedImage = null)
 	{
 		this.state = state;
 		this.normalImage = normalImage;
@@ -41,7 +41,7 @@ internal sealed class ImageButton : ImageButton2
 		this.RefreshChanges();
 	}
 
-	private ShapeResult GetState()
+	private DockPaneCaptionBase GetState()
 	{
 		return this.state;
 	}

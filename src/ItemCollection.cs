@@ -1,18 +1,18 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
+public sealed class ItemCollection : ReadOnlyCollection<IDockContent>
 {
-    private ChartPanel panel;
+    private DockPane panel;
     /// <summary>
     /// Every instance wraps the same static list, so Items is shared by all collections.
     /// </summary>
-    internal ItemCollection(ChartPanel owner) : base(sharedItems)
+    internal ItemCollection(DockPane owner) : base(sharedItems)
     {
         panel = owner;
     }
-    private static List<ActiveDocument> sharedItems = new List<ActiveDocument>(0);
-    private ChartPanel GetPanel()
+    private static List<IDockContent> sharedItems = new List<IDockContent>(0);
+    private DockPane GetPanel()
     {
         return panel;
     }
@@ -20,7 +20,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
     /// With a panel attached, indexes count only the panel's visible documents and Items is
     /// ignored.
     /// </summary>
-    public new ActiveDocument this[int index]
+    public new IDockContent this[int index]
     {
         get
         {
@@ -34,7 +34,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
     /// <summary>
     /// An item already present is not added again. Its existing index is returned instead.
     /// </summary>
-    internal int AddItem(ActiveDocument item)
+    internal int AddItem(IDockContent item)
     {
         if (ContainsItem(item))
         {
@@ -43,7 +43,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
         Items.Add(item);
         return CountItems() - 1;
     }
-    internal void InsertItem(ActiveDocument item, int index)
+    internal void InsertItem(IDockContent item, int index)
     {
         if (index < 0)
         {
@@ -61,7 +61,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
         }
         Items.Insert(index, item);
     }
-    public bool ContainsItem(ActiveDocument item)
+    public bool ContainsItem(IDockContent item)
     {
         if (GetPanel() != null)
         {
@@ -77,7 +77,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
         }
         return Count;
     }
-    public int IndexOfItem(ActiveDocument item)
+    public int IndexOfItem(IDockContent item)
     {
         if (GetPanel() != null)
         {
@@ -89,7 +89,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
         }
         return Items.IndexOf(item);
     }
-    internal void RemoveItem(ActiveDocument item)
+    internal void RemoveItem(IDockContent item)
     {
         // The visible list comes from the panel, so it cannot be edited through this collection.
         if (GetPanel() != null)
@@ -105,7 +105,7 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
     private int CountVisibleItems()
     {
         int count = 0;
-        foreach (ActiveDocument document in GetPanel().Contents)
+        foreach (IDockContent document in GetPanel().Contents)
         {
             if (document.DockHandler.DockState == GetPanel().DockState)
             {
@@ -114,11 +114,11 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
         }
         return count;
     }
-    private ActiveDocument GetVisibleItem(int index)
+    private IDockContent GetVisibleItem(int index)
     {
-        ActiveDocument document = default;
+        IDockContent document = default;
         int visibleIndex = -1;
-        foreach (ActiveDocument candidate in GetPanel().Contents)
+        foreach (IDockContent candidate in GetPanel().Contents)
         {
             document = candidate;
             if (document.DockHandler.DockState == GetPanel().DockState)
@@ -133,15 +133,15 @@ public sealed class ItemCollection : ReadOnlyCollection<ActiveDocument>
         // Reached when index is beyond the number of visible documents.
         throw new System.ArgumentOutOfRangeException();
     }
-    private int IndexOfVisibleItem(ActiveDocument item)
+    private int IndexOfVisibleItem(IDockContent item)
     {
-        ActiveDocument document;
+        IDockContent document;
         if (item == null)
         {
             return -1;
         }
         int visibleIndex = -1;
-        foreach (ActiveDocument candidate in GetPanel().Contents)
+        foreach (IDockContent candidate in GetPanel().Contents)
         {
             document = candidate;
             if (document.DockHandler.DockState != GetPanel().DockState)

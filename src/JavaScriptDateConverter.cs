@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Newtonsoft.Json;
 
-internal sealed class JavaScriptDateConverter : JsonConverterBase
+internal sealed class JavaScriptDateConverter : DateTimeConverterBase
 {
     /// <summary>
     /// Writes the value as a constructor token whose argument is the tick value computed below.
@@ -30,7 +30,7 @@ internal sealed class JavaScriptDateConverter : JsonConverterBase
         writer.WriteEndConstructor();
     }
 
-    public override object ReadJson(IPipelineRunner reader, Type objectType, object existingValue, JsonSerializer serializer)
+    public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
         if (reader.GetTokenType() == JsonToken.Null)
         {

@@ -8,7 +8,7 @@ internal static class JavaScriptDateParser
     /// milliseconds since 1970 UTC; two to seven are year, month from 0, day, hours, minutes,
     /// seconds and milliseconds. Anything else gives false and a message.
     /// </summary>
-    public static bool TryParse(IPipelineRunner reader, out DateTime date, out string errorMessage)
+    public static bool TryParse(JsonReader reader, out DateTime date, out string errorMessage)
     {
         date = default(DateTime);
         errorMessage = null;

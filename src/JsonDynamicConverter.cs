@@ -15,12 +15,12 @@ internal sealed class JsonDynamicConverter : JsonConverter
     {
     }
 
-    public override object? ReadJson(IPipelineRunner reader, Type objectType, object? existingValue, JsonSerializer serializer)
+    public override object? ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
     {
         return ReadValue(reader);
     }
 
-    private object? ReadValue(IPipelineRunner reader)
+    private object? ReadValue(JsonReader reader)
     {
         if (!reader.MoveToContent())
         {
@@ -45,7 +45,7 @@ internal sealed class JsonDynamicConverter : JsonConverter
         }
     }
 
-    private object ReadList(IPipelineRunner reader)
+    private object ReadList(JsonReader reader)
     {
         IList<object?> list = new List<object?>();
         // Items are read until EndArray, and comments are skipped. Input that ends before EndArray
@@ -70,7 +70,7 @@ internal sealed class JsonDynamicConverter : JsonConverter
         throw CodedException.Wrap(reader, StringTable.Lookup(1354071654));
     }
 
-    private object ReadObject(IPipelineRunner reader)
+    private object ReadObject(JsonReader reader)
     {
         // ExpandoObject is used through IDictionary so names taken from the JSON can become
         // members. A repeated name overwrites the earlier value.

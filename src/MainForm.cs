@@ -18,7 +18,7 @@ public sealed class MainForm : Form
 
     private readonly ListView deviceList = new ListView();
 
-    private readonly DockArea dockPanel = new DockArea();
+    private readonly DockPanel dockPanel = new DockPanel();
 
     private readonly Timer refreshTimer = new Timer();
 

@@ -5,7 +5,7 @@
 internal sealed class MemberDescriptor
 {
     private readonly string name;
-    private Priority memberKind;
+    private Required memberKind;
     private OutputFormat? format;
 
     public MemberDescriptor(string name)
@@ -15,9 +15,9 @@ internal sealed class MemberDescriptor
 
     public string GetName() => name;
 
-    public Priority GetMemberKind() => memberKind;
+    public Required GetMemberKind() => memberKind;
 
-    public void SetMemberKind(Priority value)
+    public void SetMemberKind(Required value)
     {
         memberKind = value;
     }

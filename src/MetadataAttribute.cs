@@ -11,27 +11,27 @@ internal sealed class MetadataAttribute : Attribute
 	/// Each setting is held as a nullable field so code in this assembly can tell "never set" from
 	/// "set to the default" through HasValue.
 	/// </summary>
-	internal Parity? mode;
+	internal NullValueHandling? mode;
 
 	internal OutputFormat? status;
 
-	internal SortPriority? level;
+	internal ReferenceLoopHandling? level;
 
-	internal AccessPolicy? policy;
+	internal ObjectCreationHandling? policy;
 
-	internal OptionSet? options;
+	internal TypeNameHandling? options;
 
 	internal bool? enabled;
 
 	internal int? priority;
 
-	internal Priority? behavior;
+	internal Required? behavior;
 
 	internal bool? hidden;
 
-	internal SortPriority? tier;
+	internal ReferenceLoopHandling? tier;
 
-	internal OptionSet? extraOptions;
+	internal TypeNameHandling? extraOptions;
 
 	private Type sourceType;
 
@@ -103,7 +103,7 @@ internal sealed class MetadataAttribute : Attribute
 	/// Reads as default(Parity) when never set, which hides whether it was assigned; the field
 	/// keeps that distinction.
 	/// </summary>
-	public Parity Mode
+	public NullValueHandling Mode
 	{
 		get
 		{
@@ -127,7 +127,7 @@ internal sealed class MetadataAttribute : Attribute
 		}
 	}
 
-	public SortPriority Level
+	public ReferenceLoopHandling Level
 	{
 		get
 		{
@@ -139,7 +139,7 @@ internal sealed class MetadataAttribute : Attribute
 		}
 	}
 
-	public AccessPolicy Policy
+	public ObjectCreationHandling Policy
 	{
 		get
 		{
@@ -151,7 +151,7 @@ internal sealed class MetadataAttribute : Attribute
 		}
 	}
 
-	public OptionSet Options
+	public TypeNameHandling Options
 	{
 		get
 		{
@@ -175,7 +175,7 @@ internal sealed class MetadataAttribute : Attribute
 		}
 	}
 
-	public int Priority
+	public int Required
 	{
 		get
 		{
@@ -187,7 +187,7 @@ internal sealed class MetadataAttribute : Attribute
 		}
 	}
 
-	public Priority Behavior
+	public Required Behavior
 	{
 		get
 		{
@@ -212,10 +212,10 @@ internal sealed class MetadataAttribute : Attribute
 	}
 
 	/// <summary>
-	/// Tier is a second SortPriority kept apart from Level; ExtraOptions likewise has its own field
+	/// Tier is a second ReferenceLoopHandling kept apart from Level; ExtraOptions likewise has its own field
 	/// apart from Options.
 	/// </summary>
-	public SortPriority Tier
+	public ReferenceLoopHandling Tier
 	{
 		get
 		{
@@ -227,7 +227,7 @@ internal sealed class MetadataAttribute : Attribute
 		}
 	}
 
-	public OptionSet ExtraOptions
+	public TypeNameHandling ExtraOptions
 	{
 		get
 		{

@@ -110,7 +110,7 @@ internal static class NavigationHelper
         return state;
     }
 
-    public static ChartPanel FindDockPaneAt(Point point, DockArea dockArea)
+    public static DockPane FindDockPaneAt(Point point, DockPanel dockArea)
     {
         // The search runs only when IsAvailable returns false; otherwise the result is always
         // null.
@@ -120,14 +120,14 @@ internal static class NavigationHelper
             // match wins.
             for (Control control = NativeHelper.ControlFromPoint(point); control != null; control = control.Parent)
             {
-                // At each level an ActiveDocument is checked before a ChartPanel.
-                ActiveDocument document = control as ActiveDocument;
+                // At each level an IDockContent is checked before a DockPane.
+                IDockContent document = control as IDockContent;
                 if (document != null && document.DockHandler.DockPanel == dockArea)
                 {
                     return document.DockHandler.Pane;
                 }
 
-                ChartPanel panel = control as ChartPanel;
+                DockPane panel = control as DockPane;
                 if (panel != null && panel.DockPanel == dockArea)
                 {
                     return panel;
@@ -140,7 +140,7 @@ internal static class NavigationHelper
     /// <summary>
     /// Same parent walk as FindDockPaneAt; null when nothing in the chain matches the dock area.
     /// </summary>
-    public static ContentPane FindDockContentAt(Point point, DockArea dockArea)
+    public static ContentPane FindDockContentAt(Point point, DockPanel dockArea)
     {
         if (!NativeHelper.IsAvailable())
         {

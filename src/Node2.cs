@@ -11,7 +11,7 @@ using Newtonsoft.Json;
 /// container, its place among the parent's children and, when it was read from text, its line and
 /// position.
 /// </summary>
-internal abstract class Node2 : IEnumerable<Node2>, ITokenReader
+internal abstract class Node2 : IEnumerable<Node2>, IJsonLineInfo
 {
     private ElementGroup parent;
 
@@ -121,13 +121,13 @@ internal abstract class Node2 : IEnumerable<Node2>, ITokenReader
     /// Reads one whole value from the reader, starting at its current token (or the first one when
     /// it has not started), comments skipped.
     /// </summary>
-    public static Node2 gcl(IPipelineRunner reader)
+    public static Node2 gcl(JsonReader reader)
     {
         if (!reader.MoveToContent())
         {
             throw CodedException.Wrap(reader, "Error reading a node: the input has ended.");
         }
-        ITokenReader lineInfo = reader as ITokenReader;
+        IJsonLineInfo lineInfo = reader as IJsonLineInfo;
         int startLine = LineOf(lineInfo), startPosition = PositionOf(lineInfo);
         Node2 node;
         switch (reader.TokenType)
@@ -190,7 +190,7 @@ internal abstract class Node2 : IEnumerable<Node2>, ITokenReader
     /// <summary>
     /// Moves to the next token that is not a comment; false at the container's end token.
     /// </summary>
-    private static bool ReadContent(IPipelineRunner reader, JsonToken end)
+    private static bool ReadContent(JsonReader reader, JsonToken end)
     {
         do
         {
@@ -203,12 +203,12 @@ internal abstract class Node2 : IEnumerable<Node2>, ITokenReader
         return reader.TokenType != end;
     }
 
-    private static int LineOf(ITokenReader lineInfo)
+    private static int LineOf(IJsonLineInfo lineInfo)
     {
         return lineInfo != null && lineInfo.HasLineInfo() ? lineInfo.LineNumber : 0;
     }
 
-    private static int PositionOf(ITokenReader lineInfo)
+    private static int PositionOf(IJsonLineInfo lineInfo)
     {
         return lineInfo != null && lineInfo.HasLineInfo() ? lineInfo.LinePosition : 0;
     }
@@ -219,14 +219,14 @@ internal abstract class Node2 : IEnumerable<Node2>, ITokenReader
         linePosition = position;
     }
 
-    bool ITokenReader.HasLineInfo()
+    bool IJsonLineInfo.HasLineInfo()
     {
         return lineNumber != 0;
     }
 
-    int ITokenReader.LineNumber => lineNumber;
+    int IJsonLineInfo.LineNumber => lineNumber;
 
-    int ITokenReader.LinePosition => linePosition;
+    int IJsonLineInfo.LinePosition => linePosition;
 
     public static explicit operator string(Node2 node)
     {

@@ -5,8 +5,8 @@ using WeifenLuo.WinFormsUI.Docking;
 /// </summary>
 internal sealed class NodeResolver : DockPanelExtender.IDockIndicatorFactory
 {
-    public DockArea.DockDragHandler.DockIndicator CreateDockIndicator(DockArea.DockDragHandler dockDragHandler)
+    public DockPanel.DockDragHandler.DockIndicator CreateDockIndicator(DockPanel.DockDragHandler dockDragHandler)
     {
-        return new DockArea.DockDragHandler.DockIndicator(dockDragHandler);
+        return new DockPanel.DockDragHandler.DockIndicator(dockDragHandler);
     }
 }

@@ -5,12 +5,12 @@ using WeifenLuo.WinFormsUI.Docking;
 
 internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutlineFactory
 {
-	public LayoutTracker CreateDockOutline()
+	public DockOutlineBase CreateDockOutline()
 	{
 		return new OverlayStyleProvider.OverlayStyle();
 	}
 
-	private sealed partial class OverlayStyle : LayoutTracker
+	private sealed partial class OverlayStyle : DockOutlineBase
 	{
 		/// <summary>
 		/// Builds the docking overlay: an empty starting bounds, colours read from the string
@@ -57,7 +57,7 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 			{
 				this.fkf(this.FloatWindowBounds);
 			}
-			else if (this.DockTo is DockArea area)
+			else if (this.DockTo is DockPanel area)
 			{
 				Rectangle rect = area.RectangleToScreen(area.ClientRectangle);
 				if (this.Dock == DockStyle.Left || this.Dock == DockStyle.Right)
@@ -78,7 +78,7 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 				}
 				this.fkf(rect);
 			}
-			else if (this.DockTo is ChartPanel pane)
+			else if (this.DockTo is DockPane pane)
 			{
 				Rectangle rect = pane.DisplayingRectangle;
 				if (this.Dock == DockStyle.Right)

@@ -8,8 +8,8 @@ using System.Drawing;
 [TypeConverter(typeof(PaletteConverter))]
 public sealed class Palette2
 {
-    private GradientSettings _general = new GradientSettings();
-    private SettingValue _behavior = new SettingValue();
+    private DockPanelGradient _general = new DockPanelGradient();
+    private TabGradient _behavior = new TabGradient();
     private ColorScheme _layout = new ColorScheme();
     private Font _font = SystemFonts.MenuFont;
 
@@ -17,16 +17,16 @@ public sealed class Palette2
     {
     }
 
-    public GradientSettings GetGeneral() => _general;
+    public DockPanelGradient GetGeneral() => _general;
 
-    public void SetGeneral(GradientSettings general)
+    public void SetGeneral(DockPanelGradient general)
     {
         _general = general;
     }
 
-    public SettingValue GetBehavior() => _behavior;
+    public TabGradient GetBehavior() => _behavior;
 
-    public void SetBehavior(SettingValue behavior)
+    public void SetBehavior(TabGradient behavior)
     {
         _behavior = behavior;
     }

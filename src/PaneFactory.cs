@@ -5,7 +5,7 @@ using WeifenLuo.WinFormsUI.Docking;
 /// </summary>
 internal sealed class PaneFactory : DockPanelExtender.IDockWindowFactory
 {
-    public DockWindow CreateDockWindow(DockArea area, DockState dockState)
+    public DockWindow CreateDockWindow(DockPanel area, DockState dockState)
     {
         return new DockContentPanel(area, dockState);
     }

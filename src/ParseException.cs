@@ -24,20 +24,20 @@ internal sealed class ParseException : ProxyException
     /// Builds the message and position from the current parse state. Line and column fall back to 0
     /// when they are not available.
     /// </summary>
-    internal static ParseException Create(IPipelineRunner runner, string message)
+    internal static ParseException Create(JsonReader runner, string message)
     {
         return ParseException.Create(runner, message, null);
     }
 
-    internal static ParseException Create(IPipelineRunner runner, string message, Exception innerException)
+    internal static ParseException Create(JsonReader runner, string message, Exception innerException)
     {
-        // A runner that is not an ITokenReader yields a null reader, which gives position 0,0.
-        var reader = runner as ITokenReader;
+        // A runner that is not an IJsonLineInfo yields a null reader, which gives position 0,0.
+        var reader = runner as IJsonLineInfo;
         var path = runner.Path;
         return ParseException.Create(reader, path, message, innerException);
     }
 
-    internal static ParseException Create(ITokenReader reader, string path, string message, Exception innerException)
+    internal static ParseException Create(IJsonLineInfo reader, string path, string message, Exception innerException)
     {
         // The message is formatted with the reader and path before it is stored, so Message
         // already carries that context.

@@ -5,12 +5,12 @@ using Newtonsoft.Json;
 /// </summary>
 internal static class PipelineRunnerExtensions
 {
-    public static JsonToken GetTokenType(this IPipelineRunner reader)
+    public static JsonToken GetTokenType(this JsonReader reader)
     {
         return reader.TokenType;
     }
 
-    public static object GetValue(this IPipelineRunner reader)
+    public static object GetValue(this JsonReader reader)
     {
         return reader.Value;
     }
@@ -18,7 +18,7 @@ internal static class PipelineRunnerExtensions
     /// <summary>
     /// Skips comments and the not-yet-started state; false when the input ends first.
     /// </summary>
-    public static bool MoveToContent(this IPipelineRunner reader)
+    public static bool MoveToContent(this JsonReader reader)
     {
         JsonToken token = reader.TokenType;
         while (token == JsonToken.None || token == JsonToken.Comment)

@@ -776,18 +776,18 @@ internal static class ConcurrentDictionaryExtensions
 /// </summary>
 internal abstract class CustomConverter : Newtonsoft.Json.JsonConverter
 {
-    public abstract void Write(DataWriter writer, object value, DataSerializer serializer);
+    public abstract void Write(JsonWriter writer, object value, JsonSerializer serializer);
 
-    public abstract object Read(IPipelineRunner reader, System.Type objectType, object existingValue, DataSerializer serializer);
+    public abstract object Read(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer);
 
     public abstract override bool CanConvert(System.Type objectType);
 
-    public sealed override void WriteJson(DataWriter writer, object value, DataSerializer serializer)
+    public sealed override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
     {
         Write(writer, value, serializer);
     }
 
-    public sealed override object ReadJson(IPipelineRunner reader, System.Type objectType, object existingValue, DataSerializer serializer)
+    public sealed override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
     {
         return Read(reader, objectType, existingValue, serializer);
     }

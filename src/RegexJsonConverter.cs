@@ -18,7 +18,7 @@ internal sealed class RegexJsonConverter : JsonConverter
 			return;
 		}
 		Regex regex = (Regex)value;
-		BsonDocumentWriter bsonWriter = writer as BsonDocumentWriter;
+		BsonDataWriter bsonWriter = writer as BsonDataWriter;
 		if (bsonWriter != null)
 		{
 			WriteBson(bsonWriter, regex);
@@ -38,7 +38,7 @@ internal sealed class RegexJsonConverter : JsonConverter
 	/// Only IgnoreCase, Multiline, Singleline and ExplicitCapture become option letters, in this
 	/// fixed order; other flags are not written. Appending to a null string starts from empty.
 	/// </summary>
-	private void WriteBson(BsonDocumentWriter writer, Regex regex)
+	private void WriteBson(BsonDataWriter writer, Regex regex)
 	{
 		string options = null;
 		if (HasFlag(regex.Options, RegexOptions.IgnoreCase))
@@ -66,7 +66,7 @@ internal sealed class RegexJsonConverter : JsonConverter
 	{
 		// Property names go through the naming resolver when one is set; reading matches them
 		// case-insensitively, so either casing reads back.
-		NamingContractResolver resolver = serializer.ContractResolver as NamingContractResolver;
+		DefaultContractResolver resolver = serializer.ContractResolver as DefaultContractResolver;
 		writer.WriteStartObject();
 		writer.WritePropertyName((resolver == null) ? StringTable.Lookup(1354071160) : resolver.GetResolvedPropertyName(StringTable.Lookup(1354071160)));
 		writer.WriteValue(regex.ToString());
@@ -75,7 +75,7 @@ internal sealed class RegexJsonConverter : JsonConverter
 		writer.WriteEndObject();
 	}
 
-	public override object ReadJson(IPipelineRunner reader, Type objectType, object existingValue, JsonSerializer serializer)
+	public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
 	{
 		switch (reader.GetTokenType())
 		{
@@ -93,7 +93,7 @@ internal sealed class RegexJsonConverter : JsonConverter
 	/// Expects "/pattern/suffix". The last slash ends the pattern, so "/a/b/" yields pattern "a/b"
 	/// with an empty suffix. A lone "/" or text without a leading slash throws.
 	/// </summary>
-	private object ReadRegexString(IPipelineRunner reader)
+	private object ReadRegexString(JsonReader reader)
 	{
 		string text = (string)reader.GetValue();
 		if (text.Length > 0 && text[0] == '/')
@@ -113,7 +113,7 @@ internal sealed class RegexJsonConverter : JsonConverter
 	/// Unknown properties are skipped. Options are optional and default to RegexOptions.None. A
 	/// missing pattern, or input ending before the closing brace, throws.
 	/// </summary>
-	private Regex ReadRegexObject(IPipelineRunner reader, JsonSerializer serializer)
+	private Regex ReadRegexObject(JsonReader reader, JsonSerializer serializer)
 	{
 		string text = null;
 		RegexOptions? regexOptions = default(RegexOptions?);

@@ -5,7 +5,7 @@ using WeifenLuo.WinFormsUI.Docking;
 /// </summary>
 internal sealed class ResultWrapper : DockPanelExtender.IWindowSplitterControlFactory
 {
-    public SplitterBase CreateSplitterControl(ThemeHost host)
+    public SplitterBase CreateSplitterControl(ISplitterHost host)
     {
         return new DockBackgroundPanel(host);
     }

@@ -59,7 +59,7 @@ internal sealed class SchemaBuilder
     /// <summary>
     /// _rootSchema is kept because reference paths are walked from the document root.
     /// </summary>
-    internal PathSegment Build(IPipelineRunner reader)
+    internal PathSegment Build(JsonReader reader)
     {
         Node2 schemaToken = Node2.gcl(reader);
         _rootSchema = schemaToken as ObjectNode;

@@ -16,7 +16,7 @@ internal sealed partial class SerializedDocument : RawValueNode
     /// <summary>
     /// The invariant culture keeps numbers and dates written the same on any machine locale.
     /// </summary>
-    public static async Task<SerializedDocument> SerializeAsync(IPipelineRunner runner, CancellationToken cancellationToken)
+    public static async Task<SerializedDocument> SerializeAsync(JsonReader runner, CancellationToken cancellationToken)
     {
         using (StringWriter stringWriter = new StringWriter(CultureInfo.InvariantCulture))
         using (Newtonsoft.Json.JsonTextWriter writer = new Newtonsoft.Json.JsonTextWriter(stringWriter))
@@ -32,7 +32,7 @@ internal sealed partial class SerializedDocument : RawValueNode
     /// <summary>
     /// Synchronous form of SerializeAsync producing the same text.
     /// </summary>
-    public static SerializedDocument Serialize(IPipelineRunner runner)
+    public static SerializedDocument Serialize(JsonReader runner)
     {
         using (StringWriter stringWriter = new StringWriter(CultureInfo.InvariantCulture))
         using (Newtonsoft.Json.JsonTextWriter writer = new Newtonsoft.Json.JsonTextWriter(stringWriter))

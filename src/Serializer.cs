@@ -10,7 +10,7 @@ internal static class Serializer
         return JsonConvert.DeserializeObject<T>(text, options);
     }
 
-    public static string Serialize(object value, SerializationMode mode, SerializerOptions options)
+    public static string Serialize(object value, Formatting mode, SerializerOptions options)
     {
         return JsonConvert.SerializeObject(value, mode, options);
     }

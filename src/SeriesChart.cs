@@ -717,22 +717,22 @@ public class OverlayForm : Form
 
 internal sealed class DockContentFactory : DockPanelExtender.IDockPaneFactory
 {
-  public ChartPanel CreateDockPane( ActiveDocument document, DockState state, bool show )
+  public DockPane CreateDockPane( IDockContent document, DockState state, bool show )
   {
     return new TabStripPainter( document, state, show );
   }
 
-  public ChartPanel CreateDockPane( ActiveDocument document, ContentPane pane, bool show )
+  public DockPane CreateDockPane( IDockContent document, ContentPane pane, bool show )
   {
     return new TabStripPainter( document, pane, show );
   }
 
-  public ChartPanel CreateDockPane( ActiveDocument document, ChartPanel previous, DockAlignment alignment, double proportion, bool show )
+  public DockPane CreateDockPane( IDockContent document, DockPane previous, DockAlignment alignment, double proportion, bool show )
   {
     return new TabStripPainter( document, previous, alignment, proportion, show );
   }
 
-  public ChartPanel CreateDockPane( ActiveDocument document, Rectangle floatWindowBounds, bool show )
+  public DockPane CreateDockPane( IDockContent document, Rectangle floatWindowBounds, bool show )
   {
     return new TabStripPainter( document, floatWindowBounds, show );
   }

@@ -9,9 +9,9 @@ using WeifenLuo.WinFormsUI.Docking;
 /// out of sight beside it.
 /// </summary>
 [ToolboxItem(false)]
-internal sealed class SourceWrapper2 : DockArea.AutoHideWindowControl
+internal sealed class SourceWrapper2 : DockPanel.AutoHideWindowControl
 {
-    public SourceWrapper2(DockArea dockPanel) : base(dockPanel)
+    public SourceWrapper2(DockPanel dockPanel) : base(dockPanel)
     {
     }
 
@@ -39,7 +39,7 @@ internal sealed class SourceWrapper2 : DockArea.AutoHideWindowControl
         Rectangle hidden = new Rectangle(-shown.Width, shown.Y, shown.Width, shown.Height);
         foreach (Control control in Controls)
         {
-            if (control is ChartPanel pane)
+            if (control is DockPane pane)
             {
                 pane.Bounds = pane == ActivePane ? shown : hidden;
             }

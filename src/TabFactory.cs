@@ -5,7 +5,7 @@ using WeifenLuo.WinFormsUI.Docking;
 /// </summary>
 internal sealed class TabFactory : DockPanelExtender.IAutoHideStripFactory
 {
-    public AutoHideStripBase CreateAutoHideStrip(DockArea panel)
+    public AutoHideStripBase CreateAutoHideStrip(DockPanel panel)
     {
         return new AutoHideStrip(panel);
     }

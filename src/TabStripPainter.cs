@@ -4,24 +4,24 @@ using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
 [ToolboxItem(false)]
-internal sealed class TabStripPainter : ChartPanel
+internal sealed class TabStripPainter : DockPane
 {
-    public TabStripPainter(ActiveDocument content, DockState visibleState, bool show)
+    public TabStripPainter(IDockContent content, DockState visibleState, bool show)
         : base(content, visibleState, show)
     {
     }
 
-    public TabStripPainter(ActiveDocument content, ContentPane floatWindow, bool show)
+    public TabStripPainter(IDockContent content, ContentPane floatWindow, bool show)
         : base(content, floatWindow, show)
     {
     }
 
-    public TabStripPainter(ActiveDocument content, ChartPanel previousPane, DockAlignment alignment, double proportion, bool show)
+    public TabStripPainter(IDockContent content, DockPane previousPane, DockAlignment alignment, double proportion, bool show)
         : base(content, previousPane, alignment, proportion, show)
     {
     }
 
-    public TabStripPainter(ActiveDocument content, Rectangle floatWindowBounds, bool show)
+    public TabStripPainter(IDockContent content, Rectangle floatWindowBounds, bool show)
         : base(content, floatWindowBounds, show)
     {
     }

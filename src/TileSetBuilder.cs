@@ -4,7 +4,7 @@ using System.Drawing; // We need this for Bitmaps and Colors
 /// Holds the themed tile images that the rest of the interface reads through the getters. The
 /// images are produced in the constructor, and later changes go only through the internal setters.
 /// </summary>
-internal sealed class TileSetBuilder : IMetrics
+internal sealed class TileSetBuilder : IImageService
 {
     /// <summary>
     /// Fields marked readonly are fixed after construction. The others can be replaced through
@@ -52,7 +52,7 @@ internal sealed class TileSetBuilder : IMetrics
     private readonly Image tileImage12;
     private readonly Image tileImage13;
     private readonly Image tileImage14;
-    private readonly ThemePalette theme;
+    private readonly DockPanelColorPalette theme;
 
     /// <summary>
     /// Builds every tile eagerly. The swatches must exist before the composites, and the composites

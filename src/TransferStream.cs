@@ -327,20 +327,20 @@ internal sealed class ProtocolAttribute : AttributeBase
 	/// Unset options stay null, so "not given" can be told apart from a default value. The getters
 	/// return the type default for options that were never set.
 	/// </summary>
-	private Dialect dialect;
+	private MemberSerialization dialect;
 
-	internal Duration2? timeout;
+	internal MissingMemberHandling? timeout;
 
-	internal Priority? priority;
+	internal Required? priority;
 
-	internal Parity? parity;
+	internal NullValueHandling? parity;
 
-	public ProtocolAttribute(Dialect dialect)
+	public ProtocolAttribute(MemberSerialization dialect)
 	{
-		Dialect = dialect;
+		MemberSerialization = dialect;
 	}
 
-	public Dialect Dialect
+	public MemberSerialization MemberSerialization
 	{
 		get
 		{
@@ -352,7 +352,7 @@ internal sealed class ProtocolAttribute : AttributeBase
 		}
 	}
 
-	public Duration2 Timeout
+	public MissingMemberHandling Timeout
 	{
 		get
 		{
@@ -364,7 +364,7 @@ internal sealed class ProtocolAttribute : AttributeBase
 		}
 	}
 
-	public Parity Parity
+	public NullValueHandling NullValueHandling
 	{
 		get
 		{
@@ -376,7 +376,7 @@ internal sealed class ProtocolAttribute : AttributeBase
 		}
 	}
 
-	public Priority Priority
+	public Required Required
 	{
 		get
 		{

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 [Scope((byte)1)]
 [Payload((byte)0)]
-internal sealed class TypeBinderAdapter : BinderBase
+internal sealed class TypeBinderAdapter : ISerializationBinder
 {
     public readonly SerializationBinder Binder;
 

@@ -8,7 +8,7 @@ using System.Runtime.Serialization;
 /// Maps assembly and type names to types, and back again. All resolution goes through typeCache,
 /// which calls ResolveType on entries it does not already hold.
 /// </summary>
-internal sealed class TypeNameBinder : SerializationBinder, BinderBase
+internal sealed class TypeNameBinder : SerializationBinder, ISerializationBinder
 {
     private readonly Memoizer<TypeNamePair<string, string>, Type> typeCache;
 

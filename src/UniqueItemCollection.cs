@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 /// <summary>
-/// A read only list of unique <see cref="ChartPanel"/> items
+/// A read only list of unique <see cref="DockPane"/> items
 /// </summary>
-public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
+public sealed class UniqueItemCollection : ReadOnlyCollection<DockPane>
 {
     /// <summary>
     /// Instantiates an empty collection
     /// </summary>
     public UniqueItemCollection()
-        : base(new List<ChartPanel>())
+        : base(new List<DockPane>())
     {
     }
 
@@ -19,7 +19,7 @@ public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
     /// </summary>
     /// <param name="item">The item</param>
     /// <returns> The index of item</returns>
-    internal int AddUnique(ChartPanel item)
+    internal int AddUnique(DockPane item)
     {
         // Keeps items unique; a duplicate is not added again and its existing index is returned
         // instead.
@@ -37,7 +37,7 @@ public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
     /// </summary>
     /// <param name="item">The item to insert</param>
     /// <param name="targetIndex">The index</param>
-    internal void InsertUnique(ChartPanel item, int targetIndex)
+    internal void InsertUnique(DockPane item, int targetIndex)
     {
         if (targetIndex < 0)
             return;
@@ -63,8 +63,8 @@ public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
         {
             // On Mono the items are copied first so that disposing one can change this collection
             // without breaking the loop.
-            List<ChartPanel> tmp = new List<ChartPanel>(Items);
-            foreach (ChartPanel item in tmp)
+            List<DockPane> tmp = new List<DockPane>(Items);
+            foreach (DockPane item in tmp)
             {
                 item.Dispose();
             }
@@ -84,7 +84,7 @@ public sealed class UniqueItemCollection : ReadOnlyCollection<ChartPanel>
     /// Removes a specific item from the list
     /// </summary>
     /// <param name="item">The item</param>
-    internal void RemoveItem(ChartPanel item)
+    internal void RemoveItem(DockPane item)
     {
         Items.Remove(item);
     }

@@ -502,7 +502,7 @@ internal sealed class EnumNameConverter
         }
     }
 
-    public override object Read(IPipelineRunner reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+    public override object Read(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
     {
         if (reader.GetTokenType() == Newtonsoft.Json.JsonToken.Null) {
             if (!ReflectionHelper3.IsNullableType(objectType))

@@ -3,5 +3,5 @@
 /// </summary>
 internal sealed class ViewFactory : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockPaneSplitterControlFactory
 {
-    public ChartPanel.SplitterControlBase CreateSplitterControl(ChartPanel panel) => new ViewAdapter(panel);
+    public DockPane.SplitterControlBase CreateSplitterControl(DockPane panel) => new ViewAdapter(panel);
 }

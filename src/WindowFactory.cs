@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class WindowFactory : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockPaneStripFactory
 {
-  public WindowFrame CreateDockPaneStrip(ChartPanel panel)
+  public DockPaneStripBase CreateDockPaneStrip(DockPane panel)
   {
     return new WindowFrameImpl(panel);
   }

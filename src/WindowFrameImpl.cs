@@ -10,7 +10,7 @@ using WeifenLuo.WinFormsUI.Docking;
 /// window. Every tab takes the width its text needs; when they do not all fit, they shrink evenly.
 /// </summary>
 [ToolboxItem(false)]
-internal sealed class WindowFrameImpl : WindowFrame
+internal sealed class WindowFrameImpl : DockPaneStripBase
 {
     private const int TextPadding = 6;
 
@@ -22,14 +22,14 @@ internal sealed class WindowFrameImpl : WindowFrame
 
     private bool closeHover;
 
-    public WindowFrameImpl(ChartPanel pane) : base(pane)
+    public WindowFrameImpl(DockPane pane) : base(pane)
     {
         SetStyle(ControlStyles.UserPaint | ControlStyles.ResizeRedraw | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
     }
 
     private sealed class FrameTab : Tab
     {
-        public FrameTab(ActiveDocument content) : base(content)
+        public FrameTab(IDockContent content) : base(content)
         {
         }
 
@@ -38,7 +38,7 @@ internal sealed class WindowFrameImpl : WindowFrame
 
     private bool IsDocument
     {
-        get { return Appearance == ChartPanel.AppearanceStyle.Document; }
+        get { return Appearance == DockPane.AppearanceStyle.Document; }
     }
 
     private Font TextFont
@@ -46,17 +46,17 @@ internal sealed class WindowFrameImpl : WindowFrame
         get { return DockPane.DockPanel.Theme.Skin.DockPaneStripSkin.TextFont; }
     }
 
-    private ThemePalette Palette
+    private DockPanelColorPalette Palette
     {
         get { return DockPane.DockPanel.Theme.ColorPalette; }
     }
 
-    private IMetrics Images
+    private IImageService Images
     {
         get { return DockPane.DockPanel.Theme.ImageService; }
     }
 
-    protected override Tab CreateTab(ActiveDocument content)
+    protected override Tab CreateTab(IDockContent content)
     {
         return new FrameTab(content);
     }
@@ -73,7 +73,7 @@ internal sealed class WindowFrameImpl : WindowFrame
         return TextFont.Height + (IsDocument ? 10 : 6);
     }
 
-    protected override void EnsureTabVisible(ActiveDocument content)
+    protected override void EnsureTabVisible(IDockContent content)
     {
         // Tabs shrink to fit, so every tab is always shown.
         Invalidate();

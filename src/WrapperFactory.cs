@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class WrapperFactory : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IAutoHideWindowFactory
 {
-    public DockArea.AutoHideWindowControl CreateAutoHideWindow(DockArea area)
+    public DockPanel.AutoHideWindowControl CreateAutoHideWindow(DockPanel area)
     {
         // Each hit test returns a new wrapper around the given area.
         return new SourceWrapper2(area);

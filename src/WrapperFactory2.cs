@@ -3,7 +3,7 @@
 /// </summary>
 internal sealed class WrapperFactory2 : WeifenLuo.WinFormsUI.Docking.DockPanelExtender.IDockPaneCaptionFactory
 {
-    public ShapeResult CreateDockPaneCaption(ChartPanel settings)
+    public DockPaneCaptionBase CreateDockPaneCaption(DockPane settings)
     {
         return new CaptionBar(settings);
     }

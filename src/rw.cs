@@ -179,12 +179,12 @@ public abstract class ToolbarHost : WeifenLuo.WinFormsUI.Docking.ThemeBase
     {
         // The palette is built from the plugin bytes, and the renderer below reads it through
         // ColorPalette, so the palette must be set first.
-        ColorPalette = new ThemePalette(new ColorPalette(plugin));
-        Skin = new SettingsHolder();
+        ColorPalette = new DockPanelColorPalette(new ColorPalette(plugin));
+        Skin = new DockPanelSkin();
         PaintingService = new GraphicsCache();
         ImageService = new TileSetBuilder(this);
 #pragma warning disable CA2000
-        var tsr = new ThemedRenderer(ColorPalette);
+        var tsr = new VisualStudioToolStripRenderer(ColorPalette);
 #pragma warning restore CA2000
         tsr.UseGlassOnMenuStrip = false;
         ToolStripRenderer = tsr;
@@ -208,7 +208,7 @@ public abstract class ToolbarHost : WeifenLuo.WinFormsUI.Docking.ThemeBase
         Extender.DockIndicatorFactory = new NodeResolver();
     }
 
-    public override void CleanUp(DockArea td)
+    public override void CleanUp(DockPanel td)
     {
         // The cached pens and brushes are released before the base class restores the dock area.
         PaintingService.CleanUp();
