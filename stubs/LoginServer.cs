@@ -9,7 +9,7 @@ using System.Security.Cryptography;
 using System.Threading;
 
 /// <summary>
-/// Stand-in for the login server (PLAN decision 4): a small TCP server on this machine's loopback
+/// Stand-in for the login server: a small TCP server on this machine's loopback
 /// address that speaks the protocol of Connection and Log (PacketKind). To each client it sends the
 /// handshake (marker 1, versions 1 to 1, two random 4-byte blocks), then ciphers its packets with
 /// DataSink as the client does. It logs in the accounts it was given at its start and refuses a
