@@ -42,7 +42,7 @@ public sealed partial class AboutForm : Form
     {
         try
         {
-            Invoke((Action)(() =>
+            Invoke(() =>
             {
                 loadingPanel.Visible = false;
                 infoPanel.Visible = true;
@@ -56,7 +56,7 @@ public sealed partial class AboutForm : Form
                 // and negative counts take the same suffix as 1.
                 countValueLabel.Text = status.Item2.ToString() + (status.Item2 > 1 ? StringTable.Lookup(1355761409) : StringTable.Lookup(1355761388));
                 dateValueLabel.Text = status.Item3;
-            }));
+            });
         }
         catch (Exception ex)
         {

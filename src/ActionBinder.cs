@@ -54,7 +54,7 @@ sealed class ActionBinder : ObjectWriter
 
                 InvocationExpression invoke = Expression.Invoke(target.Data().GetGetterExpression(), converted);
                 callExpression = invoke;
-                MethodCallExpression call = Expression.Call((Expression)Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, callExpression);
+                MethodCallExpression call = Expression.Call(Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, callExpression);
                 callExpression = call;
                 actions.Add(Expression.Lambda<Action<T>>(callExpression, parameter).Compile());
             }
@@ -76,9 +76,9 @@ sealed class ActionBinder : ObjectWriter
 
                         MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("ConvertToString", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                         valueExpression = Expression.Convert(valueExpression, typeof(object));
-                        valueExpression = Expression.Call((Expression)converter, bindMethod, valueExpression,
-                                (Expression)Expression.Constant(Serializer()),
-                                (Expression)Expression.Constant(target.Data()));
+                        valueExpression = Expression.Call(converter, bindMethod, valueExpression,
+                                Expression.Constant(Serializer()),
+                                Expression.Constant(target.Data()));
                     }
                 }
                 else
@@ -109,9 +109,9 @@ sealed class ActionBinder : ObjectWriter
 
                     MethodInfo bindMethod = typeof(ParameterBinder).GetMethod("ConvertToString", new Type[] { typeof(object), typeof(Target), typeof(MemberMap) });
                     valueExpression = Expression.Convert(valueExpression, typeof(object));
-                    valueExpression = Expression.Call((Expression)handler, bindMethod, valueExpression,
-                            (Expression)Expression.Constant(Serializer()),
-                            (Expression)Expression.Constant(target.Data()));
+                    valueExpression = Expression.Call(handler, bindMethod, valueExpression,
+                            Expression.Constant(Serializer()),
+                            Expression.Constant(target.Data()));
 
 
 
@@ -127,7 +127,7 @@ sealed class ActionBinder : ObjectWriter
 
                 }
 
-                MethodCallExpression call = Expression.Call((Expression)Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, valueExpression);
+                MethodCallExpression call = Expression.Call(Expression.Constant(Serializer()), StringTable.Lookup(1354042695), null, valueExpression);
 
                 actions.Add(Expression.Lambda<Action<T>>(call, parameter).Compile());
 

@@ -30,7 +30,7 @@ static class Ascii85Decoder {
 					WriteGroup(memoryStream, value, 0);
 				} else if (c >= '!' && c <= 'u') {
 					// checked makes a group whose value exceeds 32 bits throw instead of wrapping.
-					value = checked(value + (uint)((long)powers[count] * (c - '!')));
+					value = checked(value + (uint)(powers[count] * (c - '!')));
 
 					count++;
 					if (count == 5) {

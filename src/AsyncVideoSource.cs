@@ -62,7 +62,7 @@ internal sealed class LayoutBuilder : ViewElement
             return;
         // Rebuilt on every render, so changes to Children reach HitTest only after the next
         // Render.
-        this._Points = System.Linq.Enumerable.ToList<Point2D>(System.Linq.Enumerable.Select((System.Collections.Generic.IEnumerable<DoublePoint>) this.Children(), new Func<DoublePoint, Point2D>(this.CreateBoundsFromRect)));
+        this._Points = System.Linq.Enumerable.ToList<Point2D>(System.Linq.Enumerable.Select(this.Children(), new Func<DoublePoint, Point2D>(this.CreateBoundsFromRect)));
 
         if (this._Points.Count == 0)
             return;

@@ -165,7 +165,7 @@ internal sealed class BinaryStreamReader2 : IDisposable
         int lo = ((bytes[0] | (bytes[1] << 8)) | (bytes[2] << 0x10)) | (bytes[3] << 0x18);
         int mid = (bytes[4] | (bytes[5] << 8)) | (bytes[6] << 0x10) | (bytes[7] << 0x18);
         int hi = (bytes[8] | (bytes[9] << 8)) | (bytes[10] << 0x10) | (bytes[11] << 0x18);
-        int flags = (bytes[12] | (bytes[13] << 8)) | (((byte)bytes[14]) << 0x10) | (((byte)bytes[15]) << 0x18);
+        int flags = (bytes[12] | (bytes[13] << 8)) | (bytes[14] << 0x10) | (bytes[15] << 0x18);
         return CreateDecimal(lo, mid, hi, flags);
     }
 
@@ -520,7 +520,7 @@ internal sealed class BinaryStreamReader2 : IDisposable
         this.FillBuffer(8);
         uint num = (uint)(((((this.buffer[0]) | (this.buffer[3] << 8)) | (this.buffer[6] << 0x18)) | (this.buffer[7] << 0x10)));
         uint num2 = (uint)((((this.buffer[2] | (this.buffer[1] << 0x10)) | (this.buffer[5] << 0x18)) | (this.buffer[4] << 8)));
-        return (long)((((long)num2) << 0x20) | num);
+        return (((long)num2) << 0x20) | num;
     }
 
     public ulong ReadUInt64()
@@ -529,7 +529,7 @@ internal sealed class BinaryStreamReader2 : IDisposable
         byte[] bytes = this.buffer;
         uint num = (uint)((((bytes[0] << 8) | (bytes[6] << 0x18)) | (bytes[3])) | (bytes[1] << 0x10));
         uint num2 = (uint)((((bytes[2] << 0x18) | (bytes[4])) | (bytes[7] << 0x10)) | (bytes[5] << 8));
-        return ((ulong)((((ulong)num2) << 0x20) | num));
+        return (((ulong)num2) << 0x20) | num;
     }
 
     public short ReadInt16()

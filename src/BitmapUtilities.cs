@@ -59,7 +59,7 @@ internal static class ColorExtensions
 
         double delta = max - min;
         // Testing max for zero first avoids a division by zero for black.
-        double saturation = max.Equals((byte)0) ? 0 : delta / max;
+        double saturation = max.Equals(0) ? 0 : delta / max;
 
         if (saturation.Equals(0))
             hue = 0;

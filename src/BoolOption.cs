@@ -68,7 +68,7 @@ internal sealed class BoolOption : ObjectWrapper
                 this.Flag(Convert.ToBoolean(((ByteValue)newVar).GetValue6()));
                 break;
             case ValueKind.Enum:
-                this.Flag(Convert.ToBoolean((object)((EnumBox)newVar).Target));
+                this.Flag(Convert.ToBoolean(((EnumBox)newVar).Target));
                 break;
             default:
                 throw new ArgumentOutOfRangeException();

@@ -150,7 +150,7 @@ using System.Globalization;
                         // The 4-byte length covers the data only, then comes the subtype byte. The
                         // size pass counts this as 5 plus the data length.
                         writer.Write(data.Length);
-                        writer.Write((byte)binary.GetBinaryType());
+                        writer.Write(binary.GetBinaryType());
                         writer.Write(data);
                         break;
                     }
@@ -243,7 +243,7 @@ using System.Globalization;
                         {
                             // One type byte per element.
                             length += 1;
-                            length += CalculateSize((TreeNode2)element.GetPrimary());
+                            length += CalculateSize(element.GetPrimary());
                             length += CalculateSize(element.GetSecondary());
                         }
                         // Trailing zero byte, so an empty object sizes to 5.
@@ -305,8 +305,8 @@ using System.Globalization;
                         int length = 0;
                         // A regex has no prefix of its own; its size is only the sum of its two
                         // strings.
-                        length += CalculateSize((TreeNode2)regex.GetLeft());
-                        length += CalculateSize((TreeNode2)regex.GetRight());
+                        length += CalculateSize(regex.GetLeft());
+                        length += CalculateSize(regex.GetRight());
                         regex.SetDepth(length);
                         return regex.GetDepth();
                     }

@@ -163,8 +163,8 @@ internal partial class CachedSeries : ChartSeries2
         }
         else
         {
-            nearest = GetNearestPoint((IEnumerable<DoublePoint>)GetActualPoints(), startIndex, point);
-            activeNearest = GetNearestPoint((IEnumerable<DoublePoint>)GetActiveItems(), activeStartIndex, point);
+            nearest = GetNearestPoint(GetActualPoints(), startIndex, point);
+            activeNearest = GetNearestPoint(GetActiveItems(), activeStartIndex, point);
         }
 
         if (nearest != null && activeNearest != null)
@@ -315,7 +315,7 @@ internal partial class CachedSeries : ChartSeries2
             }
         }
 
-        rc.DrawPointGroups(outline, ResolveChain(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, (double[])null, Alignment3.Miter, false);
+        rc.DrawPointGroups(outline, ResolveChain(ComputePairedOffset(), -1), NamedColors.Transparent, 1d, null, Alignment3.Miter, false);
     }
 
     /// <summary>

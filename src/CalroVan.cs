@@ -52,7 +52,7 @@ internal static class ResourceLookup
         {
             if (ResourceLookup.JoinArguments())
             {
-                return text + string.Join(StringTable.Lookup(1354043780), (object[])args);
+                return text + string.Join(StringTable.Lookup(1354043780), args);
             }
             return string.Format(text, args);
         }
@@ -81,7 +81,7 @@ internal static class ResourceLookup
             args[0] = text;
             args[1] = arg1;
             args[2] = arg2;
-            return string.Join(sep, (object[])args);
+            return string.Join(sep, args);
         }
         return string.Format(text, arg1, arg2);
     }
@@ -96,7 +96,7 @@ internal static class ResourceLookup
             args[1] = arg1;
             args[2] = arg2;
             args[3] = arg3;
-            return string.Join(sep, (object[])args);
+            return string.Join(sep, args);
         }
         return string.Format(text, arg1, arg2, arg3);
     }
@@ -729,9 +729,9 @@ public class BinaryPacketWriter : IDisposable
     {
         ThrowIfDisposed();
         buffer[0] = (byte)value;
-        buffer[1] = (byte)((uint)value >> 8);
-        buffer[2] = (byte)((uint)value >> 16);
-        buffer[3] = (byte)((uint)value >> 24);
+        buffer[1] = (byte)(value >> 8);
+        buffer[2] = (byte)(value >> 16);
+        buffer[3] = (byte)(value >> 24);
         stream.Write(buffer, 0, 4);
         return value;
     }
@@ -878,21 +878,21 @@ public class BinaryPacketWriter : IDisposable
     {
         ThrowIfDisposed();
         buffer[0] = (byte)category.rgw();
-        buffer[1] = (byte)((uint)category.rgw() >> 8);
-        buffer[2] = (byte)((uint)category.rgw() >> 16);
-        buffer[3] = (byte)((uint)category.rgw() >> 24);
+        buffer[1] = (byte)(category.rgw() >> 8);
+        buffer[2] = (byte)(category.rgw() >> 16);
+        buffer[3] = (byte)(category.rgw() >> 24);
         buffer[4] = (byte)category.rgu();
-        buffer[5] = (byte)((uint)category.rgu() >> 8);
-        buffer[6] = (byte)((uint)category.rgu() >> 16);
-        buffer[7] = (byte)((uint)category.rgu() >> 24);
+        buffer[5] = (byte)(category.rgu() >> 8);
+        buffer[6] = (byte)(category.rgu() >> 16);
+        buffer[7] = (byte)(category.rgu() >> 24);
         buffer[8] = (byte)category.rgr();
-        buffer[9] = (byte)((uint)category.rgr() >> 8);
-        buffer[10] = (byte)((uint)category.rgr() >> 16);
-        buffer[11] = (byte)((uint)category.rgr() >> 24);
+        buffer[9] = (byte)(category.rgr() >> 8);
+        buffer[10] = (byte)(category.rgr() >> 16);
+        buffer[11] = (byte)(category.rgr() >> 24);
         buffer[12] = (byte)category.rgn();
-        buffer[13] = (byte)((uint)category.rgn() >> 8);
-        buffer[14] = (byte)((uint)category.rgn() >> 16);
-        buffer[15] = (byte)((uint)category.rgn() >> 24);
+        buffer[13] = (byte)(category.rgn() >> 8);
+        buffer[14] = (byte)(category.rgn() >> 16);
+        buffer[15] = (byte)(category.rgn() >> 24);
         stream.Write(buffer, 0, 16);
         return category;
     }

@@ -674,13 +674,13 @@ public sealed class ChannelHeatMapForm : Form
         {
             if (this.device is PulseGenerator)
             {
-                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.OutDigits()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.TimeBase()));
-                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.InDigits()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
+                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[this.device.OutDigits()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.TimeBase()));
+                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[this.device.InDigits()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
             }
             else
             {
-                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.OutDigits()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.TimeBase()));
-                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[(int)this.device.InDigits()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
+                primarySeries.GetPoints().Add(new DoublePoint(sample, samples[this.device.OutDigits()[primaryIndex % 3]][primaryIndex++ / 3] / 4096.0 * this.device.TimeBase()));
+                secondarySeries.GetPoints().Add(new DoublePoint(sample, samples[this.device.InDigits()[secondaryIndex % 3]][secondaryIndex++ / 3] / 4096.0 * 2.5));
             }
         }
 

@@ -12,16 +12,16 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartMouseButton.Kind2, ActionRegistry.GetTickBindingTwo());
         BindingRegistrar.Register(this, ChartMouseButton.Kind3, Context2.Level1, ActionRegistry.GetTickBindingTwo());
         BindingRegistrar.Register(this, ChartMouseButton.Kind1, Context2.Level3, ActionRegistry.GetTickBindingTwo());
-        BindingRegistrar.Register(this, ChartMouseButton.Kind2, Context2.Level0, 2, (ValueHolder<ItemHolder>)ActionRegistry.GetActBindingOne());
-        BindingRegistrar.Register(this, ChartMouseButton.Kind3, Context2.Level1, 2, (ValueHolder<ItemHolder>)ActionRegistry.GetActBindingOne());
-        BindingRegistrar.Register(this, ChartMouseButton.Kind1, Context2.Level3, 2, (ValueHolder<ItemHolder>)ActionRegistry.GetActBindingOne());
+        BindingRegistrar.Register(this, ChartMouseButton.Kind2, Context2.Level0, 2, ActionRegistry.GetActBindingOne());
+        BindingRegistrar.Register(this, ChartMouseButton.Kind3, Context2.Level1, 2, ActionRegistry.GetActBindingOne());
+        BindingRegistrar.Register(this, ChartMouseButton.Kind1, Context2.Level3, 2, ActionRegistry.GetActBindingOne());
         BindingRegistrar.Register(this, ColorSource.Source15, ActionRegistry.GetBfeBindingOne());
         BindingRegistrar.Register(this, ColorSource.Source17, Context2.Level3, ActionRegistry.GetBfeBindingThree());
         BindingRegistrar.Register(this, ColorSource.Source32, Context2.Level3, ActionRegistry.GetBfeBindingTwo());
         BindingRegistrar.Register(this, ColorSource.Source7, ActionRegistry.GetBfeBindingOne());
         // Besides the per-key entries, this sets the fallback binding that is used when a key has
         // no entry of its own.
-        SetBinding(new DefaultBindingKey(), (IHandlerBinding)ActionRegistry.GetBfeBindingOne());
+        SetBinding(new DefaultBindingKey(), ActionRegistry.GetBfeBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Kind3, ActionRegistry.GetTickBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Kind1, Context2.Level2, ActionRegistry.GetTickBindingOne());
         BindingRegistrar.Register(this, ColorSource.Source11, ActionRegistry.GetBfeBindingFour());
@@ -37,8 +37,8 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartMouseButton.Kind1, Context2.Level1, ActionRegistry.GetTickBindingThree());
         BindingRegistrar.Register(this, ChartMouseButton.Kind1, Context2.Level4, ActionRegistry.GetTickBindingFive());
         BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingTwo());
-        BindingRegistrar.Register(this, ChartMouseButton.Kind4, (ValueHolder<ItemHolder>)ActionRegistry.GetActBindingFive());
-        BindingRegistrar.Register(this, ChartMouseButton.Kind5, (ValueHolder<ItemHolder>)ActionRegistry.GetActBindingSix());
+        BindingRegistrar.Register(this, ChartMouseButton.Kind4, ActionRegistry.GetActBindingFive());
+        BindingRegistrar.Register(this, ChartMouseButton.Kind5, ActionRegistry.GetActBindingSix());
         BindingRegistrar.Register(this, ActionRegistry.GetBarBindingOne());
         BindingRegistrar.Register(this, Context2.Level1, ActionRegistry.GetBarBindingTwo());
         BindingRegistrar.Register(this, ColorSource.Source61, ActionRegistry.GetBfeBindingTwelve());

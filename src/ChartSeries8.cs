@@ -445,7 +445,7 @@ internal sealed class ChartSeries8 : ChartSeries
     result.SetItem(nearest);
     result.SetIndex(nearestIndex);
     result.SetText(
-      FormatHelpers.FormatTemplate((IFormatProvider) this.GetCulture(), this.GetTitle(), nearest,
+      FormatHelpers.FormatTemplate(this.GetCulture(), this.GetTitle(), nearest,
         new object[]
         {
           this.XAxis().FormatValue(nearest.Start),

@@ -32,10 +32,10 @@ public sealed class ChartSource : DeviceDriver
         // range, the setter throws after Start has already gone out.
         deviceState = DeviceState.Continuous;
         SendCommand(CommandId.Start);
-        DutyCycle((int)GetDutyCycleSetting());
-        Frequency((int)GetFrequencySetting());
-        PhaseAngle((int)GetPhaseSetting());
-        SlewRate((int)GetSlewRateSetting());
+        DutyCycle(GetDutyCycleSetting());
+        Frequency(GetFrequencySetting());
+        PhaseAngle(GetPhaseSetting());
+        SlewRate(GetSlewRateSetting());
     }
 
     /// <inheritdoc/>
@@ -78,7 +78,7 @@ public sealed class ChartSource : DeviceDriver
         phaseSetting = (short)value;
         using (CommandBuffer buffer = CreateCommand(CommandId.AdjustCDAC))
         {
-            buffer.WriteInt64AsInt32((long)value);
+            buffer.WriteInt64AsInt32(value);
             SendCommand(buffer);
         }
         return Frequency();
@@ -97,7 +97,7 @@ public sealed class ChartSource : DeviceDriver
         dutyCycleSetting = (short)value;
         using (CommandBuffer buffer = CreateCommand(CommandId.SetDutyCycle))
         {
-            buffer.WriteInt64AsInt32((long)value);
+            buffer.WriteInt64AsInt32(value);
             SendCommand(buffer);
         }
     }
@@ -118,7 +118,7 @@ public sealed class ChartSource : DeviceDriver
         {
             // Integer division drops the remainder: 12345 is sent as 123, and the full range
             // becomes 1 to 255 on the wire.
-            buffer.WriteInt64AsInt32((long)(frequencySetting / 100));
+            buffer.WriteInt64AsInt32(frequencySetting / 100);
             SendCommand(buffer);
         }
     }
@@ -136,7 +136,7 @@ public sealed class ChartSource : DeviceDriver
         slewRateSetting = (short)value;
         using (CommandBuffer buffer = CreateCommand(CommandId.SlewAdjustment))
         {
-            buffer.WriteInt64AsInt32((long)value);
+            buffer.WriteInt64AsInt32(value);
             SendCommand(buffer);
         }
     }

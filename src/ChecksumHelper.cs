@@ -63,7 +63,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
         {
             // 65521 is the largest prime below 65536, and reducing at every step keeps both sums
             // far from overflow. Empty input yields 1.
-            num = (num + (uint)b) % 65521U;
+            num = (num + b) % 65521U;
             num2 = (num2 + num) % 65521U;
         }
         return (num2 << 16) | num;
@@ -109,14 +109,14 @@ internal sealed partial class ChecksumHelper : ImageCodec
         for (int i = 0; i < imgBytes.Length; i += 65535)
         {
             ushort num = (ushort)Math.Min(imgBytes.Length - i, 65535);
-            byte b = (byte)((i + (int)num < imgBytes.Length) ? 0 : 1);
+            byte b = (byte)((i + num < imgBytes.Length) ? 0 : 1);
             binaryWriter.Write(b);
             binaryWriter.Write((byte)num);
             binaryWriter.Write((byte)(num >> 8));
-            int num2 = ~(int)num;
+            int num2 = ~num;
             binaryWriter.Write((byte)num2);
             binaryWriter.Write((byte)(num2 >> 8));
-            binaryWriter.Write(imgBytes, i, (int)num);
+            binaryWriter.Write(imgBytes, i, num);
         }
         ChecksumHelper.WriteBigEndian(binaryWriter, ChecksumHelper.Adler32(imgBytes));
         return binaryWriter.ToArray();
@@ -156,7 +156,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
         writer.Write(imgBytes);
         // The length counts only the data, while the CRC covers tag and data, starting from all
         // ones and inverted at the end.
-        uint num = (uint)ChecksumHelper.UpdateCrc((ulong)ChecksumHelper.UpdateCrc(4294967295UL, array), imgBytes) ^ uint.MaxValue;
+        uint num = (uint)ChecksumHelper.UpdateCrc(ChecksumHelper.UpdateCrc(4294967295UL, array), imgBytes) ^ uint.MaxValue;
         ChecksumHelper.WriteBigEndian(writer, num);
     }
 
@@ -165,7 +165,7 @@ internal sealed partial class ChecksumHelper : ImageCodec
         CrcTable = new ulong[256];
         for (int i = 0; i < 256; i++)
         {
-            ulong num = (ulong)((uint)i);
+            ulong num = (uint)i;
             for (int j = 0; j < 8; j++)
             {
                 if ((num & 1UL) != 0UL)

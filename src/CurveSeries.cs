@@ -123,11 +123,11 @@ internal sealed class CurveSeries : ChartSeries3
                 int num3 = 100;
                 // If the domain start equals the lower bound the step is zero and all 101 points
                 // coincide.
-                double num4 = (DomainStart() - LowerBound()) / (double)num3;
+                double num4 = (DomainStart() - LowerBound()) / num3;
                 num = 0;
                 while (num <= num3)
                 {
-                    double num5 = LowerBound() + (double)num * num4;
+                    double num5 = LowerBound() + num * num4;
                     list.Add(new DoublePoint(num5, func(num5)));
                     num++;
                 }
@@ -135,11 +135,11 @@ internal sealed class CurveSeries : ChartSeries3
             else
             {
                 int num6 = 100;
-                double num7 = (DomainEnd() - UpperBound()) / (double)num6;
+                double num7 = (DomainEnd() - UpperBound()) / num6;
                 num2 = 0;
                 while (num2 <= num6)
                 {
-                    double num8 = UpperBound() + (double)num2 * num7;
+                    double num8 = UpperBound() + num2 * num7;
                     list.Add(new DoublePoint(func2(num8), num8));
                     num2++;
                 }

@@ -76,7 +76,7 @@ internal static partial class DelegateFactory
             // one is found.
             for (Type? declaringType = propertyInfo.DeclaringType; result == null && declaringType != null; declaringType = ReflectionHelper.GetBaseType(declaringType))
             {
-                PropertyInfo? baseProperty = (PropertyInfo?)ReflectionHelper3.hxp(declaringType, (MemberInfo)propertyInfo);
+                PropertyInfo? baseProperty = (PropertyInfo?)ReflectionHelper3.hxp(declaringType, propertyInfo);
                 if (baseProperty != null && ReflectionHelper3.hxp(baseProperty))
                 {
                     result = CachedConverter<DataMemberAttribute>.ConvertValue(baseProperty);
@@ -99,7 +99,7 @@ internal static partial class DelegateFactory
         {
             return MemberSerialization.OptIn;
         }
-        if (!ignoreSerializableAttribute && GetAttributeOf((object)type))
+        if (!ignoreSerializableAttribute && GetAttributeOf(type))
         {
             return MemberSerialization.Fields;
         }
@@ -164,7 +164,7 @@ internal static partial class DelegateFactory
 
     private static Type? GetAssociatedMetadataType(Type type)
     {
-        foreach (Attribute attribute in ReflectionHelper3.hxp((object)type, (Type?)null, true))
+        foreach (Attribute attribute in ReflectionHelper3.hxp(type, null, true))
         {
             Type attributeType = attribute.GetType();
             // The attribute is matched by full name, and the first match is the one used.
@@ -176,7 +176,7 @@ internal static partial class DelegateFactory
                 {
                     s_metadataTypeAccessor = MemberBinder2.Create(attributeType, new string[] { StringTable.Lookup(1354095569) });
                 }
-                return (Type)s_metadataTypeAccessor.Get((object)attribute, StringTable.Lookup(1354095569));
+                return (Type)s_metadataTypeAccessor.Get(attribute, StringTable.Lookup(1354095569));
             }
         }
         return null;
@@ -191,20 +191,20 @@ internal static partial class DelegateFactory
         Type? metadataType = GetMetadataType(type);
         if (metadataType != null)
         {
-            attribute = ReflectionHelper3.hxq<T>((object)metadataType, true);
+            attribute = ReflectionHelper3.hxq<T>(metadataType, true);
             if ((object?)attribute != null)
             {
                 return attribute;
             }
         }
-        attribute = ReflectionHelper3.hxq<T>((object)type, true);
+        attribute = ReflectionHelper3.hxq<T>(type, true);
         if ((object?)attribute != null)
         {
             return attribute;
         }
         foreach (Type @interface in type.GetInterfaces())
         {
-            attribute = ReflectionHelper3.hxq<T>((object)@interface, true);
+            attribute = ReflectionHelper3.hxq<T>(@interface, true);
             if ((object?)attribute != null)
             {
                 return attribute;
@@ -224,14 +224,14 @@ internal static partial class DelegateFactory
             MemberInfo? metadataMember = ReflectionHelper3.hxp(metadataType, memberInfo);
             if (metadataMember != null)
             {
-                attribute = ReflectionHelper3.hxq<T>((object)metadataMember, true);
+                attribute = ReflectionHelper3.hxq<T>(metadataMember, true);
                 if ((object?)attribute != null)
                 {
                     return attribute;
                 }
             }
         }
-        attribute = ReflectionHelper3.hxq<T>((object)memberInfo, true);
+        attribute = ReflectionHelper3.hxq<T>(memberInfo, true);
         if ((object?)attribute != null)
         {
             return attribute;
@@ -243,7 +243,7 @@ internal static partial class DelegateFactory
                 MemberInfo? interfaceMember = ReflectionHelper3.hxp(@interface, memberInfo);
                 if (interfaceMember != null)
                 {
-                    attribute = ReflectionHelper3.hxq<T>((object)interfaceMember, true);
+                    attribute = ReflectionHelper3.hxq<T>(interfaceMember, true);
                     if ((object?)attribute != null)
                     {
                         return attribute;

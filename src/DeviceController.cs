@@ -71,7 +71,7 @@ public sealed class DeviceController : DeviceDriver
         phaseSetting = (short)dutyCycle;
         using (var command = CreateCommand(CommandId.AdjustCDAC))
         {
-            command.WriteInt64AsInt32((long)dutyCycle);
+            command.WriteInt64AsInt32(dutyCycle);
             SendCommand(command);
         }
         return GetFrequencyForCdacLevel();
@@ -92,7 +92,7 @@ public sealed class DeviceController : DeviceDriver
         dutyCycleSetting = (short)frequencyMultiplier;
         using (var command = CreateCommand(CommandId.SetDutyCycle))
         {
-            command.WriteInt64AsInt32((long)frequencyMultiplier);
+            command.WriteInt64AsInt32(frequencyMultiplier);
             SendCommand(command);
         }
     }
@@ -112,7 +112,7 @@ public sealed class DeviceController : DeviceDriver
         {
             // The unit takes hundreds by integer division. 250 sends 2 and 2500 sends 25, while
             // the cache keeps the full value.
-            command.WriteInt64AsInt32((long)(frequencySetting / 100));
+            command.WriteInt64AsInt32(frequencySetting / 100);
             SendCommand(command);
         }
     }
@@ -136,7 +136,7 @@ public sealed class DeviceController : DeviceDriver
         slewRateSetting = (short)slewAdjustment;
         using (var command = CreateCommand(CommandId.SlewAdjustment))
         {
-            command.WriteInt64AsInt32((long)slewAdjustment);
+            command.WriteInt64AsInt32(slewAdjustment);
             SendCommand(command);
         }
     }

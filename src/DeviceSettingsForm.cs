@@ -264,7 +264,7 @@ public sealed class DeviceSettingsForm : BaseForm
     private void TrackBar_Scroll(object sender, EventArgs e)
     {
         TrackBar trackBar = sender as TrackBar;
-        trackBar.Value = trackBar.TickFrequency * Convert.ToInt32(Math.Round((double)trackBar.Value / (double)trackBar.TickFrequency));
+        trackBar.Value = trackBar.TickFrequency * Convert.ToInt32(Math.Round(trackBar.Value / (double)trackBar.TickFrequency));
         this.toolTip.SetToolTip(trackBar, string.Format(StringTable.Lookup(1354098406), trackBar.Value));
     }
 
@@ -347,7 +347,7 @@ public sealed class DeviceSettingsForm : BaseForm
         }
         finally
         {
-            ((IDisposable)saveFileDialog).Dispose();
+            saveFileDialog.Dispose();
         }
     }
 

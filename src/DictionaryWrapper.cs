@@ -39,9 +39,9 @@ internal sealed class DictionaryWrapper<TKey, TValue> : IWrappedDictionary
         {
             if (dictionary != null)
             {
-                return dictionary.TryGetValue((TKey)key, out TValue value) ? (object)value : null;
+                return dictionary.TryGetValue((TKey)key, out TValue value) ? value : null;
             }
-            return readOnlyDictionary.TryGetValue((TKey)key, out TValue readOnlyValue) ? (object)readOnlyValue : null;
+            return readOnlyDictionary.TryGetValue((TKey)key, out TValue readOnlyValue) ? readOnlyValue : null;
         }
         set
         {

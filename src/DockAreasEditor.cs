@@ -31,7 +31,7 @@ internal sealed partial class DockAreasEditor : UITypeEditor
 		// drop-down closes, so the value read afterwards is the edited one.
 		IWindowsFormsEditorService iwindowsFormsEditorService = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
 		iwindowsFormsEditorService.DropDownControl(this.picker);
-		DockAreas result = (DockAreas)this.picker.hgu();
+		DockAreas result = this.picker.hgu();
 		return result;
 	}
 

@@ -15,7 +15,7 @@ internal sealed partial class EnumBox : ObjectWrapper
     {
         // A null argument falls back to the zero member of a private enum, so the boxed type is
         // then that enum.
-        target = value ?? (Enum)DefaultValue2.Value;
+        target = value ?? DefaultValue2.Value;
     }
 
     public Enum Target

@@ -22,7 +22,7 @@ internal readonly struct EnumerableWrapper<T> : IEnumerable<T>, INodeEnumerable<
     {
         // Covers default(EnumerableWrapper) made without the constructor, which never receives a
         // null here.
-        IEnumerable<T> source = enumerable ?? (IEnumerable<T>)Empty;
+        IEnumerable<T> source = enumerable ?? Empty;
         return source.GetEnumerator();
     }
 

@@ -49,7 +49,7 @@ internal static class ExportExtensions
 		try
 		{
 			DocumentWriter writer = new DocumentWriter(stream);
-			ToDocument(document).Save((Context3)writer);
+			ToDocument(document).Save(writer);
 			writer.Flush();
 			stream.Position = 0L;
 			StreamReader streamReader = new StreamReader(stream);

@@ -71,7 +71,7 @@ internal sealed class FloatValue : ObjectWrapper
                 SetValue(((SByteValue)other).SignedValue());
                 break;
             case 6:
-                SetValue((float)((Int16Value)other).UnsignedValue());
+                SetValue(((Int16Value)other).UnsignedValue());
                 break;
             case 9:
                 SetValue(((UIntValue)other).GetValue7());
@@ -85,7 +85,7 @@ internal sealed class FloatValue : ObjectWrapper
                 SetValue(((ULongValue)other).GetValue3());
                 break;
             case 20:
-                SetValue((float)((Int64Value)other).Value());
+                SetValue(((Int64Value)other).Value());
                 break;
             case 24:
                 SetValue(((FloatValue)other).Value());

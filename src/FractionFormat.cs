@@ -19,9 +19,9 @@ internal static class FractionFormat
         // numerator, so the smallest denominator wins; 0.75 gives 3 over 4.
         for (int i = 1; i <= 64; i++)
         {
-            double num2 = value * (double)i;
-            int num = (int)System.Math.Round(value * (double)i);
-            if (!(System.Math.Abs(num2 - (double)num) < epsilon))
+            double num2 = value * i;
+            int num = (int)System.Math.Round(value * i);
+            if (!(System.Math.Abs(num2 - num) < epsilon))
             {
                 continue;
             }

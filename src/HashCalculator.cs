@@ -93,7 +93,7 @@ internal sealed class HashCalculator
 		// Process the last 1, 2 or 3 bytes
 		for (; i < blocklen; i += 1)
 		{
-			hash += (UInt32) (data[(i)]) * NomagicPrime5;
+			hash += data[(i)] * NomagicPrime5;
 			hash = HashCalculator.RotateLeft(hash, 11) * NomagicPrime1;
 		}
 		// Disperse the last bits
@@ -177,7 +177,7 @@ internal sealed class HashCalculator
 		for (; processed < blocklen; processed += 1)
 		{
 			stream.Read(buffer, 0, buffer.Length);
-			hash += (UInt32) (buffer[0]) * NomagicPrime5;
+			hash += buffer[0] * NomagicPrime5;
 			hash = HashCalculator.RotateLeft(hash, 11) * NomagicPrime1;
 		}
 		stream.Seek(pos, SeekOrigin.Begin);
@@ -220,7 +220,7 @@ internal sealed class HashCalculator
 		if (State.BufferedLength + blocklen < 16)
 		{
 			// Not enough data to fill the storage, so just buffer it for later
-			System.Array.Copy((Array) (data), (int) (0), (Array) (State.BufferBytes), (int) (State.BufferedLength), (int) (blocklen));
+			System.Array.Copy(data, 0, State.BufferBytes, State.BufferedLength, blocklen);
 			State.BufferedLength += blocklen;
 			return true;
 		}
@@ -229,7 +229,7 @@ internal sealed class HashCalculator
 		{
 			// There is some data in the buffer, fill out the buffer to be processed then
 			int filled = 16 - State.BufferedLength;
-			System.Array.Copy((Array) (data), (int) (0), (Array) (State.BufferBytes), (int) (State.BufferedLength), (int) (filled));
+			System.Array.Copy(data, 0, State.BufferBytes, State.BufferedLength, filled);
 			// Hash the bytes in the buffer first.
 			State.Accumulator1 = Round(State.Accumulator1, State.BufferBytes, (i));
 			i += 4;
@@ -277,7 +277,7 @@ internal sealed class HashCalculator
 		if (i < blocklen)
 		{
 			// Copy the remaining bytes that did not feed into the processing section
-			System.Array.Copy((Array) (data), (int) (i), (Array) (State.BufferBytes), (int) (0), (int) (blocklen - i));
+			System.Array.Copy(data, i, State.BufferBytes, 0, blocklen - i);
 			State.BufferedLength = blocklen - i;
 		}
 
@@ -319,7 +319,7 @@ internal sealed class HashCalculator
 		// Process the last 1, 2 or 3 bytes
 		for (; i < State.BufferedLength; i += 1)
 		{
-			hash += (UInt32) (State.BufferBytes[(i)]) * NomagicPrime5;
+			hash += State.BufferBytes[(i)] * NomagicPrime5;
 			hash = RotateLeft(hash, 11) * NomagicPrime1;
 		}
 

@@ -60,7 +60,7 @@ internal sealed class HoverControl : ConnectionHandler
 			this.Context().HideTracker();
 			if (Context().Document() != null)
 			{
-				Context().Document().dwe((HitResult)null);
+				Context().Document().dwe(null);
 			}
 		}
 

@@ -107,7 +107,7 @@ internal sealed class ImageExporter : ExporterBase
 			{
 				renderer.SetActive(false);
 				element.Update(true);
-				element.Render((RenderContext)renderer, this.GetWidth(), this.GetHeight());
+				element.Render(renderer, this.GetWidth(), this.GetHeight());
 			}
 			// Only the DPI metadata changes. The pixel size stays width x height, so 700x400 at
 			// 192 dpi is still 700x400 pixels.

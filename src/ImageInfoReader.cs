@@ -36,7 +36,7 @@ internal sealed class ImageInfoReader : ImageReaderBase
         // gives about 96.
         info.SetScale(horizontalPixelsPerMeter * 0.0254);
         info.SetOffset(verticalPixelsPerMeter * 0.0254);
-        info.SetDepth((int)bitsPerPixel);
+        info.SetDepth(bitsPerPixel);
         return info;
     }
 

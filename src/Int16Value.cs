@@ -89,10 +89,10 @@ internal sealed class Int16Value : ObjectWrapper
 			UnsignedValue(Convert.ToByte(((BoolOption)other).Flag()));
 			break;
 		case 14:
-			UnsignedValue((ushort)((ByteValue)other).GetValue6());
+			UnsignedValue(((ByteValue)other).GetValue6());
 			break;
 		case 20:
-			UnsignedValue((ushort)((Int64Value)other).Value());
+			UnsignedValue(((Int64Value)other).Value());
 			break;
 		case 1:
 			UnsignedValue((ushort)((IntValueBox)other).Value());

@@ -9,7 +9,7 @@ internal static class IntBitOps
 	{
 		// Keeps the upper three bytes of the original, so 0x12345678
 		// with 0xAB gives 0x123456AB.
-		return (int)(((long)number & 0xFFFFFF00L) + (value & 0xFF));
+		return (int)((number & 0xFFFFFF00L) + (value & 0xFF));
 	}
 
 	public static int ExtractByte2(this int number)
@@ -21,7 +21,7 @@ internal static class IntBitOps
 	{
 		// The other three bytes survive alongside the shifted value, and the value is masked, so
 		// bits above 0xFF are dropped.
-		return (int)(((long)number & 0xFF00FFFFL) + ((value & 0xFF) << 16));
+		return (int)((number & 0xFF00FFFFL) + ((value & 0xFF) << 16));
 	}
 
 	public static int ExtractLowWord(this int number)
@@ -37,7 +37,7 @@ internal static class IntBitOps
 	public static int ReplaceLowWord(this int number, int value)
 	{
 		// Widened to long so the high-half mask does not depend on the sign bit.
-		return (int)(((long)number & 0xFFFF0000L) + (value & 0xFFFF));
+		return (int)((number & 0xFFFF0000L) + (value & 0xFFFF));
 	}
 
 	public static int ReplaceHighWord(this int number, int value)
@@ -65,7 +65,7 @@ internal static class IntBitOps
 	public static int ExtractHighByte(this int number)
 	{
 		// The top byte stays in place, not shifted down, so 0x12345678 gives 0x12000000.
-		return (int)((long)number & 0xFF000000L);
+		return (int)(number & 0xFF000000L);
 	}
 
 	public static int ExtractByte2InPlace(this int number)

@@ -40,7 +40,7 @@ internal sealed partial class IntValueBox : ObjectWrapper
 		}
 		else if (value is ushort)
 		{
-			Value((int)(ushort)value);
+			Value((ushort)value);
 		}
 		else if (value is uint)
 		{
@@ -88,28 +88,28 @@ internal sealed partial class IntValueBox : ObjectWrapper
 		{
 		case 13:
 			// A boolean source becomes 1 or 0.
-			Value((int)Convert.ToByte(((BoolOption)value).Flag()));
+			Value(Convert.ToByte(((BoolOption)value).Flag()));
 			break;
 		case 14:
-			Value((int)((ByteValue)value).GetValue6());
+			Value(((ByteValue)value).GetValue6());
 			break;
 		case 20:
-			Value((int)((Int64Value)value).Value());
+			Value(((Int64Value)value).Value());
 			break;
 		case 1:
 			Value(((IntValueBox)value).Value());
 			break;
 		case 5:
-			Value((int)((SByteValue)value).SignedValue());
+			Value(((SByteValue)value).SignedValue());
 			break;
 		case 6:
-			Value((int)((Int16Value)value).UnsignedValue());
+			Value(((Int16Value)value).UnsignedValue());
 			break;
 		case 3:
 			Value(Convert.ToInt32(((LongValue)value).Value()));
 			break;
 		case 25:
-			Value(Convert.ToInt32((object)((EnumBox)value).Target));
+			Value(Convert.ToInt32(((EnumBox)value).Target));
 			break;
 		case 2:
 			Value(Convert.ToInt32(((CktNode)value).Value()));

@@ -35,7 +35,7 @@ internal sealed class LeafDepths
     public LeafDepths(HuffmanTree tree, int size)
     {
         this.depths = new int[size];
-        AssignDepths((Criterion)tree.Root(), 0);
+        AssignDepths(tree.Root(), 0);
     }
 
     public int LeafCount()

@@ -209,10 +209,10 @@ internal sealed partial class LineSeries : CategorySeriesBase, VariantSeries
                 f.SetPosition(point);
                 f.SetItem(newCategory);
                 f.SetIndex(i);
-                f.SetText(FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.GetTitle(), (object)newCategory, new object[] {
+                f.SetText(FormatHelpers.FormatTemplate(this.GetCulture(), this.GetTitle(), newCategory, new object[] {
                 this.GetLabel(),
                 ma.Title() ?? "",
-                ma.Format((double)drawIndex),
+                ma.Format(drawIndex),
                 ha.Title() ?? "",
                 ha.FormatValue(this.DataPoints()[i].GetMaximum()),
                 ha.FormatValue(this.DataPoints()[i].GetMinimum()),
@@ -259,7 +259,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, VariantSeries
             DrawingExtensions.DrawIntersectedRect(context, ptr, rect1, this.ResolveChain(pc.GetBrush().ReplaceIfWhite(this.ActualBrush()), -1), this.Background(), this.Offset());
             if (this.TooltipFormat() != null)
             {
-                string labelString = FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.TooltipFormat(), this.GetItem(this.IndexMap()[i]), new object[]
+                string labelString = FormatHelpers.FormatTemplate(this.GetCulture(), this.TooltipFormat(), this.GetItem(this.IndexMap()[i]), new object[]
                 {
                 pc.GetMaximum(),
                 pc.GetMinimum(),
@@ -296,7 +296,7 @@ internal sealed partial class LineSeries : CategorySeriesBase, VariantSeries
         }
         else
         {
-            return (object)this.YAxis() == box;
+            return this.YAxis() == box;
         }
     }
     protected internal override void Reset2()

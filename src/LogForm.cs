@@ -17,14 +17,14 @@ public sealed class LogForm : BaseForm, ILogHost
 
     public void AppendRtfLine(string message)
     {
-        if (InvokeRequired) { BeginInvoke((Action<string>)AppendRtfLine, message); return; }
+        if (InvokeRequired) { BeginInvoke(AppendRtfLine, message); return; }
         // Appends the entry at the end of the existing text.
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine));
     }
 
     public void AppendMessage(string message)
     {
-        if (InvokeRequired) { BeginInvoke((Action<string>)AppendMessage, message); return; }
+        if (InvokeRequired) { BeginInvoke(AppendMessage, message); return; }
         // Each entry is formatted with the current local time, the message and a newline through
         // the same format string.
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine));
@@ -32,13 +32,13 @@ public sealed class LogForm : BaseForm, ILogHost
 
     public void AppendEntry(string message)
     {
-        if (InvokeRequired) { BeginInvoke((Action<string>)AppendEntry, message); return; }
+        if (InvokeRequired) { BeginInvoke(AppendEntry, message); return; }
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, message, Environment.NewLine));
     }
 
     public void AppendLine(string str)
     {
-        if (InvokeRequired) { BeginInvoke((Action<string>)AppendLine, str); return; }
+        if (InvokeRequired) { BeginInvoke(AppendLine, str); return; }
         textData.AppendText(string.Format(StringTable.Lookup(1353977367), DateTime.Now, str, Environment.NewLine));
     }
 
@@ -70,7 +70,7 @@ public sealed class LogForm : BaseForm, ILogHost
         // 
         ClientSize = new Size(497, 201);
         Controls.Add(textData);
-        Font = new Font(StringTable.Lookup(1354063478), 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+        Font = new Font(StringTable.Lookup(1354063478), 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
         Name = StringTable.Lookup(1353977846);
         Text = StringTable.Lookup(1353977846);
         ResumeLayout(false);

@@ -107,7 +107,7 @@ public sealed class LoginForm : Form
 	{
 		if (result.Error != 0)
 		{
-			submitButton.Invoke((Action)EnableSubmit);
+			submitButton.Invoke(EnableSubmit);
 			MessageBox.Show("Invalid username or password.", "Login Error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			return;
 		}
@@ -121,7 +121,7 @@ public sealed class LoginForm : Form
 		// This is read after the dialog returns OK.
 		UserName = usernameBox.Text;
 		base.DialogResult = DialogResult.OK;
-		Invoke((Action)CloseForm);
+		Invoke(CloseForm);
 	}
 
 	private void RememberCheck_CheckedChanged(object sender, EventArgs e)

@@ -73,22 +73,22 @@ internal sealed partial class LongValue : ObjectWrapper
                 Value(Convert.ToByte(((BoolOption)_value).Flag()));
                 break;
             case ValueKind.Byte:
-                Value((long)((ByteValue)_value).GetValue6());
+                Value(((ByteValue)_value).GetValue6());
                 break;
             case ValueKind.Char:
-                Value((long)((Int64Value)_value).Value());
+                Value(((Int64Value)_value).Value());
                 break;
             case ValueKind.Int32:
-                Value((long)((IntValueBox)_value).Value());
+                Value(((IntValueBox)_value).Value());
                 break;
             case ValueKind.SByte:
-                Value((long)((SByteValue)_value).SignedValue());
+                Value(((SByteValue)_value).SignedValue());
                 break;
             case ValueKind.Int16:
-                Value((long)((Int16Value)_value).UnsignedValue());
+                Value(((Int16Value)_value).UnsignedValue());
                 break;
             case ValueKind.UInt32:
-                Value((long)((UIntValue)_value).GetValue7());
+                Value(((UIntValue)_value).GetValue7());
                 break;
             case ValueKind.Int64:
                 Value(((LongValue)_value).Value());
@@ -97,7 +97,7 @@ internal sealed partial class LongValue : ObjectWrapper
                 Value((long)((ULongValue)_value).GetValue3());
                 break;
             case ValueKind.Enum:
-                Value(Convert.ToInt64((object)((EnumBox)_value).Target));
+                Value(Convert.ToInt64(((EnumBox)_value).Target));
                 break;
             case ValueKind.Object:
                 Value(Convert.ToInt64(((CktNode)_value).Value()));

@@ -49,7 +49,7 @@ internal sealed class MethodReference : ObjectWrapper
         this.SetTargetType(other.GetTargetType());
         // Only kind 17 is merged, and the cast assumes that kind is always a MethodReference;
         // other kinds throw.
-        if ((int)other.GetKind() == 17)
+        if (other.GetKind() == 17)
         {
             this.Method(((MethodReference)other).Method());
         }

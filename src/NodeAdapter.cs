@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Linq;
 
-[Payload((byte)0)]
-[Scope((byte)2)]
+[Payload(0)]
+[Scope(2)]
 internal class NodeAdapter : IXmlAttributeContainer
 {
 	public NodeAdapter(XObject node)

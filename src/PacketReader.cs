@@ -148,8 +148,8 @@ public sealed class PacketReader : IDisposable
 		byte[] buffer = ArrayPool<byte>.Instance().Rent(length);
 		try
 		{
-			ms.Read(buffer, 0, (int)length);
-			string str = Encoding.Default.GetString(buffer, 0, (int)length);
+			ms.Read(buffer, 0, length);
+			string str = Encoding.Default.GetString(buffer, 0, length);
 			return str;
 		}
 		finally

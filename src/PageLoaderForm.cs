@@ -224,7 +224,7 @@ public sealed class PageLoaderForm : BaseForm
         nudGain.Size = new System.Drawing.Size(146, 23);
         nudGain.TabIndex = 13;
         btnStop.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
-        btnStop.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        btnStop.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         btnStop.Location = new System.Drawing.Point(99, 54);
         btnStop.Name = "btnStop";
         btnStop.Size = new System.Drawing.Size(60, 21);

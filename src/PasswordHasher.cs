@@ -106,7 +106,7 @@ internal sealed partial class PasswordHasher
 
         // Unpacks the three parameters. Only the low 8 bits of block size and parallel count are
         // recovered.
-        iterationCount = (int)ushort.MaxValue & (int)(strParameters >> 16);
+        iterationCount = ushort.MaxValue & (int)(strParameters >> 16);
         blockSize = (byte)((int)(strParameters >> 8) & byte.MaxValue);
         parallelCount = (int)(strParameters & byte.MaxValue);
         salt = Convert.FromBase64String(arrayStrings[3]);
@@ -278,7 +278,7 @@ internal sealed partial class PasswordHasher
     {
         var x = &B[(2 * r - 1) * 16];
 
-        return (long)((((long)x[1]) << 32) + x[0]);
+        return (((long)x[1]) << 32) + x[0];
     }
 
     /// <summary>

@@ -452,10 +452,10 @@ internal abstract class PlotElementBase : CategorySeriesBase, VariantSeries
     {
         SplineModel model = this.GetSplineModel();
         Element3 axis = this.CreateContext();
-        return FormatHelpers.FormatTemplate((IFormatProvider)this.GetCulture(), this.GetTitle(), series, new object[]
+        return FormatHelpers.FormatTemplate(this.GetCulture(), this.GetTitle(), series, new object[]
         {
             this.GetLabel(),
-            model.FormatValue((double)position),
+            model.FormatValue(position),
             axis.FormatValue(point.GetOpacity())
         });
     }

@@ -249,7 +249,7 @@ internal sealed class PlotSeries : ChartSeries
                 result.SetSeries(this);
                 result.SetDataPoint(_point);
                 result.SetPosition(point);
-                result.SetItem((object)null);
+                result.SetItem(null);
                 result.SetIndex(-1.0);
                 result.SetText(FormatHelpers.FormatTemplate(GetCulture(), GetTitle(), item, new object[] { GetLabel(), XAxis().GetTitleText() ?? StringTable.Lookup(1354098691), XAxis().FormatValue(_point.GetX()), YAxis().GetTitleText() ?? StringTable.Lookup(1354099195), YAxis().FormatValue(_point.GetY()), text, item.GetDepth() }));
                 return result;

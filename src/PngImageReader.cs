@@ -188,7 +188,7 @@ internal sealed class PngImageReader : ImageReaderBase
 
         // Each row is one filter-type byte plus 4 bytes per pixel. For example, a 3x2 image needs
         // 2 * (1 + 12) = 26 bytes.
-        long expectedLength = (long)height * (1L + 4L * width);
+        long expectedLength = height * (1L + 4L * width);
         if (imageData.Length != expectedLength)
         {
             throw new InvalidOperationException();

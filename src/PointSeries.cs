@@ -301,8 +301,8 @@ internal sealed partial class PointSeries : ChartSeries
             MinX(System.Math.Max(System.Linq.Enumerable.Max<Range>(GetPoints(), SelectorCache.MaxByX ?? (SelectorCache.MaxByX = new System.Func<Range, double>(SelectorCache.Instance.SelectMaxByX))), System.Linq.Enumerable.Max<Range>(GetPoints(), SelectorCache.MaxByY ?? (SelectorCache.MaxByY = new System.Func<Range, double>(SelectorCache.Instance.SelectMaxByY)))));
             // The Y extent combines the index and value selectors, so the vertical range covers
             // both.
-            MaxY(System.Math.Min((double)System.Linq.Enumerable.Min<Range>(GetPoints(), SelectorCache.MinIndex ?? (SelectorCache.MinIndex = new System.Func<Range, int>(SelectorCache.Instance.SelectMinIndex))), System.Linq.Enumerable.Min<Range>(GetPoints(), SelectorCache.MinValue ?? (SelectorCache.MinValue = new System.Func<Range, double>(SelectorCache.Instance.SelectMinValue)))));
-            MinY(System.Math.Max((double)System.Linq.Enumerable.Max<Range>(GetPoints(), SelectorCache.MaxIndex ?? (SelectorCache.MaxIndex = new System.Func<Range, int>(SelectorCache.Instance.SelectMaxIndex))), System.Linq.Enumerable.Max<Range>(GetPoints(), SelectorCache.MaxValue ?? (SelectorCache.MaxValue = new System.Func<Range, double>(SelectorCache.Instance.SelectMaxValue)))));
+            MaxY(System.Math.Min(System.Linq.Enumerable.Min<Range>(GetPoints(), SelectorCache.MinIndex ?? (SelectorCache.MinIndex = new System.Func<Range, int>(SelectorCache.Instance.SelectMinIndex))), System.Linq.Enumerable.Min<Range>(GetPoints(), SelectorCache.MinValue ?? (SelectorCache.MinValue = new System.Func<Range, double>(SelectorCache.Instance.SelectMinValue)))));
+            MinY(System.Math.Max(System.Linq.Enumerable.Max<Range>(GetPoints(), SelectorCache.MaxIndex ?? (SelectorCache.MaxIndex = new System.Func<Range, int>(SelectorCache.Instance.SelectMaxIndex))), System.Linq.Enumerable.Max<Range>(GetPoints(), SelectorCache.MaxValue ?? (SelectorCache.MaxValue = new System.Func<Range, double>(SelectorCache.Instance.SelectMaxValue)))));
         }
     }
 

@@ -4,6 +4,6 @@ internal sealed class PolarLabelArc : ArcMetrics
   {
     PolarLabelRenderer renderer = new PolarLabelRenderer(context, base.GetHost());
     // Each call builds a fresh renderer over the given context and this arc's host.
-    renderer.Render((Element3) this, index);
+    renderer.Render(this, index);
   }
 }

@@ -69,8 +69,8 @@ public sealed class ProgressForm : BaseForm
         // 
         // cbbMode
         // 
-        this.cbbMode.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+        this.cbbMode.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.cbbMode.FormattingEnabled = true;
         this.cbbMode.Items.AddRange(new object[] {
         "Square Wave",
@@ -94,10 +94,10 @@ public sealed class ProgressForm : BaseForm
         // 
         // btnSendWave
         // 
-        this.btnSendWave.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+        this.btnSendWave.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.btnSendWave.BackColor = System.Drawing.Color.Transparent;
-        this.btnSendWave.Font = new System.Drawing.Font("Segoe UI", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.btnSendWave.Font = new System.Drawing.Font("Segoe UI", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.btnSendWave.Location = new System.Drawing.Point(17, 389);
         this.btnSendWave.Name = "btnSendWave";
         this.btnSendWave.Size = new System.Drawing.Size(292, 35);
@@ -108,8 +108,8 @@ public sealed class ProgressForm : BaseForm
         // 
         // grbInfo
         // 
-        this.grbInfo.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+        this.grbInfo.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.grbInfo.Controls.Add(this.lblProgress);
         this.grbInfo.Controls.Add(this.lblState);
         this.grbInfo.Controls.Add(this.lblCounter);
@@ -123,7 +123,7 @@ public sealed class ProgressForm : BaseForm
         // 
         // lblProgress
         // 
-        this.lblProgress.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.lblProgress.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.lblProgress.AutoSize = true;
         this.lblProgress.Location = new System.Drawing.Point(149, 18);
         this.lblProgress.Name = "lblProgress";
@@ -143,7 +143,7 @@ public sealed class ProgressForm : BaseForm
         // 
         // lblCounter
         // 
-        this.lblCounter.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.lblCounter.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.lblCounter.AutoSize = true;
         this.lblCounter.Location = new System.Drawing.Point(149, 37);
         this.lblCounter.Name = "lblCounter";
@@ -162,9 +162,9 @@ public sealed class ProgressForm : BaseForm
         // 
         // pgrControls
         // 
-        this.pgrControls.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        this.pgrControls.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                     | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.pgrControls.Location = new System.Drawing.Point(17, 60);
         this.pgrControls.Name = "pgrControls";
         this.pgrControls.PropertySort = System.Windows.Forms.PropertySort.Categorized;
@@ -175,8 +175,8 @@ public sealed class ProgressForm : BaseForm
         // 
         // btnFlushWave
         // 
-        this.btnFlushWave.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+        this.btnFlushWave.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.btnFlushWave.BackColor = System.Drawing.Color.Transparent;
         this.btnFlushWave.Location = new System.Drawing.Point(17, 430);
         this.btnFlushWave.Name = "btnFlushWave";
@@ -188,8 +188,8 @@ public sealed class ProgressForm : BaseForm
         // 
         // prgProgress
         // 
-        this.prgProgress.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+        this.prgProgress.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.prgProgress.BackColor = System.Drawing.SystemColors.Control;
         this.prgProgress.Location = new System.Drawing.Point(17, 430);
         this.prgProgress.Name = "prgProgress";
@@ -198,7 +198,7 @@ public sealed class ProgressForm : BaseForm
         // 
         // chkRepeatable
         // 
-        this.chkRepeatable.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.chkRepeatable.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.chkRepeatable.AutoSize = true;
         this.chkRepeatable.Location = new System.Drawing.Point(207, 9);
         this.chkRepeatable.Name = "chkRepeatable";
@@ -210,7 +210,7 @@ public sealed class ProgressForm : BaseForm
         // 
         // lblDutyCycleNote
         // 
-        this.lblDutyCycleNote.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+        this.lblDutyCycleNote.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
         this.lblDutyCycleNote.AutoSize = true;
         this.lblDutyCycleNote.Location = new System.Drawing.Point(14, 342);
         this.lblDutyCycleNote.Name = "lblDutyCycleNote";
@@ -221,7 +221,7 @@ public sealed class ProgressForm : BaseForm
         // 
         // lblDutyCycleValue
         // 
-        this.lblDutyCycleValue.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        this.lblDutyCycleValue.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
         this.lblDutyCycleValue.Location = new System.Drawing.Point(227, 342);
         this.lblDutyCycleValue.Name = "lblDutyCycleValue";
         this.lblDutyCycleValue.Size = new System.Drawing.Size(82, 15);
@@ -231,7 +231,7 @@ public sealed class ProgressForm : BaseForm
         // 
         // btnSnoop
         // 
-        this.btnSnoop.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+        this.btnSnoop.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
         this.btnSnoop.Font = new System.Drawing.Font("Segoe UI", 11.25F);
         this.btnSnoop.Location = new System.Drawing.Point(207, 389);
         this.btnSnoop.Name = "btnSnoop";
@@ -243,8 +243,8 @@ public sealed class ProgressForm : BaseForm
         // 
         // prgDutyCycle
         // 
-        this.prgDutyCycle.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+        this.prgDutyCycle.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                    | System.Windows.Forms.AnchorStyles.Right);
         this.prgDutyCycle.BackColor = System.Drawing.Color.DarkGreen;
         this.prgDutyCycle.ForeColor = System.Drawing.Color.Green;
         this.prgDutyCycle.Location = new System.Drawing.Point(17, 360);
@@ -271,7 +271,7 @@ public sealed class ProgressForm : BaseForm
         this.Controls.Add(this.btnFlushWave);
         this.Controls.Add(this.btnSendWave);
         this.Controls.Add(this.btnSnoop);
-        this.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.Font = new System.Drawing.Font("Segoe UI", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.Name = "frmMain";
         this.Text = "frmMain";
         this.Activated += new System.EventHandler(this.ProgressForm_Activated);
@@ -846,7 +846,7 @@ public sealed class ProgressForm : BaseForm
 
             // The bands are the share of the maximum. With Maximum 25, a value of 16 is 64% and
             // shows green, 20 is 80% and shows gold, and 22 is 88% and shows red.
-            float percent = ((float)prgDutyCycle.Value / (float)prgDutyCycle.Maximum * 100);
+            float percent = (prgDutyCycle.Value / (float)prgDutyCycle.Maximum * 100);
             if (percent < 65.0f)
             {
                 this.prgDutyCycle.BackColor = Color.DarkGreen;
@@ -893,7 +893,7 @@ public sealed class ProgressForm : BaseForm
         this.prgProgress.Value = Session.SweepIndex();
         // The percentage of steps done is rounded to 3 decimals. For example, step 5 of 8 gives
         // 62.5.
-        this.lblProgress.Text = string.Format(StringTable.Lookup(1353973789), Math.Round((double)((float)Session.SweepIndex() / (float)Session.Sweeper.SweepSettings.TotalStepCount() * 100f), 3));
+        this.lblProgress.Text = string.Format(StringTable.Lookup(1353973789), Math.Round((double)(Session.SweepIndex() / (float)Session.Sweeper.SweepSettings.TotalStepCount() * 100f), 3));
     }
 
     private void StopFromSerial()

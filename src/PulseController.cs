@@ -446,7 +446,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
 
     float IPulseDevice.ClockFrequency() => 120000000f;
 
-    int IPulseDevice.SweepPulseCount() => (int)this.Driver.SweepSettings.PulseCount;
+    int IPulseDevice.SweepPulseCount() => Driver.SweepSettings.PulseCount;
 
     int IPulseDevice.MaxCode() => 4096;
 

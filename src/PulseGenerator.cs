@@ -93,8 +93,8 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         Sweeper = new SweepScanner(this);
         GetSquareSettings(new SquareSettings(this));
         GetTrapezoidSettings(new TrapezoidSettings(this));
-        SetBuildDate(host.GetStringDescriptor((byte)4));
-        SetBuildTime(host.GetStringDescriptor((byte)5));
+        SetBuildDate(host.GetStringDescriptor(4));
+        SetBuildTime(host.GetStringDescriptor(5));
 
         // If parsing fails, buildTimestamp holds the default DateTime. RequestDeviceInfo and the
         // trapezoid multiplier field both depend on comparing it with UnsetTime.
@@ -105,7 +105,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         // The current range comes from two characters at offset 4 of the part number. A part
         // number shorter than 6 characters makes Substring throw. An unmatched code leaves the
         // range at -1.
-        string text = host.GetStringDescriptor((byte)3).Substring(4, 2);
+        string text = host.GetStringDescriptor(3).Substring(4, 2);
         int range;
         if (text == StringTable.Lookup(1354049674))
         {
@@ -427,7 +427,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         }
         using (CommandBuffer buffer = CreateCommand(Command.SLAM))
         {
-            buffer.WriteEnumAsInt32((Enum)mode);
+            buffer.WriteEnumAsInt32(mode);
             switch (mode)
             {
                 case WaveformMode.Square:
@@ -447,10 +447,10 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
                     // Otherwise the command omits it.
                     if (buildTimestamp > UnsetTime)
                     {
-                        buffer.WriteInt64AsInt32((long)Multiplier);
+                        buffer.WriteInt64AsInt32(Multiplier);
                     }
 
-                    buffer.WriteInt64((long)Width);
+                    buffer.WriteInt64(Width);
                     on = GetTrapezoidSettings().OnTime;
                     // Trapezoid ticks are the 120 MHz clock divided by Multiplier. With Multiplier
                     // 8 one tick is 66.67 ns, so 7500 ns becomes 112.5.
@@ -582,11 +582,11 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
             // it is folded, so the weight rises and falls like a triangle over each Width period.
             if (position % Width >= Width / 2)
             {
-                mean += (float)(position % Width) / (Width / 2) * ((float)length / (float)total);
+                mean += (float)(position % Width) / (Width / 2) * (length / (float)total);
             }
             else
             {
-                mean += (float)(position % Width - position % (Width / 2) * 2d) / (Width / 2) * ((float)length / (float)total);
+                mean += (float)(position % Width - position % (Width / 2) * 2d) / (Width / 2) * (length / (float)total);
             }
         }
         return mean * count * ScaleFactor();
@@ -772,7 +772,7 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
 
     internal CommandBuffer CreateCommand(Command command)
     {
-        return new CommandBuffer(command, (short)0);
+        return new CommandBuffer(command, 0);
     }
 
     /// <summary>

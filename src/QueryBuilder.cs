@@ -17,7 +17,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
       throw new ArgumentNullException(StringTable.Lookup(1354040743));
     // The registry is called here before the new names are handed to it. Keep this order.
     this.Data().GetRegistry().Clear();
-    this.Data().GetRegistry().AddRange((IEnumerable<string>) relationshipNames);
+    this.Data().GetRegistry().AddRange(relationshipNames);
     // Giving names also marks the member as required.
     this.Data().SetIsRequired(true);
     return this;
@@ -61,14 +61,14 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> AddItem(TValue value)
   {
-    this.Data().SetDefaultValue((object) value);
+    this.Data().SetDefaultValue(value);
     this.Data().SetIsKey(true);
     return this;
   }
 
   public QueryBuilder<TSource, TValue> AddName(string value)
   {
-    this.Data().SetDefaultValue((object) value);
+    this.Data().SetDefaultValue(value);
     this.Data().SetIsKey(true);
     return this;
   }
@@ -78,7 +78,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// </summary>
   public QueryBuilder<TSource, TValue> SetConstant(TValue value)
   {
-    this.Data().SetTag((object) value);
+    this.Data().SetTag(value);
     this.Data().SetIsReadOnly(true);
     return this;
   }
@@ -93,7 +93,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// Creates the converter through ArrayFactory and then goes through the same path as the instance
   /// overload.
   /// </summary>
-  public QueryBuilder<TSource, TValue> WithConverter<TConverter>() where TConverter : ParameterBinder => this.WithConverter((ParameterBinder) ArrayFactory.mnz<TConverter>());
+  public QueryBuilder<TSource, TValue> WithConverter<TConverter>() where TConverter : ParameterBinder => this.WithConverter(ArrayFactory.mnz<TConverter>());
 
   /// <summary>
   /// The delegate is placed in a holder object and reached through a field, so the expression tree
@@ -102,10 +102,10 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddSelector(Func<Context, TValue> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (Context), StringTable.Lookup(1354040769));
-    this.Data().SetValueExpression((Expression) Expression.Lambda<Func<Context, TValue>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.SelectorHolder()
+    this.Data().SetValueExpression(Expression.Lambda<Func<Context, TValue>>(Expression.Invoke(Expression.Field(Expression.Constant(new QueryBuilder<TSource, TValue>.SelectorHolder()
     {
-      Selector = rule
-    }, typeof (QueryBuilder<TSource, TValue>.SelectorHolder)), typeof (QueryBuilder<TSource, TValue>.SelectorHolder).GetField("Selector")), new Expression[1]{ expression }), new ParameterExpression[1]
+        Selector = rule
+    }, typeof(QueryBuilder<TSource, TValue>.SelectorHolder)), typeof(QueryBuilder<TSource, TValue>.SelectorHolder).GetField("Selector")), new Expression[1] { expression }), new ParameterExpression[1]
     {
       expression
     }));
@@ -118,10 +118,10 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddNameSelector(Func<TSource, string> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (TSource), StringTable.Lookup(1354040769));
-    this.Data().SetGetterExpression((Expression) Expression.Lambda<Func<TSource, string>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.NameSelectorHolder()
+    this.Data().SetGetterExpression(Expression.Lambda<Func<TSource, string>>(Expression.Invoke(Expression.Field(Expression.Constant(new QueryBuilder<TSource, TValue>.NameSelectorHolder()
     {
-      NameSelector = rule
-    }, typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder)), typeof (QueryBuilder<TSource, TValue>.NameSelectorHolder).GetField("NameSelector")), new Expression[1]{ expression }), new ParameterExpression[1]
+        NameSelector = rule
+    }, typeof(QueryBuilder<TSource, TValue>.NameSelectorHolder)), typeof(QueryBuilder<TSource, TValue>.NameSelectorHolder).GetField("NameSelector")), new Expression[1] { expression }), new ParameterExpression[1]
     {
       expression
     }));
@@ -141,10 +141,10 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   public QueryBuilder<TSource, TValue> AddFilter(Func<string, bool> rule)
   {
     ParameterExpression expression = Expression.Parameter(typeof (string), StringTable.Lookup(1354040769));
-    this.Data().SetSetterExpression((Expression) Expression.Lambda<Func<string, bool>>((Expression) Expression.Invoke((Expression) Expression.Field((Expression) Expression.Constant((object) new QueryBuilder<TSource, TValue>.FilterHolder()
+    this.Data().SetSetterExpression(Expression.Lambda<Func<string, bool>>(Expression.Invoke(Expression.Field(Expression.Constant(new QueryBuilder<TSource, TValue>.FilterHolder()
     {
-      Filter = rule
-    }, typeof (QueryBuilder<TSource, TValue>.FilterHolder)), typeof (QueryBuilder<TSource, TValue>.FilterHolder).GetField("Filter")), new Expression[1]{ expression }), new ParameterExpression[1]
+        Filter = rule
+    }, typeof(QueryBuilder<TSource, TValue>.FilterHolder)), typeof(QueryBuilder<TSource, TValue>.FilterHolder).GetField("Filter")), new Expression[1] { expression }), new ParameterExpression[1]
     {
       expression
     }));

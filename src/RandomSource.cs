@@ -133,7 +133,7 @@ sealed class RandomSource
         // (result % (max - min)) == result % 12 gives all the 
         // distinct values of 0 .. 11
 
-        var result = (long)NextBits() % (max - min);
+        var result = NextBits() % (max - min);
         result += min;
 
         // The clamp never changes the result, since it already lies in [min, max).
@@ -160,6 +160,6 @@ sealed class RandomSource
         var result = NextBits() % (max - min);
         result += min;
 
-        return (uint)System.Math.Max(min, System.Math.Min(result, max));
+        return System.Math.Max(min, System.Math.Min(result, max));
     }
 }

@@ -113,7 +113,7 @@ internal sealed class ReportWriter : XmlWriterBase, Context3
 		{
 			// Output is written only in SVG mode; in other modes the item is left empty apart from
 			// its caption.
-			base.WriteRaw(TextLayout.ToSvg((Element2)item.GetTarget(), item.GetOffset(), item.GetWeight(), false, this.renderContext, false));
+			base.WriteRaw(TextLayout.ToSvg(item.GetTarget(), item.GetOffset(), item.GetWeight(), false, this.renderContext, false));
 		}
 		this.EndItem(item.Label());
 	}

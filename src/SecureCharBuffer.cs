@@ -68,7 +68,7 @@ internal sealed class SecureCharBuffer : ColorBuffer, IDisposable
                 _buffer.AppendChar(Encode(value, length));
                 return;
             }
-            _buffer.AppendChar(Encode((byte)0, length));
+            _buffer.AppendChar(Encode(0, length));
             length++;
         }
     }

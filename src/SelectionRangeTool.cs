@@ -25,7 +25,7 @@ internal sealed class SelectionRangeTool : ConnectionHandler
         {
             return;
         }
-        Renderer2 renderer = (Renderer2)Context();
+        Renderer2 renderer = Context();
         renderer.SetCursor(CursorKind.Arrow);
         renderer.HideSelection();
         // Drags no larger than 10 units on either side are treated as clicks and do not zoom.
@@ -75,7 +75,7 @@ internal sealed class SelectionRangeTool : ConnectionHandler
             height = plotBounds.Height();
         }
         _selection = new Bounds(left, top, width, height);
-        ((Renderer2)Context()).ShowSelection(_selection);
+        Context().ShowSelection(_selection);
         info.IsActive(true);
     }
 
@@ -89,7 +89,7 @@ internal sealed class SelectionRangeTool : ConnectionHandler
         {
             Point2D start = Target;
             _selection = new Bounds(start.X(), start.Y(), 0d, 0d);
-            Renderer2 renderer = (Renderer2)Context();
+            Renderer2 renderer = Context();
             renderer.ShowSelection(_selection);
             renderer.SetCursor(GetSelectionCursor());
             info.IsActive(true);

@@ -83,10 +83,10 @@ internal sealed class Sha1Hasher {
     /// </summary>
     public void Finish() {
         long bitLength = this.byteCount << 3;
-        this.Update((byte)128);
+        this.Update(128);
         // After the 0x80 marker, zero bytes are added until the word is complete.
         while (this.bufferOffset != 0) {
-            this.Update((byte)0);
+            this.Update(0);
         }
 
         this.WriteLength(bitLength);

@@ -28,7 +28,7 @@ internal abstract class ShapeRendererBase : RenderContext {
     public virtual void DrawShape(Bounds bounds, ArgbColor lineColor, ArgbColor fillColor, double lineWidth) {
         // Approximated by 40 points; the group is drawn open, unlike rectangles.
         Point2D[] points = ComputeEllipsePoints(bounds, 40);
-        DrawPointGroups((IList<Point2D>)points, lineColor, fillColor, lineWidth, null, default(Alignment3), false);
+        DrawPointGroups(points, lineColor, fillColor, lineWidth, null, default(Alignment3), false);
     }
 
     public virtual void DrawShapes(IList<Bounds> shapes, ArgbColor lineColor, ArgbColor fillColor, double lineWidth) {
@@ -55,7 +55,7 @@ internal abstract class ShapeRendererBase : RenderContext {
 
     public virtual void DrawRectangle(Bounds bounds, ArgbColor lineColor, ArgbColor fillColor, double lineWidth) {
         Point2D[] points = ComputeRectanglePoints(bounds);
-        DrawPointGroups((IList<Point2D>)points, lineColor, fillColor, lineWidth, null, default(Alignment3), true);
+        DrawPointGroups(points, lineColor, fillColor, lineWidth, null, default(Alignment3), true);
     }
 
     public virtual void DrawRectangles(IList<Bounds> rectangles, ArgbColor lineColor, ArgbColor fillColor, double lineWidth) {

@@ -273,9 +273,9 @@ internal sealed partial class Socks5Proxy : ClientConnection
                     using (var usernamePasswordAuthenticationWriter = new BinaryPacketWriter(false, false))
                     {
                         usernamePasswordAuthenticationWriter.WriteByte(0x01);
-                        usernamePasswordAuthenticationWriter.WriteLongAsByte((long) Username.Length);
+                        usernamePasswordAuthenticationWriter.WriteLongAsByte(Username.Length);
                         usernamePasswordAuthenticationWriter.WriteFixedString(Username, Username.Length);
-                        usernamePasswordAuthenticationWriter.WriteLongAsByte((long) Password.Length);
+                        usernamePasswordAuthenticationWriter.WriteLongAsByte(Password.Length);
                         usernamePasswordAuthenticationWriter.WriteFixedString(Password, Password.Length);
 
                         var authentication = usernamePasswordAuthenticationWriter.ToArraySegment();
@@ -370,7 +370,7 @@ internal sealed partial class Socks5Proxy : ClientConnection
                 tcpClientStream.WriteEnumAsByte(AddressType.DomainName);
                 // The domain length is written as one byte, so names longer than 255 characters do
                 // not fit.
-                tcpClientStream.WriteLongAsByte((long) hostname.Length);
+                tcpClientStream.WriteLongAsByte(hostname.Length);
                 tcpClientStream.WriteBytes(Encoding.ASCII.GetBytes(hostname));
             }
 

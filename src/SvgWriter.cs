@@ -93,7 +93,7 @@ internal sealed class SvgWriter : XmlWriterBase
 			stringBuilder.AppendFormat(StringTable.Lookup(1353981799), FormatColor(brush));
 			if (brush.GetAlpha() != byte.MaxValue)
 			{
-				stringBuilder.AppendFormat(CultureInfo.InvariantCulture, StringTable.Lookup(1353981783), (double)(int)brush.GetAlpha() / 255.0);
+				stringBuilder.AppendFormat(CultureInfo.InvariantCulture, StringTable.Lookup(1353981783), brush.GetAlpha() / 255.0);
 			}
 		}
 		if (pen.IsTransparent())
@@ -115,7 +115,7 @@ internal sealed class SvgWriter : XmlWriterBase
 			}
 			if (pen.GetAlpha() != byte.MaxValue)
 			{
-				stringBuilder.AppendFormat(CultureInfo.InvariantCulture, StringTable.Lookup(1353981134), (double)(int)pen.GetAlpha() / 255.0);
+				stringBuilder.AppendFormat(CultureInfo.InvariantCulture, StringTable.Lookup(1353981134), pen.GetAlpha() / 255.0);
 			}
 			// A null or empty dash array leaves the stroke solid; entries after the first get a
 			// separator prefix.
@@ -185,9 +185,9 @@ internal sealed class SvgWriter : XmlWriterBase
 	public void WriteImage(double srcX, double srcY, double srcWidth, double srcHeight, double destX, double destY, double destWidth, double destHeight, ImageFile image)
 	{
 		double x = destX - srcX / srcWidth * destWidth;
-		double width = (double)image.GetWidth() / srcWidth * destWidth;
+		double width = image.GetWidth() / srcWidth * destWidth;
 		double y = destY - srcY / srcHeight * destHeight;
-		double height = (double)image.GetHeight() / srcHeight * destHeight;
+		double height = image.GetHeight() / srcHeight * destHeight;
 		BeginGroup(destX, destY, destWidth, destHeight);
 		WriteEmbeddedImage(x, y, width, height, image);
 		EndGroup();
@@ -312,7 +312,7 @@ internal sealed class SvgWriter : XmlWriterBase
 			WriteAttribute(StringTable.Lookup(1353980541), FormatColor(foreColor));
 			if (foreColor.GetAlpha() != byte.MaxValue)
 			{
-				WriteAttribute(StringTable.Lookup(1353980528), (double)(int)foreColor.GetAlpha() / 255.0);
+				WriteAttribute(StringTable.Lookup(1353980528), foreColor.GetAlpha() / 255.0);
 			}
 		}
 		WriteClipPath();

@@ -32,28 +32,28 @@ public sealed class SweepScanner
 		// axis, then edge, then duty cycle, with frequency fastest. With 3 edge, 4 duty and 5
 		// frequency steps, iteration 73 gives current step 1, remainder 13, edge step 0, duty step
 		// 2 and frequency step 3.
-		int signalForIteration = (int)slamConfiguration.CurrentSweepIndex();
+		int signalForIteration = slamConfiguration.CurrentSweepIndex();
 		int num = signalForIteration / (SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount());
-		uint num2 = (uint)(SweepSettings.Current.Start.Milliamperes + (double)num * SweepSettings.Current.Inc.Milliamperes);
+		uint num2 = (uint)(SweepSettings.Current.Start.Milliamperes + num * SweepSettings.Current.Inc.Milliamperes);
 		signalForIteration %= SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount();
 		num = signalForIteration / (SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount());
 		// When no edge sweep is configured, the rise time is recorded as 1 ns.
-		uint num3 = ((SweepSettings.Edge == null) ? 1u : (uint)(SweepSettings.Edge.Start.Nanoseconds + (double)num * SweepSettings.Edge.Inc.Nanoseconds));
+		uint num3 = ((SweepSettings.Edge == null) ? 1u : (uint)(SweepSettings.Edge.Start.Nanoseconds + num * SweepSettings.Edge.Inc.Nanoseconds));
 		signalForIteration %= SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount();
 		num = signalForIteration / SweepSettings.FrequencyStepCount();
-		byte dutyCycle = (byte)(SweepSettings.DutyCycle.Start.Percent + (double)num * SweepSettings.DutyCycle.Inc.Percent);
+		byte dutyCycle = (byte)(SweepSettings.DutyCycle.Start.Percent + num * SweepSettings.DutyCycle.Inc.Percent);
 		signalForIteration %= SweepSettings.FrequencyStepCount();
 		uint freq = 0u;
 		// If the sweep type is neither linear nor logarithmic, the frequency stays 0.
 		if (SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Linear)
 		{
-			freq = (uint)(SweepSettings.Frequency.Start.Hertz + (double)signalForIteration * SweepSettings.Frequency.Inc.Hertz);
+			freq = (uint)(SweepSettings.Frequency.Start.Hertz + signalForIteration * SweepSettings.Frequency.Inc.Hertz);
 		}
 		else if (SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Logarithmic)
 		{
 			// Logarithmic steps multiply the start by ten every Decade steps. With a 100 Hz start
 			// and Decade of 10, step 5 gives about 316 Hz.
-			freq = (uint)(SweepSettings.Frequency.Start.Hertz * Math.Pow(10.0, (float)signalForIteration / (float)SweepSettings.Frequency.Decade));
+			freq = (uint)(SweepSettings.Frequency.Start.Hertz * Math.Pow(10.0, signalForIteration / (float)SweepSettings.Frequency.Decade));
 		}
 		SignalFrame workbookRecord = new SignalFrame
 		{
@@ -79,7 +79,7 @@ public sealed class SweepScanner
 		uint num14 = width / (uint)SweepSettings.Edge.End.Nanoseconds;
 		int b = dutyCycle / (byte)(SweepSettings.DutyCycle.End.Percent - SweepSettings.DutyCycle.Start.Percent);
 		uint num20 = frequency / (uint)(SweepSettings.Frequency.End.Hertz - SweepSettings.Frequency.Start.Hertz);
-		return (int)((long)num6 * (SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + (long)num14 * (SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + b * SweepSettings.FrequencyStepCount() + (long)num20);
+		return (int)(num6 * (SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + num14 * (SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + b * SweepSettings.FrequencyStepCount() + num20);
 	}
 
 	public DataTable GetResultTable()
@@ -123,20 +123,20 @@ public sealed class SweepScanner
 			{
 				num5 = 0u;
 				arg = FrequencyAt(num5++);
-				b = (byte)((SweepSettings.DutyCycle?.Start.Percent ?? 1.0) + (double)dutyStep++ * (SweepSettings.DutyCycle?.Inc.Percent ?? 1.0));
+				b = (byte)((SweepSettings.DutyCycle?.Start.Percent ?? 1.0) + dutyStep++ * (SweepSettings.DutyCycle?.Inc.Percent ?? 1.0));
 				if (!SweepSettings.DutyCycle.Enabled || b > (SweepSettings.DutyCycle?.End.Percent ?? 1.0) || SweepSettings.DutyCycle?.Start == SweepSettings.DutyCycle?.End)
 				{
 					dutyStep = 0;
-					b = (byte)((SweepSettings.DutyCycle?.Start.Percent ?? 1.0) + (double)dutyStep++ * (SweepSettings.DutyCycle?.Inc.Percent ?? 1.0));
+					b = (byte)((SweepSettings.DutyCycle?.Start.Percent ?? 1.0) + dutyStep++ * (SweepSettings.DutyCycle?.Inc.Percent ?? 1.0));
 					// Adding 0.5 before the cast rounds the edge value to the nearest nanosecond
 					// instead of truncating it.
-					num4 = (uint)((SweepSettings.Edge?.Start.Nanoseconds ?? 1.0) + (double)num3++ * (SweepSettings.Edge?.Inc.Nanoseconds ?? 1.0) + 0.5);
+					num4 = (uint)((SweepSettings.Edge?.Start.Nanoseconds ?? 1.0) + num3++ * (SweepSettings.Edge?.Inc.Nanoseconds ?? 1.0) + 0.5);
 					if (SweepSettings.Edge == null || !SweepSettings.Edge.Enabled || num4 > SweepSettings.Edge.End.Nanoseconds || SweepSettings.Edge.Start == SweepSettings.Edge.End)
 					{
 						num3 = 0u;
-						num4 = (uint)((SweepSettings.Edge?.Start.Nanoseconds ?? 1.0) + (double)num3++ * (SweepSettings.Edge?.Inc.Nanoseconds ?? 1.0));
-						num2 = (uint)((SweepSettings.Current?.Start.Milliamperes ?? 1.0) + (double)num++ * (SweepSettings.Current?.Inc.Milliamperes ?? 1.0));
-						if (!SweepSettings.Current.Enabled || (double)num2 > (SweepSettings.Current?.End.Milliamperes ?? 1.0) || SweepSettings.Current?.Start == SweepSettings.Current?.End)
+						num4 = (uint)((SweepSettings.Edge?.Start.Nanoseconds ?? 1.0) + num3++ * (SweepSettings.Edge?.Inc.Nanoseconds ?? 1.0));
+						num2 = (uint)((SweepSettings.Current?.Start.Milliamperes ?? 1.0) + num++ * (SweepSettings.Current?.Inc.Milliamperes ?? 1.0));
+						if (!SweepSettings.Current.Enabled || num2 > (SweepSettings.Current?.End.Milliamperes ?? 1.0) || SweepSettings.Current?.Start == SweepSettings.Current?.End)
 						{
 							break;
 						}
@@ -177,9 +177,9 @@ public sealed class SweepScanner
 				}
 				// The samples interleave three channels. j % 3 selects the channel and j / 3 the
 				// sample within it.
-				for (int j = 1; j < (int)slamConfiguration.MaxCode() * 3; j++)
+				for (int j = 1; j < slamConfiguration.MaxCode() * 3; j++)
 				{
-					ushort num11 = pixels[(int)slamConfiguration.OutDigits()[j % 3]][j / 3];
+					ushort num11 = pixels[slamConfiguration.OutDigits()[j % 3]][j / 3];
 					// The search alternates: it waits for a value above 70 to find a positive
 					// peak, then a value below 50 to find a negative one. The gap between the two
 					// thresholds keeps noise near one level from toggling the state.
@@ -196,18 +196,18 @@ public sealed class SweepScanner
 					if (flag)
 					{
 						num12 = (ushort)((j > num7) ? (j - num7) : 0);
-						num13 = (ushort)((num12 + num9 < (int)slamConfiguration.MaxCode() * 3 - 1) ? (num12 + num9) : ((int)slamConfiguration.MaxCode() * 3 - 1));
+						num13 = (ushort)((num12 + num9 < slamConfiguration.MaxCode() * 3 - 1) ? (num12 + num9) : (slamConfiguration.MaxCode() * 3 - 1));
 					}
 					else
 					{
 						num12 = (ushort)((j > num6) ? (j - num6) : 0);
-						num13 = (ushort)((num12 + num8 < (int)slamConfiguration.MaxCode() * 3 - 1) ? (num12 + num8) : ((int)slamConfiguration.MaxCode() * 3 - 1));
+						num13 = (ushort)((num12 + num8 < slamConfiguration.MaxCode() * 3 - 1) ? (num12 + num8) : (slamConfiguration.MaxCode() * 3 - 1));
 					}
 					array3[num10 * 2] = num12;
 					array3[num10 * 2 + 1] = num13;
 					while (num12++ < num13)
 					{
-						num11 = pixels[(int)slamConfiguration.InDigits()[num12 % 3]][num12 / 3];
+						num11 = pixels[slamConfiguration.InDigits()[num12 % 3]][num12 / 3];
 						if (flag)
 						{
 							if (num11 > array[num10])
@@ -240,8 +240,8 @@ public sealed class SweepScanner
 					dataRow.SetField("Current", num2);
 					// Converts 12-bit counts to volts on a 2.5 V scale. For example, 4095 becomes
 					// 2.5 and 2048 becomes about 1.25.
-					dataRow.SetField("Strain +", Math.Round((double)array[k] * 2.5 / 4095.0, 3));
-					dataRow.SetField("Strain -", Math.Round((double)array[k + 1] * 2.5 / 4095.0, 3));
+					dataRow.SetField("Strain +", Math.Round(array[k] * 2.5 / 4095.0, 3));
+					dataRow.SetField("Strain -", Math.Round(array[k + 1] * 2.5 / 4095.0, 3));
 					dataRow.SetField("Sensor1", array2[k]);
 					dataRow.SetField("Sensor2", array2[k + 1]);
 					dataTable.Rows.Add(dataRow);
@@ -267,10 +267,10 @@ public sealed class SweepScanner
 			}
 			if (SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Linear)
 			{
-				return (uint)(SweepSettings.Frequency.Start.Hertz + (double)iteration * SweepSettings.Frequency.Inc.Hertz);
+				return (uint)(SweepSettings.Frequency.Start.Hertz + iteration * SweepSettings.Frequency.Inc.Hertz);
 			}
-			uint value = (uint)(SweepSettings.Frequency.Start.Hertz * Math.Pow(10.0, (float)iteration / (float)SweepSettings.Frequency.Decade));
-			if ((double)value > SweepSettings.Frequency.End.Hertz && (double)arg < SweepSettings.Frequency.End.Hertz)
+			uint value = (uint)(SweepSettings.Frequency.Start.Hertz * Math.Pow(10.0, iteration / (float)SweepSettings.Frequency.Decade));
+			if (value > SweepSettings.Frequency.End.Hertz && arg < SweepSettings.Frequency.End.Hertz)
 			{
 				return (uint)SweepSettings.Frequency.End.Hertz;
 			}

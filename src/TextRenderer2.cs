@@ -20,7 +20,7 @@ static class TextRenderer2
             }
             finally
             {
-                ((IDisposable)renderer).Dispose();
+                renderer.Dispose();
             }
         }
 

@@ -56,7 +56,7 @@ internal sealed class TrackingController : DeviceDriver
     public override short PhaseAngle(int value)
     {
         int lower = 1;
-        int upper = (int) byte.MaxValue;
+        int upper = byte.MaxValue;
         string argument = StringTable.Lookup(1354050432);
 
         if (value < lower || value > upper)
@@ -66,7 +66,7 @@ internal sealed class TrackingController : DeviceDriver
 
         using (var buffer = this.CreateCommand(CommandId.AdjustCDAC))
         {
-            buffer.WriteLongAsByte((long) value);
+            buffer.WriteLongAsByte(value);
             this.SendCommand(buffer);
         }
 
@@ -80,7 +80,7 @@ internal sealed class TrackingController : DeviceDriver
     public override void DutyCycle(int value)
     {
         int lower = 0;
-        int upper = (int) byte.MaxValue;
+        int upper = byte.MaxValue;
         string argument = StringTable.Lookup(1354050432);
 
         if (value < lower || value > upper)
@@ -90,7 +90,7 @@ internal sealed class TrackingController : DeviceDriver
 
         using (var buffer = this.CreateCommand(CommandId.SetDutyCycle))
         {
-            buffer.WriteInt16FromLong((long) value);
+            buffer.WriteInt16FromLong(value);
             this.SendCommand(buffer);
         }
     }
@@ -113,7 +113,7 @@ internal sealed class TrackingController : DeviceDriver
         {
             // Sent in steps of 100 as one byte: 2550 goes out as 25, and 150 as 1 because the
             // remainder is dropped.
-            buffer.WriteLongAsByte((long) (this.frequencySetting / 100));
+            buffer.WriteLongAsByte(this.frequencySetting / 100);
             this.SendCommand(buffer);
         }
     }
@@ -121,7 +121,7 @@ internal sealed class TrackingController : DeviceDriver
     public override void SlewRate(int value)
     {
         int lower = 0;
-        int upper = (int) byte.MaxValue;
+        int upper = byte.MaxValue;
         string argument = StringTable.Lookup(1354050432);
 
         if (value < lower || value > upper)
@@ -131,7 +131,7 @@ internal sealed class TrackingController : DeviceDriver
 
         using (var buffer = this.CreateCommand(CommandId.SlewAdjustment))
         {
-            buffer.WriteLongAsByte((long) value);
+            buffer.WriteLongAsByte(value);
             this.SendCommand(buffer);
         }
     }
@@ -183,7 +183,7 @@ internal sealed class TrackingController : DeviceDriver
                     {
                         float number;
                         if (float.TryParse(reader.ReadRawString(5), out number))
-                            this.table[(int) this.loadedCount++] = number;
+                            this.table[this.loadedCount++] = number;
                     }
                 }
                 break;

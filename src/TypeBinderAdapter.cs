@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
 
-[Scope((byte)1)]
-[Payload((byte)0)]
+[Scope(1)]
+[Payload(0)]
 internal sealed class TypeBinderAdapter : ISerializationBinder
 {
     public readonly SerializationBinder Binder;
@@ -12,7 +12,7 @@ internal sealed class TypeBinderAdapter : ISerializationBinder
         this.Binder = serializationBinder;
     }
 
-    public Type BindToType([Payload((byte)2)] string typeName, string assemblyName)
+    public Type BindToType([Payload(2)] string typeName, string assemblyName)
     {
         SerializationBinder obj = this.Binder;
         string text = typeName;
@@ -22,8 +22,8 @@ internal sealed class TypeBinderAdapter : ISerializationBinder
         return obj.BindToType(text, assemblyName2);
     }
 
-    [Scope((byte)2)]
-    public void BindToName([Payload((byte)1)] Type serializedType, out string assemblyName, out string typeName)
+    [Scope(2)]
+    public void BindToName([Payload(1)] Type serializedType, out string assemblyName, out string typeName)
     {
         SerializationBinder obj = this.Binder;
         Type serializedType2 = serializedType;

@@ -93,11 +93,11 @@ internal sealed class UIntValue : ObjectWrapper
         this.SetValue(Convert.ToUInt32(((BoolOption) value).Flag()));
         break;
       case ValueKind.Byte:
-        this.SetValue((uint) ((ByteValue) value).GetValue6());
+        this.SetValue(((ByteValue)value).GetValue6());
         break;
       case ValueKind.Char:
       {
-        this.SetValue((uint) ((Int64Value) value).Value());
+        this.SetValue(((Int64Value)value).Value());
         break;
       }
       case ValueKind.Int32:
@@ -109,7 +109,7 @@ internal sealed class UIntValue : ObjectWrapper
         break;
       }
       case ValueKind.Int16:
-        this.SetValue((uint) ((Int16Value) value).UnsignedValue());
+        this.SetValue(((Int16Value)value).UnsignedValue());
         break;
       case ValueKind.UInt32:
       {
@@ -125,7 +125,7 @@ internal sealed class UIntValue : ObjectWrapper
         this.SetValue((uint) ((ULongValue) value).GetValue3());
         break;
       case ValueKind.Enum:
-        this.SetValue(Convert.ToUInt32((object) ((EnumBox) value).Target));
+        this.SetValue(Convert.ToUInt32(((EnumBox)value).Target));
         break;
       case ValueKind.Object:
         this.SetValue(Convert.ToUInt32(((CktNode) value).Value()));
@@ -133,7 +133,7 @@ internal sealed class UIntValue : ObjectWrapper
       case ValueKind.IntPtr:
         // IntPtr goes through int first, so on 64-bit only the low 32 bits are kept when
         // unchecked.
-        this.SetValue((uint) (int) (IntPtr) ((IntPtrValue) value).Value());
+        this.SetValue((uint) (int)((IntPtrValue)value).Value());
         break;
       case ValueKind.UIntPtr:
       {

@@ -93,26 +93,26 @@ internal sealed class ULongValue : ObjectWrapper
 			this.SetValue((ulong)((SByteValue)value).SignedValue());
 			break;
 		case 6:
-			this.SetValue((ulong)((Int16Value)value).UnsignedValue());
+			this.SetValue(((Int16Value)value).UnsignedValue());
 			break;
 		case 9:
-			this.SetValue((ulong)((UIntValue)value).GetValue7());
+			this.SetValue(((UIntValue)value).GetValue7());
 			break;
 		case 13:
 			// A boolean becomes 1 or 0.
-			this.SetValue((ulong)Convert.ToByte(((BoolOption)value).Flag()));
+			this.SetValue(Convert.ToByte(((BoolOption)value).Flag()));
 			break;
 		case 14:
-			this.SetValue((ulong)((ByteValue)value).GetValue6());
+			this.SetValue(((ByteValue)value).GetValue6());
 			break;
 		case 15:
-			this.SetValue((ulong)((NativeIntValue)value).GetValue4());
+			this.SetValue(((NativeIntValue)value).GetValue4());
 			break;
 		case 19:
 			this.SetValue(((ULongValue)value).GetValue3());
 			break;
 		case 20:
-			this.SetValue((ulong)((Int64Value)value).Value());
+			this.SetValue(((Int64Value)value).Value());
 			break;
 		case 24:
 			this.SetValue((ulong)((FloatValue)value).Value());

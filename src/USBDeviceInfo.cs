@@ -32,8 +32,8 @@ public sealed class UsbDeviceInfo
 
         // Vendor and product IDs are widened to int so the public properties do not expose the
         // descriptor's types.
-        this._vid = (int)header.VendorID;
-        this._pid = (int)header.ProductID;
+        this._vid = header.VendorID;
+        this._pid = header.ProductID;
         this._manufacturer = manufacturer;
         this._product = product;
         this._serial = serial;

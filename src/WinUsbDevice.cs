@@ -171,7 +171,7 @@ internal sealed class WinUsbDevice : IDisposable
         setupPacket.Index = index;
         setupPacket.Length = length;
 
-        if (!WinUsbDevice.WinUsb_ControlTransfer(this.handle, setupPacket, buffer, (uint)length, ref num, IntPtr.Zero))
+        if (!WinUsbDevice.WinUsb_ControlTransfer(this.handle, setupPacket, buffer, length, ref num, IntPtr.Zero))
 		{
 			throw DeviceException.FromLastError(StringTable.Lookup(1354056615));
 		}
@@ -346,7 +346,7 @@ internal sealed class WinUsbDevice : IDisposable
 		// Pack pins the buffer until Free is called, so the native side can write into it safely
 		// while the transfer runs.
 		ptr = overlapped.Pack(new IOCompletionCallback(this._TransferCompleted), buffer);
-		bool success = WinUsbDevice.WinUsb_ControlTransfer(this.handle, setupPacket, buffer, (uint)length, ref num, ptr);
+		bool success = WinUsbDevice.WinUsb_ControlTransfer(this.handle, setupPacket, buffer, length, ref num, ptr);
 		this.Transfer_Callback(success, StringTable.Lookup(1354056122), ptr, result, (int)num);
 	}
     /// <summary>

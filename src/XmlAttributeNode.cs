@@ -29,6 +29,6 @@ internal sealed class XmlAttributeNode : NodeAdapter
 		if (GetAttribute().Parent == null)
 			return null;
 
-		return NodeFactory.Create((XObject)GetAttribute().Parent);
+		return NodeFactory.Create(GetAttribute().Parent);
 	}
 }

@@ -10,7 +10,7 @@ internal sealed class XmlDocumentBuilder : NodeFactory, IXmlDocumentHolder, IXml
 	}
 
 	private global::System.Xml.Linq.XDocument GetDocument() {
-		return (global::System.Xml.Linq.XDocument)(((NodeAdapter)this).WrappedObject());
+		return (global::System.Xml.Linq.XDocument)(this.WrappedObject());
 	}
 
 	/// <summary>
@@ -82,13 +82,13 @@ internal sealed class XmlDocumentBuilder : NodeFactory, IXmlDocumentHolder, IXml
 
 	public IXmlAttributeContainer CreateAttribute(global::System.String aname, global::System.String value)
 	{
-		return new XmlAttributeNode(new global::System.Xml.Linq.XAttribute(aname, (global::System.Object) value));
+		return new XmlAttributeNode(new global::System.Xml.Linq.XAttribute(aname, value));
 	}
 
 	public IXmlAttributeContainer CreateQualifiedAttribute(global::System.String qualifiedName, global::System.String namespaceUri, global::System.String value)
 	{
 		global::System.Xml.Linq.XName name = global::System.Xml.Linq.XName.Get(NameHelper.GetSuffix(qualifiedName), namespaceUri);
-		return new XmlAttributeNode(new global::System.Xml.Linq.XAttribute(name, (global::System.Object) value));
+		return new XmlAttributeNode(new global::System.Xml.Linq.XAttribute(name, value));
 	}
 	
 	public IXmlElement GetRootElement() {
