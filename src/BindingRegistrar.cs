@@ -11,12 +11,12 @@ internal static class BindingRegistrar
         controller.ApplyNotice(new RangeKey(button), command);
     }
 
-    public static void Register(ChartController controller, ChartMouseButton button, Context2 flags, ValueHolder<ItemHolder> command)
+    public static void Register(ChartController controller, ChartMouseButton button, ChartModifierKeys flags, ValueHolder<ItemHolder> command)
     {
         controller.ApplyNotice(new RangeKey(button, flags), command);
     }
 
-    public static void Register(ChartController controller, ChartMouseButton button, Context2 flags, int clickCount, ValueHolder<ItemHolder> command)
+    public static void Register(ChartController controller, ChartMouseButton button, ChartModifierKeys flags, int clickCount, ValueHolder<ItemHolder> command)
     {
         controller.ApplyNotice(new RangeKey(button, flags, clickCount), command);
     }
@@ -26,7 +26,7 @@ internal static class BindingRegistrar
         controller.ApplyBfeResult(new ScopeKey(key), command);
     }
 
-    public static void Register(ChartController controller, ColorSource key, Context2 flags, ValueHolder<ProviderHolder> command)
+    public static void Register(ChartController controller, ColorSource key, ChartModifierKeys flags, ValueHolder<ProviderHolder> command)
     {
         controller.ApplyBfeResult(new ScopeKey(key, flags), command);
     }
@@ -36,7 +36,7 @@ internal static class BindingRegistrar
         controller.ApplyBofResult(new ComparableKey(), command);
     }
 
-    public static void Register(ChartController controller, Context2 flags, ValueHolder<IndexHolder> command)
+    public static void Register(ChartController controller, ChartModifierKeys flags, ValueHolder<IndexHolder> command)
     {
         controller.ApplyBofResult(new ComparableKey(flags), command);
     }

@@ -7,7 +7,7 @@ using System;
 internal class ChartEventArgs : EventArgs
 {
     private bool active;
-    private Context2 flags;
+    private ChartModifierKeys flags;
 
     public bool IsActive()
     {
@@ -19,19 +19,19 @@ internal class ChartEventArgs : EventArgs
         active = value;
     }
 
-    public Context2 Flags()
+    public ChartModifierKeys Flags()
     {
         return flags;
     }
 
-    public void SetFlags(Context2 value)
+    public void SetFlags(ChartModifierKeys value)
     {
         flags = value;
     }
 
-    /// <summary>Whether Control (Level1) is held.</summary>
+    /// <summary>Whether Control is held.</summary>
     public bool HasFirstFlag()
     {
-        return (flags & Context2.Level1) != 0;
+        return (flags & ChartModifierKeys.Control) != 0;
     }
 }

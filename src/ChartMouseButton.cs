@@ -1,13 +1,13 @@
 /// <summary>
-/// The mouse button of a chart mouse-down event (ItemHolder.Target): Kind1 left, Kind2 middle,
-/// Kind3 right, Kind4 and Kind5 the first and second extra buttons.
+/// The mouse button of a chart mouse-down event (ItemHolder.Target); XButton1 and XButton2 are the
+/// first and second extra buttons.
 /// </summary>
 internal enum ChartMouseButton
 {
-    Kind0,
-    Kind1,
-    Kind2,
-    Kind3,
-    Kind4,
-    Kind5
+    None,
+    Left,
+    Middle,
+    Right,
+    XButton1,
+    XButton2
 }

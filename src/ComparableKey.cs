@@ -3,16 +3,16 @@
 /// </summary>
 internal sealed class ComparableKey : EquatableBase
 {
-	private Context2 key;
+	private ChartModifierKeys key;
 
-	public ComparableKey(Context2 value = default) => Key(value);
+	public ComparableKey(ChartModifierKeys value = default) => Key(value);
 
-	public Context2 Key()
+	public ChartModifierKeys Key()
 	{
 		return key;
 	}
 
-	private void Key(Context2 value)
+	private void Key(ChartModifierKeys value)
 	{
 		key = value;
 	}

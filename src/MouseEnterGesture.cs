@@ -3,9 +3,9 @@
 /// </summary>
 internal sealed class MouseEnterGesture : EquatableBase
 {
-    private readonly Context2 flags;
+    private readonly ChartModifierKeys flags;
 
-    public MouseEnterGesture(Context2 flags = default(Context2))
+    public MouseEnterGesture(ChartModifierKeys flags = default(ChartModifierKeys))
     {
         this.flags = flags;
     }

@@ -4,23 +4,23 @@
 /// </summary>
 internal sealed class RangeKey : EquatableBase
 {
-    private Context2 start;
+    private ChartModifierKeys start;
     private ChartMouseButton end;
     private int step;
 
-    public RangeKey(ChartMouseButton end, Context2 start = default(Context2), int step = 1)
+    public RangeKey(ChartMouseButton end, ChartModifierKeys start = default(ChartModifierKeys), int step = 1)
     {
         this.SetEnd(end);
         this.SetStart(start);
         this.SetStep(step);
     }
 
-    public Context2 GetStart()
+    public ChartModifierKeys GetStart()
     {
         return this.start;
     }
 
-    private void SetStart(Context2 value)
+    private void SetStart(ChartModifierKeys value)
     {
         this.start = value;
     }

@@ -1,14 +1,14 @@
 internal sealed class ScopeKey : EquatableBase {
-    private Context2 context;
+    private ChartModifierKeys context;
     private ColorSource scope;
     /// <summary>
-    /// Context defaults to default(Context2) when omitted.
+    /// Context defaults to no modifier keys when omitted.
     /// </summary>
-    public ScopeKey(ColorSource scope, Context2 context = default(Context2)) {
+    public ScopeKey(ColorSource scope, ChartModifierKeys context = default(ChartModifierKeys)) {
         Scope = scope;
         Context = context;
     }
-    public Context2 Context {
+    public ChartModifierKeys Context {
         get { return context; }
         set { context = value; }
     }

@@ -257,21 +257,21 @@ namespace OxyPlot.WindowsForms
             return info;
         }
 
-        private static Context2 Flags()
+        private static ChartModifierKeys Flags()
         {
             Keys keys = ModifierKeys;
-            Context2 flags = Context2.Level0;
+            ChartModifierKeys flags = ChartModifierKeys.None;
             if ((keys & Keys.Control) != 0)
             {
-                flags |= Context2.Level1;
+                flags |= ChartModifierKeys.Control;
             }
             if ((keys & Keys.Alt) != 0)
             {
-                flags |= Context2.Level2;
+                flags |= ChartModifierKeys.Alt;
             }
             if ((keys & Keys.Shift) != 0)
             {
-                flags |= Context2.Level4;
+                flags |= ChartModifierKeys.Shift;
             }
             return flags;
         }
@@ -280,12 +280,12 @@ namespace OxyPlot.WindowsForms
         {
             switch (button)
             {
-                case MouseButtons.Left: return ChartMouseButton.Kind1;
-                case MouseButtons.Middle: return ChartMouseButton.Kind2;
-                case MouseButtons.Right: return ChartMouseButton.Kind3;
-                case MouseButtons.XButton1: return ChartMouseButton.Kind4;
-                case MouseButtons.XButton2: return ChartMouseButton.Kind5;
-                default: return ChartMouseButton.Kind0;
+                case MouseButtons.Left: return ChartMouseButton.Left;
+                case MouseButtons.Middle: return ChartMouseButton.Middle;
+                case MouseButtons.Right: return ChartMouseButton.Right;
+                case MouseButtons.XButton1: return ChartMouseButton.XButton1;
+                case MouseButtons.XButton2: return ChartMouseButton.XButton2;
+                default: return ChartMouseButton.None;
             }
         }
 

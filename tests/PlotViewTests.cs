@@ -123,7 +123,7 @@ public class PlotViewTests
             var wheel = new IndexHolder();
             wheel.SetPosition(center);
             wheel.SetIndex(120);
-            wheel.SetFlags(Context2.Level1);
+            wheel.SetFlags(ChartModifierKeys.Control);
             Assert.True(controller.DispatchBof(view, wheel));
             Assert.Equal((max - min) / 1.036, x.GetActualMaximum() - x.GetActualMinimum(), 6);
 
