@@ -21,12 +21,12 @@ internal static class BindingRegistrar
         controller.ApplyNotice(new RangeKey(button, flags, clickCount), command);
     }
 
-    public static void Register(ChartController controller, ColorSource key, ValueHolder<ProviderHolder> command)
+    public static void Register(ChartController controller, ChartKey key, ValueHolder<ProviderHolder> command)
     {
         controller.ApplyBfeResult(new ScopeKey(key), command);
     }
 
-    public static void Register(ChartController controller, ColorSource key, ChartModifierKeys flags, ValueHolder<ProviderHolder> command)
+    public static void Register(ChartController controller, ChartKey key, ChartModifierKeys flags, ValueHolder<ProviderHolder> command)
     {
         controller.ApplyBfeResult(new ScopeKey(key, flags), command);
     }

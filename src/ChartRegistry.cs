@@ -15,23 +15,23 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartMouseButton.Middle, ChartModifierKeys.None, 2, ActionRegistry.GetActBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, 2, ActionRegistry.GetActBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, 2, ActionRegistry.GetActBindingOne());
-        BindingRegistrar.Register(this, ColorSource.Source15, ActionRegistry.GetBfeBindingOne());
-        BindingRegistrar.Register(this, ColorSource.Source17, ChartModifierKeys.ControlAlt, ActionRegistry.GetBfeBindingThree());
-        BindingRegistrar.Register(this, ColorSource.Source32, ChartModifierKeys.ControlAlt, ActionRegistry.GetBfeBindingTwo());
-        BindingRegistrar.Register(this, ColorSource.Source7, ActionRegistry.GetBfeBindingOne());
+        BindingRegistrar.Register(this, ChartKey.A, ActionRegistry.GetBfeBindingOne());
+        BindingRegistrar.Register(this, ChartKey.C, ChartModifierKeys.ControlAlt, ActionRegistry.GetBfeBindingThree());
+        BindingRegistrar.Register(this, ChartKey.R, ChartModifierKeys.ControlAlt, ActionRegistry.GetBfeBindingTwo());
+        BindingRegistrar.Register(this, ChartKey.Home, ActionRegistry.GetBfeBindingOne());
         // Besides the per-key entries, this sets the fallback binding that is used when a key has
         // no entry of its own.
         SetBinding(new DefaultBindingKey(), ActionRegistry.GetBfeBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Right, ActionRegistry.GetTickBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Alt, ActionRegistry.GetTickBindingOne());
-        BindingRegistrar.Register(this, ColorSource.Source11, ActionRegistry.GetBfeBindingFour());
-        BindingRegistrar.Register(this, ColorSource.Source12, ActionRegistry.GetBfeBindingFive());
-        BindingRegistrar.Register(this, ColorSource.Source9, ActionRegistry.GetBfeBindingSix());
-        BindingRegistrar.Register(this, ColorSource.Source10, ActionRegistry.GetBfeBindingSeven());
-        BindingRegistrar.Register(this, ColorSource.Source11, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingEight());
-        BindingRegistrar.Register(this, ColorSource.Source12, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingNine());
-        BindingRegistrar.Register(this, ColorSource.Source9, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingTen());
-        BindingRegistrar.Register(this, ColorSource.Source10, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingEleven());
+        BindingRegistrar.Register(this, ChartKey.Left, ActionRegistry.GetBfeBindingFour());
+        BindingRegistrar.Register(this, ChartKey.Right, ActionRegistry.GetBfeBindingFive());
+        BindingRegistrar.Register(this, ChartKey.Up, ActionRegistry.GetBfeBindingSix());
+        BindingRegistrar.Register(this, ChartKey.Down, ActionRegistry.GetBfeBindingSeven());
+        BindingRegistrar.Register(this, ChartKey.Left, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingEight());
+        BindingRegistrar.Register(this, ChartKey.Right, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingNine());
+        BindingRegistrar.Register(this, ChartKey.Up, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingTen());
+        BindingRegistrar.Register(this, ChartKey.Down, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingEleven());
         BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ActionRegistry.GetTickBindingFour());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Control, ActionRegistry.GetTickBindingThree());
@@ -41,15 +41,15 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartMouseButton.XButton2, ActionRegistry.GetActBindingSix());
         BindingRegistrar.Register(this, ActionRegistry.GetBarBindingOne());
         BindingRegistrar.Register(this, ChartModifierKeys.Control, ActionRegistry.GetBarBindingTwo());
-        BindingRegistrar.Register(this, ColorSource.Source61, ActionRegistry.GetBfeBindingTwelve());
-        BindingRegistrar.Register(this, ColorSource.Source62, ActionRegistry.GetBfeBindingThirteen());
-        // Sources 13 and 14 share their handlers with sources 61 and 62, both with no level and at
+        BindingRegistrar.Register(this, ChartKey.Add, ActionRegistry.GetBfeBindingTwelve());
+        BindingRegistrar.Register(this, ChartKey.Subtract, ActionRegistry.GetBfeBindingThirteen());
+        // PageUp and PageDown share their handlers with Add and Subtract, both with no modifier and with
         // ChartModifierKeys.Control.
-        BindingRegistrar.Register(this, ColorSource.Source13, ActionRegistry.GetBfeBindingTwelve());
-        BindingRegistrar.Register(this, ColorSource.Source14, ActionRegistry.GetBfeBindingThirteen());
-        BindingRegistrar.Register(this, ColorSource.Source61, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFourteen());
-        BindingRegistrar.Register(this, ColorSource.Source62, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFifteen());
-        BindingRegistrar.Register(this, ColorSource.Source13, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFourteen());
-        BindingRegistrar.Register(this, ColorSource.Source14, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFifteen());
+        BindingRegistrar.Register(this, ChartKey.PageUp, ActionRegistry.GetBfeBindingTwelve());
+        BindingRegistrar.Register(this, ChartKey.PageDown, ActionRegistry.GetBfeBindingThirteen());
+        BindingRegistrar.Register(this, ChartKey.Add, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFourteen());
+        BindingRegistrar.Register(this, ChartKey.Subtract, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFifteen());
+        BindingRegistrar.Register(this, ChartKey.PageUp, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFourteen());
+        BindingRegistrar.Register(this, ChartKey.PageDown, ChartModifierKeys.Control, ActionRegistry.GetBfeBindingFifteen());
     }
 }

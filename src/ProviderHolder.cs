@@ -3,17 +3,17 @@
 /// </summary>
 internal sealed class ProviderHolder : ChartEventArgs
 {
-    private ColorSource _provider;
+    private ChartKey _provider;
 
     /// <summary>
     /// Returns whatever was last set, or null if nothing has been set.
     /// </summary>
-    public ColorSource Provider()
+    public ChartKey Provider()
     {
         return _provider;
     }
 
-    public void SetProvider(ColorSource provider)
+    public void SetProvider(ChartKey provider)
     {
         _provider = provider;
     }

@@ -1,10 +1,10 @@
 internal sealed class ScopeKey : EquatableBase {
     private ChartModifierKeys context;
-    private ColorSource scope;
+    private ChartKey scope;
     /// <summary>
     /// Context defaults to no modifier keys when omitted.
     /// </summary>
-    public ScopeKey(ColorSource scope, ChartModifierKeys context = default(ChartModifierKeys)) {
+    public ScopeKey(ChartKey scope, ChartModifierKeys context = default(ChartModifierKeys)) {
         Scope = scope;
         Context = context;
     }
@@ -12,7 +12,7 @@ internal sealed class ScopeKey : EquatableBase {
         get { return context; }
         set { context = value; }
     }
-    public ColorSource Scope {
+    public ChartKey Scope {
         get { return scope; }
         set { scope = value; }
     }

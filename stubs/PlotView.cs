@@ -224,7 +224,7 @@ namespace OxyPlot.WindowsForms
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
-            ColorSource? key = ToKey(e.KeyCode);
+            ChartKey? key = ToKey(e.KeyCode);
             if (key == null)
             {
                 return;
@@ -290,24 +290,24 @@ namespace OxyPlot.WindowsForms
         }
 
         /// <summary>The chart key of a key the controller binds; null for the others.</summary>
-        private static ColorSource? ToKey(Keys key)
+        private static ChartKey? ToKey(Keys key)
         {
             switch (key)
             {
-                case Keys.Home: return ColorSource.Source7;
-                case Keys.Up: return ColorSource.Source9;
-                case Keys.Down: return ColorSource.Source10;
-                case Keys.Left: return ColorSource.Source11;
-                case Keys.Right: return ColorSource.Source12;
-                case Keys.PageUp: return ColorSource.Source13;
-                case Keys.PageDown: return ColorSource.Source14;
-                case Keys.A: return ColorSource.Source15;
-                case Keys.C: return ColorSource.Source17;
-                case Keys.R: return ColorSource.Source32;
+                case Keys.Home: return ChartKey.Home;
+                case Keys.Up: return ChartKey.Up;
+                case Keys.Down: return ChartKey.Down;
+                case Keys.Left: return ChartKey.Left;
+                case Keys.Right: return ChartKey.Right;
+                case Keys.PageUp: return ChartKey.PageUp;
+                case Keys.PageDown: return ChartKey.PageDown;
+                case Keys.A: return ChartKey.A;
+                case Keys.C: return ChartKey.C;
+                case Keys.R: return ChartKey.R;
                 case Keys.Add:
-                case Keys.Oemplus: return ColorSource.Source61;
+                case Keys.Oemplus: return ChartKey.Add;
                 case Keys.Subtract:
-                case Keys.OemMinus: return ColorSource.Source62;
+                case Keys.OemMinus: return ChartKey.Subtract;
                 default: return null;
             }
         }
