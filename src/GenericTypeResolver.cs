@@ -45,18 +45,18 @@ internal static partial class GenericTypeResolver
 			GenericTypeResolver.SingleNameFilter filter = new GenericTypeResolver.SingleNameFilter();
 			Type genericTypeDefinition = sourceType.GetGenericTypeDefinition();
 			filter.TargetDefinitionName = genericTypeDefinition.FullName;
-			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.SingleArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.ffy));
+			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.SingleArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.MatchesDefinitionName));
 			if (entry != null)
 			{
 				// Both types are loaded from the assembly returned by qro for the definition. If
 				// either is missing, the method returns false instead of throwing.
-				Type type = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgf());
-				Type type2 = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgg());
+				Type type = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.TargetTypeName());
+				Type type2 = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.MethodsTypeName());
 				if (type != null && type2 != null)
 				{
 					// The filter delegate is created lazily and cached in a static field, so it is
 					// shared across calls.
-					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.SingleArgFilter ?? (GenericTypeResolver.DelegateCache.SingleArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.ffv)));
+					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.SingleArgFilter ?? (GenericTypeResolver.DelegateCache.SingleArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.IsSingleArgRangeFactory)));
 					if (methodInfo != null)
 					{
 						resolvedType = type.MakeGenericType(new Type[]
@@ -94,14 +94,14 @@ internal static partial class GenericTypeResolver
 			GenericTypeResolver.PairNameFilter filter = new GenericTypeResolver.PairNameFilter();
 			Type genericTypeDefinition = sourceType.GetGenericTypeDefinition();
 			filter.PairDefinitionName = genericTypeDefinition.FullName;
-			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.PairArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.fga));
+			GenericTypeResolver.ResolverEntry entry = GenericTypeResolver.PairArgResolvers.FirstOrDefault(new Func<GenericTypeResolver.ResolverEntry, bool>(filter.MatchesDefinitionName));
 			if (entry != null)
 			{
-				Type type = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgf());
-				Type type2 = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.fgg());
+				Type type = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.TargetTypeName());
+				Type type2 = ReflectionHelper.GetAssembly(genericTypeDefinition).GetType(entry.MethodsTypeName());
 				if (type != null && type2 != null)
 				{
-					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.PairArgFilter ?? (GenericTypeResolver.DelegateCache.PairArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.ffw)));
+					MethodInfo methodInfo = type2.GetMethods().FirstOrDefault(GenericTypeResolver.DelegateCache.PairArgFilter ?? (GenericTypeResolver.DelegateCache.PairArgFilter = new Func<MethodInfo, bool>(GenericTypeResolver.DelegateCache.Instance.IsPairArgRangeFactory)));
 					if (methodInfo != null)
 					{
 						resolvedType = type.MakeGenericType(new Type[]
@@ -138,14 +138,14 @@ internal static partial class GenericTypeResolver
 
 		/// <summary>
 		/// The factory method takes the items as one sequence and has one type parameter for a
-		/// list or set (ffv), two for a dictionary (ffw).
+		/// list or set (IsSingleArgRangeFactory), two for a dictionary (IsPairArgRangeFactory).
 		/// </summary>
-		internal bool ffv(MethodInfo method)
+		internal bool IsSingleArgRangeFactory(MethodInfo method)
 		{
 			return IsRangeFactory(method, 1);
 		}
 
-		internal bool ffw(MethodInfo method)
+		internal bool IsPairArgRangeFactory(MethodInfo method)
 		{
 			return IsRangeFactory(method, 2);
 		}
@@ -170,26 +170,26 @@ internal static partial class GenericTypeResolver
 		/// </summary>
 		public ResolverEntry(string definitionName, string targetTypeName, string methodsTypeName)
 		{
-			this.fge(definitionName);
-			this.fgf(targetTypeName);
-			this.fgg(methodsTypeName);
+			this.DefinitionName(definitionName);
+			this.TargetTypeName(targetTypeName);
+			this.MethodsTypeName(methodsTypeName);
 		}
 
-		private string fgb;
-		private string fgc;
-		private string fgd;
+		private string definitionName;
+		private string targetTypeName;
+		private string methodsTypeName;
 
-		public string fge() => fgb;
+		public string DefinitionName() => definitionName;
 
-		private void fge(string value) => fgb = value;
+		private void DefinitionName(string value) => definitionName = value;
 
-		public string fgf() => fgc;
+		public string TargetTypeName() => targetTypeName;
 
-		private void fgf(string value) => fgc = value;
+		private void TargetTypeName(string value) => targetTypeName = value;
 
-		public string fgg() => fgd;
+		public string MethodsTypeName() => methodsTypeName;
 
-		private void fgg(string value) => fgd = value;
+		private void MethodsTypeName(string value) => methodsTypeName = value;
 	}
 
 	private sealed partial class SingleNameFilter
@@ -197,9 +197,9 @@ internal static partial class GenericTypeResolver
 		[Payload(0)]
 		public string TargetDefinitionName;
 
-		internal bool ffy(GenericTypeResolver.ResolverEntry entry)
+		internal bool MatchesDefinitionName(GenericTypeResolver.ResolverEntry entry)
 		{
-			return entry.fge() == TargetDefinitionName;
+			return entry.DefinitionName() == TargetDefinitionName;
 		}
 	}
 
@@ -208,9 +208,9 @@ internal static partial class GenericTypeResolver
 		[Payload(0)]
 		public string PairDefinitionName;
 
-		internal bool fga(GenericTypeResolver.ResolverEntry entry)
+		internal bool MatchesDefinitionName(GenericTypeResolver.ResolverEntry entry)
 		{
-			return entry.fge() == PairDefinitionName;
+			return entry.DefinitionName() == PairDefinitionName;
 		}
 	}
 }
