@@ -27,7 +27,7 @@ internal static partial class FormatHelpers
         // Named items are replaced from the single argument first; the result then goes through
         // string.Format, so any braces left in it must be valid format items for the given
         // parameters.
-        string result = PossibleFormatItems.Replace(format, new MatchEvaluator(context.mlj));
+        string result = PossibleFormatItems.Replace(format, new MatchEvaluator(context.ReplaceFormatItem));
 
         result = string.Format(context.Provider, result, parameters);
 
@@ -71,10 +71,10 @@ internal static partial class FormatHelpers
         // enumerated; -2 is the initial state passed to the enumerator.
         return new FormatEnumerator(-2)
         {
-            mls = thing,
-            mlq = start,
-            mlo = end,
-            mlu = provider,
+            Values = thing,
+            PropertyPath = start,
+            Format = end,
+            Provider = provider,
         };
     }
 
@@ -109,7 +109,7 @@ internal static partial class FormatHelpers
         /// (if any) is the format, colon included. An item that is a number is left for
         /// string.Format; an unknown member gives empty text.
         /// </summary>
-        public string mlj(Match match)
+        public string ReplaceFormatItem(Match match)
         {
             string name = match.Groups[1].Value;
             if (name.Length > 0 && char.IsDigit(name[0]))
@@ -126,18 +126,18 @@ internal static partial class FormatHelpers
     }
 
     /// <summary>
-    /// The sequence Join returns: FormatValues over mls, each item's property path mlq (the item
-    /// itself when none is named) formatted with Label(mlo) in the culture mlu.
+    /// The sequence Join returns: FormatValues over Values, each item's property path PropertyPath (the item
+    /// itself when none is named) formatted with Label(Format) in the culture Provider.
     /// </summary>
     private sealed class FormatEnumerator : IEnumerable<string>
     {
-        public IEnumerable mls;
+        public IEnumerable Values;
 
-        public string mlq;
+        public string PropertyPath;
 
-        public string mlo;
+        public string Format;
 
-        public IFormatProvider mlu;
+        public IFormatProvider Provider;
 
         public FormatEnumerator(int state)
         {
@@ -145,7 +145,7 @@ internal static partial class FormatHelpers
 
         public IEnumerator<string> GetEnumerator()
         {
-            return FormatValues(mls, mlo, mlq, mlu).GetEnumerator();
+            return FormatValues(Values, Format, PropertyPath, Provider).GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
