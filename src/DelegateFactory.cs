@@ -70,14 +70,14 @@ internal static partial class DelegateFactory
         // InvalidCastException.
         PropertyInfo propertyInfo = (PropertyInfo)memberInfo;
         DataMemberAttribute? result = CachedConverter<DataMemberAttribute>.ConvertValue(propertyInfo);
-        if (result == null && ReflectionHelper3.hxp(propertyInfo))
+        if (result == null && ReflectionHelper3.IsVirtual(propertyInfo))
         {
             // If the property has no DataMember attribute, the declaring types are searched until
             // one is found.
             for (Type? declaringType = propertyInfo.DeclaringType; result == null && declaringType != null; declaringType = ReflectionHelper.GetBaseType(declaringType))
             {
-                PropertyInfo? baseProperty = (PropertyInfo?)ReflectionHelper3.hxp(declaringType, propertyInfo);
-                if (baseProperty != null && ReflectionHelper3.hxp(baseProperty))
+                PropertyInfo? baseProperty = (PropertyInfo?)ReflectionHelper3.FindMatchingMember(declaringType, propertyInfo);
+                if (baseProperty != null && ReflectionHelper3.IsVirtual(baseProperty))
                 {
                     result = CachedConverter<DataMemberAttribute>.ConvertValue(baseProperty);
                 }
@@ -164,7 +164,7 @@ internal static partial class DelegateFactory
 
     private static Type? GetAssociatedMetadataType(Type type)
     {
-        foreach (Attribute attribute in ReflectionHelper3.hxp(type, null, true))
+        foreach (Attribute attribute in ReflectionHelper3.GetAttributes(type, null, true))
         {
             Type attributeType = attribute.GetType();
             // The attribute is matched by full name, and the first match is the one used.
@@ -191,20 +191,20 @@ internal static partial class DelegateFactory
         Type? metadataType = GetMetadataType(type);
         if (metadataType != null)
         {
-            attribute = ReflectionHelper3.hxq<T>(metadataType, true);
+            attribute = ReflectionHelper3.GetAttribute<T>(metadataType, true);
             if ((object?)attribute != null)
             {
                 return attribute;
             }
         }
-        attribute = ReflectionHelper3.hxq<T>(type, true);
+        attribute = ReflectionHelper3.GetAttribute<T>(type, true);
         if ((object?)attribute != null)
         {
             return attribute;
         }
         foreach (Type @interface in type.GetInterfaces())
         {
-            attribute = ReflectionHelper3.hxq<T>(@interface, true);
+            attribute = ReflectionHelper3.GetAttribute<T>(@interface, true);
             if ((object?)attribute != null)
             {
                 return attribute;
@@ -221,17 +221,17 @@ internal static partial class DelegateFactory
         Type? metadataType = GetMetadataType(memberInfo.DeclaringType!);
         if (metadataType != null)
         {
-            MemberInfo? metadataMember = ReflectionHelper3.hxp(metadataType, memberInfo);
+            MemberInfo? metadataMember = ReflectionHelper3.FindMatchingMember(metadataType, memberInfo);
             if (metadataMember != null)
             {
-                attribute = ReflectionHelper3.hxq<T>(metadataMember, true);
+                attribute = ReflectionHelper3.GetAttribute<T>(metadataMember, true);
                 if ((object?)attribute != null)
                 {
                     return attribute;
                 }
             }
         }
-        attribute = ReflectionHelper3.hxq<T>(memberInfo, true);
+        attribute = ReflectionHelper3.GetAttribute<T>(memberInfo, true);
         if ((object?)attribute != null)
         {
             return attribute;
@@ -240,10 +240,10 @@ internal static partial class DelegateFactory
         {
             foreach (Type @interface in memberInfo.DeclaringType.GetInterfaces())
             {
-                MemberInfo? interfaceMember = ReflectionHelper3.hxp(@interface, memberInfo);
+                MemberInfo? interfaceMember = ReflectionHelper3.FindMatchingMember(@interface, memberInfo);
                 if (interfaceMember != null)
                 {
-                    attribute = ReflectionHelper3.hxq<T>(interfaceMember, true);
+                    attribute = ReflectionHelper3.GetAttribute<T>(interfaceMember, true);
                     if ((object?)attribute != null)
                     {
                         return attribute;
@@ -257,12 +257,12 @@ internal static partial class DelegateFactory
     public static bool IsNonSerialized(object provider)
     {
         // Only attributes declared directly count, because inherited ones are not searched.
-        return ReflectionHelper3.hxq<NonSerializedAttribute>(provider, false) != null;
+        return ReflectionHelper3.GetAttribute<NonSerializedAttribute>(provider, false) != null;
     }
 
     public static bool GetAttributeOf(object provider)
     {
-        return ReflectionHelper3.hxq<SerializableAttribute>(provider, false) != null;
+        return ReflectionHelper3.GetAttribute<SerializableAttribute>(provider, false) != null;
     }
 
     public static T? GetAttributeOf<T>(object provider) where T : Attribute
@@ -277,7 +277,7 @@ internal static partial class DelegateFactory
         {
             return GetAttributeFromMember<T>(memberInfo);
         }
-        return ReflectionHelper3.hxq<T>(provider, true);
+        return ReflectionHelper3.GetAttribute<T>(provider, true);
     }
 
     [SecuritySafeCritical]

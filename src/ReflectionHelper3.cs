@@ -23,7 +23,7 @@ internal static class ReflectionHelper3
     /// Splits "Type, Assembly" at the first comma outside brackets into the assembly name and the
     /// type name; with no such comma the assembly name is null.
     /// </summary>
-    public static TypeNamePair<string, string> qqb(string fullyQualifiedTypeName)
+    public static TypeNamePair<string, string> SplitAssemblyQualifiedName(string fullyQualifiedTypeName)
     {
         int depth = 0;
         for (int i = 0; i < fullyQualifiedTypeName.Length; i++)
@@ -65,7 +65,7 @@ internal static class ReflectionHelper3
     /// <summary>
     /// True when the property's getter or setter is virtual.
     /// </summary>
-    public static bool hxp(PropertyInfo propertyInfo)
+    public static bool IsVirtual(PropertyInfo propertyInfo)
     {
         MethodInfo method = propertyInfo.GetGetMethod(true) ?? propertyInfo.GetSetMethod(true);
         return method != null && method.IsVirtual;
@@ -75,7 +75,7 @@ internal static class ReflectionHelper3
     /// The member of the given type with the same name (and, for properties, the same index
     /// parameters) as memberInfo, or null.
     /// </summary>
-    public static MemberInfo hxp(Type targetType, MemberInfo memberInfo)
+    public static MemberInfo FindMatchingMember(Type targetType, MemberInfo memberInfo)
     {
         const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         if (memberInfo is PropertyInfo property)
@@ -91,7 +91,7 @@ internal static class ReflectionHelper3
     /// The attributes on a type, member, parameter or assembly, only those of attributeType when
     /// it is given.
     /// </summary>
-    public static Attribute[] hxp(object provider, Type attributeType, bool inherit)
+    public static Attribute[] GetAttributes(object provider, Type attributeType, bool inherit)
     {
         Type wanted = attributeType ?? typeof(Attribute);
         switch (provider)
@@ -114,9 +114,9 @@ internal static class ReflectionHelper3
     /// <summary>
     /// The first attribute of type T on the provider, or null.
     /// </summary>
-    public static T hxq<T>(object provider, bool inherit) where T : Attribute
+    public static T GetAttribute<T>(object provider, bool inherit) where T : Attribute
     {
-        Attribute[] attributes = hxp(provider, typeof(T), inherit);
+        Attribute[] attributes = GetAttributes(provider, typeof(T), inherit);
         return attributes.Length > 0 ? (T)attributes[0] : null;
     }
 

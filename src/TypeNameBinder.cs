@@ -27,8 +27,8 @@ internal sealed class TypeNameBinder : SerializationBinder, ISerializationBinder
     {
         System.Reflection.Assembly assembly;
         string typeName;
-        var assemblyName = typeNamePair.dkv;
-        typeName = typeNamePair.dkw;
+        var assemblyName = typeNamePair.AssemblyName;
+        typeName = typeNamePair.TypeName;
         if (assemblyName != null)
         {
             // A partial-name load is tried first. If it fails, the loaded assemblies are scanned
@@ -110,7 +110,7 @@ internal sealed class TypeNameBinder : SerializationBinder, ISerializationBinder
             depth--;
             if (depth != 0)
                 continue;
-            var argumentName = ReflectionHelper3.qqb(typeName.Substring(argumentStart, index - argumentStart));
+            var argumentName = ReflectionHelper3.SplitAssemblyQualifiedName(typeName.Substring(argumentStart, index - argumentStart));
             // Each argument is resolved through the cache, so nested generic arguments recurse.
             typeArguments.Add(this.GetTypeByName(argumentName));
         }

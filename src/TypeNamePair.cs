@@ -6,19 +6,19 @@ using System.Collections.Generic;
 /// </summary>
 internal readonly struct TypeNamePair<T1, T2> : IEquatable<TypeNamePair<T1, T2>>
 {
-    internal readonly T1 dkv;
+    internal readonly T1 AssemblyName;
 
-    internal readonly T2 dkw;
+    internal readonly T2 TypeName;
 
     public TypeNamePair(T1 first, T2 second)
     {
-        dkv = first;
-        dkw = second;
+        AssemblyName = first;
+        TypeName = second;
     }
 
     public bool Equals(TypeNamePair<T1, T2> other)
     {
-        return EqualityComparer<T1>.Default.Equals(dkv, other.dkv) && EqualityComparer<T2>.Default.Equals(dkw, other.dkw);
+        return EqualityComparer<T1>.Default.Equals(AssemblyName, other.AssemblyName) && EqualityComparer<T2>.Default.Equals(TypeName, other.TypeName);
     }
 
     public override bool Equals(object obj)
@@ -28,6 +28,6 @@ internal readonly struct TypeNamePair<T1, T2> : IEquatable<TypeNamePair<T1, T2>>
 
     public override int GetHashCode()
     {
-        return (dkv == null ? 0 : dkv.GetHashCode()) ^ (dkw == null ? 0 : dkw.GetHashCode());
+        return (AssemblyName == null ? 0 : AssemblyName.GetHashCode()) ^ (TypeName == null ? 0 : TypeName.GetHashCode());
     }
 }
