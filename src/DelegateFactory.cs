@@ -152,9 +152,9 @@ internal static partial class DelegateFactory
         FactoryClosure closure = new FactoryClosure();
         closure.targetType = type;
         // The default factory is built only when HasDefaultConstructor(type, false) holds. Otherwise the creator is
-        // null and ixu receives it as null.
+        // null and CreateInstance receives it as null.
         closure.creator = ReflectionHelper3.HasDefaultConstructor(closure.targetType, false) ? GetProvider().CreateDefaultFactory<object>(closure.targetType) : null;
-        return new Func<object?[]?, object>(closure.ixu);
+        return new Func<object?[]?, object>(closure.CreateInstance);
     }
 
     private static Type? GetMetadataType(Type type)
@@ -335,7 +335,7 @@ internal static partial class DelegateFactory
         /// With arguments, the constructor whose parameters take their types is called; without,
         /// the default factory. Neither found throws.
         /// </summary>
-        internal object ixu(object?[]? parameters)
+        internal object CreateInstance(object?[]? parameters)
         {
             if (parameters != null)
             {
