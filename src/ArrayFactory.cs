@@ -8,7 +8,7 @@ using System.Reflection;
 /// </summary>
 internal static class ArrayFactory
 {
-    public static T mnz<T>(params object[] args)
+    public static T CreateInstance<T>(params object[] args)
     {
         return (T)CreateInstance(typeof(T), args);
     }
@@ -34,7 +34,7 @@ internal static class ArrayFactory
     /// <summary>
     /// Every member of the chain, the outermost on top: x => x.A.C gives A over C.
     /// </summary>
-    public static Stack<MemberInfo> mob<TModel, TProperty>(Expression<Func<TModel, TProperty>> expression)
+    public static Stack<MemberInfo> GetMemberChain<TModel, TProperty>(Expression<Func<TModel, TProperty>> expression)
     {
         Stack<MemberInfo> stack = new Stack<MemberInfo>();
         Expression current = expression.Body;

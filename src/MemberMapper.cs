@@ -12,7 +12,7 @@ internal abstract class MemberMapper<T> : ClassMapBase
     public virtual QueryBuilder<T, TMember> MapMember<TMember>(Expression<Func<T, TMember>> memberExpression, bool forceOverride)
     {
         // The stack is popped outermost first, so the last member popped is the one mapped.
-        Stack<MemberInfo> extractMemberList = ArrayFactory.mob<T, TMember>(memberExpression);
+        Stack<MemberInfo> extractMemberList = ArrayFactory.GetMemberChain<T, TMember>(memberExpression);
         if (extractMemberList.Count == 0)
         {
             throw new InvalidOperationException(StringTable.Lookup(1354046352));

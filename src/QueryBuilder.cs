@@ -93,7 +93,7 @@ internal sealed class QueryBuilder<TSource, TValue> : BindingTarget
   /// Creates the converter through ArrayFactory and then goes through the same path as the instance
   /// overload.
   /// </summary>
-  public QueryBuilder<TSource, TValue> WithConverter<TConverter>() where TConverter : ParameterBinder => this.WithConverter(ArrayFactory.mnz<TConverter>());
+  public QueryBuilder<TSource, TValue> WithConverter<TConverter>() where TConverter : ParameterBinder => this.WithConverter(ArrayFactory.CreateInstance<TConverter>());
 
   /// <summary>
   /// The delegate is placed in a holder object and reached through a field, so the expression tree
