@@ -35,7 +35,7 @@ internal abstract class ClassMapBase
     /// Maps a member of classType to the field after the last one mapped. With useExistingMap, a
     /// member mapped before is returned as it is.
     /// </summary>
-    public virtual BindingTarget ekv(Type classType, MemberInfo member, bool useExistingMap)
+    public virtual BindingTarget Map(Type classType, MemberInfo member, bool useExistingMap)
     {
         if (useExistingMap)
         {
@@ -103,7 +103,7 @@ internal abstract class ClassMapBase
             PropertyInfo property = member as PropertyInfo;
             if (member is FieldInfo || property != null && property.CanWrite && property.GetIndexParameters().Length == 0)
             {
-                ekv(type, member, true);
+                Map(type, member, true);
             }
         }
     }

@@ -46,7 +46,7 @@ internal abstract class MemberMapper<T> : ClassMapBase
         }
         member = extractMemberList.Pop();
         // The cast assumes the returned builder matches T and TMember.
-        return (QueryBuilder<T, TMember>)currentClassMap.ekv(typeof(T), member, forceOverride);
+        return (QueryBuilder<T, TMember>)currentClassMap.Map(typeof(T), member, forceOverride);
     }
 
     public virtual MemberBinder MapClass<TClassMap>(Expression<Func<T, object>> memberExpression, object[] references) where TClassMap : ClassMapBase
