@@ -499,15 +499,15 @@ internal sealed class SchemaBuilder
     {
         SchemaTypeHolder holder = new SchemaTypeHolder();
         holder.SchemaType = type;
-        // Single throws unless exactly one map entry satisfies fcu.
-        return TypeNameMap.TypeMap.Single(holder.fcu).Key;
+        // Single throws unless exactly one map entry satisfies MatchesSchemaType.
+        return TypeNameMap.TypeMap.Single(holder.MatchesSchemaType).Key;
     }
 
     private sealed partial class SchemaTypeHolder
     {
         public JsonSchemaType SchemaType;
 
-        internal bool fcu(KeyValuePair<string, JsonSchemaType> entry)
+        internal bool MatchesSchemaType(KeyValuePair<string, JsonSchemaType> entry)
         {
             return entry.Value == SchemaType;
         }
