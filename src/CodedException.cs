@@ -49,7 +49,7 @@ internal sealed class CodedException : ProxyException
 
     internal static CodedException Wrap(IJsonLineInfo lineInfo, string path, string message, Exception innerException)
     {
-        message = MessageFormatter2.fkq(lineInfo, path, message);
+        message = MessageFormatter2.FormatMessage(lineInfo, path, message);
         bool known = lineInfo != null && lineInfo.HasLineInfo();
         return new CodedException(message, path, known ? lineInfo.LineNumber : 0, known ? lineInfo.LinePosition : 0, innerException);
     }

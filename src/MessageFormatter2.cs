@@ -7,7 +7,7 @@ using System.Text;
 /// </summary>
 internal static class MessageFormatter2
 {
-    internal static string fkq(IJsonLineInfo lineInfo, string path, string message)
+    internal static string FormatMessage(IJsonLineInfo lineInfo, string path, string message)
     {
         StringBuilder text = new StringBuilder(message.TrimEnd());
         text.Append(' ');

@@ -41,7 +41,7 @@ internal sealed class ParseException : ProxyException
     {
         // The message is formatted with the reader and path before it is stored, so Message
         // already carries that context.
-        message = MessageFormatter2.fkq(reader, path, message);
+        message = MessageFormatter2.FormatMessage(reader, path, message);
         int line;
         int column;
         // Position is read only when a reader exists and this check passes; otherwise both values

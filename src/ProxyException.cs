@@ -26,6 +26,6 @@ internal class ProxyException : Exception
 
     internal static ProxyException jqn(IJsonLineInfo lineInfo, string path, string message)
     {
-        return new ProxyException(MessageFormatter2.fkq(lineInfo, path, message));
+        return new ProxyException(MessageFormatter2.FormatMessage(lineInfo, path, message));
     }
 }

@@ -33,7 +33,7 @@ internal sealed class ResourceException
     {
         // Formatting happens before construction, so Message holds the formatted text while the
         // unformatted key stays retrievable through GetResourceKey.
-        message = MessageFormatter2.fkq ( null, key, message );
+        message = MessageFormatter2.FormatMessage ( null, key, message );
 
         return new ( message, key, inner );
     }
