@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// The 9-byte USB interface descriptor, laid out as the device sends it; oju is the number of
+/// The 9-byte USB interface descriptor, laid out as the device sends it; NumEndpoints is the number of
 /// endpoints (pipes) the interface has.
 /// </summary>
 [StructLayout(LayoutKind.Sequential, Pack = 1)]
@@ -11,7 +11,7 @@ public struct InterfaceDescriptor
     public byte DescriptorType;
     public byte InterfaceNumber;
     public byte AlternateSetting;
-    public byte oju;
+    public byte NumEndpoints;
     public byte InterfaceClass;
     public byte InterfaceSubClass;
     public byte InterfaceProtocol;

@@ -254,7 +254,7 @@ internal sealed class WinUsbDevice : IDisposable
 			throw DeviceException.FromLastError(StringTable.Lookup(1354056522));
 		}
 		IntPtr interfaceHandle = this.GetInterfaceHandle(@interface);
-		for (byte pipeIndex = 0; pipeIndex < descriptor.oju; pipeIndex++)
+		for (byte pipeIndex = 0; pipeIndex < descriptor.NumEndpoints; pipeIndex++)
 		{
             DeviceRegisters item;
             bool flag = WinUsbDevice.WinUsb_QueryPipe(interfaceHandle, 0, pipeIndex, out item);
