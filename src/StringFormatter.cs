@@ -21,13 +21,13 @@ internal sealed partial class StringFormatter
         public static readonly Predicates Instance = new();
 
         /// <summary>A public constructor without parameters.</summary>
-        public bool lfn(ConstructorInfo constructor)
+        public bool IsPublicParameterless(ConstructorInfo constructor)
         {
             return constructor.IsPublic && constructor.GetParameters().Length == 0;
         }
 
         /// <summary>A public instance property that is not an indexer.</summary>
-        public bool lfn(PropertyInfo property)
+        public bool IsReadableInstanceProperty(PropertyInfo property)
         {
             MethodInfo getter = property.GetMethod;
             return getter != null && getter.IsPublic && !getter.IsStatic && property.GetIndexParameters().Length == 0;
@@ -96,7 +96,7 @@ internal sealed partial class StringFormatter
     private string WriteObject(object instance)
     {
         var type = instance.GetType();
-        if (!type.GetTypeInfo().DeclaredConstructors.Any(Predicates.ConstructorFilter ??= Predicates.Instance.lfn))
+        if (!type.GetTypeInfo().DeclaredConstructors.Any(Predicates.ConstructorFilter ??= Predicates.Instance.IsPublicParameterless))
             return string.Format(StringTable.Lookup(1354104457), type.Name);
         var defaults = Activator.CreateInstance(type);
         var name = this.GetUniqueName(type);
@@ -254,7 +254,7 @@ internal sealed partial class StringFormatter
         var lists = new Dictionary<string, IList>();
         var arrays = new Dictionary<string, Array>();
         var properties = type.GetRuntimeProperties();
-        var filter = Predicates.PropertyFilter ??= Predicates.Instance.lfn;
+        var filter = Predicates.PropertyFilter ??= Predicates.Instance.IsReadableInstanceProperty;
         foreach (var property in properties.Where(filter))
         {
             var enabled = this.GetAttribute<EnabledAttribute>(property);
