@@ -17,7 +17,7 @@ internal sealed partial class ItemRegistry
 
 		internal bool hii(PathSegment segment)
 		{
-			return segment.cnq() == Name;
+			return segment.GetLocation() == Name;
 		}
 	}
 

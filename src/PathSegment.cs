@@ -33,77 +33,77 @@ internal sealed class PathSegment
 
     public string GetId() => texts[0];
 
-    public void cnk(string value) => texts[0] = value;
-    public void cnl(string value) => texts[1] = value;
-    public void cnm(string value) => texts[2] = value;
-    public void cnn(string value) => texts[3] = value;
-    public void cno(string value) => texts[4] = value;
-    public void cnp(string value) => texts[5] = value;
+    public void SetId(string value) => texts[0] = value;
+    public void SetText1(string value) => texts[1] = value;
+    public void SetText2(string value) => texts[2] = value;
+    public void SetText3(string value) => texts[3] = value;
+    public void SetText4(string value) => texts[4] = value;
+    public void SetText5(string value) => texts[5] = value;
 
-    public void cnk(bool? value) => flags[0] = value;
-    public void cnl(bool? value) => flags[1] = value;
-    public void cnm(bool? value) => flags[2] = value;
-    public void cno(bool? value) => flags[3] = value;
-    public void cnp(bool? value) => flags[4] = value;
+    public void SetFlag0(bool? value) => flags[0] = value;
+    public void SetFlag1(bool? value) => flags[1] = value;
+    public void SetFlag2(bool? value) => flags[2] = value;
+    public void SetFlag3(bool? value) => flags[3] = value;
+    public void SetFlag4(bool? value) => flags[4] = value;
 
-    public void cnk(double? value) => numbers[0] = value;
-    public void cnl(double? value) => numbers[1] = value;
-    public void cnm(double? value) => numbers[2] = value;
+    public void SetNumber0(double? value) => numbers[0] = value;
+    public void SetNumber1(double? value) => numbers[1] = value;
+    public void SetNumber2(double? value) => numbers[2] = value;
 
-    public void cnk(int? value) => counts[0] = value;
-    public void cnl(int? value) => counts[1] = value;
-    public void cnm(int? value) => counts[2] = value;
-    public void cnn(int? value) => counts[3] = value;
+    public void SetCount0(int? value) => counts[0] = value;
+    public void SetCount1(int? value) => counts[1] = value;
+    public void SetCount2(int? value) => counts[2] = value;
+    public void SetCount3(int? value) => counts[3] = value;
 
     /// <summary>
-    /// The allowed types; cnl gives the disallowed ones.
+    /// The allowed types; SetDisallowedType gives the disallowed ones.
     /// </summary>
-    public void cnk(JsonSchemaType? value) => type = value;
-    public void cnl(JsonSchemaType? value) => disallowed = value;
+    public void SetType(JsonSchemaType? value) => type = value;
+    public void SetDisallowedType(JsonSchemaType? value) => disallowed = value;
 
-    public IDictionary<string, PathSegment> plh() => properties;
-    public void cnk(IDictionary<string, PathSegment> value) => properties = value;
-    public IDictionary<string, PathSegment> pky() => patternProperties;
-    public void cnl(IDictionary<string, PathSegment> value) => patternProperties = value;
+    public IDictionary<string, PathSegment> GetProperties() => properties;
+    public void SetProperties(IDictionary<string, PathSegment> value) => properties = value;
+    public IDictionary<string, PathSegment> GetPatternProperties() => patternProperties;
+    public void SetPatternProperties(IDictionary<string, PathSegment> value) => patternProperties = value;
 
-    public IList<PathSegment> pkv() => items;
-    public void cnk(IList<PathSegment> value) => items = value;
-    public IList<PathSegment> plj() => extended;
-    public void cnl(IList<PathSegment> value) => extended = value;
+    public IList<PathSegment> GetItems() => items;
+    public void SetItems(IList<PathSegment> value) => items = value;
+    public IList<PathSegment> GetExtended() => extended;
+    public void SetExtended(IList<PathSegment> value) => extended = value;
 
-    public IList<Node2> pkz() => values;
-    public void cnk(IList<Node2> value) => values = value;
+    public IList<Node2> GetEnumValues() => values;
+    public void SetEnumValues(IList<Node2> value) => values = value;
 
-    public PathSegment pkx() => additionalItems;
-    public void cnk(PathSegment value) => additionalItems = value;
-    public PathSegment plg() => additionalProperties;
-    public void cnl(PathSegment value) => additionalProperties = value;
+    public PathSegment GetAdditionalItems() => additionalItems;
+    public void SetAdditionalItems(PathSegment value) => additionalItems = value;
+    public PathSegment GetAdditionalProperties() => additionalProperties;
+    public void SetAdditionalProperties(PathSegment value) => additionalProperties = value;
 
-    public void cnk(Node2 value) => defaultValue = value;
+    public void SetDefaultValue(Node2 value) => defaultValue = value;
 
     /// <summary>
     /// True when the items are a list of schemas, one for each position.
     /// </summary>
-    public void cnk(bool value) => positionalItems = value;
-    public void cnl(bool value) => allowAdditionalItems = value;
-    public void cnm(bool value) => uniqueItems = value;
-    public void cnn(bool value) => allowAdditionalProperties = value;
+    public void SetPositionalItems(bool value) => positionalItems = value;
+    public void SetAllowAdditionalItems(bool value) => allowAdditionalItems = value;
+    public void SetUniqueItems(bool value) => uniqueItems = value;
+    public void SetAllowAdditionalProperties(bool value) => allowAdditionalProperties = value;
 
     /// <summary>
     /// Set once the references below this schema have been resolved.
     /// </summary>
-    public bool pls() => resolved;
-    public void cno(bool value) => resolved = value;
+    public bool IsResolved() => resolved;
+    public void SetResolved(bool value) => resolved = value;
 
     /// <summary>
     /// Where the schema was built from, as a reference path.
     /// </summary>
-    public string cnq() => location;
-    public void cnq(string value) => location = value;
+    public string GetLocation() => location;
+    public void SetLocation(string value) => location = value;
 
     /// <summary>
     /// The reference of a placeholder schema, still to be resolved.
     /// </summary>
-    public string cns() => deferredReference;
-    public void cnr(string value) => deferredReference = value;
+    public string GetDeferredReference() => deferredReference;
+    public void SetDeferredReference(string value) => deferredReference = value;
 }

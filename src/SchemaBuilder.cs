@@ -13,7 +13,7 @@ internal sealed class SchemaBuilder
     private readonly IList<PathSegment> _stack;
     private readonly ItemRegistry _resolver;
     /// <summary>
-    /// Keyed by the location string set through cnq, so a token reached both directly and through a
+    /// Keyed by the location string set through SetLocation, so a token reached both directly and through a
     /// reference path gives the same schema object.
     /// </summary>
     private readonly IDictionary<string, PathSegment> _documentSchemas;
@@ -40,7 +40,7 @@ internal sealed class SchemaBuilder
         _resolver.GetItems().Add(value);
         // Dictionary.Add throws on a duplicate key. BuildSchema checks _documentSchemas before
         // pushing, so only new locations arrive here.
-        _documentSchemas.Add(value.cnq(), value);
+        _documentSchemas.Add(value.GetLocation(), value);
     }
 
     private PathSegment Pop()
@@ -84,9 +84,9 @@ internal sealed class SchemaBuilder
     /// </summary>
     private PathSegment ResolveReferences(PathSegment schema)
     {
-        if (schema.cns() != null)
+        if (schema.GetDeferredReference() != null)
         {
-            string reference = schema.cns();
+            string reference = schema.GetDeferredReference();
             // Only references with this prefix are unescaped, and only they can fall back to
             // walking a path through the root document.
             bool locationReference = reference.StartsWith(StringTable.Lookup(1354086144), StringComparison.Ordinal);
@@ -103,7 +103,7 @@ internal sealed class SchemaBuilder
                     // The raw reference is split before each segment is unescaped, so an encoded
                     // separator stays inside one segment. Empty segments are dropped, so a bare
                     // '#' leaves the walk at the root.
-                    string[] escapedParts = schema.cns().TrimStart('#').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+                    string[] escapedParts = schema.GetDeferredReference().TrimStart('#').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
                     Node2 currentToken = _rootSchema;
                     foreach (string escapedPart in escapedParts)
                     {
@@ -147,64 +147,64 @@ internal sealed class SchemaBuilder
                 if (resolvedSchema == null)
                 {
                     // Thrown when neither the name lookup nor the path walk finds a target.
-                    throw new ProxyException(MessageFormatter.FormatWith(StringTable.Lookup(1354085624), CultureInfo.InvariantCulture, schema.cns()));
+                    throw new ProxyException(MessageFormatter.FormatWith(StringTable.Lookup(1354085624), CultureInfo.InvariantCulture, schema.GetDeferredReference()));
                 }
             }
 
             schema = resolvedSchema;
         }
 
-        // When pls() is true the schema is returned as it is, and its children are not resolved
+        // When IsResolved() is true the schema is returned as it is, and its children are not resolved
         // again.
-        if (schema.pls())
+        if (schema.IsResolved())
         {
             return schema;
         }
 
-        schema.cno(true);
+        schema.SetResolved(true);
 
-        if (schema.plj() != null)
+        if (schema.GetExtended() != null)
         {
-            for (int i = 0; i < schema.plj().Count; i++)
+            for (int i = 0; i < schema.GetExtended().Count; i++)
             {
-                schema.plj()[i] = ResolveReferences(schema.plj()[i]);
+                schema.GetExtended()[i] = ResolveReferences(schema.GetExtended()[i]);
             }
         }
 
-        if (schema.pkv() != null)
+        if (schema.GetItems() != null)
         {
-            for (int i = 0; i < schema.pkv().Count; i++)
+            for (int i = 0; i < schema.GetItems().Count; i++)
             {
-                schema.pkv()[i] = ResolveReferences(schema.pkv()[i]);
+                schema.GetItems()[i] = ResolveReferences(schema.GetItems()[i]);
             }
         }
 
-        if (schema.pkx() != null)
+        if (schema.GetAdditionalItems() != null)
         {
-            schema.cnk(ResolveReferences(schema.pkx()));
+            schema.SetAdditionalItems(ResolveReferences(schema.GetAdditionalItems()));
         }
 
-        if (schema.plh() != null)
+        if (schema.GetProperties() != null)
         {
             // ToList copies the entries first, because writing to a Dictionary while enumerating
             // it throws.
-            foreach (KeyValuePair<string, PathSegment> property in schema.plh().ToList())
+            foreach (KeyValuePair<string, PathSegment> property in schema.GetProperties().ToList())
             {
-                schema.plh()[property.Key] = ResolveReferences(property.Value);
+                schema.GetProperties()[property.Key] = ResolveReferences(property.Value);
             }
         }
 
-        if (schema.pky() != null)
+        if (schema.GetPatternProperties() != null)
         {
-            foreach (KeyValuePair<string, PathSegment> patternProperty in schema.pky().ToList())
+            foreach (KeyValuePair<string, PathSegment> patternProperty in schema.GetPatternProperties().ToList())
             {
-                schema.pky()[patternProperty.Key] = ResolveReferences(patternProperty.Value);
+                schema.GetPatternProperties()[patternProperty.Key] = ResolveReferences(patternProperty.Value);
             }
         }
 
-        if (schema.plg() != null)
+        if (schema.GetAdditionalProperties() != null)
         {
-            schema.cnl(ResolveReferences(schema.plg()));
+            schema.SetAdditionalProperties(ResolveReferences(schema.GetAdditionalProperties()));
         }
 
         return schema;
@@ -227,7 +227,7 @@ internal sealed class SchemaBuilder
         {
             // The placeholder is not pushed, so it never enters _documentSchemas or the resolver.
             PathSegment deferredSchema = new PathSegment();
-            deferredSchema.cnr((string)referenceToken);
+            deferredSchema.SetDeferredReference((string)referenceToken);
             return deferredSchema;
         }
 
@@ -249,7 +249,7 @@ internal sealed class SchemaBuilder
         }
 
         PathSegment schema = new PathSegment();
-        schema.cnq(location);
+        schema.SetLocation(location);
         Push(schema);
 
         // Keyword handlers write to CurrentSchema, so this must run while the new schema is on top
@@ -268,25 +268,25 @@ internal sealed class SchemaBuilder
             Node2 value = property.Value;
 
             if (key == StringTable.Lookup(1354072390))
-                CurrentSchema.cnk(ProcessType(value));
+                CurrentSchema.SetType(ProcessType(value));
             else if (key == StringTable.Lookup(1354085697))
-                CurrentSchema.cnl(ProcessType(value));
+                CurrentSchema.SetDisallowedType(ProcessType(value));
             else if (key == StringTable.Lookup(1354085508))
-                CurrentSchema.cnk((string)value);
+                CurrentSchema.SetId((string)value);
             else if (key == StringTable.Lookup(1354085501))
-                CurrentSchema.cnl((string)value);
+                CurrentSchema.SetText1((string)value);
             else if (key == StringTable.Lookup(1354085489))
-                CurrentSchema.cnm((string)value);
+                CurrentSchema.SetText2((string)value);
             else if (key == StringTable.Lookup(1354068706))
-                CurrentSchema.cnn((string)value);
+                CurrentSchema.SetText3((string)value);
             else if (key == StringTable.Lookup(1354085864))
-                CurrentSchema.cno((string)value);
+                CurrentSchema.SetText4((string)value);
             else if (key == StringTable.Lookup(1354085642))
-                CurrentSchema.cnp((string)value);
+                CurrentSchema.SetText5((string)value);
             else if (key == StringTable.Lookup(1354085475))
-                CurrentSchema.cnk(ProcessProperties(value));
+                CurrentSchema.SetProperties(ProcessProperties(value));
             else if (key == StringTable.Lookup(1354085393))
-                CurrentSchema.cnl(ProcessProperties(value));
+                CurrentSchema.SetPatternProperties(ProcessProperties(value));
             else if (key == StringTable.Lookup(1354085452))
                 ProcessItems(value);
             else if (key == StringTable.Lookup(1354085440))
@@ -298,33 +298,33 @@ internal sealed class SchemaBuilder
             else if (key == StringTable.Lookup(1354085106))
                 ProcessExtends(value);
             else if (key == StringTable.Lookup(1354085881))
-                CurrentSchema.cnk(new bool?((bool)value));
+                CurrentSchema.SetFlag0(new bool?((bool)value));
             else if (key == StringTable.Lookup(1354085659))
-                CurrentSchema.cnl(new bool?((bool)value));
+                CurrentSchema.SetFlag1(new bool?((bool)value));
             else if (key == StringTable.Lookup(1354085670))
-                CurrentSchema.cnm(new bool?((bool)value));
+                CurrentSchema.SetFlag2(new bool?((bool)value));
             else if (key == StringTable.Lookup(1354085827))
-                CurrentSchema.cno(new bool?((bool)value));
+                CurrentSchema.SetFlag3(new bool?((bool)value));
             else if (key == StringTable.Lookup(1354085802))
-                CurrentSchema.cnp(new bool?((bool)value));
+                CurrentSchema.SetFlag4(new bool?((bool)value));
             else if (key == StringTable.Lookup(1354085088))
-                CurrentSchema.cnm((bool)value);
+                CurrentSchema.SetUniqueItems((bool)value);
             else if (key == StringTable.Lookup(1354085719))
-                CurrentSchema.cnk(new double?((double)value));
+                CurrentSchema.SetNumber0(new double?((double)value));
             else if (key == StringTable.Lookup(1354085855))
-                CurrentSchema.cnl(new double?((double)value));
+                CurrentSchema.SetNumber1(new double?((double)value));
             else if (key == StringTable.Lookup(1354085837))
-                CurrentSchema.cnm(new double?((double)value));
+                CurrentSchema.SetNumber2(new double?((double)value));
             else if (key == StringTable.Lookup(1354085761))
-                CurrentSchema.cnk(new int?((int)value));
+                CurrentSchema.SetCount0(new int?((int)value));
             else if (key == StringTable.Lookup(1354085777))
-                CurrentSchema.cnl(new int?((int)value));
+                CurrentSchema.SetCount1(new int?((int)value));
             else if (key == StringTable.Lookup(1354085728))
-                CurrentSchema.cnm(new int?((int)value));
+                CurrentSchema.SetCount2(new int?((int)value));
             else if (key == StringTable.Lookup(1354085745))
-                CurrentSchema.cnn(new int?((int)value));
+                CurrentSchema.SetCount3(new int?((int)value));
             else if (key == StringTable.Lookup(1354085680))
-                CurrentSchema.cnk(value.gcq());
+                CurrentSchema.SetDefaultValue(value.gcq());
         }
     }
 
@@ -354,7 +354,7 @@ internal sealed class SchemaBuilder
 
         if (schemas.Count > 0)
         {
-            CurrentSchema.cnl(schemas);
+            CurrentSchema.SetExtended(schemas);
         }
     }
 
@@ -366,11 +366,11 @@ internal sealed class SchemaBuilder
         }
 
         // The list is set before the loop, so an empty array still gives an empty list.
-        CurrentSchema.cnk(new List<Node2>());
+        CurrentSchema.SetEnumValues(new List<Node2>());
 
         foreach (Node2 enumValue in token)
         {
-            CurrentSchema.pkz().Add(enumValue.gcq());
+            CurrentSchema.GetEnumValues().Add(enumValue.gcq());
         }
     }
 
@@ -382,11 +382,11 @@ internal sealed class SchemaBuilder
     {
         if (token.Type == JTokenType.Boolean)
         {
-            CurrentSchema.cnn((bool)token);
+            CurrentSchema.SetAllowAdditionalProperties((bool)token);
         }
         else
         {
-            CurrentSchema.cnl(BuildSchema(token));
+            CurrentSchema.SetAdditionalProperties(BuildSchema(token));
         }
     }
 
@@ -394,11 +394,11 @@ internal sealed class SchemaBuilder
     {
         if (token.Type == JTokenType.Boolean)
         {
-            CurrentSchema.cnl((bool)token);
+            CurrentSchema.SetAllowAdditionalItems((bool)token);
         }
         else
         {
-            CurrentSchema.cnk(BuildSchema(token));
+            CurrentSchema.SetAdditionalItems(BuildSchema(token));
         }
     }
 
@@ -431,20 +431,20 @@ internal sealed class SchemaBuilder
     {
         // The list is created first, so an empty array gives an empty list with the flag set to
         // true.
-        CurrentSchema.cnk(new List<PathSegment>());
+        CurrentSchema.SetItems(new List<PathSegment>());
 
         switch (token.Type)
         {
             // A single object means one schema applies to every item.
             case JTokenType.Object:
-                CurrentSchema.pkv().Add(BuildSchema(token));
-                CurrentSchema.cnk(false);
+                CurrentSchema.GetItems().Add(BuildSchema(token));
+                CurrentSchema.SetPositionalItems(false);
                 break;
             case JTokenType.Array:
-                CurrentSchema.cnk(true);
+                CurrentSchema.SetPositionalItems(true);
                 foreach (Node2 schemaToken in token)
                 {
-                    CurrentSchema.pkv().Add(BuildSchema(schemaToken));
+                    CurrentSchema.GetItems().Add(BuildSchema(schemaToken));
                 }
                 break;
             default:
