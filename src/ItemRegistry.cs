@@ -10,12 +10,12 @@ internal sealed partial class ItemRegistry
 	{
 		public string Name;
 
-		internal bool hih(PathSegment segment)
+		internal bool MatchesId(PathSegment segment)
 		{
 			return segment.GetId() == Name;
 		}
 
-		internal bool hii(PathSegment segment)
+		internal bool MatchesLocation(PathSegment segment)
 		{
 			return segment.GetLocation() == Name;
 		}
@@ -41,12 +41,12 @@ internal sealed partial class ItemRegistry
 	{
 		ItemRegistry.NameFilter filter = new ItemRegistry.NameFilter();
 		filter.Name = name;
-		// Tries hih first and falls back to hii only when nothing matched. SingleOrDefault throws
+		// Tries MatchesId first and falls back to MatchesLocation only when nothing matched. SingleOrDefault throws
 		// InvalidOperationException if either pass matches more than one item.
-		PathSegment segment = this.GetItems().SingleOrDefault(new Func<PathSegment, bool>(filter.hih));
+		PathSegment segment = this.GetItems().SingleOrDefault(new Func<PathSegment, bool>(filter.MatchesId));
 		if (segment == null)
 		{
-			segment = this.GetItems().SingleOrDefault(new Func<PathSegment, bool>(filter.hii));
+			segment = this.GetItems().SingleOrDefault(new Func<PathSegment, bool>(filter.MatchesLocation));
 		}
 		return segment;
 	}
