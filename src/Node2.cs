@@ -81,7 +81,7 @@ internal abstract class Node2 : IEnumerable<Node2>, IJsonLineInfo
     /// Where the node stands below its root, as property names joined by dots and array indexes
     /// in brackets, e.g. "items[0].name".
     /// </summary>
-    public string qit()
+    public string GetPath()
     {
         List<string> parts = new List<string>();
         for (Node2 node = this; node.parent != null; node = node.parent)
@@ -110,7 +110,7 @@ internal abstract class Node2 : IEnumerable<Node2>, IJsonLineInfo
     /// <summary>
     /// A copy of this node and everything below it, with no parent.
     /// </summary>
-    public Node2 gcq()
+    public Node2 DeepClone()
     {
         return Clone();
     }
@@ -121,7 +121,7 @@ internal abstract class Node2 : IEnumerable<Node2>, IJsonLineInfo
     /// Reads one whole value from the reader, starting at its current token (or the first one when
     /// it has not started), comments skipped.
     /// </summary>
-    public static Node2 gcl(JsonReader reader)
+    public static Node2 ReadFrom(JsonReader reader)
     {
         if (!reader.MoveToContent())
         {
@@ -143,7 +143,7 @@ internal abstract class Node2 : IEnumerable<Node2>, IJsonLineInfo
                     {
                         throw CodedException.Wrap(reader, "Error reading a node: the input has ended.");
                     }
-                    NamedNode property = new NamedNode(name, gcl(reader));
+                    NamedNode property = new NamedNode(name, ReadFrom(reader));
                     property.SetLineInfo(line, position);
                     objectNode.Add(property);
                 }
@@ -153,7 +153,7 @@ internal abstract class Node2 : IEnumerable<Node2>, IJsonLineInfo
                 node = arrayNode;
                 while (ReadContent(reader, JsonToken.EndArray))
                 {
-                    arrayNode.Add(gcl(reader));
+                    arrayNode.Add(ReadFrom(reader));
                 }
                 break;
             case JsonToken.Integer:

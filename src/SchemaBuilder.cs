@@ -61,7 +61,7 @@ internal sealed class SchemaBuilder
     /// </summary>
     internal PathSegment Build(JsonReader reader)
     {
-        Node2 schemaToken = Node2.gcl(reader);
+        Node2 schemaToken = Node2.ReadFrom(reader);
         _rootSchema = schemaToken as ObjectNode;
 
         PathSegment schema = BuildSchema(schemaToken);
@@ -219,7 +219,7 @@ internal sealed class SchemaBuilder
         ObjectNode schemaObject = token as ObjectNode;
         if (schemaObject == null)
         {
-            throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085576), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085576), CultureInfo.InvariantCulture, token.Type));
         }
 
         Node2 referenceToken;
@@ -233,7 +233,7 @@ internal sealed class SchemaBuilder
 
         // Path separators become '/'. For example, "properties.a" becomes "properties/a" before
         // the prefixes are added.
-        string location = token.qit().Replace('.', '/').Replace('[', '/').Replace(StringTable.Lookup(1354085516), string.Empty);
+        string location = token.GetPath().Replace('.', '/').Replace('[', '/').Replace(StringTable.Lookup(1354085516), string.Empty);
         if (!MessageFormatter.IsNullOrEmpty(location))
         {
             location = string.Concat(StringTable.Lookup(1354069760), location);
@@ -324,7 +324,7 @@ internal sealed class SchemaBuilder
             else if (key == StringTable.Lookup(1354085745))
                 CurrentSchema.SetCount3(new int?((int)value));
             else if (key == StringTable.Lookup(1354085680))
-                CurrentSchema.SetDefaultValue(value.gcq());
+                CurrentSchema.SetDefaultValue(value.DeepClone());
         }
     }
 
@@ -362,7 +362,7 @@ internal sealed class SchemaBuilder
     {
         if (token.Type != JTokenType.Array)
         {
-            throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085074), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085074), CultureInfo.InvariantCulture, token.Type));
         }
 
         // The list is set before the loop, so an empty array still gives an empty list.
@@ -370,7 +370,7 @@ internal sealed class SchemaBuilder
 
         foreach (Node2 enumValue in token)
         {
-            CurrentSchema.GetEnumValues().Add(enumValue.gcq());
+            CurrentSchema.GetEnumValues().Add(enumValue.DeepClone());
         }
     }
 
@@ -411,7 +411,7 @@ internal sealed class SchemaBuilder
 
         if (token.Type != JTokenType.Object)
         {
-            throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085009), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085009), CultureInfo.InvariantCulture, token.Type));
         }
 
         foreach (NamedNode propertyToken in token)
@@ -448,7 +448,7 @@ internal sealed class SchemaBuilder
                 }
                 break;
             default:
-                throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354084886), CultureInfo.InvariantCulture, token.Type));
+                throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354084886), CultureInfo.InvariantCulture, token.Type));
         }
     }
 
@@ -467,7 +467,7 @@ internal sealed class SchemaBuilder
                 {
                     if (typeToken.Type != JTokenType.String)
                     {
-                        throw ProxyException.jqn(typeToken, typeToken.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085347), CultureInfo.InvariantCulture, token.Type));
+                        throw ProxyException.jqn(typeToken, typeToken.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085347), CultureInfo.InvariantCulture, token.Type));
                     }
 
                     allowedTypes = allowedTypes | ParseSchemaType((string)typeToken);
@@ -477,7 +477,7 @@ internal sealed class SchemaBuilder
             case JTokenType.String:
                 return ParseSchemaType((string)token);
             default:
-                throw ProxyException.jqn(token, token.qit(), MessageFormatter.FormatWith(StringTable.Lookup(1354085290), CultureInfo.InvariantCulture, token.Type));
+                throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085290), CultureInfo.InvariantCulture, token.Type));
         }
     }
 

@@ -54,7 +54,7 @@ public class JsonQueryTests
 {
     private static Node2 Load(string json)
     {
-        return Node2.gcl(new JsonTextReader(new StringReader(json)));
+        return Node2.ReadFrom(new JsonTextReader(new StringReader(json)));
     }
 
     private static string[] Names(IEnumerable<Node2> nodes)
@@ -76,7 +76,7 @@ public class JsonQueryTests
         };
         List<Node2> found = QueryEvaluator.Evaluate(query, root, root, false).ToList();
         Assert.Equal(new[] { "b", "c" }, Names(found));
-        Assert.Equal("store.items[1].name", found[0].qit());
+        Assert.Equal("store.items[1].name", found[0].GetPath());
 
         // Loose equality takes 20 and 20.0 as one; a regex condition reads "/text/options".
         var equal = new ElementFilterSet(new ConditionFilter(ContextHandle.Equal, new List<ChartComponent> { new NodeValueResolver("price") }, new PrimitiveValue(20.0, JTokenType.Float)));
