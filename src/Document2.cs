@@ -186,7 +186,7 @@ internal sealed class Document2 : EventRelay, Element2
     /// The series nearest the screen point, when its nearest point (on the line, or else a data
     /// point) lies within the limit; null otherwise. A series drawn later wins a tie.
     /// </summary>
-    public ImageCodecBase dwe(Point2D point, double limit)
+    public ImageCodecBase FindNearestSeries(Point2D point, double limit)
     {
         ImageCodecBase nearest = null;
         double nearestDistance = limit;
@@ -208,7 +208,7 @@ internal sealed class Document2 : EventRelay, Element2
     }
 
     /// <summary>The tracker's hit, as the view shows it (null when hidden).</summary>
-    public void dwe(HitResult hit)
+    public void SetTrackerHit(HitResult hit)
     {
         trackerHit = hit;
     }

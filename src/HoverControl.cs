@@ -60,7 +60,7 @@ internal sealed class HoverControl : ConnectionHandler
 			this.Context().HideTracker();
 			if (Context().Document() != null)
 			{
-				Context().Document().dwe(null);
+				Context().Document().SetTrackerHit(null);
 			}
 		}
 
@@ -73,7 +73,7 @@ internal sealed class HoverControl : ConnectionHandler
 			if (hitSource == null || !GetCaptured())
 			{
 				// A move looks for the source within 20 units. The entry handler below allows 100.
-				hitSource = Context().Document() != null ? Context().Document().dwe(info.GetPosition(), 20.0) : null;
+				hitSource = Context().Document() != null ? Context().Document().FindNearestSeries(info.GetPosition(), 20.0) : null;
 			}
 			
 			if (hitSource == null)
@@ -103,7 +103,7 @@ internal sealed class HoverControl : ConnectionHandler
 			{
 				hit.SetModel(Context().Document());
 				Context().Document(hit);
-				Context().Document().dwe(hit);
+				Context().Document().SetTrackerHit(hit);
 			}
 		}
 
@@ -113,7 +113,7 @@ internal sealed class HoverControl : ConnectionHandler
 			Chart chart = base.Context();
 			// Picks the source with the wider 100-unit radius, then runs the move logic right
 			// away.
-			hitSource = ((chart != null) ? chart.Document() : null) != null ? chart.Document().dwe(info.GetPosition(), 100.0) : null;
+			hitSource = ((chart != null) ? chart.Document() : null) != null ? chart.Document().FindNearestSeries(info.GetPosition(), 100.0) : null;
 			OnUpdate(info);
 		}
 
