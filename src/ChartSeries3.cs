@@ -505,7 +505,7 @@ abstract class ChartSeries3 : SettingsBase
         // calc position
         length = 0.0;
         double lentot = 0.0;
-        const double tol = 0.00000001;
+        const double tolerance = 0.00000001;
         for (int n = 1; n < listlatlon.Count; n++)
         {
             double dy;
@@ -517,7 +517,7 @@ abstract class ChartSeries3 : SettingsBase
 
             // The 1e-8 tolerance lets a position exactly on a segment end match despite rounding.
             // A zero-length segment matched here divides by zero, giving a non-finite fraction.
-            if (posn >= lentot - tol && posn <= lentot + latlonDiffAbs + tol)
+            if (posn >= lentot - tolerance && posn <= lentot + latlonDiffAbs + tolerance)
             {
                 fraction = (posn - lentot) / latlonDiffAbs;
 
