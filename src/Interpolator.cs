@@ -68,7 +68,7 @@ internal sealed partial class Interpolator : CurveBase
 		List<DoublePoint> results;
 		List<DoublePoint> acceptPoints = points;
 		// The selector is created once and cached in a static field.
-		Func<DoublePoint, Point2D> arg = SelectorHolder.Selector ?? (SelectorHolder.Selector = SelectorHolder.Instance.dao);
+		Func<DoublePoint, Point2D> arg = SelectorHolder.Selector ?? (SelectorHolder.Selector = SelectorHolder.Instance.ToPoint2D);
 		List<Point2D> points2d = SmoothCurve(Enumerable.ToList(Enumerable.Select(acceptPoints, arg)), tension, isClosed, volume, steps);
 		List<DoublePoint> calculated = new List<DoublePoint>(points2d.Count);
 		results = calculated;
@@ -255,7 +255,7 @@ internal sealed partial class Interpolator : CurveBase
 
 		public static readonly SelectorHolder Instance = new SelectorHolder();
 
-		public Point2D dao(DoublePoint point)
+		public Point2D ToPoint2D(DoublePoint point)
 		{
 			return new Point2D(point.GetX(), point.GetY());
 		}
