@@ -27,7 +27,7 @@ internal sealed class AngularPlotter : RenderableBase
         angleAxis.ApplyBounds();
 
         // Filtered once here and reused by both the grid pass and the label pass.
-        context.Angles = GetMajorTickValues().Where(context.fdh).ToArray();
+        context.Angles = GetMajorTickValues().Where(context.IsMajorTickDrawn).ToArray();
 
         if (pass == 0 && GetExtraPen() != null)
         {
@@ -43,7 +43,7 @@ internal sealed class AngularPlotter : RenderableBase
 
         if (pass == 0 && GetMinorPen() != null)
         {
-            foreach (double value in GetMinorTickValues().Where(context.fdi).ToArray())
+            foreach (double value in GetMinorTickValues().Where(context.IsMinorTickDrawn).ToArray())
             {
                 DrawGridLine(context.Shape, angleAxis, value, GetMinorPen());
             }
@@ -179,13 +179,13 @@ internal sealed class AngularPlotter : RenderableBase
         public double[] Angles;
 
         /// <summary>The major ticks drawn: above the minimum, up to the maximum.</summary>
-        public bool fdh(double value)
+        public bool IsMajorTickDrawn(double value)
         {
             return value > Shape.GetActualMinimum() && value <= Shape.GetActualMaximum();
         }
 
         /// <summary>The minor ticks drawn: within the range and not on a major tick.</summary>
-        public bool fdi(double value)
+        public bool IsMinorTickDrawn(double value)
         {
             return value >= Shape.GetActualMinimum() && value <= Shape.GetActualMaximum() && !Angles.Contains(value);
         }
