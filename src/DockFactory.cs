@@ -49,7 +49,7 @@ internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFac
             base.SizeMode = PictureBoxSizeMode.AutoSize;
             // The first image is set in the constructor, so the size is known before the box is
             // placed.
-            base.Image = this.sdg();
+            base.Image = this.GetNormalImage();
         }
         /// <summary>
         /// The DropTarget members are implemented explicitly and pass straight through to the
@@ -122,14 +122,14 @@ internal sealed partial class DockFactory : DockPanelExtender.IPanelIndicatorFac
                 }
                 this.activeDockStyle = value;
                 this.active = value != DockStyle.None;
-                base.Image = this.active ? this.sdg(this.altImage1, this.altImage2, this.altImage3, this.altImage4, this.altImage5) : this.sdg();
+                base.Image = this.active ? this.SelectImageForSide(this.altImage1, this.altImage2, this.altImage3, this.altImage4, this.altImage5) : this.GetNormalImage();
             }
         }
-        private Image sdg()
+        private Image GetNormalImage()
         {
-            return this.sdg(this.image1, this.image2, this.image3, this.image4, this.image5);
+            return this.SelectImageForSide(this.image1, this.image2, this.image3, this.image4, this.image5);
         }
-        private Image sdg(Image left, Image right, Image top, Image bottom, Image fill)
+        private Image SelectImageForSide(Image left, Image right, Image top, Image bottom, Image fill)
         {
             switch (this.dockStyle)
             {
