@@ -26,12 +26,12 @@ internal sealed partial class DockAreasEditor : UITypeEditor
 			this.picker = new DockAreasEditor.DockAreaPicker();
 		}
 		// The current value is loaded before showing, so the boxes start from the existing areas.
-		this.picker.hgu((DockAreas)value);
+		this.picker.SetDockAreas((DockAreas)value);
 		// The provider must supply IWindowsFormsEditorService. DropDownControl blocks until the
 		// drop-down closes, so the value read afterwards is the edited one.
 		IWindowsFormsEditorService iwindowsFormsEditorService = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService;
 		iwindowsFormsEditorService.DropDownControl(this.picker);
-		DockAreas result = this.picker.hgu();
+		DockAreas result = this.picker.GetDockAreas();
 		return result;
 	}
 
@@ -107,7 +107,7 @@ internal sealed partial class DockAreasEditor : UITypeEditor
 		/// <summary>
 		/// Checks the box of each area in the value; the value is kept for when no box is left checked.
 		/// </summary>
-		public void hgu(DockAreas value)
+		public void SetDockAreas(DockAreas value)
 		{
 			this.dockAreas = value;
 			this.floatCheckBox.Checked = (value & DockAreas.Float) != 0;
@@ -121,7 +121,7 @@ internal sealed partial class DockAreasEditor : UITypeEditor
 		/// <summary>
 		/// The areas whose boxes are checked; with none checked, the value given last.
 		/// </summary>
-		public DockAreas hgu()
+		public DockAreas GetDockAreas()
 		{
 			DockAreas value = 0;
 			if (this.floatCheckBox.Checked)
