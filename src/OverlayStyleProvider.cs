@@ -19,17 +19,17 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 		public OverlayStyle()
 		{
 			this.overlay = new OverlayForm();
-			this.fkf(Rectangle.Empty);
-			this.fke().BackColor = ColorTranslator.FromHtml(StringTable.Lookup(1353998300));
-			this.fke().HighlightColor(new Color?(ColorTranslator.FromHtml(StringTable.Lookup(1353998284))));
-			this.fke().Opacity = 0.5;
+			this.SetOverlayBounds(Rectangle.Empty);
+			this.GetOverlay().BackColor = ColorTranslator.FromHtml(StringTable.Lookup(1353998300));
+			this.GetOverlay().HighlightColor(new Color?(ColorTranslator.FromHtml(StringTable.Lookup(1353998284))));
+			this.GetOverlay().Opacity = 0.5;
 			// The overlay is hidden until it is turned on.
-			this.fke().ShowOverlay(false);
+			this.GetOverlay().ShowOverlay(false);
 		}
 
 		private OverlayForm overlay;
 
-		private OverlayForm fke()
+		private OverlayForm GetOverlay()
 		{
 			return this.overlay;
 		}
@@ -37,10 +37,10 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 		/// <summary>
 		/// Moves the overlay onto the screen rectangle; an empty one hides it under an empty region.
 		/// </summary>
-		private void fkf(Rectangle bounds)
+		private void SetOverlayBounds(Rectangle bounds)
 		{
-			this.fke().Bounds = bounds;
-			this.fke().Region = bounds == Rectangle.Empty ? new Region(Rectangle.Empty) : null;
+			this.GetOverlay().Bounds = bounds;
+			this.GetOverlay().Region = bounds == Rectangle.Empty ? new Region(Rectangle.Empty) : null;
 		}
 
 		/// <summary>
@@ -55,7 +55,7 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 			}
 			if (!this.FloatWindowBounds.IsEmpty)
 			{
-				this.fkf(this.FloatWindowBounds);
+				this.SetOverlayBounds(this.FloatWindowBounds);
 			}
 			else if (this.DockTo is DockPanel area)
 			{
@@ -76,7 +76,7 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 				{
 					rect.Y = area.RectangleToScreen(area.ClientRectangle).Bottom - rect.Height;
 				}
-				this.fkf(rect);
+				this.SetOverlayBounds(rect);
 			}
 			else if (this.DockTo is DockPane pane)
 			{
@@ -98,17 +98,17 @@ internal sealed partial class OverlayStyleProvider : DockPanelExtender.IDockOutl
 					rect.Height -= rect.Height / 2;
 				}
 				rect.Location = pane.PointToScreen(rect.Location);
-				this.fkf(rect);
+				this.SetOverlayBounds(rect);
 			}
 			else
 			{
-				this.fkf(Rectangle.Empty);
+				this.SetOverlayBounds(Rectangle.Empty);
 			}
 		}
 
 		protected override void OnClose()
 		{
-			this.fke().Close();
+			this.GetOverlay().Close();
 		}
 	}
 }
