@@ -877,22 +877,22 @@ public class BinaryPacketWriter : IDisposable
     public Uuid128 WriteBlock16(Uuid128 category)
     {
         ThrowIfDisposed();
-        buffer[0] = (byte)category.rgw();
-        buffer[1] = (byte)(category.rgw() >> 8);
-        buffer[2] = (byte)(category.rgw() >> 16);
-        buffer[3] = (byte)(category.rgw() >> 24);
-        buffer[4] = (byte)category.rgu();
-        buffer[5] = (byte)(category.rgu() >> 8);
-        buffer[6] = (byte)(category.rgu() >> 16);
-        buffer[7] = (byte)(category.rgu() >> 24);
-        buffer[8] = (byte)category.rgr();
-        buffer[9] = (byte)(category.rgr() >> 8);
-        buffer[10] = (byte)(category.rgr() >> 16);
-        buffer[11] = (byte)(category.rgr() >> 24);
-        buffer[12] = (byte)category.rgn();
-        buffer[13] = (byte)(category.rgn() >> 8);
-        buffer[14] = (byte)(category.rgn() >> 16);
-        buffer[15] = (byte)(category.rgn() >> 24);
+        buffer[0] = (byte)category.Part0();
+        buffer[1] = (byte)(category.Part0() >> 8);
+        buffer[2] = (byte)(category.Part0() >> 16);
+        buffer[3] = (byte)(category.Part0() >> 24);
+        buffer[4] = (byte)category.Part1();
+        buffer[5] = (byte)(category.Part1() >> 8);
+        buffer[6] = (byte)(category.Part1() >> 16);
+        buffer[7] = (byte)(category.Part1() >> 24);
+        buffer[8] = (byte)category.Part2();
+        buffer[9] = (byte)(category.Part2() >> 8);
+        buffer[10] = (byte)(category.Part2() >> 16);
+        buffer[11] = (byte)(category.Part2() >> 24);
+        buffer[12] = (byte)category.Part3();
+        buffer[13] = (byte)(category.Part3() >> 8);
+        buffer[14] = (byte)(category.Part3() >> 16);
+        buffer[15] = (byte)(category.Part3() >> 24);
         stream.Write(buffer, 0, 16);
         return category;
     }

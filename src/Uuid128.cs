@@ -1,6 +1,6 @@
 /// <summary>
 /// A 128-bit id held as four 32-bit parts. FromParts takes them last part first, as PacketReader
-/// reads them off the wire; rgw() is the part that BinaryPacketWriter writes first.
+/// reads them off the wire; Part0() is the part that BinaryPacketWriter writes first.
 /// </summary>
 public struct Uuid128
 {
@@ -17,11 +17,11 @@ public struct Uuid128
         value.part3 = part3;
     }
 
-    public uint rgw() => part0;
+    public uint Part0() => part0;
 
-    public uint rgu() => part1;
+    public uint Part1() => part1;
 
-    public uint rgr() => part2;
+    public uint Part2() => part2;
 
-    public uint rgn() => part3;
+    public uint Part3() => part3;
 }
