@@ -24,7 +24,7 @@ public sealed class TransferStream
 
 	public byte Status()
 	{
-		return registers.cqy;
+		return registers.PipeId;
 	}
 
 	public DeviceHost Provider()
@@ -34,7 +34,7 @@ public sealed class TransferStream
 
 	public int Code()
 	{
-		return registers.cqz;
+		return registers.MaximumPacketSize;
 	}
 
 	public EndpointInfo Endpoint()
@@ -63,22 +63,22 @@ public sealed class TransferStream
 	/// </summary>
 	public bool CanWrite()
 	{
-		return (registers.cqy & 0x80) == 0;
+		return (registers.PipeId & 0x80) == 0;
 	}
 
 	public bool CanRead()
 	{
-		return (registers.cqy & 0x80) != 0;
+		return (registers.PipeId & 0x80) != 0;
 	}
 
 	public bool IsOpen()
 	{
-		return registers.cqx == ConnectionState.Open;
+		return registers.PipeType == ConnectionState.Open;
 	}
 
 	public bool IsClosed()
 	{
-		return registers.cqx == ConnectionState.Closed;
+		return registers.PipeType == ConnectionState.Closed;
 	}
 
 	public int Read(byte[] buffer)
@@ -93,7 +93,7 @@ public sealed class TransferStream
 		ValidateSendParameters(buffer, offset, size);
 		try
 		{
-			Provider().qyq().ReadPipe(Endpoint().rav(), registers.cqy, buffer, offset, size, out var bytesTransferred);
+			Provider().qyq().ReadPipe(Endpoint().rav(), registers.PipeId, buffer, offset, size, out var bytesTransferred);
 			result = (int)bytesTransferred;
 		}
 		catch (DeviceException e)
@@ -154,7 +154,7 @@ public sealed class TransferStream
 		AsyncOperation sendData = new AsyncOperation(callback, state);
 		try
 		{
-			Provider().qyq().ReadPipeOverlapped(Endpoint().rav(), registers.cqy, buffer, offset, size, sendData);
+			Provider().qyq().ReadPipeOverlapped(Endpoint().rav(), registers.PipeId, buffer, offset, size, sendData);
 		}
 		catch (DeviceException e)
 		{
@@ -217,7 +217,7 @@ public sealed class TransferStream
 		ValidateReceiveParameters(buffer, offset, size);
 		try
 		{
-			Provider().qyq().WritePipe(Endpoint().rav(), registers.cqy, buffer, offset, size);
+			Provider().qyq().WritePipe(Endpoint().rav(), registers.PipeId, buffer, offset, size);
 		}
 		catch (DeviceException e)
 		{
@@ -231,7 +231,7 @@ public sealed class TransferStream
 		AsyncOperation sendData = new AsyncOperation(callback, state);
 		try
 		{
-			Provider().qyq().WritePipeOverlapped(Endpoint().rav(), registers.cqy, buffer, offset, size, sendData);
+			Provider().qyq().WritePipeOverlapped(Endpoint().rav(), registers.PipeId, buffer, offset, size, sendData);
 		}
 		catch (DeviceException e)
 		{
@@ -285,7 +285,7 @@ public sealed class TransferStream
 	{
 		try
 		{
-			Provider().qyq().AbortPipe(Endpoint().rav(), registers.cqy);
+			Provider().qyq().AbortPipe(Endpoint().rav(), registers.PipeId);
 		}
 		catch (DeviceException e)
 		{
@@ -302,7 +302,7 @@ public sealed class TransferStream
 		}
 		try
 		{
-			Provider().qyq().FlushPipe(Endpoint().rav(), registers.cqy);
+			Provider().qyq().FlushPipe(Endpoint().rav(), registers.PipeId);
 		}
 		catch (DeviceException e)
 		{
@@ -316,7 +316,7 @@ public sealed class TransferStream
 	internal void Attach(EndpointInfo value)
 	{
 		Endpoint(value);
-		Channel(new ChannelHandle(Provider(), Endpoint().rav(), registers.cqy));
+		Channel(new ChannelHandle(Provider(), Endpoint().rav(), registers.PipeId));
 	}
 }
 
