@@ -6,7 +6,7 @@ using System;
 /// </summary>
 internal sealed class ConsoleBuffer
 {
-	public string keu = string.Empty;
+	public string inputLine = string.Empty;
 
 	private Action<string> inputHandler;
 
@@ -15,54 +15,54 @@ internal sealed class ConsoleBuffer
 	/// <summary>
 	/// Erases count characters of the current row and puts the cursor at its start.
 	/// </summary>
-	public void kev(int count)
+	public void EraseRow(int count)
 	{
 		Console.CursorLeft = 0;
 		Console.Write(new string(' ', count));
 		Console.CursorLeft = 0;
 	}
 
-	public void kev(Action<string> handler)
+	public void SetInputHandler(Action<string> handler)
 	{
 		inputHandler = handler;
 	}
 
-	public void rcv()
+	public void DrawInputLine()
 	{
-		Console.Write(keu);
+		Console.Write(inputLine);
 	}
 
 	/// <summary>
 	/// Takes the keys typed since the last entry.
 	/// </summary>
-	public void kev(ScheduleSettings entry)
+	public void ReadTypedKeys(ScheduleSettings entry)
 	{
 		while (Console.KeyAvailable)
 		{
 			ConsoleKeyInfo key = Console.ReadKey(true);
-			kev(keu.Length);
+			EraseRow(inputLine.Length);
 			if (key.Key == ConsoleKey.Enter)
 			{
-				string line = keu;
-				keu = string.Empty;
+				string line = inputLine;
+				inputLine = string.Empty;
 				inputHandler?.Invoke(line);
 			}
 			else if (key.Key == ConsoleKey.Backspace)
 			{
-				keu = keu.Substring(0, Math.Max(0, keu.Length - 1));
+				inputLine = inputLine.Substring(0, Math.Max(0, inputLine.Length - 1));
 			}
 			else if (!char.IsControl(key.KeyChar))
 			{
-				keu += key.KeyChar;
+				inputLine += key.KeyChar;
 			}
-			rcv();
+			DrawInputLine();
 		}
 	}
 
 	/// <summary>
 	/// True when the console's width changed since the last call, so the screen must be drawn again.
 	/// </summary>
-	public bool kev()
+	public bool WidthChanged()
 	{
 		int width = Console.WindowWidth;
 		bool changed = width != windowWidth;

@@ -29,10 +29,10 @@ internal static class FormRegistry
 	public static void Start(TimeoutSettingsBase settings, Action<ConsoleBuffer> refresh, Action<string> inputHandler)
 	{
 		FormRegistry.refreshCallback = refresh;
-		FormRegistry.consoleBuffer.kev(Console.WindowHeight);
+		FormRegistry.consoleBuffer.EraseRow(Console.WindowHeight);
 		if (inputHandler != null)
 		{
-			FormRegistry.consoleBuffer.kev(inputHandler);
+			FormRegistry.consoleBuffer.SetInputHandler(inputHandler);
 		}
 		// Prints one blank line per visible row, which scrolls earlier content out of the window.
 		for (int i = 0; i < Console.WindowHeight; i++)
@@ -66,7 +66,7 @@ internal static class FormRegistry
 
 	public static void WriteColored(params object[] parts)
 	{
-		FormRegistry.consoleBuffer.kev(FormRegistry.consoleBuffer.keu.Length);
+		FormRegistry.consoleBuffer.EraseRow(FormRegistry.consoleBuffer.inputLine.Length);
 		for (int i = 0; i < parts.Length; i++)
 		{
 			// Parts alternate colour and text: even indices are ConsoleColor values, odd ones are
@@ -85,7 +85,7 @@ internal static class FormRegistry
 		{
 			Console.CursorTop++;
 		}
-		FormRegistry.consoleBuffer.rcv();
+		FormRegistry.consoleBuffer.DrawInputLine();
 	}
 
 	public static void CaptureError(Exception value)
@@ -231,7 +231,7 @@ internal static class FormRegistry
 	public static void WriteEntry(ScheduleSettings entry)
 	{
 		FormRegistry.RefreshIfDue(entry);
-		FormRegistry.consoleBuffer.kev(entry);
+		FormRegistry.consoleBuffer.ReadTypedKeys(entry);
 		FormRegistry.Flush();
 	}
 
@@ -249,9 +249,9 @@ internal static class FormRegistry
 				break;
 			}
 			Console.ForegroundColor = valueTuple.Item1;
-			FormRegistry.consoleBuffer.kev(FormRegistry.consoleBuffer.keu.Length);
+			FormRegistry.consoleBuffer.EraseRow(FormRegistry.consoleBuffer.inputLine.Length);
 			Console.WriteLine(valueTuple.Item2);
-			FormRegistry.consoleBuffer.rcv();
+			FormRegistry.consoleBuffer.DrawInputLine();
 		}
 		Console.ForegroundColor = foregroundColor;
 	}
@@ -264,7 +264,7 @@ internal static class FormRegistry
 		if (FormRegistry.nextRefresh <= entry.Timeout())
 		{
 			FormRegistry.nextRefresh += FormRegistry.refreshInterval;
-			if (FormRegistry.consoleBuffer.kev())
+			if (FormRegistry.consoleBuffer.WidthChanged())
 			{
 				Action<ConsoleBuffer> action = FormRegistry.refreshCallback;
 				if (action != null)
