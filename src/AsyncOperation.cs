@@ -2,8 +2,8 @@ using System;
 using System.Threading;
 
 /// <summary>
-/// The IAsyncResult of a pipe transfer. WinUsbDevice completes it with kvw(synchronously, error,
-/// bytes, invokeDirectly); the End call reads the byte count with kvw() and the error with rid().
+/// The IAsyncResult of a pipe transfer. WinUsbDevice completes it with Complete(synchronously, error,
+/// bytes, invokeDirectly); the End call reads the byte count with BytesTransferred() and the error with Error().
 /// </summary>
 internal sealed class AsyncOperation : IAsyncResult, IDisposable
 {
@@ -29,12 +29,12 @@ internal sealed class AsyncOperation : IAsyncResult, IDisposable
 
     public bool IsCompleted => completed;
 
-    public int kvw()
+    public int BytesTransferred()
     {
         return bytesTransferred;
     }
 
-    public Exception rid()
+    public Exception Error()
     {
         return error;
     }
@@ -44,7 +44,7 @@ internal sealed class AsyncOperation : IAsyncResult, IDisposable
     /// one that comes while the transfer is being started queues it, so the Begin call returns
     /// first.
     /// </summary>
-    public void kvw(bool synchronously, Exception error, int bytesTransferred, bool invokeDirectly)
+    public void Complete(bool synchronously, Exception error, int bytesTransferred, bool invokeDirectly)
     {
         this.completedSynchronously = synchronously;
         this.error = error;

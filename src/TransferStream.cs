@@ -193,11 +193,11 @@ public sealed class TransferStream
 			{
 				sendData.AsyncWaitHandle.WaitOne();
 			}
-			if (sendData.rid() != null)
+			if (sendData.Error() != null)
 			{
-				throw new HotKeyException(StringTable.Lookup(1354057859), sendData.rid());
+				throw new HotKeyException(StringTable.Lookup(1354057859), sendData.Error());
 			}
-			int bytesSent = sendData.kvw();
+			int bytesSent = sendData.BytesTransferred();
 			result = bytesSent;
 		}
 		finally
@@ -267,11 +267,11 @@ public sealed class TransferStream
 			{
 				sendData.AsyncWaitHandle.WaitOne();
 			}
-			if (sendData.rid() != null)
+			if (sendData.Error() != null)
 			{
-				throw new HotKeyException(StringTable.Lookup(1354058214), sendData.rid());
+				throw new HotKeyException(StringTable.Lookup(1354058214), sendData.Error());
 			}
-			int bytesSent = sendData.kvw();
+			int bytesSent = sendData.BytesTransferred();
 			result = bytesSent;
 		}
 		finally

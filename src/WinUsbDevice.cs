@@ -327,7 +327,7 @@ internal sealed class WinUsbDevice : IDisposable
 			// is signalled at once, with the completion flag false.
 			Overlapped.Unpack(overlapped);
 			Overlapped.Free(overlapped);
-			result.kvw(true, null, transferredBytes, false);
+			result.Complete(true, null, transferredBytes, false);
 		}
 	}
 	public unsafe void SendControlRequestAsync(byte requestType, byte request, ushort value, ushort index, ushort length, byte[] buffer, AsyncOperation result)
@@ -368,7 +368,7 @@ internal sealed class WinUsbDevice : IDisposable
             Overlapped.Free(ptr);
             // Nulling the pointer stops the finally block from freeing it a second time.
             overlapped = null;
-            asyncOperation.kvw(false, exceptionResult, (int)transferredBytes, true);
+            asyncOperation.Complete(false, exceptionResult, (int)transferredBytes, true);
         }
         finally
         {
