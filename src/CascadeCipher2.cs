@@ -161,14 +161,14 @@ internal sealed partial class CascadeCipher2 : SymmetricAlgorithm
         {
             // Data is copied to the output first and then transformed in place there.
             Buffer.BlockCopy(inputBuffer, inputOffset, outputBuffer, outputOffset, inputCount);
-            this.ouy();
+            this.EnsureTransforms();
             if (this.encrypt)
             {
-                this.ouy(outputBuffer, outputOffset, inputCount);
+                this.EncryptInPlace(outputBuffer, outputOffset, inputCount);
             }
             else
             {
-                this.ouz(outputBuffer, outputOffset, inputCount);
+                this.DecryptInPlace(outputBuffer, outputOffset, inputCount);
             }
             return inputCount;
         }
@@ -177,7 +177,7 @@ internal sealed partial class CascadeCipher2 : SymmetricAlgorithm
         /// Sets up each member's raw block function once, on its own slice of the key: the members
         /// in order, each taking KeySize / 8 bytes.
         /// </summary>
-        private void ouy()
+        private void EnsureTransforms()
         {
             if (this.transforms != null)
             {
@@ -200,7 +200,7 @@ internal sealed partial class CascadeCipher2 : SymmetricAlgorithm
         /// Encrypts in place: each member in turn runs cipher feedback over the data, starting from
         /// the IV (zero-extended to its block), so any length comes out as long as it went in.
         /// </summary>
-        private void ouy(byte[] buffer, int offset, int count)
+        private void EncryptInPlace(byte[] buffer, int offset, int count)
         {
             for (int num = 0; num < this.transforms.Length; num++)
             {
@@ -211,7 +211,7 @@ internal sealed partial class CascadeCipher2 : SymmetricAlgorithm
         /// <summary>
         /// Decrypts in place: the members in reverse order, each undoing its cipher feedback.
         /// </summary>
-        private void ouz(byte[] buffer, int offset, int count)
+        private void DecryptInPlace(byte[] buffer, int offset, int count)
         {
             for (int num = this.transforms.Length - 1; num >= 0; num--)
             {
