@@ -7,7 +7,7 @@ internal static class CipherHelper
     /// The bytes a signature of value under nonce must equal: the value's text (UTF-8) followed by
     /// the nonce (8 bytes, little-endian), run through the key's engine one block at a time.
     /// </summary>
-    internal static byte[] nco(object value, ulong nonce, SubscriptionScope cipher)
+    internal static byte[] ExpectedSignature(object value, ulong nonce, SubscriptionScope cipher)
     {
         byte[] text = Encoding.UTF8.GetBytes(Convert.ToString(value));
         byte[] message = new byte[text.Length + 8];

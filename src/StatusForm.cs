@@ -64,7 +64,7 @@ internal static class SignatureVerifier
         }
 
         EnsureInitialized();
-        byte[] expected = CipherHelper.nco(value, nonce, cipher);
+        byte[] expected = CipherHelper.ExpectedSignature(value, nonce, cipher);
         return BytesEqual(signature, expected);
     }
 
