@@ -1,5 +1,5 @@
 /// <summary>
-/// One interface of an open device; rav() is its index, which TransferStream passes to the
+/// One interface of an open device; Index() is its index, which TransferStream passes to the
 /// WinUSB calls of its pipes.
 /// </summary>
 public sealed class EndpointInfo
@@ -11,7 +11,7 @@ public sealed class EndpointInfo
         this.index = index;
     }
 
-    public int rav()
+    public int Index()
     {
         return index;
     }
