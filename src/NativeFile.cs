@@ -8,5 +8,5 @@ using Microsoft.Win32.SafeHandles;
 internal static class NativeFile
 {
     [DllImport("kernel32.dll", EntryPoint = "CreateFileW", CharSet = CharSet.Unicode, SetLastError = true)]
-    internal static extern SafeFileHandle fci(string fileName, uint desiredAccess, uint shareMode, IntPtr securityAttributes, uint creationDisposition, uint flagsAndAttributes, int templateFile);
+    internal static extern SafeFileHandle CreateFile(string fileName, uint desiredAccess, uint shareMode, IntPtr securityAttributes, uint creationDisposition, uint flagsAndAttributes, int templateFile);
 }

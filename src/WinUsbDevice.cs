@@ -189,7 +189,7 @@ internal sealed class WinUsbDevice : IDisposable
 		{
 			// Opens the path for read and write with read/write sharing and OPEN_EXISTING. The
 			// overlapped flag is needed for the asynchronous transfers to work.
-			SafeFileHandle safeFileHandle = NativeFile.fci(path, 3221225472u, 3, IntPtr.Zero, 3, 1073741952, 0);
+			SafeFileHandle safeFileHandle = NativeFile.CreateFile(path, 3221225472u, 3, IntPtr.Zero, 3, 1073741952, 0);
 			this.safeHandle = safeFileHandle;
 			if (this.safeHandle.IsInvalid)
 			{
