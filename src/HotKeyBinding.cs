@@ -67,17 +67,17 @@ internal sealed class HotKeyBinding : NativeWindow, IDisposable
 		// is ever held.
 		if (this.notificationHandle != IntPtr.Zero)
 		{
-			MessageReader.cld(this.notificationHandle);
+			MessageReader.UnregisterNotifications(this.notificationHandle);
 			this.notificationHandle = IntPtr.Zero;
 		}
-		MessageReader.cld(handle, this.deviceClass, ref this.notificationHandle);
+		MessageReader.RegisterNotifications(handle, this.deviceClass, ref this.notificationHandle);
 	}
 
 	private void Unregister()
 	{
 		if (this.notificationHandle != IntPtr.Zero)
 		{
-			MessageReader.cld(this.notificationHandle);
+			MessageReader.UnregisterNotifications(this.notificationHandle);
 			this.notificationHandle = IntPtr.Zero;
 		}
 	}
@@ -112,7 +112,7 @@ internal sealed class HotKeyBinding : NativeWindow, IDisposable
 		// Zeroing the handle after release makes repeated calls no-ops.
 		if (this.notificationHandle != IntPtr.Zero)
 		{
-			MessageReader.cld(this.notificationHandle);
+			MessageReader.UnregisterNotifications(this.notificationHandle);
 			this.notificationHandle = IntPtr.Zero;
 		}
 	}

@@ -39,7 +39,7 @@ internal static class MessageReader
         return Environment.OSVersion.Platform == PlatformID.Win32NT;
     }
 
-    public static void cld(IntPtr windowHandle, Guid deviceClass, ref IntPtr notificationHandle)
+    public static void RegisterNotifications(IntPtr windowHandle, Guid deviceClass, ref IntPtr notificationHandle)
     {
         if (!HasDeviceMessages())
         {
@@ -65,7 +65,7 @@ internal static class MessageReader
         }
     }
 
-    public static void cld(IntPtr notificationHandle)
+    public static void UnregisterNotifications(IntPtr notificationHandle)
     {
         if (!UnregisterDeviceNotification(notificationHandle))
         {
