@@ -64,7 +64,7 @@ public sealed partial class ByteKeyedCollection : IEnumerable<TransferStream>, I
 		{
 			get
 			{
-				return this.fkk();
+				return this.CurrentItem();
 			}
 		}
 
@@ -72,7 +72,7 @@ public sealed partial class ByteKeyedCollection : IEnumerable<TransferStream>, I
 		{
 			get
 			{
-				return this.fkk();
+				return this.CurrentItem();
 			}
 		}
 
@@ -80,7 +80,7 @@ public sealed partial class ByteKeyedCollection : IEnumerable<TransferStream>, I
 		/// The stream at the current position; before the first MoveNext and after the last one it
 		/// throws.
 		/// </summary>
-		private TransferStream fkk()
+		private TransferStream CurrentItem()
 		{
 			return this.items[this.position];
 		}
