@@ -24,7 +24,7 @@ internal class ProxyException : Exception
     {
     }
 
-    internal static ProxyException jqn(IJsonLineInfo lineInfo, string path, string message)
+    internal static ProxyException Create(IJsonLineInfo lineInfo, string path, string message)
     {
         return new ProxyException(MessageFormatter2.FormatMessage(lineInfo, path, message));
     }

@@ -219,7 +219,7 @@ internal sealed class SchemaBuilder
         ObjectNode schemaObject = token as ObjectNode;
         if (schemaObject == null)
         {
-            throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085576), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.Create(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085576), CultureInfo.InvariantCulture, token.Type));
         }
 
         Node2 referenceToken;
@@ -362,7 +362,7 @@ internal sealed class SchemaBuilder
     {
         if (token.Type != JTokenType.Array)
         {
-            throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085074), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.Create(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085074), CultureInfo.InvariantCulture, token.Type));
         }
 
         // The list is set before the loop, so an empty array still gives an empty list.
@@ -411,7 +411,7 @@ internal sealed class SchemaBuilder
 
         if (token.Type != JTokenType.Object)
         {
-            throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085009), CultureInfo.InvariantCulture, token.Type));
+            throw ProxyException.Create(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085009), CultureInfo.InvariantCulture, token.Type));
         }
 
         foreach (NamedNode propertyToken in token)
@@ -448,7 +448,7 @@ internal sealed class SchemaBuilder
                 }
                 break;
             default:
-                throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354084886), CultureInfo.InvariantCulture, token.Type));
+                throw ProxyException.Create(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354084886), CultureInfo.InvariantCulture, token.Type));
         }
     }
 
@@ -467,7 +467,7 @@ internal sealed class SchemaBuilder
                 {
                     if (typeToken.Type != JTokenType.String)
                     {
-                        throw ProxyException.jqn(typeToken, typeToken.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085347), CultureInfo.InvariantCulture, token.Type));
+                        throw ProxyException.Create(typeToken, typeToken.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085347), CultureInfo.InvariantCulture, token.Type));
                     }
 
                     allowedTypes = allowedTypes | ParseSchemaType((string)typeToken);
@@ -477,7 +477,7 @@ internal sealed class SchemaBuilder
             case JTokenType.String:
                 return ParseSchemaType((string)token);
             default:
-                throw ProxyException.jqn(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085290), CultureInfo.InvariantCulture, token.Type));
+                throw ProxyException.Create(token, token.GetPath(), MessageFormatter.FormatWith(StringTable.Lookup(1354085290), CultureInfo.InvariantCulture, token.Type));
         }
     }
 
