@@ -11,12 +11,12 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     public sealed partial class PulseSettings
     {
         /// <summary>
-        /// The owner must be set before eiv() runs.
+        /// The owner must be set before SendPulse() runs.
         /// </summary>
         public PulseSettings(PulseController owner)
         {
             this.owner = owner;
-            this.eiv();
+            this.SendPulse();
         }
 
         [Category("Power")]
@@ -112,7 +112,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         /// Sends the pulse to the device while its square output runs; otherwise, as when the
         /// settings are made, the values go with the next start.
         /// </summary>
-        private void eiv()
+        private void SendPulse()
         {
             if (this.owner.GetCurrentMode() != PulseController.OutputMode.Square)
             {
@@ -121,7 +121,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
             using (CommandBuffer packet = this.owner.CreateCommand(PulseController.DeviceCommand.SLAM))
             {
                 packet.WriteEnumAsInt32(PulseController.OutputMode.Square);
-                this.eiv(packet);
+                this.WritePulse(packet);
                 this.owner.SendCommand(packet);
             }
         }
@@ -131,7 +131,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
         /// the on, off, rise and fall times in ticks of the 120 MHz clock, as SET_CURRENT and
         /// SET_TIME send them.
         /// </summary>
-        internal void eiv(CommandBuffer packet)
+        internal void WritePulse(CommandBuffer packet)
         {
             packet.WriteUInt32((uint)this.current.Milliamperes);
             packet.WriteDoubleAsInt32(this.onTime.Nanoseconds * 0.000000001 / 8.3333331346580045E-09);
@@ -395,7 +395,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
                 default:
                     break;
                 case PulseController.OutputMode.Square:
-                    this.Settings.eiv(packet);
+                    this.Settings.WritePulse(packet);
                     break;
                 case PulseController.OutputMode.Sweep:
                     // Sweep is refused and false is returned before any reset when State() equals 1.
