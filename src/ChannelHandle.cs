@@ -45,52 +45,52 @@ public sealed class ChannelHandle
 	public bool GetFlagFive()
 	{
 		this.EnsureInPipe();
-		return this.host.qyq().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AllowPartialReads);
+		return this.host.WinUsbSession().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AllowPartialReads);
 	}
 
 	public void SetFlagFive(bool value)
 	{
 		this.EnsureInPipe();
-		this.host.qyq().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AllowPartialReads, value);
+		this.host.WinUsbSession().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AllowPartialReads, value);
 	}
 
 	public bool GetFlagTwo()
 	{
-		return this.host.qyq().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoClearStall);
+		return this.host.WinUsbSession().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoClearStall);
 	}
 
 	public void SetFlagTwo(bool value)
 	{
-		this.host.qyq().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoClearStall, value);
+		this.host.WinUsbSession().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoClearStall, value);
 	}
 
 	public bool GetFlagSix()
 	{
 		this.EnsureInPipe();
-		return this.host.qyq().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoFlush);
+		return this.host.WinUsbSession().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoFlush);
 	}
 
 	public void SetFlagSix(bool value)
 	{
 		this.EnsureInPipe();
-		this.host.qyq().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoFlush, value);
+		this.host.WinUsbSession().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.AutoFlush, value);
 	}
 
 	public bool GetFlagFour()
 	{
 		this.EnsureInPipe();
-		return this.host.qyq().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.IgnoreShortPackets);
+		return this.host.WinUsbSession().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.IgnoreShortPackets);
 	}
 
 	public void SetFlagFour(bool value)
 	{
 		this.EnsureInPipe();
-		this.host.qyq().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.IgnoreShortPackets, value);
+		this.host.WinUsbSession().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.IgnoreShortPackets, value);
 	}
 
 	public int GetNumberThree()
 	{
-		return (int)this.host.qyq().GetPipePolicyValue(this.interfaceIndex, this.pipeId, PipePolicyType.PipeTransferTimeout);
+		return (int)this.host.WinUsbSession().GetPipePolicyValue(this.interfaceIndex, this.pipeId, PipePolicyType.PipeTransferTimeout);
 	}
 
 	/// <summary>
@@ -103,23 +103,23 @@ public sealed class ChannelHandle
 		{
 			throw new ArgumentOutOfRangeException(StringTable.Lookup(1354069670), StringTable.Lookup(1354069657));
 		}
-		this.host.qyq().SetPipePolicyValue(this.interfaceIndex, this.pipeId, PipePolicyType.PipeTransferTimeout, (uint)value);
+		this.host.WinUsbSession().SetPipePolicyValue(this.interfaceIndex, this.pipeId, PipePolicyType.PipeTransferTimeout, (uint)value);
 	}
 
 	public bool GetFlagSeven()
 	{
-		return this.host.qyq().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.RawIo);
+		return this.host.WinUsbSession().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.RawIo);
 	}
 
 	public void SetFlagSeven(bool value)
 	{
-		this.host.qyq().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.RawIo, value);
+		this.host.WinUsbSession().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.RawIo, value);
 	}
 
 	public bool GetFlagOne()
 	{
 		this.EnsureOutPipe();
-		return this.host.qyq().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.ShortPacketTerminate);
+		return this.host.WinUsbSession().GetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.ShortPacketTerminate);
 	}
 
 	/// <summary>
@@ -128,7 +128,7 @@ public sealed class ChannelHandle
 	public void SetFlagOne(bool value)
 	{
 		this.EnsureOutPipe();
-		this.host.qyq().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.ShortPacketTerminate, value);
+		this.host.WinUsbSession().SetPipePolicyFlag(this.interfaceIndex, this.pipeId, PipePolicyType.ShortPacketTerminate, value);
 	}
 
 	/// <summary>
@@ -136,6 +136,6 @@ public sealed class ChannelHandle
 	/// </summary>
 	public int GetNumberEight()
 	{
-		return (int)this.host.qyq().GetPipePolicyValue(this.interfaceIndex, this.pipeId, PipePolicyType.MaximumTransferSize);
+		return (int)this.host.WinUsbSession().GetPipePolicyValue(this.interfaceIndex, this.pipeId, PipePolicyType.MaximumTransferSize);
 	}
 }

@@ -93,7 +93,7 @@ public sealed class TransferStream
 		ValidateSendParameters(buffer, offset, size);
 		try
 		{
-			Provider().qyq().ReadPipe(Endpoint().Index(), registers.PipeId, buffer, offset, size, out var bytesTransferred);
+			Provider().WinUsbSession().ReadPipe(Endpoint().Index(), registers.PipeId, buffer, offset, size, out var bytesTransferred);
 			result = (int)bytesTransferred;
 		}
 		catch (DeviceException e)
@@ -154,7 +154,7 @@ public sealed class TransferStream
 		AsyncOperation sendData = new AsyncOperation(callback, state);
 		try
 		{
-			Provider().qyq().ReadPipeOverlapped(Endpoint().Index(), registers.PipeId, buffer, offset, size, sendData);
+			Provider().WinUsbSession().ReadPipeOverlapped(Endpoint().Index(), registers.PipeId, buffer, offset, size, sendData);
 		}
 		catch (DeviceException e)
 		{
@@ -217,7 +217,7 @@ public sealed class TransferStream
 		ValidateReceiveParameters(buffer, offset, size);
 		try
 		{
-			Provider().qyq().WritePipe(Endpoint().Index(), registers.PipeId, buffer, offset, size);
+			Provider().WinUsbSession().WritePipe(Endpoint().Index(), registers.PipeId, buffer, offset, size);
 		}
 		catch (DeviceException e)
 		{
@@ -231,7 +231,7 @@ public sealed class TransferStream
 		AsyncOperation sendData = new AsyncOperation(callback, state);
 		try
 		{
-			Provider().qyq().WritePipeOverlapped(Endpoint().Index(), registers.PipeId, buffer, offset, size, sendData);
+			Provider().WinUsbSession().WritePipeOverlapped(Endpoint().Index(), registers.PipeId, buffer, offset, size, sendData);
 		}
 		catch (DeviceException e)
 		{
@@ -285,7 +285,7 @@ public sealed class TransferStream
 	{
 		try
 		{
-			Provider().qyq().AbortPipe(Endpoint().Index(), registers.PipeId);
+			Provider().WinUsbSession().AbortPipe(Endpoint().Index(), registers.PipeId);
 		}
 		catch (DeviceException e)
 		{
@@ -302,7 +302,7 @@ public sealed class TransferStream
 		}
 		try
 		{
-			Provider().qyq().FlushPipe(Endpoint().Index(), registers.PipeId);
+			Provider().WinUsbSession().FlushPipe(Endpoint().Index(), registers.PipeId);
 		}
 		catch (DeviceException e)
 		{

@@ -1,7 +1,7 @@
 // Stand-in for the USB library's open device, backed by the simulated devices of
 // stubs/SimulatedDevice.cs: Enumerate lists the attached devices of an interface class, the
 // descriptors are the simulated device's, Write hands each packet to the device, and Read takes
-// the replies it pushes, one transfer a call. Called members only. qyq() is the WinUSB session
+// the replies it pushes, one transfer a call. Called members only. WinUsbSession() is the WinUSB session
 // that the library's own pipe classes (TransferStream, ChannelHandle) work through; a simulated
 // device has none.
 using System;
@@ -47,7 +47,7 @@ public sealed class DeviceHost : IDisposable
         return device.GetString(index);
     }
 
-    internal WinUsbDevice qyq()
+    internal WinUsbDevice WinUsbSession()
     {
         return null;
     }
