@@ -89,7 +89,7 @@ sealed class ActionBinder : ObjectWriter
                         continue;
                     }
 
-                    valueExpression = pie().CreateGetMemberExpression(converted,
+                    valueExpression = Expressions().CreateGetMemberExpression(converted,
                         Serializer().Options().GetMaps()[type], target);
 
 

@@ -24,7 +24,7 @@ internal abstract class ObjectWriter
         return serializer;
     }
 
-    protected ExpressionBuilder pie()
+    protected ExpressionBuilder Expressions()
     {
         return expressions;
     }
