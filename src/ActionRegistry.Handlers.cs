@@ -8,39 +8,39 @@ static partial class ActionRegistry
     sealed partial class Handlers
     {
         /// <summary>Keys: A, Home and the fallback gesture reset the axes.</summary>
-        public void HandleOne(Chart chart, ChartController controller, ProviderHolder args) => ResetDocument(chart, args);
+        public void HandleResetAxesKey(Chart chart, ChartController controller, ProviderHolder args) => ResetDocument(chart, args);
 
         /// <summary>Control+Alt+R copies the text report.</summary>
-        public void HandleTwo(Chart chart, ChartController controller, ProviderHolder args) => ApplyDocumentString(chart, args);
+        public void HandleCopyTextReportKey(Chart chart, ChartController controller, ProviderHolder args) => ApplyDocumentString(chart, args);
 
         /// <summary>Control+Alt+C copies the model as code.</summary>
-        public void HandleThree(Chart chart, ChartController controller, ProviderHolder args) => ApplyDocumentText(chart, args);
+        public void HandleCopyCodeKey(Chart chart, ChartController controller, ProviderHolder args) => ApplyDocumentText(chart, args);
 
         /// <summary>The arrow keys pan by a tenth of the plot area in their direction, a hundredth with Control.</summary>
-        public void HandleFour(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, -0.1, 0d);
+        public void HandlePanLeftKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, -0.1, 0d);
 
-        public void HandleFive(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0.1, 0d);
+        public void HandlePanRightKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0.1, 0d);
 
-        public void HandleSix(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, -0.1);
+        public void HandlePanUpKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, -0.1);
 
-        public void HandleSeven(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, 0.1);
+        public void HandlePanDownKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, 0.1);
 
-        public void HandleEight(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, -0.01, 0d);
+        public void HandlePanLeftFineKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, -0.01, 0d);
 
-        public void HandleNine(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0.01, 0d);
+        public void HandlePanRightFineKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0.01, 0d);
 
-        public void HandleTen(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, -0.01);
+        public void HandlePanUpFineKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, -0.01);
 
-        public void HandleEleven(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, 0.01);
+        public void HandlePanDownFineKey(Chart chart, ChartController controller, ProviderHolder args) => ResizeDocument(chart, args, 0d, 0.01);
 
         /// <summary>Plus and Page Up zoom in around the centre, minus and Page Down out; a tenth of the step with Control.</summary>
-        public void HandleTwelve(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, 1d);
+        public void HandleZoomInKey(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, 1d);
 
-        public void HandleThirteen(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, -1d);
+        public void HandleZoomOutKey(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, -1d);
 
-        public void HandleFourteen(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, 0.1);
+        public void HandleZoomInFineKey(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, 0.1);
 
-        public void HandleFifteen(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, -0.1);
+        public void HandleZoomOutFineKey(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, -0.1);
 
         /// <summary>A double click of the zoom-rectangle buttons resets the axes.</summary>
         public void HandleOne(Chart chart, ChartController controller, ConnectionInfo args) => ResetDocument(chart, args);

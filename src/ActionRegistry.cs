@@ -2,10 +2,10 @@ using System;
 using iSpindel_CalroVan;
 
 static partial class ActionRegistry {
-	static ValueHolder<ProviderHolder> bfeBindingOne;
+	static ValueHolder<ProviderHolder> resetAxesKeyBinding;
 	static ValueHolder<ConnectionInfo> actBindingOne;
-	static ValueHolder<ProviderHolder> bfeBindingTwo;
-	static ValueHolder<ProviderHolder> bfeBindingThree;
+	static ValueHolder<ProviderHolder> copyTextReportKeyBinding;
+	static ValueHolder<ProviderHolder> copyCodeKeyBinding;
 	static ValueHolder<ChangeArgs> markBindingOne;
 	static ValueHolder<ItemHolder> tickBindingOne;
 	static ValueHolder<ItemHolder> tickBindingTwo;
@@ -19,29 +19,29 @@ static partial class ActionRegistry {
 	static ValueHolder<ConnectionInfo> actBindingTwo;
 	static ValueHolder<ConnectionInfo> actBindingThree;
 	static ValueHolder<ConnectionInfo> actBindingFour;
-	static ValueHolder<ProviderHolder> bfeBindingFour;
-	static ValueHolder<ProviderHolder> bfeBindingFive;
-	static ValueHolder<ProviderHolder> bfeBindingSix;
-	static ValueHolder<ProviderHolder> bfeBindingSeven;
-	static ValueHolder<ProviderHolder> bfeBindingEight;
-	static ValueHolder<ProviderHolder> bfeBindingNine;
-	static ValueHolder<ProviderHolder> bfeBindingTen;
-	static ValueHolder<ProviderHolder> bfeBindingEleven;
+	static ValueHolder<ProviderHolder> panLeftKeyBinding;
+	static ValueHolder<ProviderHolder> panRightKeyBinding;
+	static ValueHolder<ProviderHolder> panUpKeyBinding;
+	static ValueHolder<ProviderHolder> panDownKeyBinding;
+	static ValueHolder<ProviderHolder> panLeftFineKeyBinding;
+	static ValueHolder<ProviderHolder> panRightFineKeyBinding;
+	static ValueHolder<ProviderHolder> panUpFineKeyBinding;
+	static ValueHolder<ProviderHolder> panDownFineKeyBinding;
 	static ValueHolder<ConnectionInfo> actBindingFive;
 	static ValueHolder<ConnectionInfo> actBindingSix;
-	static ValueHolder<ProviderHolder> bfeBindingTwelve;
-	static ValueHolder<ProviderHolder> bfeBindingThirteen;
-	static ValueHolder<ProviderHolder> bfeBindingFourteen;
-	static ValueHolder<ProviderHolder> bfeBindingFifteen;
+	static ValueHolder<ProviderHolder> zoomInKeyBinding;
+	static ValueHolder<ProviderHolder> zoomOutKeyBinding;
+	static ValueHolder<ProviderHolder> zoomInFineKeyBinding;
+	static ValueHolder<ProviderHolder> zoomOutFineKeyBinding;
 
 	/// <summary>
 	/// Registration order matters only for fields assigned more than once; each field here is set
 	/// exactly once, so every getter is non-null after this runs.
 	/// </summary>
 	static ActionRegistry() {
-		SetBfeBindingOne(new EventHub<ProviderHolder>(Handlers.Instance.HandleOne));
-		SetBfeBindingTwo(new EventHub<ProviderHolder>(Handlers.Instance.HandleTwo));
-		SetBfeBindingThree(new EventHub<ProviderHolder>(Handlers.Instance.HandleThree));
+		SetResetAxesKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleResetAxesKey));
+		SetCopyTextReportKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleCopyTextReportKey));
+		SetCopyCodeKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleCopyCodeKey));
 		SetActBindingOne(new EventHub<ConnectionInfo>(Handlers.Instance.HandleOne));
 		SetTickBindingOne(new EventHub<ItemHolder>(Handlers.Instance.HandleOne));
 		SetTickBindingTwo(new EventHub<ItemHolder>(Handlers.Instance.HandleTwo));
@@ -58,26 +58,26 @@ static partial class ActionRegistry {
 		SetMarkBindingTwo(new EventHub<ChangeArgs>(Handlers.Instance.HandleOne));
 		SetMarkBindingThree(new EventHub<ChangeArgs>(Handlers.Instance.HandleTwo));
 		SetMarkBindingOne(new EventHub<ChangeArgs>(Handlers.Instance.HandleThree));
-		SetBfeBindingFour(new EventHub<ProviderHolder>(Handlers.Instance.HandleFour));
-		SetBfeBindingFive(new EventHub<ProviderHolder>(Handlers.Instance.HandleFive));
-		SetBfeBindingSix(new EventHub<ProviderHolder>(Handlers.Instance.HandleSix));
-		SetBfeBindingSeven(new EventHub<ProviderHolder>(Handlers.Instance.HandleSeven));
-		SetBfeBindingEight(new EventHub<ProviderHolder>(Handlers.Instance.HandleEight));
-		SetBfeBindingNine(new EventHub<ProviderHolder>(Handlers.Instance.HandleNine));
-		SetBfeBindingTen(new EventHub<ProviderHolder>(Handlers.Instance.HandleTen));
-		SetBfeBindingEleven(new EventHub<ProviderHolder>(Handlers.Instance.HandleEleven));
-		SetBfeBindingTwelve(new EventHub<ProviderHolder>(Handlers.Instance.HandleTwelve));
-		SetBfeBindingThirteen(new EventHub<ProviderHolder>(Handlers.Instance.HandleThirteen));
-		SetBfeBindingFourteen(new EventHub<ProviderHolder>(Handlers.Instance.HandleFourteen));
-		SetBfeBindingFifteen(new EventHub<ProviderHolder>(Handlers.Instance.HandleFifteen));
+		SetPanLeftKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanLeftKey));
+		SetPanRightKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanRightKey));
+		SetPanUpKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanUpKey));
+		SetPanDownKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanDownKey));
+		SetPanLeftFineKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanLeftFineKey));
+		SetPanRightFineKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanRightFineKey));
+		SetPanUpFineKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanUpFineKey));
+		SetPanDownFineKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanDownFineKey));
+		SetZoomInKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleZoomInKey));
+		SetZoomOutKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleZoomOutKey));
+		SetZoomInFineKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleZoomInFineKey));
+		SetZoomOutFineKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleZoomOutFineKey));
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingOne() {
-		return bfeBindingOne;
+	public static ValueHolder<ProviderHolder> GetResetAxesKeyBinding() {
+		return resetAxesKeyBinding;
 	}
 
-	static void SetBfeBindingOne(ValueHolder<ProviderHolder> value) {
-		bfeBindingOne = value;
+	static void SetResetAxesKeyBinding(ValueHolder<ProviderHolder> value) {
+		resetAxesKeyBinding = value;
 	}
 
 	public static ValueHolder<ConnectionInfo> GetActBindingOne() {
@@ -88,20 +88,20 @@ static partial class ActionRegistry {
 		actBindingOne = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingTwo() {
-		return bfeBindingTwo;
+	public static ValueHolder<ProviderHolder> GetCopyTextReportKeyBinding() {
+		return copyTextReportKeyBinding;
 	}
 
-	static void SetBfeBindingTwo(ValueHolder<ProviderHolder> value) {
-		bfeBindingTwo = value;
+	static void SetCopyTextReportKeyBinding(ValueHolder<ProviderHolder> value) {
+		copyTextReportKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingThree() {
-		return bfeBindingThree;
+	public static ValueHolder<ProviderHolder> GetCopyCodeKeyBinding() {
+		return copyCodeKeyBinding;
 	}
 
-	static void SetBfeBindingThree(ValueHolder<ProviderHolder> value) {
-		bfeBindingThree = value;
+	static void SetCopyCodeKeyBinding(ValueHolder<ProviderHolder> value) {
+		copyCodeKeyBinding = value;
 	}
 
 	public static ValueHolder<ChangeArgs> GetMarkBindingOne() {
@@ -208,68 +208,68 @@ static partial class ActionRegistry {
 		actBindingFour = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingFour() {
-		return bfeBindingFour;
+	public static ValueHolder<ProviderHolder> GetPanLeftKeyBinding() {
+		return panLeftKeyBinding;
 	}
 
-	static void SetBfeBindingFour(ValueHolder<ProviderHolder> value) {
-		bfeBindingFour = value;
+	static void SetPanLeftKeyBinding(ValueHolder<ProviderHolder> value) {
+		panLeftKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingFive() {
-		return bfeBindingFive;
+	public static ValueHolder<ProviderHolder> GetPanRightKeyBinding() {
+		return panRightKeyBinding;
 	}
 
-	static void SetBfeBindingFive(ValueHolder<ProviderHolder> value) {
-		bfeBindingFive = value;
+	static void SetPanRightKeyBinding(ValueHolder<ProviderHolder> value) {
+		panRightKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingSix() {
-		return bfeBindingSix;
+	public static ValueHolder<ProviderHolder> GetPanUpKeyBinding() {
+		return panUpKeyBinding;
 	}
 
-	static void SetBfeBindingSix(ValueHolder<ProviderHolder> value) {
-		bfeBindingSix = value;
+	static void SetPanUpKeyBinding(ValueHolder<ProviderHolder> value) {
+		panUpKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingSeven() {
-		return bfeBindingSeven;
+	public static ValueHolder<ProviderHolder> GetPanDownKeyBinding() {
+		return panDownKeyBinding;
 	}
 
-	static void SetBfeBindingSeven(ValueHolder<ProviderHolder> value) {
-		bfeBindingSeven = value;
+	static void SetPanDownKeyBinding(ValueHolder<ProviderHolder> value) {
+		panDownKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingEight() {
-		return bfeBindingEight;
+	public static ValueHolder<ProviderHolder> GetPanLeftFineKeyBinding() {
+		return panLeftFineKeyBinding;
 	}
 
-	static void SetBfeBindingEight(ValueHolder<ProviderHolder> value) {
-		bfeBindingEight = value;
+	static void SetPanLeftFineKeyBinding(ValueHolder<ProviderHolder> value) {
+		panLeftFineKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingNine() {
-		return bfeBindingNine;
+	public static ValueHolder<ProviderHolder> GetPanRightFineKeyBinding() {
+		return panRightFineKeyBinding;
 	}
 
-	static void SetBfeBindingNine(ValueHolder<ProviderHolder> value) {
-		bfeBindingNine = value;
+	static void SetPanRightFineKeyBinding(ValueHolder<ProviderHolder> value) {
+		panRightFineKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingTen() {
-		return bfeBindingTen;
+	public static ValueHolder<ProviderHolder> GetPanUpFineKeyBinding() {
+		return panUpFineKeyBinding;
 	}
 
-	static void SetBfeBindingTen(ValueHolder<ProviderHolder> value) {
-		bfeBindingTen = value;
+	static void SetPanUpFineKeyBinding(ValueHolder<ProviderHolder> value) {
+		panUpFineKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingEleven() {
-		return bfeBindingEleven;
+	public static ValueHolder<ProviderHolder> GetPanDownFineKeyBinding() {
+		return panDownFineKeyBinding;
 	}
 
-	static void SetBfeBindingEleven(ValueHolder<ProviderHolder> value) {
-		bfeBindingEleven = value;
+	static void SetPanDownFineKeyBinding(ValueHolder<ProviderHolder> value) {
+		panDownFineKeyBinding = value;
 	}
 
 	public static ValueHolder<ConnectionInfo> GetActBindingFive() {
@@ -288,36 +288,36 @@ static partial class ActionRegistry {
 		actBindingSix = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingTwelve() {
-		return bfeBindingTwelve;
+	public static ValueHolder<ProviderHolder> GetZoomInKeyBinding() {
+		return zoomInKeyBinding;
 	}
 
-	static void SetBfeBindingTwelve(ValueHolder<ProviderHolder> value) {
-		bfeBindingTwelve = value;
+	static void SetZoomInKeyBinding(ValueHolder<ProviderHolder> value) {
+		zoomInKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingThirteen() {
-		return bfeBindingThirteen;
+	public static ValueHolder<ProviderHolder> GetZoomOutKeyBinding() {
+		return zoomOutKeyBinding;
 	}
 
-	static void SetBfeBindingThirteen(ValueHolder<ProviderHolder> value) {
-		bfeBindingThirteen = value;
+	static void SetZoomOutKeyBinding(ValueHolder<ProviderHolder> value) {
+		zoomOutKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingFourteen() {
-		return bfeBindingFourteen;
+	public static ValueHolder<ProviderHolder> GetZoomInFineKeyBinding() {
+		return zoomInFineKeyBinding;
 	}
 
-	static void SetBfeBindingFourteen(ValueHolder<ProviderHolder> value) {
-		bfeBindingFourteen = value;
+	static void SetZoomInFineKeyBinding(ValueHolder<ProviderHolder> value) {
+		zoomInFineKeyBinding = value;
 	}
 
-	public static ValueHolder<ProviderHolder> GetBfeBindingFifteen() {
-		return bfeBindingFifteen;
+	public static ValueHolder<ProviderHolder> GetZoomOutFineKeyBinding() {
+		return zoomOutFineKeyBinding;
 	}
 
-	static void SetBfeBindingFifteen(ValueHolder<ProviderHolder> value) {
-		bfeBindingFifteen = value;
+	static void SetZoomOutFineKeyBinding(ValueHolder<ProviderHolder> value) {
+		zoomOutFineKeyBinding = value;
 	}
 
 	/// <summary>
