@@ -58,15 +58,15 @@ static partial class ActionRegistry
         public void HandleSix(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, false, true, false), args);
 
         /// <summary>Mouse down: pan, zoom rectangle, and the trackers (on the line, snapping to points, points only).</summary>
-        public void HandleOne(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, new StateTransitionHandler(chart), args);
+        public void HandlePanMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, new StateTransitionHandler(chart), args);
 
-        public void HandleTwo(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, new SelectionRangeTool(chart), args);
+        public void HandleZoomRectangleMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, new SelectionRangeTool(chart), args);
 
-        public void HandleThree(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, false, false, true), args);
+        public void HandleLineTrackerMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, false, false, true), args);
 
-        public void HandleFour(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, true, false, true), args);
+        public void HandleSnapTrackerMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, true, false, true), args);
 
-        public void HandleFive(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, false, true, true), args);
+        public void HandlePointsTrackerMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, false, true, true), args);
 
         /// <summary>The wheel zooms at the pointer, a tenth as much with Control.</summary>
         public void HandleOne(Chart chart, ChartController controller, IndexHolder args) => ApplyZoom(chart, args, 1d);

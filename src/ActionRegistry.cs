@@ -7,14 +7,14 @@ static partial class ActionRegistry {
 	static ValueHolder<ProviderHolder> copyTextReportKeyBinding;
 	static ValueHolder<ProviderHolder> copyCodeKeyBinding;
 	static ValueHolder<ChangeArgs> markBindingOne;
-	static ValueHolder<ItemHolder> tickBindingOne;
-	static ValueHolder<ItemHolder> tickBindingTwo;
+	static ValueHolder<ItemHolder> panMouseDownBinding;
+	static ValueHolder<ItemHolder> zoomRectangleMouseDownBinding;
 	static ValueHolder<IndexHolder> barBindingOne;
 	static ValueHolder<IndexHolder> barBindingTwo;
-	static ValueHolder<ItemHolder> tickBindingThree;
-	static ValueHolder<ItemHolder> tickBindingFour;
+	static ValueHolder<ItemHolder> lineTrackerMouseDownBinding;
+	static ValueHolder<ItemHolder> snapTrackerMouseDownBinding;
 	static ValueHolder<ChangeArgs> markBindingTwo;
-	static ValueHolder<ItemHolder> tickBindingFive;
+	static ValueHolder<ItemHolder> pointsTrackerMouseDownBinding;
 	static ValueHolder<ChangeArgs> markBindingThree;
 	static ValueHolder<ConnectionInfo> actBindingTwo;
 	static ValueHolder<ConnectionInfo> actBindingThree;
@@ -43,11 +43,11 @@ static partial class ActionRegistry {
 		SetCopyTextReportKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleCopyTextReportKey));
 		SetCopyCodeKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleCopyCodeKey));
 		SetActBindingOne(new EventHub<ConnectionInfo>(Handlers.Instance.HandleOne));
-		SetTickBindingOne(new EventHub<ItemHolder>(Handlers.Instance.HandleOne));
-		SetTickBindingTwo(new EventHub<ItemHolder>(Handlers.Instance.HandleTwo));
-		SetTickBindingThree(new EventHub<ItemHolder>(Handlers.Instance.HandleThree));
-		SetTickBindingFour(new EventHub<ItemHolder>(Handlers.Instance.HandleFour));
-		SetTickBindingFive(new EventHub<ItemHolder>(Handlers.Instance.HandleFive));
+		SetPanMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandlePanMouseDown));
+		SetZoomRectangleMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleZoomRectangleMouseDown));
+		SetLineTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleLineTrackerMouseDown));
+		SetSnapTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleSnapTrackerMouseDown));
+		SetPointsTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandlePointsTrackerMouseDown));
 		SetBarBindingOne(new EventHub<IndexHolder>(Handlers.Instance.HandleOne));
 		SetBarBindingTwo(new EventHub<IndexHolder>(Handlers.Instance.HandleTwo));
 		SetActBindingFive(new EventHub<ConnectionInfo>(Handlers.Instance.HandleTwo));
@@ -112,20 +112,20 @@ static partial class ActionRegistry {
 		markBindingOne = value;
 	}
 
-	public static ValueHolder<ItemHolder> GetTickBindingOne() {
-		return tickBindingOne;
+	public static ValueHolder<ItemHolder> GetPanMouseDownBinding() {
+		return panMouseDownBinding;
 	}
 
-	static void SetTickBindingOne(ValueHolder<ItemHolder> value) {
-		tickBindingOne = value;
+	static void SetPanMouseDownBinding(ValueHolder<ItemHolder> value) {
+		panMouseDownBinding = value;
 	}
 
-	public static ValueHolder<ItemHolder> GetTickBindingTwo() {
-		return tickBindingTwo;
+	public static ValueHolder<ItemHolder> GetZoomRectangleMouseDownBinding() {
+		return zoomRectangleMouseDownBinding;
 	}
 
-	static void SetTickBindingTwo(ValueHolder<ItemHolder> value) {
-		tickBindingTwo = value;
+	static void SetZoomRectangleMouseDownBinding(ValueHolder<ItemHolder> value) {
+		zoomRectangleMouseDownBinding = value;
 	}
 
 	public static ValueHolder<IndexHolder> GetBarBindingOne() {
@@ -144,20 +144,20 @@ static partial class ActionRegistry {
 		barBindingTwo = value;
 	}
 
-	public static ValueHolder<ItemHolder> GetTickBindingThree() {
-		return tickBindingThree;
+	public static ValueHolder<ItemHolder> GetLineTrackerMouseDownBinding() {
+		return lineTrackerMouseDownBinding;
 	}
 
-	static void SetTickBindingThree(ValueHolder<ItemHolder> value) {
-		tickBindingThree = value;
+	static void SetLineTrackerMouseDownBinding(ValueHolder<ItemHolder> value) {
+		lineTrackerMouseDownBinding = value;
 	}
 
-	public static ValueHolder<ItemHolder> GetTickBindingFour() {
-		return tickBindingFour;
+	public static ValueHolder<ItemHolder> GetSnapTrackerMouseDownBinding() {
+		return snapTrackerMouseDownBinding;
 	}
 
-	static void SetTickBindingFour(ValueHolder<ItemHolder> value) {
-		tickBindingFour = value;
+	static void SetSnapTrackerMouseDownBinding(ValueHolder<ItemHolder> value) {
+		snapTrackerMouseDownBinding = value;
 	}
 
 	public static ValueHolder<ChangeArgs> GetMarkBindingTwo() {
@@ -168,12 +168,12 @@ static partial class ActionRegistry {
 		markBindingTwo = value;
 	}
 
-	public static ValueHolder<ItemHolder> GetTickBindingFive() {
-		return tickBindingFive;
+	public static ValueHolder<ItemHolder> GetPointsTrackerMouseDownBinding() {
+		return pointsTrackerMouseDownBinding;
 	}
 
-	static void SetTickBindingFive(ValueHolder<ItemHolder> value) {
-		tickBindingFive = value;
+	static void SetPointsTrackerMouseDownBinding(ValueHolder<ItemHolder> value) {
+		pointsTrackerMouseDownBinding = value;
 	}
 
 	public static ValueHolder<ChangeArgs> GetMarkBindingThree() {

@@ -9,9 +9,9 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
 {
     public ChartRegistry()
     {
-        BindingRegistrar.Register(this, ChartMouseButton.Middle, ActionRegistry.GetTickBindingTwo());
-        BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, ActionRegistry.GetTickBindingTwo());
-        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, ActionRegistry.GetTickBindingTwo());
+        BindingRegistrar.Register(this, ChartMouseButton.Middle, ActionRegistry.GetZoomRectangleMouseDownBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, ActionRegistry.GetZoomRectangleMouseDownBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, ActionRegistry.GetZoomRectangleMouseDownBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Middle, ChartModifierKeys.None, 2, ActionRegistry.GetActBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, 2, ActionRegistry.GetActBindingOne());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, 2, ActionRegistry.GetActBindingOne());
@@ -22,8 +22,8 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         // Besides the per-key entries, this sets the fallback binding that is used when a key has
         // no entry of its own.
         SetBinding(new DefaultBindingKey(), ActionRegistry.GetResetAxesKeyBinding());
-        BindingRegistrar.Register(this, ChartMouseButton.Right, ActionRegistry.GetTickBindingOne());
-        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Alt, ActionRegistry.GetTickBindingOne());
+        BindingRegistrar.Register(this, ChartMouseButton.Right, ActionRegistry.GetPanMouseDownBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Alt, ActionRegistry.GetPanMouseDownBinding());
         BindingRegistrar.Register(this, ChartKey.Left, ActionRegistry.GetPanLeftKeyBinding());
         BindingRegistrar.Register(this, ChartKey.Right, ActionRegistry.GetPanRightKeyBinding());
         BindingRegistrar.Register(this, ChartKey.Up, ActionRegistry.GetPanUpKeyBinding());
@@ -33,9 +33,9 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartKey.Up, ChartModifierKeys.Control, ActionRegistry.GetPanUpFineKeyBinding());
         BindingRegistrar.Register(this, ChartKey.Down, ChartModifierKeys.Control, ActionRegistry.GetPanDownFineKeyBinding());
         BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingOne());
-        BindingRegistrar.Register(this, ChartMouseButton.Left, ActionRegistry.GetTickBindingFour());
-        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Control, ActionRegistry.GetTickBindingThree());
-        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Shift, ActionRegistry.GetTickBindingFive());
+        BindingRegistrar.Register(this, ChartMouseButton.Left, ActionRegistry.GetSnapTrackerMouseDownBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Control, ActionRegistry.GetLineTrackerMouseDownBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Shift, ActionRegistry.GetPointsTrackerMouseDownBinding());
         BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingTwo());
         BindingRegistrar.Register(this, ChartMouseButton.XButton1, ActionRegistry.GetActBindingFive());
         BindingRegistrar.Register(this, ChartMouseButton.XButton2, ActionRegistry.GetActBindingSix());
