@@ -43,19 +43,19 @@ static partial class ActionRegistry
         public void HandleZoomOutFineKey(Chart chart, ChartController controller, ProviderHolder args) => ZoomDocument(chart, args, -0.1);
 
         /// <summary>A double click of the zoom-rectangle buttons resets the axes.</summary>
-        public void HandleOne(Chart chart, ChartController controller, ConnectionInfo args) => ResetDocument(chart, args);
+        public void HandleResetAxesMouse(Chart chart, ChartController controller, ConnectionInfo args) => ResetDocument(chart, args);
 
         /// <summary>The extra mouse buttons zoom in and out one step at the pointer.</summary>
-        public void HandleTwo(Chart chart, ChartController controller, ConnectionInfo args) => ApplyZoom(chart, args, 0.05);
+        public void HandleZoomInMouse(Chart chart, ChartController controller, ConnectionInfo args) => ApplyZoom(chart, args, 0.05);
 
-        public void HandleThree(Chart chart, ChartController controller, ConnectionInfo args) => ApplyZoom(chart, args, -0.05);
+        public void HandleZoomOutMouse(Chart chart, ChartController controller, ConnectionInfo args) => ApplyZoom(chart, args, -0.05);
 
         /// <summary>Hover trackers, which follow the pointer from series to series.</summary>
-        public void HandleFour(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, false, false, false), args);
+        public void HandleLineTrackerHover(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, false, false, false), args);
 
-        public void HandleFive(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, true, false, false), args);
+        public void HandleSnapTrackerHover(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, true, false, false), args);
 
-        public void HandleSix(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, false, true, false), args);
+        public void HandlePointsTrackerHover(Chart chart, ChartController controller, ConnectionInfo args) => controller.AddAfterHandler(chart, Tracker(chart, false, true, false), args);
 
         /// <summary>Mouse down: pan, zoom rectangle, and the trackers (on the line, snapping to points, points only).</summary>
         public void HandlePanMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, new StateTransitionHandler(chart), args);

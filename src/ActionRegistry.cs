@@ -3,7 +3,7 @@ using iSpindel_CalroVan;
 
 static partial class ActionRegistry {
 	static ValueHolder<ProviderHolder> resetAxesKeyBinding;
-	static ValueHolder<ConnectionInfo> actBindingOne;
+	static ValueHolder<ConnectionInfo> resetAxesMouseBinding;
 	static ValueHolder<ProviderHolder> copyTextReportKeyBinding;
 	static ValueHolder<ProviderHolder> copyCodeKeyBinding;
 	static ValueHolder<ChangeArgs> markBindingOne;
@@ -16,9 +16,9 @@ static partial class ActionRegistry {
 	static ValueHolder<ChangeArgs> markBindingTwo;
 	static ValueHolder<ItemHolder> pointsTrackerMouseDownBinding;
 	static ValueHolder<ChangeArgs> markBindingThree;
-	static ValueHolder<ConnectionInfo> actBindingTwo;
-	static ValueHolder<ConnectionInfo> actBindingThree;
-	static ValueHolder<ConnectionInfo> actBindingFour;
+	static ValueHolder<ConnectionInfo> lineTrackerHoverBinding;
+	static ValueHolder<ConnectionInfo> snapTrackerHoverBinding;
+	static ValueHolder<ConnectionInfo> pointsTrackerHoverBinding;
 	static ValueHolder<ProviderHolder> panLeftKeyBinding;
 	static ValueHolder<ProviderHolder> panRightKeyBinding;
 	static ValueHolder<ProviderHolder> panUpKeyBinding;
@@ -27,8 +27,8 @@ static partial class ActionRegistry {
 	static ValueHolder<ProviderHolder> panRightFineKeyBinding;
 	static ValueHolder<ProviderHolder> panUpFineKeyBinding;
 	static ValueHolder<ProviderHolder> panDownFineKeyBinding;
-	static ValueHolder<ConnectionInfo> actBindingFive;
-	static ValueHolder<ConnectionInfo> actBindingSix;
+	static ValueHolder<ConnectionInfo> zoomInMouseBinding;
+	static ValueHolder<ConnectionInfo> zoomOutMouseBinding;
 	static ValueHolder<ProviderHolder> zoomInKeyBinding;
 	static ValueHolder<ProviderHolder> zoomOutKeyBinding;
 	static ValueHolder<ProviderHolder> zoomInFineKeyBinding;
@@ -42,7 +42,7 @@ static partial class ActionRegistry {
 		SetResetAxesKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleResetAxesKey));
 		SetCopyTextReportKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleCopyTextReportKey));
 		SetCopyCodeKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandleCopyCodeKey));
-		SetActBindingOne(new EventHub<ConnectionInfo>(Handlers.Instance.HandleOne));
+		SetResetAxesMouseBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleResetAxesMouse));
 		SetPanMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandlePanMouseDown));
 		SetZoomRectangleMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleZoomRectangleMouseDown));
 		SetLineTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleLineTrackerMouseDown));
@@ -50,11 +50,11 @@ static partial class ActionRegistry {
 		SetPointsTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandlePointsTrackerMouseDown));
 		SetBarBindingOne(new EventHub<IndexHolder>(Handlers.Instance.HandleOne));
 		SetBarBindingTwo(new EventHub<IndexHolder>(Handlers.Instance.HandleTwo));
-		SetActBindingFive(new EventHub<ConnectionInfo>(Handlers.Instance.HandleTwo));
-		SetActBindingSix(new EventHub<ConnectionInfo>(Handlers.Instance.HandleThree));
-		SetActBindingTwo(new EventHub<ConnectionInfo>(Handlers.Instance.HandleFour));
-		SetActBindingThree(new EventHub<ConnectionInfo>(Handlers.Instance.HandleFive));
-		SetActBindingFour(new EventHub<ConnectionInfo>(Handlers.Instance.HandleSix));
+		SetZoomInMouseBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleZoomInMouse));
+		SetZoomOutMouseBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleZoomOutMouse));
+		SetLineTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleLineTrackerHover));
+		SetSnapTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleSnapTrackerHover));
+		SetPointsTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandlePointsTrackerHover));
 		SetMarkBindingTwo(new EventHub<ChangeArgs>(Handlers.Instance.HandleOne));
 		SetMarkBindingThree(new EventHub<ChangeArgs>(Handlers.Instance.HandleTwo));
 		SetMarkBindingOne(new EventHub<ChangeArgs>(Handlers.Instance.HandleThree));
@@ -80,12 +80,12 @@ static partial class ActionRegistry {
 		resetAxesKeyBinding = value;
 	}
 
-	public static ValueHolder<ConnectionInfo> GetActBindingOne() {
-		return actBindingOne;
+	public static ValueHolder<ConnectionInfo> GetResetAxesMouseBinding() {
+		return resetAxesMouseBinding;
 	}
 
-	static void SetActBindingOne(ValueHolder<ConnectionInfo> value) {
-		actBindingOne = value;
+	static void SetResetAxesMouseBinding(ValueHolder<ConnectionInfo> value) {
+		resetAxesMouseBinding = value;
 	}
 
 	public static ValueHolder<ProviderHolder> GetCopyTextReportKeyBinding() {
@@ -184,28 +184,28 @@ static partial class ActionRegistry {
 		markBindingThree = value;
 	}
 
-	public static ValueHolder<ConnectionInfo> GetActBindingTwo() {
-		return actBindingTwo;
+	public static ValueHolder<ConnectionInfo> GetLineTrackerHoverBinding() {
+		return lineTrackerHoverBinding;
 	}
 
-	static void SetActBindingTwo(ValueHolder<ConnectionInfo> value) {
-		actBindingTwo = value;
+	static void SetLineTrackerHoverBinding(ValueHolder<ConnectionInfo> value) {
+		lineTrackerHoverBinding = value;
 	}
 
-	public static ValueHolder<ConnectionInfo> GetActBindingThree() {
-		return actBindingThree;
+	public static ValueHolder<ConnectionInfo> GetSnapTrackerHoverBinding() {
+		return snapTrackerHoverBinding;
 	}
 
-	static void SetActBindingThree(ValueHolder<ConnectionInfo> value) {
-		actBindingThree = value;
+	static void SetSnapTrackerHoverBinding(ValueHolder<ConnectionInfo> value) {
+		snapTrackerHoverBinding = value;
 	}
 
-	public static ValueHolder<ConnectionInfo> GetActBindingFour() {
-		return actBindingFour;
+	public static ValueHolder<ConnectionInfo> GetPointsTrackerHoverBinding() {
+		return pointsTrackerHoverBinding;
 	}
 
-	static void SetActBindingFour(ValueHolder<ConnectionInfo> value) {
-		actBindingFour = value;
+	static void SetPointsTrackerHoverBinding(ValueHolder<ConnectionInfo> value) {
+		pointsTrackerHoverBinding = value;
 	}
 
 	public static ValueHolder<ProviderHolder> GetPanLeftKeyBinding() {
@@ -272,20 +272,20 @@ static partial class ActionRegistry {
 		panDownFineKeyBinding = value;
 	}
 
-	public static ValueHolder<ConnectionInfo> GetActBindingFive() {
-		return actBindingFive;
+	public static ValueHolder<ConnectionInfo> GetZoomInMouseBinding() {
+		return zoomInMouseBinding;
 	}
 
-	static void SetActBindingFive(ValueHolder<ConnectionInfo> value) {
-		actBindingFive = value;
+	static void SetZoomInMouseBinding(ValueHolder<ConnectionInfo> value) {
+		zoomInMouseBinding = value;
 	}
 
-	public static ValueHolder<ConnectionInfo> GetActBindingSix() {
-		return actBindingSix;
+	public static ValueHolder<ConnectionInfo> GetZoomOutMouseBinding() {
+		return zoomOutMouseBinding;
 	}
 
-	static void SetActBindingSix(ValueHolder<ConnectionInfo> value) {
-		actBindingSix = value;
+	static void SetZoomOutMouseBinding(ValueHolder<ConnectionInfo> value) {
+		zoomOutMouseBinding = value;
 	}
 
 	public static ValueHolder<ProviderHolder> GetZoomInKeyBinding() {

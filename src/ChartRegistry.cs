@@ -12,9 +12,9 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartMouseButton.Middle, ActionRegistry.GetZoomRectangleMouseDownBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, ActionRegistry.GetZoomRectangleMouseDownBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, ActionRegistry.GetZoomRectangleMouseDownBinding());
-        BindingRegistrar.Register(this, ChartMouseButton.Middle, ChartModifierKeys.None, 2, ActionRegistry.GetActBindingOne());
-        BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, 2, ActionRegistry.GetActBindingOne());
-        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, 2, ActionRegistry.GetActBindingOne());
+        BindingRegistrar.Register(this, ChartMouseButton.Middle, ChartModifierKeys.None, 2, ActionRegistry.GetResetAxesMouseBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Right, ChartModifierKeys.Control, 2, ActionRegistry.GetResetAxesMouseBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.ControlAlt, 2, ActionRegistry.GetResetAxesMouseBinding());
         BindingRegistrar.Register(this, ChartKey.A, ActionRegistry.GetResetAxesKeyBinding());
         BindingRegistrar.Register(this, ChartKey.C, ChartModifierKeys.ControlAlt, ActionRegistry.GetCopyCodeKeyBinding());
         BindingRegistrar.Register(this, ChartKey.R, ChartModifierKeys.ControlAlt, ActionRegistry.GetCopyTextReportKeyBinding());
@@ -37,8 +37,8 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Control, ActionRegistry.GetLineTrackerMouseDownBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Shift, ActionRegistry.GetPointsTrackerMouseDownBinding());
         BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingTwo());
-        BindingRegistrar.Register(this, ChartMouseButton.XButton1, ActionRegistry.GetActBindingFive());
-        BindingRegistrar.Register(this, ChartMouseButton.XButton2, ActionRegistry.GetActBindingSix());
+        BindingRegistrar.Register(this, ChartMouseButton.XButton1, ActionRegistry.GetZoomInMouseBinding());
+        BindingRegistrar.Register(this, ChartMouseButton.XButton2, ActionRegistry.GetZoomOutMouseBinding());
         BindingRegistrar.Register(this, ActionRegistry.GetBarBindingOne());
         BindingRegistrar.Register(this, ChartModifierKeys.Control, ActionRegistry.GetBarBindingTwo());
         BindingRegistrar.Register(this, ChartKey.Add, ActionRegistry.GetZoomInKeyBinding());
