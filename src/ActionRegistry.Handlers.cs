@@ -69,9 +69,9 @@ static partial class ActionRegistry
         public void HandlePointsTrackerMouseDown(Chart chart, ChartController controller, ItemHolder args) => controller.AddBeforeHandler(chart, Tracker(chart, false, true, true), args);
 
         /// <summary>The wheel zooms at the pointer, a tenth as much with Control.</summary>
-        public void HandleOne(Chart chart, ChartController controller, IndexHolder args) => ApplyZoom(chart, args, 1d);
+        public void HandleZoomWheel(Chart chart, ChartController controller, IndexHolder args) => ApplyZoom(chart, args, 1d);
 
-        public void HandleTwo(Chart chart, ChartController controller, IndexHolder args) => ApplyZoom(chart, args, 0.1);
+        public void HandleZoomFineWheel(Chart chart, ChartController controller, IndexHolder args) => ApplyZoom(chart, args, 0.1);
 
         /// <summary>Touch: the trackers (snapping, points only), and pan and pinch zoom.</summary>
         public void HandleOne(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new TouchTracker(Tracker(chart, true, false, false)), args);

@@ -9,8 +9,8 @@ static partial class ActionRegistry {
 	static ValueHolder<ChangeArgs> markBindingOne;
 	static ValueHolder<ItemHolder> panMouseDownBinding;
 	static ValueHolder<ItemHolder> zoomRectangleMouseDownBinding;
-	static ValueHolder<IndexHolder> barBindingOne;
-	static ValueHolder<IndexHolder> barBindingTwo;
+	static ValueHolder<IndexHolder> zoomWheelBinding;
+	static ValueHolder<IndexHolder> zoomFineWheelBinding;
 	static ValueHolder<ItemHolder> lineTrackerMouseDownBinding;
 	static ValueHolder<ItemHolder> snapTrackerMouseDownBinding;
 	static ValueHolder<ChangeArgs> markBindingTwo;
@@ -48,8 +48,8 @@ static partial class ActionRegistry {
 		SetLineTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleLineTrackerMouseDown));
 		SetSnapTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandleSnapTrackerMouseDown));
 		SetPointsTrackerMouseDownBinding(new EventHub<ItemHolder>(Handlers.Instance.HandlePointsTrackerMouseDown));
-		SetBarBindingOne(new EventHub<IndexHolder>(Handlers.Instance.HandleOne));
-		SetBarBindingTwo(new EventHub<IndexHolder>(Handlers.Instance.HandleTwo));
+		SetZoomWheelBinding(new EventHub<IndexHolder>(Handlers.Instance.HandleZoomWheel));
+		SetZoomFineWheelBinding(new EventHub<IndexHolder>(Handlers.Instance.HandleZoomFineWheel));
 		SetZoomInMouseBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleZoomInMouse));
 		SetZoomOutMouseBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleZoomOutMouse));
 		SetLineTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleLineTrackerHover));
@@ -128,20 +128,20 @@ static partial class ActionRegistry {
 		zoomRectangleMouseDownBinding = value;
 	}
 
-	public static ValueHolder<IndexHolder> GetBarBindingOne() {
-		return barBindingOne;
+	public static ValueHolder<IndexHolder> GetZoomWheelBinding() {
+		return zoomWheelBinding;
 	}
 
-	static void SetBarBindingOne(ValueHolder<IndexHolder> value) {
-		barBindingOne = value;
+	static void SetZoomWheelBinding(ValueHolder<IndexHolder> value) {
+		zoomWheelBinding = value;
 	}
 
-	public static ValueHolder<IndexHolder> GetBarBindingTwo() {
-		return barBindingTwo;
+	public static ValueHolder<IndexHolder> GetZoomFineWheelBinding() {
+		return zoomFineWheelBinding;
 	}
 
-	static void SetBarBindingTwo(ValueHolder<IndexHolder> value) {
-		barBindingTwo = value;
+	static void SetZoomFineWheelBinding(ValueHolder<IndexHolder> value) {
+		zoomFineWheelBinding = value;
 	}
 
 	public static ValueHolder<ItemHolder> GetLineTrackerMouseDownBinding() {

@@ -39,8 +39,8 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingTwo());
         BindingRegistrar.Register(this, ChartMouseButton.XButton1, ActionRegistry.GetZoomInMouseBinding());
         BindingRegistrar.Register(this, ChartMouseButton.XButton2, ActionRegistry.GetZoomOutMouseBinding());
-        BindingRegistrar.Register(this, ActionRegistry.GetBarBindingOne());
-        BindingRegistrar.Register(this, ChartModifierKeys.Control, ActionRegistry.GetBarBindingTwo());
+        BindingRegistrar.Register(this, ActionRegistry.GetZoomWheelBinding());
+        BindingRegistrar.Register(this, ChartModifierKeys.Control, ActionRegistry.GetZoomFineWheelBinding());
         BindingRegistrar.Register(this, ChartKey.Add, ActionRegistry.GetZoomInKeyBinding());
         BindingRegistrar.Register(this, ChartKey.Subtract, ActionRegistry.GetZoomOutKeyBinding());
         // PageUp and PageDown share their handlers with Add and Subtract, both with no modifier and with
