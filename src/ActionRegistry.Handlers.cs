@@ -74,11 +74,11 @@ static partial class ActionRegistry
         public void HandleZoomFineWheel(Chart chart, ChartController controller, IndexHolder args) => ApplyZoom(chart, args, 0.1);
 
         /// <summary>Touch: the trackers (snapping, points only), and pan and pinch zoom.</summary>
-        public void HandleOne(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new TouchTracker(Tracker(chart, true, false, false)), args);
+        public void HandleSnapTrackerTouch(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new TouchTracker(Tracker(chart, true, false, false)), args);
 
-        public void HandleTwo(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new TouchTracker(Tracker(chart, false, true, false)), args);
+        public void HandlePointsTrackerTouch(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new TouchTracker(Tracker(chart, false, true, false)), args);
 
-        public void HandleThree(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new ChangeHandler(chart), args);
+        public void HandlePanZoomTouch(Chart chart, ChartController controller, ChangeArgs args) => controller.AddCompleteHandler(chart, new ChangeHandler(chart), args);
 
         private static HoverControl Tracker(Chart chart, bool snap, bool pointsOnly, bool lockToSeries)
         {

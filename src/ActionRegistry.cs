@@ -6,16 +6,16 @@ static partial class ActionRegistry {
 	static ValueHolder<ConnectionInfo> resetAxesMouseBinding;
 	static ValueHolder<ProviderHolder> copyTextReportKeyBinding;
 	static ValueHolder<ProviderHolder> copyCodeKeyBinding;
-	static ValueHolder<ChangeArgs> markBindingOne;
+	static ValueHolder<ChangeArgs> panZoomTouchBinding;
 	static ValueHolder<ItemHolder> panMouseDownBinding;
 	static ValueHolder<ItemHolder> zoomRectangleMouseDownBinding;
 	static ValueHolder<IndexHolder> zoomWheelBinding;
 	static ValueHolder<IndexHolder> zoomFineWheelBinding;
 	static ValueHolder<ItemHolder> lineTrackerMouseDownBinding;
 	static ValueHolder<ItemHolder> snapTrackerMouseDownBinding;
-	static ValueHolder<ChangeArgs> markBindingTwo;
+	static ValueHolder<ChangeArgs> snapTrackerTouchBinding;
 	static ValueHolder<ItemHolder> pointsTrackerMouseDownBinding;
-	static ValueHolder<ChangeArgs> markBindingThree;
+	static ValueHolder<ChangeArgs> pointsTrackerTouchBinding;
 	static ValueHolder<ConnectionInfo> lineTrackerHoverBinding;
 	static ValueHolder<ConnectionInfo> snapTrackerHoverBinding;
 	static ValueHolder<ConnectionInfo> pointsTrackerHoverBinding;
@@ -55,9 +55,9 @@ static partial class ActionRegistry {
 		SetLineTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleLineTrackerHover));
 		SetSnapTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandleSnapTrackerHover));
 		SetPointsTrackerHoverBinding(new EventHub<ConnectionInfo>(Handlers.Instance.HandlePointsTrackerHover));
-		SetMarkBindingTwo(new EventHub<ChangeArgs>(Handlers.Instance.HandleOne));
-		SetMarkBindingThree(new EventHub<ChangeArgs>(Handlers.Instance.HandleTwo));
-		SetMarkBindingOne(new EventHub<ChangeArgs>(Handlers.Instance.HandleThree));
+		SetSnapTrackerTouchBinding(new EventHub<ChangeArgs>(Handlers.Instance.HandleSnapTrackerTouch));
+		SetPointsTrackerTouchBinding(new EventHub<ChangeArgs>(Handlers.Instance.HandlePointsTrackerTouch));
+		SetPanZoomTouchBinding(new EventHub<ChangeArgs>(Handlers.Instance.HandlePanZoomTouch));
 		SetPanLeftKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanLeftKey));
 		SetPanRightKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanRightKey));
 		SetPanUpKeyBinding(new EventHub<ProviderHolder>(Handlers.Instance.HandlePanUpKey));
@@ -104,12 +104,12 @@ static partial class ActionRegistry {
 		copyCodeKeyBinding = value;
 	}
 
-	public static ValueHolder<ChangeArgs> GetMarkBindingOne() {
-		return markBindingOne;
+	public static ValueHolder<ChangeArgs> GetPanZoomTouchBinding() {
+		return panZoomTouchBinding;
 	}
 
-	static void SetMarkBindingOne(ValueHolder<ChangeArgs> value) {
-		markBindingOne = value;
+	static void SetPanZoomTouchBinding(ValueHolder<ChangeArgs> value) {
+		panZoomTouchBinding = value;
 	}
 
 	public static ValueHolder<ItemHolder> GetPanMouseDownBinding() {
@@ -160,12 +160,12 @@ static partial class ActionRegistry {
 		snapTrackerMouseDownBinding = value;
 	}
 
-	public static ValueHolder<ChangeArgs> GetMarkBindingTwo() {
-		return markBindingTwo;
+	public static ValueHolder<ChangeArgs> GetSnapTrackerTouchBinding() {
+		return snapTrackerTouchBinding;
 	}
 
-	static void SetMarkBindingTwo(ValueHolder<ChangeArgs> value) {
-		markBindingTwo = value;
+	static void SetSnapTrackerTouchBinding(ValueHolder<ChangeArgs> value) {
+		snapTrackerTouchBinding = value;
 	}
 
 	public static ValueHolder<ItemHolder> GetPointsTrackerMouseDownBinding() {
@@ -176,12 +176,12 @@ static partial class ActionRegistry {
 		pointsTrackerMouseDownBinding = value;
 	}
 
-	public static ValueHolder<ChangeArgs> GetMarkBindingThree() {
-		return markBindingThree;
+	public static ValueHolder<ChangeArgs> GetPointsTrackerTouchBinding() {
+		return pointsTrackerTouchBinding;
 	}
 
-	static void SetMarkBindingThree(ValueHolder<ChangeArgs> value) {
-		markBindingThree = value;
+	static void SetPointsTrackerTouchBinding(ValueHolder<ChangeArgs> value) {
+		pointsTrackerTouchBinding = value;
 	}
 
 	public static ValueHolder<ConnectionInfo> GetLineTrackerHoverBinding() {

@@ -32,11 +32,11 @@ internal sealed class ChartRegistry : HandlerRegistryBase, IChartRegistry, Chart
         BindingRegistrar.Register(this, ChartKey.Right, ChartModifierKeys.Control, ActionRegistry.GetPanRightFineKeyBinding());
         BindingRegistrar.Register(this, ChartKey.Up, ChartModifierKeys.Control, ActionRegistry.GetPanUpFineKeyBinding());
         BindingRegistrar.Register(this, ChartKey.Down, ChartModifierKeys.Control, ActionRegistry.GetPanDownFineKeyBinding());
-        BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingOne());
+        BindingRegistrar.Register(this, ActionRegistry.GetPanZoomTouchBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ActionRegistry.GetSnapTrackerMouseDownBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Control, ActionRegistry.GetLineTrackerMouseDownBinding());
         BindingRegistrar.Register(this, ChartMouseButton.Left, ChartModifierKeys.Shift, ActionRegistry.GetPointsTrackerMouseDownBinding());
-        BindingRegistrar.Register(this, ActionRegistry.GetMarkBindingTwo());
+        BindingRegistrar.Register(this, ActionRegistry.GetSnapTrackerTouchBinding());
         BindingRegistrar.Register(this, ChartMouseButton.XButton1, ActionRegistry.GetZoomInMouseBinding());
         BindingRegistrar.Register(this, ChartMouseButton.XButton2, ActionRegistry.GetZoomOutMouseBinding());
         BindingRegistrar.Register(this, ActionRegistry.GetZoomWheelBinding());
