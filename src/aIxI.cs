@@ -148,7 +148,7 @@ internal sealed class FallbackDeriveBytes : System.Security.Cryptography.DeriveB
 		}
 		if (array == null)
 		{
-			inner = inner as IteratedDeriveBytes ?? new IteratedDeriveBytes(password, salt, iterations);
+			inner = new IteratedDeriveBytes(password, salt, iterations);
 			// IteratedDeriveBytes derives from its first byte on every call, so the bytes the
 			// fallback already handed out are derived again and skipped.
 			byte[] all = inner.GetBytes(fallbackTaken + cb);
