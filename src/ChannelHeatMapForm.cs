@@ -437,6 +437,8 @@ public sealed class ChannelHeatMapForm : Form
         // Only selected items change state; items that are not selected keep their check state.
         foreach (ListViewItem item in list.SelectedItems)
             item.Checked = isChecked;
+
+        this.RebuildHeatmap();
     }
 
     /// <summary>
