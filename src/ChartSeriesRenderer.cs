@@ -187,6 +187,7 @@ internal sealed class ChartSeriesRenderer : CachedSeries
 		// Threshold baseline carries over unless IsBuilt replaces it.
 		BuildSegments(context);
 		context.SetItems(belowPoints);
+		context.SetStartIndex(GetSampleCount());
 		context.SetIsClosed(GetEnabled());
 		context.SetOffset(ComputeShiftedOffset());
 		context.SetFill(DimmedLineBrush());
