@@ -145,6 +145,9 @@ internal static class DrawingExtensions
         {
             flush.Invoke();
         }
+
+        // As on the path above, the callback sees the full input.
+        state.OnComplete?.Invoke(points);
     }
 
     /// <summary>
@@ -681,11 +684,10 @@ internal static class DrawingExtensions
             width = clip.Right() - left;
         }
 
-        // The left side is trimmed after the right side. When both sides stick out, the width is
-        // recomputed from rect.Right, so both trims are needed.
+        // The left side is trimmed after the right side, so the width keeps the right trim.
         if (left < clip.Left())
         {
-            width = rect.Right() - clip.Left();
+            width = left + width - clip.Left();
             left = clip.Left();
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using Xunit;
 
 public class RenderTests
@@ -86,6 +88,43 @@ public class RenderTests
             Assert.Equal(Color.FromArgb(255, 0, 0, 255), bitmap.GetPixel(2, 2));
             Assert.True(IsWhite(bitmap.GetPixel(8, 8)));
         }
+    }
+
+    // A context that cannot clip by itself, as the SVG one; it keeps the points of what it is
+    // given to draw.
+    private sealed class ShapeRecorder : ShapeRendererBase
+    {
+        public readonly List<Point2D[]> Shapes = new List<Point2D[]>();
+
+        public override void DrawPoints(IList<Point2D> points, ArgbColor color, double lineWidth, double[] dashPattern, Alignment3 alignment, bool closed) => Shapes.Add(points.ToArray());
+
+        public override void DrawPointGroups(IList<Point2D> points, ArgbColor lineColor, ArgbColor fillColor, double lineWidth, double[] dashPattern, Alignment3 alignment, bool closed) => Shapes.Add(points.ToArray());
+
+        public override void DrawLabel(Point2D position, string text, ArgbColor color, string fontName, double fontSize, double rotation, double padding, HorizontalAlign horizontalAlign, VerticalAlign verticalAlign, LabelStyle? style)
+        {
+        }
+
+        public override LabelStyle MeasureText(string text, string fontName, double fontSize, double maxWidth) => new LabelStyle(0, 0);
+    }
+
+    [Fact]
+    public void WithoutAClipOfItsOwnTheContextGetsShapesClippedByHand()
+    {
+        var rc = new ShapeRecorder();
+        var clip = new Bounds(10, 0, 80, 100);
+
+        // A rectangle sticking out on both sides keeps both trims.
+        rc.DrawClippedRect(clip, new Bounds(0, 20, 100, 20), NamedColors.Red, NamedColors.Black, 1);
+        Assert.Equal(10, rc.Shapes[0].Min(p => p.X()));
+        Assert.Equal(90, rc.Shapes[0].Max(p => p.X()));
+
+        // A line is cut at the clip, and the callback sees the line as on a context that clips.
+        rc.Shapes.Clear();
+        var line = new[] { new Point2D(0, 50), new Point2D(50, 50), new Point2D(100, 50) };
+        var rendered = new List<Point2D>();
+        rc.DrawSimplifiedPolyline(clip, line, 0, NamedColors.Black, 1, null, Alignment3.Miter, true, null, rendered.AddRange);
+        Assert.Equal(new[] { 10d, 50d, 90d }, rc.Shapes.Single().Select(p => p.X()));
+        Assert.Equal(line, rendered);
     }
 
     [Fact]
