@@ -358,16 +358,13 @@ internal abstract class HandlerRegistryBase : ChartController
       try
       {
          Monitor.Enter(@lock, ref lockTaken);
-         // Unlike the other dispatch methods, with no hook this returns false without looking up a
-         // binding.
-         if (renderer.Model() == null)
+         if (renderer.Model() != null)
          {
-            return false;
-         }
-         renderer.Model().RelayStarted(this, holder);
-         if (holder.IsActive())
-         {
-            return true;
+            renderer.Model().RelayStarted(this, holder);
+            if (holder.IsActive())
+            {
+               return true;
+            }
          }
          IHandlerBinding iFace = FindHandler(new ScopeKey(holder.Provider(), holder.Flags()));
          return InvokeHandler(iFace, renderer, holder);

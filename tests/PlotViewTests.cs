@@ -138,6 +138,15 @@ public class PlotViewTests
             double panned = x.GetActualMinimum();
             Raise(view, "OnKeyDown", new KeyEventArgs(Keys.Q));
             Assert.Equal(panned, x.GetActualMinimum());
+
+            // A view with no model still hands a bound key to its command.
+            bool handled = false;
+            BindingRegistrar.Register(controller, ChartKey.R, new ActionHandler<ProviderHolder>((r, c, args) => handled = true));
+            var key = new ProviderHolder();
+            key.SetProvider(ChartKey.R);
+            using (var bare = new PlotView())
+                controller.DispatchBfe(bare, key);
+            Assert.True(handled);
         }
     }
 
