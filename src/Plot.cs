@@ -35,11 +35,11 @@ internal class Plot : Axis
         x -= Center().x;
         y -= Center().y;
         // Screen y grows downward, so it is negated before Atan2. The resulting theta is in
-        // radians, in (-π, π].
+        // radians, in (-π, π], and is turned back into degrees as ToScreen takes them.
         y *= -1d;
         double theta = Math.Atan2(y, x);
         x = Math.Sqrt(x * x + y * y) / GetScale() + GetOffset();
-        y = theta / angleAxis.GetScale() + angleAxis.GetOffset() * Math.PI / 180d;
+        y = theta * 180d / Math.PI / angleAxis.GetScale() + angleAxis.GetOffset();
         return new DoublePoint(x, y);
     }
 

@@ -139,7 +139,7 @@ public class ChartModelTests
     }
 
     [Fact]
-    public void VerticalAxisGrowsUpward()
+    public void AxesMapValuesToTheScreenAndBack()
     {
         var axis = new Axis();
         axis.SetPosition(AxisPosition.Left);
@@ -151,6 +151,17 @@ public class ChartModelTests
         Assert.Equal(220, axis.Transform(0), 9);
         Assert.Equal(20, axis.Transform(10), 9);
         Assert.Equal(5, axis.InverseTransform(120), 9);
+
+        // A polar point maps back to its radius and to its angle in the angle axis's degrees.
+        var magnitude = new Plot();
+        var angle = new ArcMetrics();
+        magnitude.SetTransform(10, 0);
+        angle.SetTransform(2, 5);
+        magnitude.Center(new Point2D(100, 100));
+        Point2D screen = magnitude.ToScreen(3, 30, angle);
+        DoublePoint back = magnitude.ToGeographic(screen.X(), screen.Y(), angle);
+        Assert.Equal(3, back.GetX(), 9);
+        Assert.Equal(30, back.GetY(), 9);
     }
 
     // A heat map of a given 3x4 grid (x 0..2, y 0..3) on category axes, with a colour axis whose
