@@ -143,6 +143,7 @@ internal sealed class PngImageReader : ImageReaderBase
         }
 
         var imageData = new MemoryStream();
+        var compressedData = new MemoryStream();
         while (true)
         {
             int length = ReadChunkLength(reader);
@@ -159,24 +160,8 @@ internal sealed class PngImageReader : ImageReaderBase
 
             if (chunkType != null && chunkType == StringTable.Lookup(1354097871))
             {
-                // The two zlib header bytes and the trailing 4-byte Adler-32 take 6 bytes. Each
-                // data chunk is inflated as its own zlib stream with its own checksum.
-                if (length < 6)
-                {
-                    throw new FormatException();
-                }
-
-                reader.ReadByte();
-                reader.ReadByte();
-                byte[] compressed = reader.ReadBytes(length - 6);
-                uint checksum = BinaryHelper.ReadBigEndianUInt32(reader);
-                byte[] decompressed = Decompress(compressed);
-                if (ChecksumHelper.Adler32(decompressed) != checksum)
-                {
-                    throw new FormatException(StringTable.Lookup(1354097858));
-                }
-
-                imageData.Write(decompressed, 0, decompressed.Length);
+                // The data chunks together hold one zlib stream, inflated once all are read.
+                compressedData.Write(reader.ReadBytes(length), 0, length);
             }
             else
             {
@@ -185,6 +170,26 @@ internal sealed class PngImageReader : ImageReaderBase
 
             BinaryHelper.ReadBigEndianUInt32(reader);
         }
+
+        // The two zlib header bytes and the trailing 4-byte Adler-32 take 6 bytes.
+        if (compressedData.Length < 6)
+        {
+            throw new FormatException();
+        }
+
+        compressedData.Position = 0L;
+        var dataReader = new BinaryReader(compressedData);
+        dataReader.ReadByte();
+        dataReader.ReadByte();
+        byte[] compressed = dataReader.ReadBytes((int)compressedData.Length - 6);
+        uint checksum = BinaryHelper.ReadBigEndianUInt32(dataReader);
+        byte[] decompressed = Decompress(compressed);
+        if (ChecksumHelper.Adler32(decompressed) != checksum)
+        {
+            throw new FormatException(StringTable.Lookup(1354097858));
+        }
+
+        imageData.Write(decompressed, 0, decompressed.Length);
 
         // Each row is one filter-type byte plus 4 bytes per pixel. For example, a 3x2 image needs
         // 2 * (1 + 12) = 26 bytes.
@@ -196,21 +201,51 @@ internal sealed class PngImageReader : ImageReaderBase
 
         var pixels = new ArgbColor[width, height];
         imageData.Position = 0L;
+        var previous = new byte[4 * width];
         // Rows are stored top-down but are written bottom-up, so y = 0 is the bottom row of the
         // image.
         for (int y = height - 1; y >= 0; y--)
         {
-            // The per-row filter byte is skipped and no unfiltering is done, so the bytes are used
-            // as they are.
-            imageData.ReadByte();
+            // Each row's filter byte says how its bytes were predicted from the pixel to the left
+            // (a), the one above (b) and the one above-left (c); the prediction is added back.
+            int filterType = imageData.ReadByte();
+            var row = new byte[4 * width];
+            imageData.Read(row, 0, row.Length);
+            for (int i = 0; i < row.Length; i++)
+            {
+                int a = i >= 4 ? row[i - 4] : 0;
+                int b = previous[i];
+                int c = i >= 4 ? previous[i - 4] : 0;
+                switch (filterType)
+                {
+                    case 1:
+                        row[i] = (byte)(row[i] + a);
+                        break;
+                    case 2:
+                        row[i] = (byte)(row[i] + b);
+                        break;
+                    case 3:
+                        row[i] = (byte)(row[i] + (a + b) / 2);
+                        break;
+                    case 4:
+                        int pa = Math.Abs(b - c);
+                        int pb = Math.Abs(a - c);
+                        int pc = Math.Abs(a + b - 2 * c);
+                        row[i] = (byte)(row[i] + (pa <= pb && pa <= pc ? a : pb <= pc ? b : c));
+                        break;
+                }
+            }
+
             for (int x = 0; x < width; x++)
             {
-                byte red = (byte)imageData.ReadByte();
-                byte green = (byte)imageData.ReadByte();
-                byte blue = (byte)imageData.ReadByte();
-                byte alpha = (byte)imageData.ReadByte();
+                byte red = row[4 * x];
+                byte green = row[4 * x + 1];
+                byte blue = row[4 * x + 2];
+                byte alpha = row[4 * x + 3];
                 pixels[x, y] = ArgbColor.FromArgb(alpha, red, green, blue);
             }
+
+            previous = row;
         }
 
         if (imageData.Position != imageData.Length)
