@@ -39,9 +39,6 @@ static class SegmentBuilder {
 			}
 		}
 
-		// The final column has no following point, so its last value is forced to the extreme
-		// opposite the first; a column starting at 5 with min 2 and max 9 ends at 9.
-		lastValue = (firstValue == minValue) ? maxValue : minValue;
 		AddColumn(destination, x, firstValue, lastValue, minValue, maxValue);
 	}
 
