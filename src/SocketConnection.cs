@@ -360,10 +360,10 @@ internal partial class SocketConnection : IDisposable
 		{
 			FormRegistry.LogDebugTagged(e.ToString(), "");
 		}
-		// Cleared after the queue looked empty, so a Send that enqueued just before can see the
-		// flag still set and rely on this chain.
+		// Cleared after the queue looked empty; a Send that enqueued meanwhile saw the flag still
+		// set, so this chain takes its segment back up when it can set the flag again.
 		sending.SetValue(false);
-		return false;
+		return !sendQueue.IsEmpty && sending.TrySwitch(false);
 	}
 
 	/// <summary>
