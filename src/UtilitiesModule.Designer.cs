@@ -149,7 +149,7 @@ internal sealed partial class ReadOnlyItem : DeviceBase
         using (CommandBuffer writer = CreateWriter(code)) {
             switch (System.Type.GetTypeCode(typeof(T))) {
                 case System.TypeCode.Int16: {
-                    writer.WriteInt32(value);
+                    writer.WriteInt16((short)value);
                     break;
                 }
 
