@@ -70,8 +70,7 @@ internal sealed partial class PathSmoother : ShapeRendererBase
     public override void DrawPoints(IList<Point2D> points, ArgbColor color, double width, double[] dashes, Alignment3 alignment, bool closed)
     {
         Point2D[] smoothed = Smooth(points);
-        // The closed flag is not passed on, so target always receives an open path.
-        target.DrawPoints(smoothed, color, width * GetScale(), dashes, alignment, false);
+        target.DrawPoints(smoothed, color, width * GetScale(), dashes, alignment, closed);
     }
 
     public override void DrawPointGroups(IList<Point2D> points, ArgbColor lineColor, ArgbColor fillColor, double width, double[] dashes, Alignment3 alignment, bool closed)
