@@ -735,8 +735,8 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
     }
 
     /// <summary>
-    /// Only Int16 and Int32 are accepted as T. Any other type throws before sending. Both write the
-    /// full int value.
+    /// Only Int16 and Int32 are accepted as T. Any other type throws before sending. Each writes the
+    /// value at its own width.
     /// </summary>
     internal void SendCommandWithInt<T>(PulseController.DeviceCommand command, int value)
     {
@@ -746,7 +746,7 @@ public sealed partial class PulseController : DeviceBase, IPulseDevice
             switch (typeCode = Type.GetTypeCode(typeof(T)))
             {
                 case TypeCode.Int16:
-                    packet.WriteInt32(value);
+                    packet.WriteInt16((short)value);
                     break;
                 case TypeCode.Int32:
                     packet.WriteInt32(value);

@@ -815,10 +815,10 @@ public sealed partial class PulseGenerator : DeviceBase, IPulseDevice
         {
             switch (Type.GetTypeCode(typeof(T)))
             {
-                // Int16 and Int32 are both written through the same int overload. Any other type
-                // argument throws ArgumentException before anything is transmitted.
+                // Int16 is written as 16 bits and Int32 as 32. Any other type argument throws
+                // ArgumentException before anything is transmitted.
                 case TypeCode.Int16:
-                    buffer.WriteInt32(value);
+                    buffer.WriteInt16((short)value);
                     break;
                 case TypeCode.Int32:
                     buffer.WriteInt32(value);
