@@ -87,9 +87,9 @@ public sealed class LoginForm : Form
 	{
 		// Stays disabled until a failed result re-enables it. A success closes the form instead.
 		submitButton.Enabled = false;
-		// An unchanged sentinel plus a stored account means the saved ID and cookie are used. Any
-		// edit to the password sends the typed credentials.
-		if (!passwordBox.Text.Equals("54321") || AppSettings.Account == null)
+		// An unchanged sentinel and user name plus a stored account means the saved ID and cookie
+		// are used. Any edit to the password or the user name sends the typed credentials.
+		if (!passwordBox.Text.Equals("54321") || AppSettings.Account == null || !usernameBox.Text.Equals(AppSettings.Account.AccountName))
 		{
 			Log.Login(usernameBox.Text, passwordBox.Text, rememberCheck.Checked);
 		}

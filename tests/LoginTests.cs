@@ -135,6 +135,14 @@ public class LoginTests : IDisposable
             Assert.Equal(DialogResult.OK, again.DialogResult);
             Assert.Equal("bob", Log.AccountName);
         }
+
+        // Another user name beside the sentinel sends both as typed: ann is refused, not let in on bob's cookie.
+        using (LoginForm other = Submit("ann", "54321", true))
+        {
+            Close(WaitForMessageBox());
+            Assert.NotEqual(DialogResult.OK, other.DialogResult);
+            other.Close();
+        }
     }
 
     [Fact]
