@@ -225,7 +225,7 @@ internal partial class SocketConnection : IDisposable
 		{
 			CloseConnection(StringTable.Lookup(1354049213));
 		}
-		else if (args.SocketError != SocketError.Success)
+		if (args.SocketError != SocketError.Success)
 		{
 			socketError?.Invoke(this, new SocketErrorEventArgs(args.SocketError));
 		}
@@ -493,7 +493,7 @@ internal partial class SocketConnection : IDisposable
 			SetDisposed(true);
 			sendArgs.Dispose();
 			receiveArgs.Dispose();
-			socket.Dispose();
+			socket?.Dispose();
 			GetReadBuffer().Dispose();
 			if (receiveBuffer != null)
 			{
