@@ -314,7 +314,7 @@ public sealed class ChannelHeatMapForm : Form
 
         // Values are added in the order they first appear in the view. ContainsKey matches on
         // Name, so each value appears once. xValues is filled in step with the list and is the
-        // category source of the X axis.
+        // category source of the X axis; RebuildHeatmap keeps only the checked values in it.
         foreach (DataRowView rowView in this.view)
         {
             var value = rowView.Row.Field<string>(column);
@@ -534,11 +534,8 @@ public sealed class ChannelHeatMapForm : Form
                     var yItem = yItems[y];
                     var values = new List<double>();
 
-                    // Each matching row adds two ids, so a cell can hold the ids of at most
-                    // SweepPulseCount() rows. More matching rows make the index go out of range,
-                    // and the catch below abandons the whole rebuild. Unused slots stay 0.
-                    var ids = new int[this.device.SweepPulseCount() * 2];
-                    var idCount = 0;
+                    // Each matching row adds two ids.
+                    var ids = new List<int>();
 
                     foreach (DataRowView rowView in this.view)
                     {
@@ -549,21 +546,25 @@ public sealed class ChannelHeatMapForm : Form
 
                         values.Add(double.Parse(rowView.Row.Field<string>(valueColumn)));
 
-                        ids[idCount++] = int.Parse(rowView.Row.Field<string>(StringTable.Lookup(1354062702)));
-                        ids[idCount++] = int.Parse(rowView.Row.Field<string>(StringTable.Lookup(1354062690)));
+                        ids.Add(int.Parse(rowView.Row.Field<string>(StringTable.Lookup(1354062702))));
+                        ids.Add(int.Parse(rowView.Row.Field<string>(StringTable.Lookup(1354062690))));
                     }
 
-                    // Average throws InvalidOperationException on an empty list. A checked x/y
-                    // pair with no rows in the current view therefore ends the rebuild through the
-                    // catch, and the previous plot stays on screen.
-                    data[x, y] = values.Average();
+                    // A checked x/y pair with no rows in the current view, such as a step a
+                    // stopped sweep never reached, is left empty (NaN).
+                    data[x, y] = values.Count == 0 ? double.NaN : values.Average();
 
-                    this.cellIds.Add(new Point(x, y), ids);
+                    this.cellIds.Add(new Point(x, y), ids.ToArray());
                 }
             }
 
-            // With the bounds 0..count−1, cell i is centred on category index i of the axis. With
-            // a single checked item, both bounds are 0.
+            // The axes list the checked items only, so that with the bounds 0..count−1 cell i is
+            // centred on category index i of the axis, under its own label. With a single checked
+            // item, both bounds are 0.
+            this.xValues.Clear();
+            this.xValues.AddRange(xItems);
+            this.yValues.Clear();
+            this.yValues.AddRange(yItems);
             this.heatmapSeries.SetX0(0);
             this.heatmapSeries.SetX1(xItems.Count - 1);
             this.heatmapSeries.SetY0(0);
