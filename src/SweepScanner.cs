@@ -75,10 +75,14 @@ public sealed class SweepScanner
 	internal int ComputeIndex(ushort current, uint width, byte dutyCycle, uint frequency)
 	{
 		ushort num = current;
-		uint num6 = num / (uint)(SweepSettings.Current.Start.Milliamperes - SweepSettings.Current.Inc.Milliamperes);
-		uint num14 = width / (uint)SweepSettings.Edge.End.Nanoseconds;
-		int b = dutyCycle / (byte)(SweepSettings.DutyCycle.End.Percent - SweepSettings.DutyCycle.Start.Percent);
-		uint num20 = frequency / (uint)(SweepSettings.Frequency.End.Hertz - SweepSettings.Frequency.Start.Hertz);
+		// Each step is the inverse of RecordPoint's value for it: (value - Start) / Inc, rounded
+		// to the nearest step; a logarithmic frequency gives Decade steps per factor of ten.
+		uint num6 = (uint)((num - SweepSettings.Current.Start.Milliamperes) / SweepSettings.Current.Inc.Milliamperes + 0.5);
+		uint num14 = (uint)((width - SweepSettings.Edge.Start.Nanoseconds) / SweepSettings.Edge.Inc.Nanoseconds + 0.5);
+		int b = (int)((dutyCycle - SweepSettings.DutyCycle.Start.Percent) / SweepSettings.DutyCycle.Inc.Percent + 0.5);
+		uint num20 = (uint)((SweepSettings.Frequency.SweepType == LibSlammer.SweepType.Logarithmic)
+			? Math.Log10(frequency / SweepSettings.Frequency.Start.Hertz) * SweepSettings.Frequency.Decade + 0.5
+			: (frequency - SweepSettings.Frequency.Start.Hertz) / SweepSettings.Frequency.Inc.Hertz + 0.5);
 		return (int)(num6 * (SweepSettings.EdgeStepCount() * SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + num14 * (SweepSettings.DutyCycleStepCount() * SweepSettings.FrequencyStepCount()) + b * SweepSettings.FrequencyStepCount() + num20);
 	}
 
