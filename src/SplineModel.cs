@@ -207,6 +207,9 @@ internal class SplineModel : Axis
             .Select(v => v.Format())
             .Distinct()
             .ToList();
+        // Sorted before the rows below are filled, so the boundary rows and the term positions
+        // follow the same order.
+        selectedVariants.Sort();
 
         var yMaxia = new Dictionary<int, double>();
         for (var i = 0; i < selectedVariants.Count; ++i)
@@ -276,9 +279,6 @@ internal class SplineModel : Axis
             }
         }
 
-        // Sorting comes after the rows above, which used the earlier order of distinct names; term
-        // positions follow the sorted order.
-        selectedVariants.Sort();
         SetTermIndex(new Dictionary<string, int>());
         for (var i = 0; i < selectedVariants.Count; ++i) GetTermIndex().Add(selectedVariants[i], i);
 
