@@ -428,10 +428,10 @@ internal sealed class ChartSeries8 : ChartSeries
 
     int index = Range2.FindIndex(this.points, x,
       this.lastIndex);
-    // Compares this point with its right neighbour by vertical distance to Spread. A tie keeps the
+    // Compares this point with its right neighbour by horizontal distance to Start. A tie keeps the
     // left one.
     int nextIndex = index + 1 < this.points.Count ? index + 1 : index;
-    Func<Range2, double> distance = candidate => Math.Abs(candidate.Spread - anchor.GetY());
+    Func<Range2, double> distance = candidate => Math.Abs(candidate.Start - x);
     int nearestIndex = distance(this.points[index]) <= distance(this.points[nextIndex])
       ? index
       : nextIndex;
